@@ -1,0 +1,51 @@
+using System;
+using System.ComponentModel;
+namespace App.Jobs.Reset
+{
+    [LicenseProvider(typeof(AsnLicensing.LicenseFileProvider))] 
+ internal class ResetJob :
+ BaseLibrary.ProcessorBase
+ {
+  /// <summary>
+  /// Sets scanning, layout, cursor, rotation, tuning and render state back to their start values
+  /// before the next job, and clears ViewState's ready flag.
+  /// </summary>
+  public void Processing(object state)
+  {
+   try
+   {
+    TextScanning.ScanContext.Separator = Resources2.StringTable.Get(9392);
+    PageLayout.PageLayoutComponent.SetPageIndex(0);
+    PageLayout.PageLayoutComponent.SetPageSize(System.Drawing.Size.Empty);
+    CursorClamper.SetClampedPosition(System.Drawing.Point.Empty);
+    Rotation.RotationSource.SetRotation(0);
+    SignalTuning.SignalTuner.SetCount(10);
+    SignalTuning.SignalTuner.SetDepth(2);
+    SignalTuning.SignalTuner.SetScale(3);
+    SignalTuning.SignalTuner.FixedRate = 0;
+    RenderState.SetForceRender(false);
+    App.Jobs.Status.ViewState.SetReady(false);
+    Config.ConfigLoader.SetLoaded(false);
+    CursorPlacement.LabelSettingsHolder.ResetLocation();
+    TextScanning.ScanContext.SetClipRegion(null);
+   }
+
+   catch (Exception e)
+   {
+    throw e;
+   }
+
+  }
+
+  public ResetJob()
+  {
+   LicenseManager.Validate(typeof(ResetJob));
+   LicenseSupport.Bootstrapper.Ensure();
+  }
+
+  static ResetJob()
+  {
+   Startup.Initializer.Initialize();
+  }
+ }
+}

@@ -1,0 +1,139 @@
+using System;
+using System.ComponentModel;
+using System.Runtime.CompilerServices;
+
+namespace Barcodes.Ean8
+{
+	[LicenseProvider(typeof(AsnLicensing.NDOWL3O8maiowATKIT8))]
+	internal class Ean8Barcode : wcite57vD7MigenR8W.DataParserBase, VPR2KxvVtdtuLHmPlM.ICodeSource, IDisposable
+	{
+		private string[] leftPatterns;
+
+		private string[] rightPatterns;
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		internal Ean8Barcode(string data)
+		{
+			LicenseManager.Validate(typeof(Ean8Barcode));
+			LicenseSupport.Bootstrapper.lYVTNQmYdEDQr();
+			leftPatterns = new string[10]
+			{
+				Resources2.StringTable.zVA8qpptQD(5602),
+				Resources2.StringTable.zVA8qpptQD(5620),
+				Resources2.StringTable.zVA8qpptQD(5638),
+				Resources2.StringTable.zVA8qpptQD(5656),
+				Resources2.StringTable.zVA8qpptQD(5674),
+				Resources2.StringTable.zVA8qpptQD(5692),
+				Resources2.StringTable.zVA8qpptQD(5710),
+				Resources2.StringTable.zVA8qpptQD(5728),
+				Resources2.StringTable.zVA8qpptQD(5746),
+				Resources2.StringTable.zVA8qpptQD(5764)
+			};
+			rightPatterns = new string[10]
+			{
+				Resources2.StringTable.zVA8qpptQD(5782),
+				Resources2.StringTable.zVA8qpptQD(5800),
+				Resources2.StringTable.zVA8qpptQD(5818),
+				Resources2.StringTable.zVA8qpptQD(5836),
+				Resources2.StringTable.zVA8qpptQD(5854),
+				Resources2.StringTable.zVA8qpptQD(5872),
+				Resources2.StringTable.zVA8qpptQD(5890),
+				Resources2.StringTable.zVA8qpptQD(5908),
+				Resources2.StringTable.zVA8qpptQD(5926),
+				Resources2.StringTable.zVA8qpptQD(5944)
+			};
+			// rawData must be set before AppendCheckDigit, which reads and extends it.
+			rawData = data;
+			AppendCheckDigit();
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		~Ean8Barcode()
+		{
+			Dispose();
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public void Dispose()
+		{
+			// The finalizer also calls this; once the tables are null, Value can no longer build a
+			// pattern.
+			leftPatterns = null;
+			rightPatterns = null;
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		private string BuildPattern()
+		{
+			// Seven digits are accepted here as well as eight.
+			if (rawData.Length != 8 && rawData.Length != 7)
+			{
+				Reject(Resources2.StringTable.zVA8qpptQD(5962));
+			}
+			if (!W9aRjEHWxEVtqeByCj2.BarcodeWriter.DIELmtOYFO(rawData))
+			{
+				Reject(Resources2.StringTable.zVA8qpptQD(6068));
+			}
+			string text = Resources2.StringTable.zVA8qpptQD(6116);
+			// The first half of the digits uses leftPatterns and the second half rightPatterns.
+			// One string goes between the halves and the same string at both ends, so eight digits
+			// give four and four.
+			for (int i = 0; i < rawData.Length / 2; i++)
+			{
+				text += leftPatterns[int.Parse(rawData[i].ToString())];
+			}
+			text += Resources2.StringTable.zVA8qpptQD(6126);
+			for (int j = rawData.Length / 2; j < rawData.Length; j++)
+			{
+				text += rightPatterns[int.Parse(rawData[j].ToString())];
+			}
+			text += Resources2.StringTable.zVA8qpptQD(6116);
+			return text;
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		private void AppendCheckDigit()
+		{
+			// Digits at indexes 0, 2, 4 and 6 weigh 3, and those at 1, 3 and 5 weigh 1. For
+			// "9638507": (9+3+5+7)*3 = 72, 6+8+0 = 14, total 86, 86 % 10 = 6, 10 - 6 = 4, giving
+			// "96385074".
+			if (rawData.Length == 7)
+			{
+				int num = 0;
+				int num2 = 0;
+				for (int i = 0; i <= 6; i += 2)
+				{
+					num2 += int.Parse(rawData.Substring(i, 1)) * 3;
+				}
+				for (int j = 1; j <= 5; j += 2)
+				{
+					num += int.Parse(rawData.Substring(j, 1));
+				}
+				int num3 = num + num2;
+				int num4 = num3 % 10;
+				num4 = 10 - num4;
+				// A sum ending in 0 gives check digit 0, not 10.
+				if (num4 == 10)
+				{
+					num4 = 0;
+				}
+				rawData += num4.ToString();
+			}
+		}
+
+		/// <summary>
+		/// The pattern is rebuilt on every call.
+		/// </summary>
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public string Value()
+		{
+			return BuildPattern();
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		static Ean8Barcode()
+		{
+			Startup.Initializer.kLjw4iIsCLsZtxc4lksN0j();
+		}
+	}
+}

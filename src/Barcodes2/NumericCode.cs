@@ -1,0 +1,58 @@
+using System;
+using System.ComponentModel;
+using System.Runtime.CompilerServices;
+
+namespace Barcodes2
+{
+	[LicenseProvider(typeof(AsnLicensing.NDOWL3O8maiowATKIT8))]
+	internal partial class NumericCode : wcite57vD7MigenR8W.DataParserBase, VPR2KxvVtdtuLHmPlM.ICodeSource, IDisposable
+	{
+		private string firstPattern;
+
+		private string secondPattern;
+
+		private string thirdPattern;
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		internal NumericCode(string value)
+		{
+			LicenseManager.Validate(typeof(NumericCode));
+			LicenseSupport.Bootstrapper.lYVTNQmYdEDQr();
+			firstPattern = Resources2.StringTable.zVA8qpptQD(5210);
+			secondPattern = Resources2.StringTable.zVA8qpptQD(5216);
+			thirdPattern = Resources2.StringTable.zVA8qpptQD(5224);
+			// Digits are checked before Convert.ToInt32 parses the text.
+			if (!IsNumeric(value))
+			{
+				Reject(Resources2.StringTable.zVA8qpptQD(5234));
+			}
+			int num = Convert.ToInt32(value);
+			// Leading zeros count toward the length, so "0000005" passes this check with a value
+			// of 5. The value must then lie from 3 to 131070.
+			if (value.Length <= 6)
+			{
+				Reject(Resources2.StringTable.zVA8qpptQD(5354));
+			}
+			else if (num < 3 || num > 131070)
+			{
+				Reject(Resources2.StringTable.zVA8qpptQD(5462));
+			}
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		~NumericCode()
+		{
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public void Dispose()
+		{
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		static NumericCode()
+		{
+			Startup.Initializer.kLjw4iIsCLsZtxc4lksN0j();
+		}
+	}
+}

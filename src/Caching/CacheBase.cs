@@ -1,0 +1,142 @@
+namespace Caching {
+    using System.Runtime.CompilerServices;
+    using System.ComponentModel;
+
+    [LicenseProvider(typeof(AsnLicensing.NDOWL3O8maiowATKIT8))]
+    internal class CacheBase : CacheSource {
+
+        // Methods
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        protected virtual CacheItem CreateAndReset(int size, object context) {
+            CacheItem item = (CacheItem) CreateHandle(size);
+            ApplyMask(item, 0);
+            return item;
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public override CacheItem Resolve(int size) {
+            return (CacheItem) Resolve(size, null);
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public virtual CacheItem Resolve(int size, object context) {
+            CacheItem candidate = (CacheItem) InvokeCreate(this, size, context);
+            // The residue mirrors the candidate modulo this constant, so the divisibility tests
+            // below work on a uint rather than the full candidate.
+            uint residue = Remainder(candidate, 3234846615u);
+            int limit = ReadCount(this);
+            // Entries from index 10 upward are tested directly against the candidate. Earlier
+            // entries are not rechecked here.
+            uint[] smallPrimes = CacheItem.PMYaoXsqO4;
+            // This loop has no exit other than returning an accepted candidate. If nothing ever
+            // passes, it runs forever.
+            while (true) {
+                // A residue divisible by one of these also means the candidate is divisible by it.
+                // This only holds if the constant is a multiple of each divisor.
+                bool rejected = residue % 3u == 0 || residue % 5u == 0 || residue % 7u == 0
+                    || residue % 11u == 0 || residue % 13u == 0 || residue % 17u == 0
+                    || residue % 19u == 0 || residue % 23u == 0 || residue % 29u == 0;
+                if (!rejected) {
+                    // The scan stops at the first entry above the limit or at the end of the
+                    // table, whichever comes first. A limit below every remaining entry skips this
+                    // scan.
+                    for (int index = 10; index < smallPrimes.Length && (long) smallPrimes[index] <= limit; index++) {
+                        if (Remainder(candidate, smallPrimes[index]) == 0) {
+                            rejected = true;
+                            break;
+                        }
+                    }
+                }
+                // Cheap screens run first. The CanAccept hook and the validator, which is likely
+                // the costly primality check, run only for survivors.
+                if (!rejected
+                    && InvokeCanAccept(this, candidate, context)
+                    && RunValidator(FetchSource(this), candidate, GetValidator(this))) {
+                    return candidate;
+                }
+                // The residue advances by 2 each round. It stays in step only while Finish
+                // advances the candidate by the same amount.
+                residue += 2;
+                // Because the residue starts below the modulus, adding 2 can overshoot by at most
+                // 1. A single subtraction brings it back into range.
+                if (residue >= 3234846615u) {
+                    residue -= 3234846615u;
+                }
+                Finish(candidate);
+            }
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        protected virtual bool CanAccept(CacheItem item, object context) {
+            return true;
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public CacheBase() {
+            LicenseManager.Validate(typeof(CacheBase));
+            LicenseSupport.Bootstrapper.lYVTNQmYdEDQr();
+            EnsureLicensed();
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        internal static object CreateHandle(int size) {
+            return CacheItem.auxYAAJUFc(size);
+        }
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        internal static void ApplyMask(object item, uint mask) {
+            ((CacheItem) item).Xf4YmyPgeN(mask);
+        }
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        internal static bool ShouldContinue() {
+            return true;
+        }
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        internal static bool ShouldStop() {
+            return false;
+        }
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        internal static object InvokeResolve(object target, int size, object context) {
+            return ((CacheBase) target).Resolve(size, context);
+        }
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        internal static object InvokeCreate(object target, int size, object context) {
+            return ((CacheBase) target).CreateAndReset(size, context);
+        }
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        internal static uint Remainder(object item, uint divisor) {
+            return (CacheItem) item % divisor;
+        }
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        internal static int ReadCount(object source) {
+            return ((CacheSource) source).lNS8ZRAOvia();
+        }
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        internal static bool InvokeCanAccept(object target, object item, object context) {
+            return ((CacheBase) target).CanAccept((CacheItem) item, context);
+        }
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        internal static object FetchSource(object source) {
+            return ((CacheSource) source).oHc8ZItKyX3();
+        }
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        internal static CacheValidator GetValidator(object source) {
+            return ((CacheSource) source).zIu8ZfRHn3I();
+        }
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        internal static bool RunValidator(object handler, object item, CacheValidator validator) {
+            return ((ValidationHandler) handler).Invoke((CacheItem) item, validator);
+        }
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        internal static void Finish(object item) {
+            ((CacheItem) item).CkVYYGsMsA();
+        }
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        internal static void EnsureLicensed() {
+            LicenseSupport.Bootstrapper.lYVTNQmYdEDQr();
+        }
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        static CacheBase() {
+            Startup.Initializer.kLjw4iIsCLsZtxc4lksN0j();
+        }
+    }
+}

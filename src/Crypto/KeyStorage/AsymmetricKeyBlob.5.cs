@@ -1,0 +1,326 @@
+using System;
+using System.Collections;
+using System.IO;
+using System.Runtime.CompilerServices;
+using System.Security.Cryptography;
+using Asn1Encoding;
+using ProcessMemoryTools;
+using ByteSegment = KeyCodec.KeyDataFormats.ByteSegment;
+using DecodedBlob = KeyCodec.KeyDataFormats.DecodedBlob;
+using CertificateData = CertificateSupport.CertificateFormats.CertificateData;
+
+namespace Crypto.KeyStorage
+{
+	internal partial class AsymmetricKeyBlob : ICloneable
+	{
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public IDictionary ExportDsaMap(AsymmetricAlgorithm c)
+		{
+			IDictionary dictionary = new Hashtable();
+			// Entries are matched against the given key one by one; every matching entry's name
+			// lists are merged into one map, so a name that recurs in a later entry is handled by
+			// AddToMap.
+			IEnumerator enumerator = (IEnumerator)GetEnumeratorOf(entries);
+			try
+			{
+				while (MoveNextItem(enumerator))
+				{
+					KeyEntry entry = (KeyEntry)GetCurrent(enumerator);
+					// Only two entry kinds can hold a private key here; the inner branches below
+					// pick between them, so other kinds are skipped before any parsing.
+					if (!TextEquals(GetEntryKind(entry), ProcessMemoryAccessor.DecryptString(31708)) && !TextEquals(GetEntryKind(entry), ProcessMemoryAccessor.DecryptString(31764)))
+					{
+						continue;
+					}
+					Asn1Element root = (Asn1Element)ParseEntry(entry);
+					// Child 1 of the entry holds the key material, either plain or protected;
+					// child 2, when present, holds the named value lists.
+					Asn1Element keyElement = (Asn1Element)GetAt(root, 1);
+					AsymmetricAlgorithm asymmetricAlgorithm = null;
+					if (TextEquals(GetEntryKind(entry), ProcessMemoryAccessor.DecryptString(31820)))
+					{
+						ByteSegment segment = new ByteSegment((byte[])GetElementBytes(keyElement));
+						byte[] keyBytes = (byte[])GetSegmentBytes(segment);
+						asymmetricAlgorithm = LoadKey(keyBytes);
+						// Key bytes are wiped as soon as the key object exists, so plaintext key
+						// material does not outlive this iteration.
+						ClearBytes(keyBytes, 0, keyBytes.Length);
+					}
+					else if (TextEquals(GetEntryKind(entry), ProcessMemoryAccessor.DecryptString(31876)))
+					{
+						DecodedBlob blob = new DecodedBlob((byte[])GetElementBytes(keyElement));
+						// The protected form carries its own algorithm name, salt and iteration
+						// count, so each entry is decrypted with the parameters stored alongside
+						// it.
+						byte[] decrypted = DecryptWithKey((string)GetAlgorithmName(blob), (byte[])GetSalt(blob), GetIterationCount(blob), (byte[])GetCipherText(blob));
+						ByteSegment segment = new ByteSegment(decrypted);
+						byte[] keyBytes = (byte[])GetSegmentBytes(segment);
+						asymmetricAlgorithm = LoadKey(keyBytes);
+						ClearBytes(keyBytes, 0, keyBytes.Length);
+						// Both the decrypted buffer and the extracted key bytes are wiped.
+						ClearBytes(decrypted, 0, decrypted.Length);
+					}
+					// An entry whose key fails to load, belongs to a different key, or lacks the
+					// third child contributes nothing.
+					if (asymmetricAlgorithm == null || !KeysMatch(asymmetricAlgorithm, c) || GetCount(root) != 3)
+					{
+						continue;
+					}
+					Asn1Element items = (Asn1Element)GetAt(root, 2);
+					for (int i = 0; i < GetCount(items); i++)
+					{
+						Asn1Element item = (Asn1Element)GetAt(items, i);
+						Asn1Element nameElement = (Asn1Element)GetAt(item, 0);
+						string name = (string)ResolveName(nameElement);
+						ArrayList values = new ArrayList();
+						Asn1Element valueList = (Asn1Element)GetAt(item, 1);
+						for (int j = 0; j < GetCount(valueList); j++)
+						{
+							Asn1Element value = (Asn1Element)GetAt(valueList, j);
+							AddItem(values, GetElementBytes(value));
+						}
+						AddToMap(dictionary, name, values);
+					}
+				}
+			}
+			finally
+			{
+				// The enumerator is disposed only when it implements IDisposable, as a foreach
+				// would do.
+				IDisposable disposable = (object)enumerator as IDisposable;
+				if (disposable != null)
+				{
+					DisposeObject(disposable);
+				}
+			}
+			return dictionary;
+		}
+
+		/// <summary>
+		/// The first byte picks the decoder: 2 is the DER INTEGER tag and 48 is the DER SEQUENCE
+		/// tag. Any other first byte yields null, which callers treat as no match. An empty array
+		/// throws IndexOutOfRangeException.
+		/// </summary>
+		private AsymmetricAlgorithm LoadKey(byte[] keyBytes)
+		{
+			byte tag = keyBytes[0];
+			if (tag == 2)
+			{
+				return (AsymmetricAlgorithm)CreateDsaKey(keyBytes, default(DSAParameters));
+			}
+			if (tag == 48)
+			{
+				return (AsymmetricAlgorithm)CreateKeyFromSequence(keyBytes);
+			}
+			return null;
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public IDictionary ExportRsaMap(AsymmetricKeyInfo c)
+		{
+			IDictionary dictionary = new Hashtable();
+			IEnumerator enumerator = (IEnumerator)GetEnumeratorOf(entries);
+			try
+			{
+				while (MoveNextItem(enumerator))
+				{
+					KeyEntry entry = (KeyEntry)GetCurrent(enumerator);
+					if (!TextEquals(GetEntryKind(entry), ProcessMemoryAccessor.DecryptString(31932)))
+					{
+						continue;
+					}
+					Asn1Element root = (Asn1Element)ParseEntry(entry);
+					Asn1Element certificateElement = (Asn1Element)GetAt(root, 1);
+					CertificateData certificate = new CertificateData((byte[])GetElementBytes(certificateElement));
+					// The public key is read from the certificate stored in the entry, so matching
+					// compares public key bytes alone and needs no decryption.
+					AsymmetricKeyInfo keyInfo = new AsymmetricKeyInfo((byte[])GetElementBytes(GetAt(GetKeyElement(certificate), 0)));
+					if (!ArraysEqual((byte[])GetPublicKeyBytes(c), (byte[])GetPublicKeyBytes(keyInfo)))
+					{
+						continue;
+					}
+					// The count is checked only after the key matches, so a matching entry with no
+					// value lists is skipped.
+					if (GetCount(root) != 3)
+					{
+						continue;
+					}
+					Asn1Element items = (Asn1Element)GetAt(root, 2);
+					for (int i = 0; i < GetCount(items); i++)
+					{
+						Asn1Element item = (Asn1Element)GetAt(items, i);
+						Asn1Element nameElement = (Asn1Element)GetAt(item, 0);
+						string name = (string)ResolveName(nameElement);
+						ArrayList values = new ArrayList();
+						Asn1Element valueList = (Asn1Element)GetAt(item, 1);
+						for (int j = 0; j < GetCount(valueList); j++)
+						{
+							Asn1Element value = (Asn1Element)GetAt(valueList, j);
+							AddItem(values, GetElementBytes(value));
+						}
+						AddToMap(dictionary, name, values);
+					}
+				}
+			}
+			finally
+			{
+				IDisposable disposable = (object)enumerator as IDisposable;
+				if (disposable != null)
+				{
+					DisposeObject(disposable);
+				}
+			}
+			return dictionary;
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public void SaveToFile(string path)
+		{
+			if (path == null)
+			{
+				throw new ArgumentNullException(ProcessMemoryAccessor.DecryptString(31988));
+			}
+			FileStream fileStream = (FileStream)CreateFile(path);
+			try
+			{
+				// The whole store is serialised before writing, so an encoding failure leaves the
+				// created file empty.
+				byte[] array = ToByteArray();
+				WriteBytes(fileStream, array, 0, array.Length);
+				FlushStream(fileStream);
+				CloseStream(fileStream);
+			}
+			finally
+			{
+				if (fileStream != null)
+				{
+					DisposeObject(fileStream);
+				}
+			}
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public object Clone()
+		{
+			AsymmetricKeyBlob clone;
+			if (keyData == null)
+			{
+				clone = new AsymmetricKeyBlob(ToByteArray());
+			}
+			else
+			{
+				// When keyData is set, the clone is built with that text, decoded with the store's
+				// text encoding, so it can be opened the same way.
+				clone = new AsymmetricKeyBlob(ToByteArray(), (string)DecodeText(GetTextEncoding(), keyData));
+			}
+			// The offset is copied after construction because the constructor does not carry it
+			// over.
+			ApplyOffset(clone, GetOffset());
+			return clone;
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public static int GetLimit()
+		{
+			return createdCount;
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public static void SetLimit(int value)
+		{
+			// Values below 32 are rejected, so the limit is never under 32; it starts at
+			// int.MaxValue.
+			if (value < 32)
+			{
+				throw new ArgumentOutOfRangeException(ProcessMemoryAccessor.DecryptString(32008));
+			}
+			createdCount = value;
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		private static byte[] ReadFileBytes(string text)
+		{
+			FileStream fileStream = (FileStream)OpenFile(text);
+			byte[] array;
+			try
+			{
+				// The buffer is sized from the stream length, so files larger than an int can hold
+				// cannot be loaded.
+				array = new byte[GetStreamLength(fileStream)];
+				// A single read is issued, and its returned count is not checked.
+				ReadBytes(fileStream, array, 0, array.Length);
+				CloseStream(fileStream);
+			}
+			finally
+			{
+				if (fileStream != null)
+				{
+					DisposeObject(fileStream);
+				}
+			}
+			return array;
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public static AsymmetricKeyBlob FromEncoded(string text)
+		{
+			if (text == null)
+			{
+				throw new ArgumentNullException(ProcessMemoryAccessor.DecryptString(32104));
+			}
+			return new AsymmetricKeyBlob(AsymmetricKeyBlob.ReadFileBytes(text));
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public static AsymmetricKeyBlob FromEncodedWithName(string text, string text2)
+		{
+			if (text == null)
+			{
+				throw new ArgumentNullException(ProcessMemoryAccessor.DecryptString(32124));
+			}
+			return new AsymmetricKeyBlob(AsymmetricKeyBlob.ReadFileBytes(text), text2);
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		internal static byte ToByte(object element)
+		{
+			return ((Asn1Element)element).Tag();
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		internal static object GetAt(object element, int index)
+		{
+			return ((Asn1Element)element).GetChild(index);
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		internal static object UnwrapValue(object certificate)
+		{
+			return ((CertificateData)certificate).GetRawData();
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		internal static bool NotEqualStrings(object a, object b)
+		{
+			return (string)a != (string)b;
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		internal static int GetCount(object element)
+		{
+			return ((Asn1Element)element).ChildCount();
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		internal static object ResolveName(object element)
+		{
+			return Conversion.Converter.ToText((Asn1Element)element);
+		}
+
+		static AsymmetricKeyBlob()
+		{
+			cacheTimeout = 2000;
+			createdCount = int.MaxValue;
+		}
+	}
+}

@@ -1,0 +1,228 @@
+using System;
+using System.Collections;
+using System.Security.Cryptography;
+using Asn1Encoding;
+using KeyContainers;
+
+namespace Crypto.KeyStorage
+{
+	internal partial class AsymmetricKeyBlob : ICloneable
+	{
+		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+		private void ParseEncodedKey(Asn1Element c)
+		{
+			// A key record must be a DER SEQUENCE (tag 48) whose first child is an OBJECT
+			// IDENTIFIER (tag 6) naming the record kind.
+			if (ToByte(c) != 48)
+			{
+				throw new ArgumentException(Resources2.StringTable.GetString(38726));
+			}
+			Asn1Element identifier = (Asn1Element)GetAt(c, 0);
+			if (ToByte(identifier) != 6)
+			{
+				throw new ArgumentException(Resources2.StringTable.GetString(38416));
+			}
+			Asn1Element content = (Asn1Element)GetAt(c, 1);
+			string name = (string)ResolveName(identifier);
+			if (name == Resources2.StringTable.GetString(38024))
+			{
+				ParseDsaParameters(new KeyCodec.KeyDataFormats.ByteSegment((byte[])GetBytes(content)));
+			}
+			else if (name == Resources2.StringTable.GetString(38080))
+			{
+				KeyCodec.KeyDataFormats.DecodedBlob blob = new KeyCodec.KeyDataFormats.DecodedBlob((byte[])GetBytes(content));
+				// The cleartext key is zeroed right after parsing, so it does not stay in memory.
+				// The order matters: parse first, then clear.
+				byte[] plain = DecryptWithKey((string)GetAlgorithm(blob), (byte[])GetSalt(blob), GetIterationCount(blob), (byte[])GetEncryptedData(blob));
+				ParseDsaParameters(new KeyCodec.KeyDataFormats.ByteSegment(plain));
+				ClearArray(plain, 0, plain.Length);
+			}
+			else if (name == Resources2.StringTable.GetString(38136))
+			{
+				WrappedKeyContent wrapped = new WrappedKeyContent((byte[])GetBytes(content));
+				// Only one inner content kind is accepted. Any other kind is rejected as
+				// unsupported, not as malformed.
+				if (NotEqualStrings(UnwrapValue(wrapped), Resources2.StringTable.GetString(38760)))
+				{
+					throw new NotSupportedException(Resources2.StringTable.GetString(38670));
+				}
+				AsymmetricKeyInfo keyInfo = new AsymmetricKeyInfo((byte[])GetBytes(GetAt(GetInnerElement(wrapped), 0)));
+				AddEntry(cursor, keyInfo);
+			}
+			else if (name != Resources2.StringTable.GetString(38192) && name != Resources2.StringTable.GetString(38248) && name != Resources2.StringTable.GetString(38304))
+			{
+				throw new ArgumentException(Resources2.StringTable.GetString(38810));
+			}
+			// Only the first two children are required. A missing third element means the key
+			// simply has no attributes.
+			if (GetCount(c) > 2)
+			{
+				Asn1Element attributes = (Asn1Element)GetAt(c, 2);
+				// Attributes must form a SET (tag 49), and each attribute must be a SEQUENCE of an
+				// identifier and a value set.
+				if (ToByte(attributes) != 49)
+				{
+					throw new ArgumentException(Resources2.StringTable.GetString(38516));
+				}
+				for (int i = 0; i < GetCount(attributes); i++)
+				{
+					Asn1Element attribute = (Asn1Element)GetAt(attributes, i);
+					if (ToByte(attribute) != 48)
+					{
+						throw new ArgumentException(Resources2.StringTable.GetString(38456));
+					}
+					Asn1Element attributeIdentifier = (Asn1Element)GetAt(attribute, 0);
+					if (ToByte(attributeIdentifier) != 6)
+					{
+						throw new ArgumentException(Resources2.StringTable.GetString(38852));
+					}
+					string attributeName = (string)ResolveName(attributeIdentifier);
+					Asn1Element values = (Asn1Element)GetAt(attribute, 1);
+					for (int j = 0; j < GetCount(values); j++)
+					{
+						Asn1Element value = (Asn1Element)GetAt(values, j);
+						// Values of this attribute must be BMPString (tag 30). Values of the next
+						// attribute must be OCTET STRING (tag 4). Values of other attributes are
+						// kept without a tag check.
+						if (attributeName == Resources2.StringTable.GetString(38578))
+						{
+							if (ToByte(value) != 30)
+							{
+								throw new ArgumentException(Resources2.StringTable.GetString(38360));
+							}
+						}
+						else if (attributeName == Resources2.StringTable.GetString(38624))
+						{
+							if (ToByte(value) != 4)
+							{
+								throw new ArgumentException(Resources2.StringTable.GetString(38360));
+							}
+						}
+					}
+				}
+			}
+			// The whole element c is stored with its name, including attributes, so a later
+			// rewrite can keep them.
+			AddToList(entries, new KeyEntry(name, c));
+		}
+
+		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+		private Asn1Element EncodeAsymmetricKey(AsymmetricAlgorithm c, IDictionary e)
+		{
+			KeyCodec.KeyDataFormats.ByteSegment keyData = new KeyCodec.KeyDataFormats.ByteSegment();
+			if (c is RSA)
+			{
+				SetKeyAlgorithm(keyData, Resources2.StringTable.GetString(39014));
+				SetKeyData(keyData, EncodeRsaKey((RSA)c));
+			}
+			else if (c is DSA)
+			{
+				// DSA records are written with a null key algorithm. Only RSA gets an algorithm
+				// identifier.
+				SetKeyAlgorithm(keyData, null);
+				SetKeyData(keyData, EncodeDsaKey((DSA)c));
+			}
+			else
+			{
+				throw new CryptographicException(Resources2.StringTable.GetString(38896), c.ToString());
+			}
+			KeyCodec.KeyDataFormats.DecodedBlob blob = new KeyCodec.KeyDataFormats.DecodedBlob();
+			SetAlgorithm(blob, Resources2.StringTable.GetString(38964));
+			SetIterationCount(blob, keySize);
+			// The salt passed here is whatever the new blob already holds. The iteration count is
+			// the keySize field, the same value set on the line above, so decryption reads it back
+			// from the blob.
+			SetEncryptedData(blob, EncryptWithKey(Resources2.StringTable.GetString(38964), (byte[])GetSalt(blob), keySize, (byte[])GetSegmentBytes(keyData)));
+			Asn1Element bag = new Asn1Element((byte)48);
+			AddChild(bag, CreateObjectIdentifier(Resources2.StringTable.GetString(38080)));
+			// Tag 160 is context-specific [0], constructed. It wraps the encoded encrypted blob.
+			Asn1Element content = new Asn1Element((byte)160);
+			AddChild(content, new Asn1Element((byte[])EncodeBlob(blob)));
+			AddChild(bag, content);
+			// When e is null, the record is written with no attribute set at all.
+			if (e == null)
+			{
+				return bag;
+			}
+			Asn1Element attributes = new Asn1Element((byte)49);
+			IDictionaryEnumerator enumerator = (IDictionaryEnumerator)GetDictionaryEnumerator(e);
+			while (MoveNext(enumerator))
+			{
+				string name = (string)GetEntryKey(enumerator);
+				if (name == Resources2.StringTable.GetString(38578))
+				{
+					ArrayList names = (ArrayList)GetEntryValue(enumerator);
+					// An empty list is skipped, so no attribute is written with an empty value
+					// set.
+					if (GetListCount(names) <= 0)
+					{
+						continue;
+					}
+					Asn1Element attribute = new Asn1Element((byte)48);
+					AddChild(attribute, CreateObjectIdentifier(Resources2.StringTable.GetString(38578)));
+					Asn1Element values = new Asn1Element((byte)49);
+					IEnumerator valueEnumerator = (IEnumerator)GetListEnumerator(names);
+					try
+					{
+						while (MoveNext(valueEnumerator))
+						{
+							byte[] bytes = (byte[])GetCurrent(valueEnumerator);
+							Asn1Element value = new Asn1Element((byte)30);
+							SetValue(value, bytes);
+							AddChild(values, value);
+						}
+					}
+					finally
+					{
+						IDisposable disposable = valueEnumerator as IDisposable;
+						if (disposable != null)
+						{
+							DisposeObject(disposable);
+						}
+					}
+					AddChild(attribute, values);
+					AddChild(attributes, attribute);
+				}
+				else if (name == Resources2.StringTable.GetString(38624))
+				{
+					ArrayList identifiers = (ArrayList)GetEntryValue(enumerator);
+					if (GetListCount(identifiers) <= 0)
+					{
+						continue;
+					}
+					Asn1Element attribute = new Asn1Element((byte)48);
+					AddChild(attribute, CreateObjectIdentifier(Resources2.StringTable.GetString(38624)));
+					Asn1Element values = new Asn1Element((byte)49);
+					IEnumerator valueEnumerator = (IEnumerator)GetListEnumerator(identifiers);
+					try
+					{
+						while (MoveNext(valueEnumerator))
+						{
+							byte[] bytes = (byte[])GetCurrent(valueEnumerator);
+							Asn1Element value = new Asn1Element((byte)4);
+							SetValue(value, bytes);
+							AddChild(values, value);
+						}
+					}
+					finally
+					{
+						IDisposable disposable = valueEnumerator as IDisposable;
+						if (disposable != null)
+						{
+							DisposeObject(disposable);
+						}
+					}
+					AddChild(attribute, values);
+					AddChild(attributes, attribute);
+				}
+			}
+			// An empty SET is never appended. If no attribute had values, the record ends after
+			// its content.
+			if (GetCount(attributes) > 0)
+			{
+				AddChild(bag, attributes);
+			}
+			return bag;
+		}
+	}
+}

@@ -1,0 +1,324 @@
+namespace Crypto.KeyStorage
+{
+    using System;
+    using System.Collections;
+    using System.Security.Cryptography;
+    using System.ComponentModel;
+    using Asn1Encoding;
+
+    [System.ComponentModel.LicenseProviderAttribute(typeof(AsnLicensing.KeyLicenseProvider))]
+    internal partial class AsymmetricKeyBlob : ICloneable
+    {
+        static int cacheTimeout;
+        static int createdCount;
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+        public AsymmetricKeyBlob()
+        {
+            // License validation runs before any state is set, so a failed check leaves no partly
+            // built instance.
+            System.ComponentModel.LicenseManager.Validate(typeof(AsymmetricKeyBlob));
+            LicenseSupport.Bootstrapper.Initialize();
+
+            {
+                PrepareInstance();
+                RegisterInstance(this);
+                // keySize starts at the shared static value and is overwritten with the iteration
+                // count when MAC data is read.
+                this.keySize = cacheTimeout;
+                this.pendingEntries = new System.Collections.ArrayList();
+                this.cursor = new q42B7omdjKO1C7FLJ6L.EntryList();
+                this.isDirty = false;
+                this.hasMore = false;
+                this.entries = new System.Collections.ArrayList();
+            }
+
+        }
+
+        private byte[] keyData;
+
+        private System.Collections.ArrayList pendingEntries;
+
+        private q42B7omdjKO1C7FLJ6L.EntryList cursor;
+
+        private bool isDirty;
+
+        private bool hasMore;
+
+        private int keySize;
+
+        private System.Collections.ArrayList entries;
+
+        private System.Security.Cryptography.RandomNumberGenerator randomSource;
+
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+        private void DecodeKey(byte[] encoded)
+        {
+            Asn1Element root = new Asn1Element(encoded);
+            // Tag 48 is a DER SEQUENCE and tag 2 is an INTEGER; the outer element must be a
+            // sequence whose first child is the version.
+            if (ToByte(root) != 48)
+            {
+                throw new System.ArgumentException(Resources2.StringTable.GetString(37842));
+            }
+
+            Asn1Element version = (Asn1Element)GetAt(root, 0);
+            if (ToByte(version) != 2)
+            {
+                throw new System.ArgumentException(Resources2.StringTable.GetString(37550));
+            }
+
+            UkQtg5hjk1bAjrWKZEo.Qahwj0huORQm0kanggN.ContentInfo content =
+                new UkQtg5hjk1bAjrWKZEo.Qahwj0huORQm0kanggN.ContentInfo((Asn1Element)GetAt(root, 1));
+            if (NotEqualStrings(UnwrapValue(content), Resources2.StringTable.GetString(37592)))
+            {
+                throw new System.ArgumentException(Resources2.StringTable.GetString(37968));
+            }
+
+            // The integrity block is optional. With only two children the container is parsed
+            // without any digest check.
+            if (GetCount(root) > 2)
+            {
+                Asn1Element macData = (Asn1Element)GetAt(root, 2);
+                if (ToByte(macData) != 48)
+                {
+                    throw new System.ArgumentException(Resources2.StringTable.GetString(37436));
+                }
+
+                Asn1Element digestInfo = (Asn1Element)GetAt(macData, 0);
+                if (ToByte(digestInfo) != 48)
+                {
+                    throw new System.ArgumentException(Resources2.StringTable.GetString(37436));
+                }
+
+                Asn1Element digestAlgorithm = (Asn1Element)GetAt(digestInfo, 0);
+                string algorithm = (string)ResolveName(GetAt(digestAlgorithm, 0));
+                if (NotEqualStrings(algorithm, Resources2.StringTable.GetString(37154)))
+                {
+                    throw new System.ArgumentException(Resources2.StringTable.GetString(37716));
+                }
+
+                byte[] expectedDigest = (byte[])GetBytes(GetAt(digestInfo, 1));
+
+                Asn1Element salt = (Asn1Element)GetAt(macData, 1);
+                // The salt must be an OCTET STRING (tag 4).
+                if (ToByte(salt) != 4)
+                {
+                    throw new System.ArgumentException(Resources2.StringTable.GetString(37680));
+                }
+
+                // The iteration count defaults to 1 when the MAC data holds only the digest and
+                // salt. This field is reused to carry that count into ComputeKeyedHash.
+                keySize = 1;
+                if (GetCount(macData) > 2)
+                {
+                    Asn1Element iterations = (Asn1Element)GetAt(macData, 2);
+                    if (ToByte(iterations) != 2)
+                    {
+                        throw new System.ArgumentException(Resources2.StringTable.GetString(37796));
+                    }
+
+                    keySize = ToInt32(iterations);
+                }
+
+                // The digest is computed over the raw bytes of the outer content, before those
+                // bytes are parsed into safes, so a mismatch stops parsing before any key bag is
+                // read.
+                byte[] data = (byte[])GetBytes(GetAt(GetContent(content), 0));
+                byte[] actualDigest = ComputeKeyedHash(keyData, (byte[])GetBytes(salt), keySize, data);
+                // A digest mismatch throws a CryptographicException rather than an
+                // ArgumentException, so callers can tell a failed integrity check from a malformed
+                // structure.
+                if (!ArraysEqual(expectedDigest, actualDigest))
+                {
+                    throw new System.Security.Cryptography.CryptographicException(Resources2.StringTable.GetString(37462));
+                }
+            }
+
+            Asn1Element safes = new Asn1Element((byte[])GetBytes(GetAt(GetContent(content), 0)));
+            for (int index = 0; index < GetCount(safes); index++)
+            {
+                UkQtg5hjk1bAjrWKZEo.Qahwj0huORQm0kanggN.ContentInfo safe =
+                    new UkQtg5hjk1bAjrWKZEo.Qahwj0huORQm0kanggN.ContentInfo((Asn1Element)GetAt(safes, index));
+                string contentType = (string)UnwrapValue(safe);
+
+                // Each safe is either plain, so its bags are read directly, or encrypted, so it is
+                // decrypted first. Any other content type stops the whole parse with an exception,
+                // even if earlier safes were already read.
+                if (contentType == Resources2.StringTable.GetString(37592))
+                {
+                    Asn1Element bags = new Asn1Element((byte[])GetBytes(GetAt(GetContent(safe), 0)));
+                    for (int bagIndex = 0; bagIndex < GetCount(bags); bagIndex++)
+                    {
+                        Asn1Element bag = (Asn1Element)GetAt(bags, bagIndex);
+                        // Parsed bags are collected through ParseEncodedKey; GetValues reads them
+                        // later from the entries list.
+                        ParseEncodedKey(bag);
+                    }
+                }
+                else if (contentType == Resources2.StringTable.GetString(37636))
+                {
+                    UkQtg5hjk1bAjrWKZEo.Qahwj0huORQm0kanggN.EncryptedPayload payload =
+                        new UkQtg5hjk1bAjrWKZEo.Qahwj0huORQm0kanggN.EncryptedPayload((Asn1Element)GetAt(GetContent(safe), 0));
+                    Asn1Element bags = new Asn1Element(DecryptPayload(payload));
+                    for (int bagIndex = 0; bagIndex < GetCount(bags); bagIndex++)
+                    {
+                        Asn1Element bag = (Asn1Element)GetAt(bags, bagIndex);
+                        ParseEncodedKey(bag);
+                    }
+                }
+                else if (contentType == Resources2.StringTable.GetString(37752))
+                {
+                    throw new System.NotImplementedException(Resources2.StringTable.GetString(37870));
+                }
+                else
+                {
+                    throw new System.ArgumentException(Resources2.StringTable.GetString(37914));
+                }
+            }
+        }
+
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+        [System.Runtime.CompilerServices.SpecialName]
+        public void SetKey(string value)
+        {
+            int length;
+            int terminator;
+            // A null value clears the key, and the keyed hash and decryption later receive a null
+            // key.
+            if (value == null)
+            {
+                this.keyData = null;
+                return;
+            }
+
+            // An empty password becomes two zero bytes, a bare terminator, which is distinct from
+            // the null key set just above.
+            if (GetLength(value) <= 0)
+            {
+                this.keyData = new byte[2];
+                return;
+            }
+
+            length = GetLength(value);
+            terminator = 0;
+            // Input longer than the maximum key length is cut to that length and gets no added
+            // terminator. A shorter value gets one only if its last character is not already zero.
+            if (length >= GetMaxKeyLength())
+            {
+                length = GetMaxKeyLength();
+            }
+            else if (GetCharAt(value, length - 1) != 0)
+            {
+                terminator = 1;
+            }
+
+            // Size is (length + terminator) << 1, since addition binds tighter than the shift: two
+            // bytes per character plus room for one two-byte terminator. For example, "abc" gives
+            // (3 + 1) << 1 = 8 bytes.
+            this.keyData = new byte[length + terminator << 1];
+            EncodeChars(GetKeyEncoding(), value, 0, length, this.keyData, 0);
+        }
+
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+        [System.Runtime.CompilerServices.SpecialName]
+        public int GetOffset()
+        {
+            return keySize;
+        }
+
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+        [System.Runtime.CompilerServices.SpecialName]
+        public void SetOffset(int value)
+        {
+            keySize = value;
+        }
+
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+        [System.Runtime.CompilerServices.SpecialName]
+        public System.Collections.ArrayList GetValues()
+        {
+            // Key objects are rebuilt only when the entry list has changed since the last call;
+            // otherwise the cached list is returned.
+            if (isDirty)
+            {
+                // The cache is emptied first so a rebuild never keeps keys from an earlier pass.
+                ClearList(pendingEntries);
+                System.Collections.IEnumerator enumerator = (System.Collections.IEnumerator)GetEnumerator(entries);
+                try
+                {
+                    while (MoveNext(enumerator))
+                    {
+                        rr3eyrh348bFQ0osDCv.KeyEntry entry = (rr3eyrh348bFQ0osDCv.KeyEntry)GetCurrent(enumerator);
+                        if (StringsEqual(GetEntryType(entry), ProcessMemoryTools.ProcessMemoryAccessor.DecryptString(29058)))
+                        {
+                            Asn1Element element = (Asn1Element)GetElement(entry);
+                            Asn1Element value = (Asn1Element)GetAt(element, 1);
+                            KeyCodec.KeyDataFormats.ByteSegment segment =
+                                new KeyCodec.KeyDataFormats.ByteSegment((byte[])GetBytes(value));
+                            byte[] keyBytes = (byte[])ToByteArray(segment);
+                            // The first byte selects how the key is built: an INTEGER (2) goes
+                            // through the parameter path, and a SEQUENCE (48) is built directly.
+                            // Any other tag is skipped without error, but its bytes are still
+                            // wiped.
+                            byte tag = keyBytes[0];
+                            if (tag == 2)
+                            {
+                                System.Security.Cryptography.DSAParameters parameters = default(System.Security.Cryptography.DSAParameters);
+                                AddItem(pendingEntries, CreateParameterEntry(keyBytes, parameters));
+                            }
+                            else if (tag == 48)
+                            {
+                                AddItem(pendingEntries, CreateEntry(keyBytes));
+                            }
+
+                            // The temporary key bytes are zeroed once the key object is built, so
+                            // the plain key does not stay in this buffer.
+                            ClearArray(keyBytes, 0, keyBytes.Length);
+                        }
+                        else if (StringsEqual(GetEntryType(entry), ProcessMemoryTools.ProcessMemoryAccessor.DecryptString(29114)))
+                        {
+                            Asn1Element element = (Asn1Element)GetElement(entry);
+                            Asn1Element value = (Asn1Element)GetAt(element, 1);
+                            KeyCodec.KeyDataFormats.DecodedBlob blob =
+                                new KeyCodec.KeyDataFormats.DecodedBlob((byte[])GetBytes(value));
+                            byte[] decrypted = DecryptWithKey((string)GetBlobAlgorithm(blob), (byte[])GetBlobSalt(blob),
+                                GetBlobIterations(blob), (byte[])GetBlobData(blob));
+                            KeyCodec.KeyDataFormats.ByteSegment segment = new KeyCodec.KeyDataFormats.ByteSegment(decrypted);
+                            byte[] keyBytes = (byte[])ToByteArray(segment);
+                            byte tag = keyBytes[0];
+                            if (tag == 2)
+                            {
+                                System.Security.Cryptography.DSAParameters parameters = default(System.Security.Cryptography.DSAParameters);
+                                AddItem(pendingEntries, CreateParameterEntry(keyBytes, parameters));
+                            }
+                            else if (tag == 48)
+                            {
+                                AddItem(pendingEntries, CreateEntry(keyBytes));
+                            }
+
+                            ClearArray(keyBytes, 0, keyBytes.Length);
+                            // Both the decrypted buffer and the extracted segment are wiped, since
+                            // either may hold the plain key.
+                            ClearArray(decrypted, 0, decrypted.Length);
+                        }
+                    }
+                }
+                finally
+                {
+                    // The enumerator is disposed in finally so it is released even if decoding a
+                    // bag throws. The dirty flag then stays set and the next call retries.
+                    System.IDisposable disposable = (object)enumerator as System.IDisposable;
+                    if (disposable != null)
+                    {
+                        DisposeObject(disposable);
+                    }
+                }
+
+                isDirty = false;
+            }
+
+            // A copy is returned so callers cannot change the cached list.
+            return (System.Collections.ArrayList)CloneList(pendingEntries);
+        }
+    }
+}

@@ -1,0 +1,314 @@
+namespace Crypto.KeyStorage
+{
+    using Asn1Encoding;
+    using ProcessMemoryTools;
+    using System;
+    using System.Collections;
+    using System.Runtime.CompilerServices;
+    using System.Security.Cryptography;
+
+    internal partial class AsymmetricKeyBlob : ICloneable
+    {
+        private static Hashtable algorithmIndices;
+
+        [MethodImpl(MethodImplOptions.NoInlining), SpecialName]
+        public q42B7omdjKO1C7FLJ6L.EntryList BuildResultSet()
+        {
+            // Entries are built only while hasMore is set, so later calls return the same cursor
+            // without re-reading the entries.
+            if (this.hasMore)
+            {
+                // Empties the cursor first so a rebuild never adds records twice.
+                ClearEntries(this.cursor);
+                IEnumerator enumerator = this.entries.GetEnumerator();
+                try
+                {
+                    while (enumerator.MoveNext())
+                    {
+                        rr3eyrh348bFQ0osDCv.KeyEntry entry = (rr3eyrh348bFQ0osDCv.KeyEntry) enumerator.Current;
+                        // Skips every entry whose name does not match the expected one;
+                        // non-matching entries add nothing.
+                        if (!StringsEqual(GetEntryName(entry), ProcessMemoryAccessor.DecryptString(29170)))
+                        {
+                            continue;
+                        }
+                        Asn1Element element = (Asn1Element) GetEntryElement(entry);
+                        // The element at index 1 holds the encoded key bytes; they are parsed as a
+                        // sequence, and that sequence's first element becomes the key record.
+                        Asn1Element keyElement = (Asn1Element) GetAt(element, 1);
+                        UkQtg5hjk1bAjrWKZEo.Qahwj0huORQm0kanggN.tlMpshhoimS03AZbv03 sequence = new UkQtg5hjk1bAjrWKZEo.Qahwj0huORQm0kanggN.tlMpshhoimS03AZbv03((byte[]) GetElementValue(keyElement));
+                        AddEntry(this.cursor, new AA9xxamTNeAS9IKy8f1.AsymmetricKeyInfo((byte[]) GetElementValue(GetAt(GetElements(sequence), 0))));
+                    }
+                }
+                finally
+                {
+                    // Disposes the enumerator the same way a foreach loop would, even when parsing
+                    // an entry throws.
+                    IDisposable disposable = enumerator as IDisposable;
+                    if (disposable != null)
+                    {
+                        disposable.Dispose();
+                    }
+                }
+                // Cleared after a full pass, so a throw partway leaves hasMore set and the next
+                // call rebuilds from scratch.
+                this.hasMore = false;
+            }
+            return this.cursor;
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining), SpecialName]
+        internal RandomNumberGenerator GetRandomSource()
+        {
+            // Created on first use and then reused for the life of this instance.
+            if (this.randomSource == null)
+            {
+                this.randomSource = RandomNumberGenerator.Create();
+            }
+            return this.randomSource;
+        }
+
+        /// <summary>
+        /// Returns false on a length mismatch and stops at the first differing byte; a null
+        /// argument throws.
+        /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private bool ArraysEqual(byte[] c, byte[] e)
+        {
+            bool flag = false;
+            if (c.Length != e.Length)
+            {
+                return flag;
+            }
+            for (int i = 0; i < c.Length; i++)
+            {
+                if (c[i] != e[i])
+                {
+                    return false;
+                }
+            }
+            flag = true;
+            return flag;
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private SymmetricAlgorithm CreateCipher(string c, byte[] e, int g)
+        {
+            SymmetricAlgorithm algorithm;
+            string algorithmName = null;
+            // These defaults of 8 bytes apply to every algorithm whose case does not override
+            // them.
+            int keyLength = 8;
+            int ivLength = 8;
+            // The name table is static and filled on the first call; later calls reuse it.
+            if (algorithmIndices == null)
+            {
+                // Twelve names fit within the capacity of 26, so the table never grows.
+                Hashtable hashtable = new Hashtable(26, 0.5f);
+                hashtable.Add(ProcessMemoryAccessor.DecryptString(29226), 0);
+                hashtable.Add(ProcessMemoryAccessor.DecryptString(29270), 1);
+                hashtable.Add(ProcessMemoryAccessor.DecryptString(29314), 2);
+                hashtable.Add(ProcessMemoryAccessor.DecryptString(29358), 3);
+                hashtable.Add(ProcessMemoryAccessor.DecryptString(29402), 4);
+                hashtable.Add(ProcessMemoryAccessor.DecryptString(29448), 5);
+                hashtable.Add(ProcessMemoryAccessor.DecryptString(29494), 6);
+                hashtable.Add(ProcessMemoryAccessor.DecryptString(29544), 7);
+                hashtable.Add(ProcessMemoryAccessor.DecryptString(29594), 8);
+                hashtable.Add(ProcessMemoryAccessor.DecryptString(29644), 9);
+                hashtable.Add(ProcessMemoryAccessor.DecryptString(29694), 10);
+                hashtable.Add(ProcessMemoryAccessor.DecryptString(29744), 11);
+                algorithmIndices = hashtable;
+            }
+            CipherContext context = new CipherContext();
+            // Key data, salt and iteration count go into the context before the algorithm is set,
+            // and all of them feed the key and IV derivation below.
+            SetContextKey(context, this.keyData);
+            SetContextSalt(context, e);
+            SetContextIterations(context, g);
+            object index;
+            // A null name is checked first because looking up a null key in a Hashtable throws; an
+            // unknown name also yields null and ends up as NotSupportedException.
+            if (c == null || (index = algorithmIndices[c]) == null)
+            {
+                throw new NotSupportedException(string.Format(ProcessMemoryAccessor.DecryptString(30074), algorithmName));
+            }
+            switch ((int) index)
+            {
+                case 0:
+                    SetContextAlgorithm(context, ProcessMemoryAccessor.DecryptString(29794));
+                    algorithmName = ProcessMemoryAccessor.DecryptString(29804);
+                    break;
+
+                case 1:
+                    SetContextAlgorithm(context, ProcessMemoryAccessor.DecryptString(29814));
+                    algorithmName = ProcessMemoryAccessor.DecryptString(29824);
+                    break;
+
+                case 2:
+                    SetContextAlgorithm(context, ProcessMemoryAccessor.DecryptString(29834));
+                    algorithmName = ProcessMemoryAccessor.DecryptString(29844);
+                    keyLength = 4;
+                    break;
+
+                case 3:
+                    SetContextAlgorithm(context, ProcessMemoryAccessor.DecryptString(29854));
+                    algorithmName = ProcessMemoryAccessor.DecryptString(29864);
+                    keyLength = 4;
+                    break;
+
+                case 4:
+                    SetContextAlgorithm(context, ProcessMemoryAccessor.DecryptString(29874));
+                    algorithmName = ProcessMemoryAccessor.DecryptString(29886);
+                    break;
+
+                case 5:
+                    SetContextAlgorithm(context, ProcessMemoryAccessor.DecryptString(29896));
+                    algorithmName = ProcessMemoryAccessor.DecryptString(29908);
+                    keyLength = 4;
+                    break;
+
+                case 6:
+                    SetContextAlgorithm(context, ProcessMemoryAccessor.DecryptString(29918));
+                    algorithmName = ProcessMemoryAccessor.DecryptString(29930);
+                    keyLength = 16;
+                    // An IV length of 0 means no IV is derived and the cipher mode is left
+                    // unchanged.
+                    ivLength = 0;
+                    break;
+
+                case 7:
+                    SetContextAlgorithm(context, ProcessMemoryAccessor.DecryptString(29940));
+                    algorithmName = ProcessMemoryAccessor.DecryptString(29952);
+                    keyLength = 5;
+                    ivLength = 0;
+                    break;
+
+                case 8:
+                    SetContextAlgorithm(context, ProcessMemoryAccessor.DecryptString(29962));
+                    algorithmName = ProcessMemoryAccessor.DecryptString(29974);
+                    keyLength = 24;
+                    break;
+
+                case 9:
+                    SetContextAlgorithm(context, ProcessMemoryAccessor.DecryptString(29996));
+                    algorithmName = ProcessMemoryAccessor.DecryptString(30008);
+                    keyLength = 16;
+                    break;
+
+                case 10:
+                    SetContextAlgorithm(context, ProcessMemoryAccessor.DecryptString(30030));
+                    algorithmName = ProcessMemoryAccessor.DecryptString(30042);
+                    keyLength = 16;
+                    break;
+
+                case 11:
+                    SetContextAlgorithm(context, ProcessMemoryAccessor.DecryptString(30052));
+                    algorithmName = ProcessMemoryAccessor.DecryptString(30064);
+                    keyLength = 5;
+                    break;
+
+                default:
+                    throw new NotSupportedException(string.Format(ProcessMemoryAccessor.DecryptString(30074), algorithmName));
+            }
+            // The algorithm is created from the name chosen in the switch, not from the caller's
+            // name c.
+            algorithm = SymmetricAlgorithm.Create(algorithmName);
+            algorithm.Key = DeriveKey(context, keyLength);
+            // The IV and CBC mode are set only for algorithms with a non-zero IV length.
+            if (ivLength > 0)
+            {
+                algorithm.IV = DeriveIV(context, ivLength);
+                algorithm.Mode = CipherMode.CBC;
+            }
+            return algorithm;
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public byte[] DecryptWithKey(string c, byte[] e, int g, byte[] h)
+        {
+            ICryptoTransform transform = null;
+            byte[] buffer = null;
+            SymmetricAlgorithm algorithm = null;
+            // Clear runs even if creating the cipher or transforming the data throws, so key
+            // material is wiped on every path once the cipher exists.
+            try
+            {
+                algorithm = this.CreateCipher(c, e, g);
+                transform = algorithm.CreateDecryptor();
+                // The whole input is processed in one final block; padding is removed here, so
+                // input with wrong padding or the wrong key throws CryptographicException.
+                buffer = transform.TransformFinalBlock(h, 0, h.Length);
+            }
+            finally
+            {
+                if (algorithm != null)
+                {
+                    algorithm.Clear();
+                }
+            }
+            return buffer;
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public byte[] DecryptPayload(UkQtg5hjk1bAjrWKZEo.Qahwj0huORQm0kanggN.EncryptedPayload c)
+        {
+            // The algorithm name comes from the algorithm element itself; its child at index 0 is
+            // the salt and its child at index 1 is the iteration count.
+            string str = (string) UnwrapValue(GetAlgorithm(c));
+            byte[] salt = (byte[]) GetElementValue(GetAt(GetElements(GetAlgorithm(c)), 0));
+            int iterations = ToInt32Value(GetAt(GetElements(GetAlgorithm(c)), 1));
+            byte[] e = (byte[]) GetEncryptedData(c);
+            return this.DecryptWithKey(str, salt, iterations, e);
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public byte[] EncryptWithKey(string c, byte[] e, int g, byte[] h)
+        {
+            byte[] buffer = null;
+            // The cipher is created outside the try block, so if CreateCipher throws there is
+            // nothing to dispose.
+            SymmetricAlgorithm algorithm = this.CreateCipher(c, e, g);
+            try
+            {
+                ICryptoTransform transform = algorithm.CreateEncryptor();
+                buffer = transform.TransformFinalBlock(h, 0, h.Length);
+            }
+            finally
+            {
+                if (algorithm != null)
+                {
+                    ((IDisposable) algorithm).Dispose();
+                }
+            }
+            return buffer;
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private void ParseDsaParameters(KeyCodec.KeyDataFormats.ByteSegment c)
+        {
+            byte[] e = (byte[]) GetSegmentBytes(c);
+            // The first byte is the ASN.1 tag: 0x02 (INTEGER) selects the DSA path and 0x30
+            // (SEQUENCE) selects the sequence path. An empty array throws
+            // IndexOutOfRangeException.
+            byte tag = e[0];
+            if (tag == 2)
+            {
+                DSAParameters parameters = default(DSAParameters);
+                this.pendingEntries.Add(CreateDsaEntry(e, parameters));
+            }
+            else if (tag == 0x30)
+            {
+                this.pendingEntries.Add(CreateSequenceEntry(e));
+            }
+            else
+            {
+                // The key bytes are wiped before the exception is thrown, so an unknown tag does
+                // not leave them in memory.
+                Array.Clear(e, 0, e.Length);
+                throw new CryptographicException(ProcessMemoryAccessor.DecryptString(30102));
+            }
+            // The bytes are wiped once the entry has been created from them.
+            Array.Clear(e, 0, e.Length);
+        }
+    }
+}

@@ -1,0 +1,236 @@
+using System;
+using System.Collections;
+using System.Security.Cryptography;
+using Asn1Encoding;
+
+namespace Crypto.KeyStorage
+{
+    internal partial class AsymmetricKeyBlob : ICloneable
+    {
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+        public void ParseKeyEntries(AsymmetricKeyInfo keyInfo, IDictionary attributes)
+        {
+            // The search stops at the first matching entry, so the add below runs only when no
+            // entry of this kind holds the same key info.
+            bool found = false;
+            for (int index = 0; !found && index < GetItemCount(entries); index++)
+            {
+                KeyEntry entry = (KeyEntry)GetItem(entries, index);
+                if (!StringsEqual(GetEntryName(entry), ProcessMemoryTools.ProcessMemoryAccessor.DecryptString(30700)))
+                    continue;
+                Asn1Element value = (Asn1Element)GetEntryValue(entry);
+                Asn1Element keyElement = (Asn1Element)GetAt(value, 1);
+                KeyInfoDecoder decoder = new KeyInfoDecoder((byte[])GetElementBytes(keyElement));
+                AsymmetricKeyInfo storedInfo = new AsymmetricKeyInfo((byte[])GetElementBytes(GetAt(GetRootElement(decoder), 0)));
+                // The key info is matched on its bytes, so equal keys with different encodings
+                // count as different.
+                if (ArraysEqual((byte[])GetKeyInfoBytes(keyInfo), (byte[])GetKeyInfoBytes(storedInfo)))
+                    found = true;
+            }
+
+            if (found)
+                return;
+            // When a key is added again, its attributes are not merged into the existing entry;
+            // the call does nothing.
+            AddItem(entries, new KeyEntry(ProcessMemoryTools.ProcessMemoryAccessor.DecryptString(30756), EncodeKeyInfo(keyInfo, attributes)));
+            hasMore = true;
+        }
+
+        /// <summary>
+        /// This removes a matching entry regardless of its attributes.
+        /// </summary>
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+        public void ParseEntries(AsymmetricKeyInfo keyInfo) => ParseNamedEntries(keyInfo, null);
+
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+        public void ParseNamedEntries(AsymmetricKeyInfo keyInfo, IDictionary attributes)
+        {
+            // This stays -1 until an entry matches. Only that first match is removed.
+            int foundIndex = -1;
+            for (int index = 0; foundIndex == -1 && index < GetItemCount(entries); index++)
+            {
+                KeyEntry entry = (KeyEntry)GetItem(entries, index);
+                if (!StringsEqual(GetEntryName(entry), ProcessMemoryTools.ProcessMemoryAccessor.DecryptString(30812)))
+                    continue;
+                Asn1Element value = (Asn1Element)GetEntryValue(entry);
+                Asn1Element keyElement = (Asn1Element)GetAt(value, 1);
+                KeyInfoDecoder decoder = new KeyInfoDecoder((byte[])GetElementBytes(keyElement));
+                AsymmetricKeyInfo storedInfo = new AsymmetricKeyInfo((byte[])GetElementBytes(GetAt(GetRootElement(decoder), 0)));
+                if (!ArraysEqual((byte[])GetKeyInfoBytes(keyInfo), (byte[])GetKeyInfoBytes(storedInfo)))
+                    continue;
+                // With no attribute filter, the first entry with the same key info is taken.
+                if (attributes == null)
+                {
+                    foundIndex = index;
+                    continue;
+                }
+                // Only an entry with exactly three elements carries an attribute set at index 2;
+                // any other entry is skipped once attributes are given.
+                if (GetCount(value) != 3)
+                    continue;
+
+                Asn1Element storedAttributes = (Asn1Element)GetAt(value, 2);
+                int matchedAttributes = 0;
+                for (int attributeIndex = 0; attributeIndex < GetCount(storedAttributes); attributeIndex++)
+                {
+                    Asn1Element attribute = (Asn1Element)GetAt(storedAttributes, attributeIndex);
+                    Asn1Element nameElement = (Asn1Element)GetAt(attribute, 0);
+                    string name = (string)ResolveName(nameElement);
+                    // A stored attribute whose name has no dictionary entry stays unmatched, which
+                    // makes the whole entry fail at the check after the loop.
+                    ArrayList expectedValues = (ArrayList)GetDictionaryValue(attributes, name);
+                    if (expectedValues == null)
+                        continue;
+                    Asn1Element storedValues = (Asn1Element)GetAt(attribute, 1);
+                    // The expected values are compared by position, so the same values in a
+                    // different order count as a mismatch.
+                    if (GetItemCount(expectedValues) != GetCount(storedValues))
+                        continue;
+
+                    int equalValues = 0;
+                    for (int valueIndex = 0; valueIndex < GetCount(storedValues); valueIndex++)
+                    {
+                        Asn1Element storedValue = (Asn1Element)GetAt(storedValues, valueIndex);
+                        byte[] expectedValue = (byte[])GetItem(expectedValues, valueIndex);
+                        if (ArraysEqual(expectedValue, (byte[])GetElementBytes(storedValue)))
+                            equalValues++;
+                    }
+
+                    if (equalValues == GetCount(storedValues))
+                        matchedAttributes++;
+                }
+
+                // Every stored attribute must have matched. So an empty stored set matches any
+                // dictionary, and extra names in the dictionary are ignored.
+                if (matchedAttributes == GetCount(storedAttributes))
+                    foundIndex = index;
+            }
+
+            // Without a match the store is left unchanged and not flagged.
+            if (foundIndex == -1)
+                return;
+            RemoveItemAt(entries, foundIndex);
+            hasMore = true;
+        }
+
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+        private bool KeysMatch(AsymmetricAlgorithm first, AsymmetricAlgorithm second)
+        {
+            // Keys of different algorithms never match, even before anything is exported.
+            if (GetKeyAlgorithm(first) != GetKeyAlgorithm(second))
+                return false;
+            // The keys are compared through their public XML export only, so a public-only key
+            // matches a stored key pair with the same public part.
+            return ExportsEqual(ExportKeyXml(first, false), ExportKeyXml(second, false));
+        }
+
+        /// <summary>
+        /// This stores the key without attributes.
+        /// </summary>
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+        public void WriteKey(AsymmetricAlgorithm key) => WriteKeyEntries(key, null);
+
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+        public void WriteKeyEntries(AsymmetricAlgorithm key, IDictionary attributes)
+        {
+            // Each entry of the matching kind is decrypted in turn until one holds the same key.
+            // This costs one decryption per entry, and a corrupt entry throws before later entries
+            // are checked.
+            bool found = false;
+            for (int index = 0; !found && index < GetItemCount(entries); index++)
+            {
+                KeyEntry entry = (KeyEntry)GetItem(entries, index);
+                if (!StringsEqual(GetEntryName(entry), ProcessMemoryTools.ProcessMemoryAccessor.DecryptString(30868)))
+                    continue;
+                Asn1Element encryptedElement = (Asn1Element)GetAt(GetEntryValue(entry), 1);
+                KeyCodec.KeyDataFormats.DecodedBlob blob = new KeyCodec.KeyDataFormats.DecodedBlob((byte[])GetElementBytes(encryptedElement));
+                byte[] decrypted = DecryptWithKey((string)GetBlobAlgorithm(blob), (byte[])GetBlobParameters(blob), GetBlobIterations(blob), (byte[])GetBlobData(blob));
+                KeyCodec.KeyDataFormats.ByteSegment segment = new KeyCodec.KeyDataFormats.ByteSegment(decrypted);
+                byte[] keyData = (byte[])GetSegmentBytes(segment);
+                AsymmetricAlgorithm storedKey = null;
+                // The first byte of the decrypted key data picks the builder. Any other value
+                // clears both buffers and throws, which aborts the whole search.
+                byte tag = keyData[0];
+                if (tag == 2)
+                {
+                    DSAParameters parameters = default(DSAParameters);
+                    storedKey = (AsymmetricAlgorithm)CreateKeyFromParameters(keyData, parameters);
+                }
+                else if (tag == 48)
+                {
+                    storedKey = (AsymmetricAlgorithm)CreateKeyFromSequence(keyData);
+                }
+                else
+                {
+                    ClearArray(decrypted, 0, decrypted.Length);
+                    ClearArray(keyData, 0, keyData.Length);
+                    throw new CryptographicException(ProcessMemoryTools.ProcessMemoryAccessor.DecryptString(30924));
+                }
+
+                // Both plaintext buffers are cleared before the comparison, so the decrypted key
+                // bytes are not kept once the stored key object is built.
+                ClearArray(decrypted, 0, decrypted.Length);
+                ClearArray(keyData, 0, keyData.Length);
+                if (KeysMatch(key, storedKey))
+                    found = true;
+            }
+
+            // An existing equal key leaves the store unchanged and not flagged, so repeated writes
+            // are idempotent.
+            if (found)
+                return;
+            AddItem(entries, new KeyEntry(ProcessMemoryTools.ProcessMemoryAccessor.DecryptString(30980), EncodeAsymmetricKey(key, attributes)));
+            isDirty = true;
+        }
+
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+        public void ReadKey(AsymmetricAlgorithm key)
+        {
+            // As in the write path, every candidate is decrypted. Only the first entry whose key
+            // matches is removed, and later duplicates stay.
+            int foundIndex = -1;
+            for (int index = 0; foundIndex == -1 && index < GetItemCount(entries); index++)
+            {
+                KeyEntry entry = (KeyEntry)GetItem(entries, index);
+                if (!StringsEqual(GetEntryName(entry), ProcessMemoryTools.ProcessMemoryAccessor.DecryptString(31036)))
+                    continue;
+                Asn1Element encryptedElement = (Asn1Element)GetAt(GetEntryValue(entry), 1);
+                KeyCodec.KeyDataFormats.DecodedBlob blob = new KeyCodec.KeyDataFormats.DecodedBlob((byte[])GetElementBytes(encryptedElement));
+                byte[] decrypted = DecryptWithKey((string)GetBlobAlgorithm(blob), (byte[])GetBlobParameters(blob), GetBlobIterations(blob), (byte[])GetBlobData(blob));
+                KeyCodec.KeyDataFormats.ByteSegment segment = new KeyCodec.KeyDataFormats.ByteSegment(decrypted);
+                byte[] keyData = (byte[])GetSegmentBytes(segment);
+                AsymmetricAlgorithm storedKey = null;
+                byte tag = keyData[0];
+                if (tag == 2)
+                {
+                    DSAParameters parameters = default(DSAParameters);
+                    storedKey = (AsymmetricAlgorithm)CreateKeyFromParameters(keyData, parameters);
+                }
+                else if (tag == 48)
+                {
+                    storedKey = (AsymmetricAlgorithm)CreateKeyFromSequence(keyData);
+                }
+                else
+                {
+                    ClearArray(decrypted, 0, decrypted.Length);
+                    ClearArray(keyData, 0, keyData.Length);
+                    throw new CryptographicException(ProcessMemoryTools.ProcessMemoryAccessor.DecryptString(31092));
+                }
+
+                ClearArray(decrypted, 0, decrypted.Length);
+                ClearArray(keyData, 0, keyData.Length);
+                // The match index stops the loop, so no entry after it is decrypted.
+                if (KeysMatch(key, storedKey))
+                    foundIndex = index;
+            }
+
+            if (foundIndex == -1)
+                return;
+            RemoveItemAt(entries, foundIndex);
+            isDirty = true;
+        }
+
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+        public void ImportKey(AsymmetricAlgorithm key) => AddEntry(key, null);
+    }
+}

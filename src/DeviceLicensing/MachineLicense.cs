@@ -1,0 +1,1288 @@
+using System;
+using System.ComponentModel;
+using System.Linq;
+using System.Text;
+using System.Windows.Forms;
+using System.Data;
+using System.Security.Cryptography;
+using System.IO;
+using tx9FMUfSBeVGR3kbd6Y;
+using KrpSM1fMR186vuDLNAc;
+using E1LHIZfzPmoAJOGQdYB;
+using Pya5vnf7XS1d4Q4h515;
+using ProcessMemoryTools;
+
+namespace DeviceLicensing
+{
+    [LicenseProvider(typeof(AsnLicensing.AsnLicenseProvider))]
+    internal partial class MachineLicense
+    {
+        #region Encryption Code
+
+        private string AK1;
+        private string IV1;
+
+        private string AK2;
+        private string IV2;
+
+        private static string boardSerial;
+        private static bool boardSerialRead;
+        private static string driveSerial;
+        private static bool driveSerialRead;
+        private static string cpuId;
+        private static bool cpuIdRead;
+        private static string networkId;
+        private static bool networkIdRead;
+
+        public MachineLicense()
+        {
+            LicenseManager.Validate(typeof(MachineLicense));
+            LicenseSupport.Bootstrapper.Initialize();
+            VerifyEnvironment();
+            this.AK1 = "";
+            this.AK2 = "";
+            this.IV1 = "";
+            this.IV2 = "";
+            PrepareInstance(this);
+            this.AK1 = ProcessMemoryAccessor.DecryptString(1752);
+            this.IV1 = ProcessMemoryAccessor.DecryptString(1820);
+            this.AK2 = ProcessMemoryAccessor.DecryptString(1856);
+            this.IV2 = ProcessMemoryAccessor.DecryptString(1924);
+        }
+
+        public byte[] EncryptFile(string strInFN, bool strKeysSwitch)
+        {
+            FileStream fin = new FileStream(strInFN, FileMode.Open, FileAccess.Read, FileShare.Read);
+            byte[] bytesIn = new byte[fin.Length];
+            fin.Read(bytesIn, 0, bytesIn.Length);
+            fin.Close();
+            MemoryStream mtmp = new MemoryStream();
+            mtmp.Write(bytesIn, 0, bytesIn.Length);
+            return EncryptStream(mtmp, strKeysSwitch);
+        }
+
+        public byte[] EncryptFileWithKey(string strInFN, byte[] fKey)
+        {
+            FileStream fin = new FileStream(strInFN, FileMode.Open, FileAccess.Read, FileShare.Read);
+            byte[] bytesIn = new byte[fin.Length];
+            fin.Read(bytesIn, 0, bytesIn.Length);
+            fin.Close();
+            return EncryptBytesWithKey(bytesIn, fKey);
+        }
+
+        public byte[] EncryptStream(MemoryStream bytesIn, bool strKeysSwitch)
+        {
+            int stage = 0;
+            try
+            {
+                string strXKey = this.AK1;
+                string strXIV = this.IV1;
+                if (strKeysSwitch)
+                {
+                    strXKey = this.AK2;
+                    strXIV = this.IV2;
+                }
+
+                byte[] bk = new byte[strXKey.Length];
+                for (int i = 0; i < strXKey.Length; i++)
+                {
+                    bk[i] = Convert.ToByte(strXKey[i]);
+                }
+                byte[] biv = new byte[strXIV.Length];
+                for (int i = 0; i < strXIV.Length; i++)
+                {
+                    biv[i] = Convert.ToByte(strXIV[i]);
+                }
+
+                RijndaelManaged RMCrypto = new RijndaelManaged();
+                RMCrypto.Mode = CipherMode.CBC;
+
+                ICryptoTransform cd = RMCrypto.CreateEncryptor(bk, biv);
+                MemoryStream mo = new MemoryStream();
+                CryptoStream cs = new CryptoStream(mo, cd, CryptoStreamMode.Write);
+                Object vbytes = bytesIn.ToArray();
+                cs.Write((byte[])vbytes, 0, ((byte[])vbytes).Length);
+                cs.FlushFinalBlock();
+                Object vvbytes = mo.ToArray();
+                mo.Close();
+                cs.Close();
+                return (byte[])vvbytes;
+            }
+            catch (Exception e)
+            {
+                try
+                {
+                    MessageBox.Show(ProcessMemoryAccessor.DecryptString(1960) + stage.ToString() + ProcessMemoryAccessor.DecryptString(1998) + e.ToString());
+                }
+                catch
+                {
+                }
+            }
+
+            return new byte[1];
+        }
+
+        public byte[] EncryptBytes(byte[] bytesIn, bool strKeysSwitch)
+        {
+            int stage = 0;
+            try
+            {
+                string strXKey = this.AK1;
+                string strXIV = this.IV1;
+                if (strKeysSwitch)
+                {
+                    strXKey = this.AK2;
+                    strXIV = this.IV2;
+                }
+
+                byte[] bk = new byte[strXKey.Length];
+                for (int i = 0; i < strXKey.Length; i++)
+                {
+                    bk[i] = Convert.ToByte(strXKey[i]);
+                }
+                byte[] biv = new byte[strXIV.Length];
+                for (int i = 0; i < strXIV.Length; i++)
+                {
+                    biv[i] = Convert.ToByte(strXIV[i]);
+                }
+
+                RijndaelManaged RMCrypto = new RijndaelManaged();
+                RMCrypto.Mode = CipherMode.CBC;
+
+                ICryptoTransform cd = RMCrypto.CreateEncryptor(bk, biv);
+                MemoryStream mo = new MemoryStream();
+                CryptoStream cs = new CryptoStream(mo, cd, CryptoStreamMode.Write);
+                cs.Write(bytesIn, 0, bytesIn.Length);
+                cs.FlushFinalBlock();
+                byte[] vbytes = mo.ToArray();
+                mo.Close();
+                cs.Close();
+                return vbytes;
+            }
+            catch (Exception e)
+            {
+                try
+                {
+                    MessageBox.Show(ProcessMemoryAccessor.DecryptString(2004) + stage.ToString() + ProcessMemoryAccessor.DecryptString(2042) + e.ToString());
+                }
+                catch
+                {
+                }
+            }
+
+            return new byte[1];
+        }
+
+        public byte[] EncryptStreamWithKey(MemoryStream bytesIn, byte[] KeyIn, bool strKeysSwitch)
+        {
+            int stage = 0;
+            try
+            {
+                string strXIV = this.IV1;
+                if (strKeysSwitch)
+                {
+                    strXIV = this.IV2;
+                }
+
+                byte[] bk = KeyIn;
+                byte[] biv = new byte[strXIV.Length];
+                for (int i = 0; i < strXIV.Length; i++)
+                {
+                    biv[i] = Convert.ToByte(strXIV[i]);
+                }
+
+                RijndaelManaged RMCrypto = new RijndaelManaged();
+                RMCrypto.Mode = CipherMode.CBC;
+
+                ICryptoTransform cd = RMCrypto.CreateEncryptor(bk, biv);
+                MemoryStream mo = new MemoryStream();
+                CryptoStream cs = new CryptoStream(mo, cd, CryptoStreamMode.Write);
+                byte[] vbytes = bytesIn.ToArray();
+                cs.Write(vbytes, 0, vbytes.Length);
+                cs.FlushFinalBlock();
+                byte[] vvbytes = mo.ToArray();
+                mo.Close();
+                cs.Close();
+                return vvbytes;
+            }
+            catch (Exception e)
+            {
+                try
+                {
+                    MessageBox.Show(ProcessMemoryAccessor.DecryptString(2048) + stage.ToString() + ProcessMemoryAccessor.DecryptString(2086) + e.ToString());
+                }
+                catch
+                {
+                }
+            }
+
+            return new byte[1];
+        }
+
+        public byte[] DecryptBytes(byte[] bytesIn, bool strKeysSwitch)
+        {
+            try
+            {
+                string strXKey = this.AK1;
+                string strXIV = this.IV1;
+                if (strKeysSwitch)
+                {
+                    strXKey = this.AK2;
+                    strXIV = this.IV2;
+                }
+
+                byte[] bk = new byte[strXKey.Length];
+                for (int i = 0; i < strXKey.Length; i++)
+                {
+                    bk[i] = Convert.ToByte(strXKey[i]);
+                }
+                byte[] biv = new byte[strXIV.Length];
+                for (int i = 0; i < strXIV.Length; i++)
+                {
+                    biv[i] = Convert.ToByte(strXIV[i]);
+                }
+
+                RijndaelManaged RMCrypto = new RijndaelManaged();
+                RMCrypto.Mode = CipherMode.CBC;
+
+                ICryptoTransform cd = RMCrypto.CreateDecryptor(bk, biv);
+                MemoryStream mo = new MemoryStream();
+                CryptoStream cs = new CryptoStream(mo, cd, CryptoStreamMode.Write);
+                cs.Write(bytesIn, 0, bytesIn.Length);
+                cs.FlushFinalBlock();
+                byte[] vbytes = mo.ToArray();
+                mo.Close();
+                cs.Close();
+                return vbytes;
+            }
+            catch (Exception e)
+            {
+            }
+
+            return new byte[1];
+        }
+
+        public byte[] DecryptFile(string strInFN, bool strKeysSwitch)
+        {
+            FileStream fin = new FileStream(strInFN, FileMode.Open, FileAccess.Read, FileShare.Read);
+            byte[] bytesIn = new byte[fin.Length];
+            fin.Read(bytesIn, 0, bytesIn.Length);
+            fin.Close();
+            MemoryStream mtmp = new MemoryStream();
+            mtmp.Write(bytesIn, 0, bytesIn.Length);
+            return DecryptStream(mtmp, strKeysSwitch);
+        }
+
+        public byte[] DecryptStream(MemoryStream bytesIn, bool strKeysSwitch)
+        {
+            try
+            {
+                string strXKey = this.AK1;
+                string strXIV = this.IV1;
+                if (strKeysSwitch)
+                {
+                    strXKey = this.AK2;
+                    strXIV = this.IV2;
+                }
+
+                byte[] bk = new byte[strXKey.Length];
+                for (int i = 0; i < strXKey.Length; i++)
+                {
+                    bk[i] = Convert.ToByte(strXKey[i]);
+                }
+                byte[] biv = new byte[strXIV.Length];
+                for (int i = 0; i < strXIV.Length; i++)
+                {
+                    biv[i] = Convert.ToByte(strXIV[i]);
+                }
+
+                RijndaelManaged RMCrypto = new RijndaelManaged();
+                RMCrypto.Mode = CipherMode.CBC;
+
+                ICryptoTransform cd = RMCrypto.CreateDecryptor(bk, biv);
+                MemoryStream mo = new MemoryStream();
+                CryptoStream cs = new CryptoStream(mo, cd, CryptoStreamMode.Write);
+
+                Object vbytes = bytesIn.ToArray();
+                cs.Write((byte[])vbytes, 0, ((byte[])vbytes).Length);
+                cs.FlushFinalBlock();
+                Object vvbytes = mo.ToArray();
+                mo.Close();
+                cs.Close();
+                return (byte[])vvbytes;
+            }
+            catch
+            {
+            }
+
+            return new byte[1];
+        }
+
+        public byte[] EncryptBytesWithKey(byte[] bytesIn, byte[] KeyIn)
+        {
+            try
+            {
+                string strXIV = this.IV1;
+                byte[] biv = new byte[strXIV.Length];
+                for (int i = 0; i < strXIV.Length; i++)
+                {
+                    biv[i] = Convert.ToByte(strXIV[i]);
+                }
+
+                RijndaelManaged RMCrypto = new RijndaelManaged();
+                RMCrypto.Mode = CipherMode.CBC;
+
+                ICryptoTransform cd = RMCrypto.CreateEncryptor(KeyIn, biv);
+                MemoryStream mo = new MemoryStream();
+                CryptoStream cs = new CryptoStream(mo, cd, CryptoStreamMode.Write);
+                cs.Write(bytesIn, 0, bytesIn.Length);
+                cs.FlushFinalBlock();
+                byte[] vbytes = mo.ToArray();
+                mo.Close();
+                cs.Close();
+                return vbytes;
+            }
+            catch (Exception e)
+            {
+            }
+
+            return new byte[1];
+        }
+
+        public byte[] DecryptStreamWithKey(MemoryStream bytesIn, byte[] KeyIn)
+        {
+            try
+            {
+                string strXIV = this.IV1;
+                byte[] biv = new byte[strXIV.Length];
+                for (int i = 0; i < strXIV.Length; i++)
+                {
+                    biv[i] = Convert.ToByte(strXIV[i]);
+                }
+
+                RijndaelManaged RMCrypto = new RijndaelManaged();
+                RMCrypto.Mode = CipherMode.CBC;
+
+                ICryptoTransform cd = RMCrypto.CreateDecryptor(KeyIn, biv);
+                MemoryStream mo = new MemoryStream();
+                CryptoStream cs = new CryptoStream(mo, cd, CryptoStreamMode.Write);
+                byte[] vbytes = bytesIn.ToArray();
+                cs.Write(vbytes, 0, vbytes.Length);
+                cs.FlushFinalBlock();
+                byte[] vvbytes = mo.ToArray();
+                mo.Close();
+                cs.Close();
+                return vvbytes;
+            }
+            catch (Exception e)
+            {
+            }
+
+            return new byte[1];
+        }
+
+        public MemoryStream DecryptStreamToMemory(MemoryStream bytesIn, bool strKeysSwitch)
+        {
+            try
+            {
+                string strXKey = this.AK1;
+                string strXIV = this.IV1;
+                if (strKeysSwitch)
+                {
+                    strXKey = this.AK2;
+                    strXIV = this.IV2;
+                }
+
+                byte[] bk = new byte[strXKey.Length];
+                for (int i = 0; i < strXKey.Length; i++)
+                {
+                    bk[i] = Convert.ToByte(strXKey[i]);
+                }
+                byte[] biv = new byte[strXIV.Length];
+                for (int i = 0; i < strXIV.Length; i++)
+                {
+                    biv[i] = Convert.ToByte(strXIV[i]);
+                }
+
+                RijndaelManaged RMCrypto = new RijndaelManaged();
+                RMCrypto.Mode = CipherMode.CBC;
+
+                ICryptoTransform cd = RMCrypto.CreateDecryptor(bk, biv);
+                MemoryStream mo = new MemoryStream();
+                CryptoStream cs = new CryptoStream(mo, cd, CryptoStreamMode.Write);
+                byte[] vbytes = bytesIn.ToArray();
+                cs.Write(vbytes, 0, vbytes.Length);
+                cs.FlushFinalBlock();
+                mo.Close();
+                cs.Close();
+                return mo;
+            }
+            catch
+            {
+            }
+
+            return null;
+        }
+
+        public byte[] CollectHardwareInfo()
+        {
+            ArchiveReader profile = new ArchiveReader();
+
+            System.Management.ManagementClass oManagementClass = new System.Management.ManagementClass(ProcessMemoryAccessor.DecryptString(2092));
+            System.Management.ManagementObjectCollection oManagementObjectCollection = oManagementClass.GetInstances();
+            foreach (System.Management.ManagementObject oManagementObject in oManagementObjectCollection)
+            {
+                System.Management.PropertyDataCollection props = oManagementObject.Properties;
+                ItemSequence item = new ItemSequence(ProcessMemoryAccessor.DecryptString(2116));
+                if (props[ProcessMemoryAccessor.DecryptString(2128)].Value != null)
+                    item.AddField(ProcessMemoryAccessor.DecryptString(2156), props[ProcessMemoryAccessor.DecryptString(2184)].Value.ToString(), "");
+                else
+                    item.AddField(ProcessMemoryAccessor.DecryptString(2212), "", "");
+                if (props[ProcessMemoryAccessor.DecryptString(2240)].Value != null)
+                    item.AddField(ProcessMemoryAccessor.DecryptString(2258), props[ProcessMemoryAccessor.DecryptString(2276)].Value.ToString(), "");
+                else
+                    item.AddField(ProcessMemoryAccessor.DecryptString(2294), "", "");
+                if (props[ProcessMemoryAccessor.DecryptString(2312)].Value != null)
+                    item.AddField(ProcessMemoryAccessor.DecryptString(2350), props[ProcessMemoryAccessor.DecryptString(2388)].Value.ToString(), "");
+                else
+                    item.AddField(ProcessMemoryAccessor.DecryptString(2426), "", "");
+                AddRecordItem(GetRecordBytes(profile), item);
+                break;
+            }
+
+            oManagementClass = new System.Management.ManagementClass(ProcessMemoryAccessor.DecryptString(2464));
+            oManagementObjectCollection = oManagementClass.GetInstances();
+            foreach (System.Management.ManagementObject oManagementObject in oManagementObjectCollection)
+            {
+                System.Management.PropertyDataCollection props = oManagementObject.Properties;
+                ItemSequence item = new ItemSequence(ProcessMemoryAccessor.DecryptString(2498));
+                if (props[ProcessMemoryAccessor.DecryptString(2512)].Value != null)
+                    item.AddField(ProcessMemoryAccessor.DecryptString(2540), props[ProcessMemoryAccessor.DecryptString(2568)].Value.ToString(), "");
+                else
+                    item.AddField(ProcessMemoryAccessor.DecryptString(2596), "", "");
+                AddRecordItem(GetRecordBytes(profile), item);
+                break;
+            }
+
+            oManagementClass = new System.Management.ManagementClass(ProcessMemoryAccessor.DecryptString(2624));
+            oManagementObjectCollection = oManagementClass.GetInstances();
+            foreach (System.Management.ManagementObject oManagementObject in oManagementObjectCollection)
+            {
+                System.Management.PropertyDataCollection props = oManagementObject.Properties;
+                ItemSequence item = new ItemSequence(ProcessMemoryAccessor.DecryptString(2658));
+                if (props[ProcessMemoryAccessor.DecryptString(2680)].Value != null)
+                    item.AddField(ProcessMemoryAccessor.DecryptString(2708), props[ProcessMemoryAccessor.DecryptString(2736)].Value.ToString(), "");
+                else
+                    item.AddField(ProcessMemoryAccessor.DecryptString(2764), "", "");
+                if (props[ProcessMemoryAccessor.DecryptString(2792)].Value != null)
+                    item.AddField(ProcessMemoryAccessor.DecryptString(2804), props[ProcessMemoryAccessor.DecryptString(2816)].Value.ToString(), "");
+                else
+                    item.AddField(ProcessMemoryAccessor.DecryptString(2828), "", "");
+                if (props[ProcessMemoryAccessor.DecryptString(2840)].Value != null)
+                    item.AddField(ProcessMemoryAccessor.DecryptString(2866), props[ProcessMemoryAccessor.DecryptString(2892)].Value.ToString(), "");
+                else
+                    item.AddField(ProcessMemoryAccessor.DecryptString(2918), "", "");
+                AddRecordItem(GetRecordBytes(profile), item);
+                break;
+            }
+
+            MemoryStream ms = new MemoryStream();
+            StreamWriter writer = new StreamWriter(ms);
+            profile.Save(writer);
+            return ms.ToArray();
+        }
+
+        public string ToHexString()
+        {
+            byte[] s1 = CollectHardwareInfo();
+            string strHW = "";
+            for (int i = 0; i < s1.Length; i++)
+            {
+                strHW += s1[i].ToString(ProcessMemoryAccessor.DecryptString(4324));
+            }
+
+            return strHW;
+        }
+
+        #endregion
+
+        public static string ComputeHashHex(string skey)
+        {
+            byte[] skeyB = Encoding.Unicode.GetBytes(skey);
+            HashAlgorithm algorithm = SHA256.Create();
+            byte[] hwHashValue = (byte[])algorithm.ComputeHash(skeyB);
+
+            return EncryptBytesToHex(hwHashValue);
+        }
+
+        public static byte[] ComputeHashBytes(string skey)
+        {
+            byte[] skeyB = Encoding.Unicode.GetBytes(skey);
+            HashAlgorithm algorithm = SHA256.Create();
+    
+            return (byte[])algorithm.ComputeHash(skeyB);
+        }
+
+        public static byte[] ComputeReversedHash(string skey)
+        {
+            byte[] skeyB = Encoding.Unicode.GetBytes(skey);
+            Array.Reverse(skeyB);
+            HashAlgorithm algorithm = SHA256.Create();
+
+            return (byte[])algorithm.ComputeHash(skeyB);
+        }
+
+        public static string ComputeHashBase64(string skey)
+        {
+            byte[] skeyB = Encoding.Unicode.GetBytes(skey);
+            HashAlgorithm algorithm = SHA256.Create();
+            byte[] hwHashValue = (byte[])algorithm.ComputeHash(skeyB);
+
+            return Convert.ToBase64String(hwHashValue); // encoded by Base64 alg
+        }
+
+        public static void SaveToFile(string strOutFN)
+        {
+            ArchiveReader profile = CreateSystemProfile();
+            byte[] bytesOut = (byte[])SerializeProfile(profile);
+            FileStream fout = new FileStream(strOutFN, FileMode.Create, FileAccess.ReadWrite);
+            fout.Write(bytesOut, 0, bytesOut.Length);
+            fout.Close();
+        }
+
+        public static string EncryptToBase64(string strIn, byte[] Key)
+        {
+            byte[] myBytes = new byte[strIn.Length];
+            for (int i = 0; i < strIn.Length; i++)
+            {
+                myBytes[i] = Convert.ToByte(strIn[i]);
+            }
+
+            MemoryStream ms = new MemoryStream();
+            ms.Write(myBytes, 0, myBytes.Length);
+            ms.Position = 0;
+
+            MachineLicense x = new MachineLicense();
+            byte[] bd = x.EncryptStreamWithKey(ms, Key, true);
+            string res = Convert.ToBase64String(bd); // encoded by Base64 alg
+
+            return res;
+        }
+
+        internal static string BuildIdentifier(bool useBoard, bool useCpu, bool useNetwork, bool useDrive)
+        {
+            string id = "";
+            if (useBoard)
+            {
+                id = GetBoardSerial();
+            }
+
+            if (useCpu)
+            {
+                if (id.Length > 0)
+                {
+                    id += ProcessMemoryAccessor.DecryptString(2944);
+                }
+                id += GetCpuId();
+            }
+
+            if (useNetwork)
+            {
+                if (id.Length > 0)
+                {
+                    id += ProcessMemoryAccessor.DecryptString(2950);
+                }
+                id += GetNetworkId();
+            }
+
+            if (useDrive)
+            {
+                if (id.Length > 0)
+                {
+                    id += ProcessMemoryAccessor.DecryptString(2956);
+                }
+                id += GetDriveSerial();
+            }
+
+            return id;
+        }
+
+        private static string GetBoardSerial()
+        {
+            if (!boardSerialRead)
+            {
+                try
+                {
+                    string HW = string.Empty;
+                    System.Management.ManagementClass oManagementClass = new System.Management.ManagementClass(ProcessMemoryAccessor.DecryptString(2962));
+                    System.Management.ManagementObjectCollection oManagementObjectCollection = oManagementClass.GetInstances();
+                    foreach (System.Management.ManagementObject oManagementObjectk in oManagementObjectCollection)
+                    {
+                        if (HW != string.Empty) continue;
+                        HW = oManagementObjectk.Properties[ProcessMemoryAccessor.DecryptString(2996)].Value.ToString();
+                        if (HW.Length != 0) break;
+                        HW = string.Empty;
+                    }
+
+                    boardSerial = HW;
+                }
+                catch
+                {
+                }
+
+                boardSerialRead = true;
+            }
+
+            if (boardSerial == string.Empty)
+            {
+                boardSerial = "";
+            }
+
+            return boardSerial;
+        }
+
+        private static string GetDriveSerial()
+        {
+            if (!driveSerialRead)
+            {
+                string HW = string.Empty;
+                try
+                {
+                    System.Management.ManagementClass oManagementClass = new System.Management.ManagementClass(ProcessMemoryAccessor.DecryptString(3022));
+                    System.Management.ManagementObjectCollection oManagementObjectCollection = oManagementClass.GetInstances();
+                    foreach (System.Management.ManagementObject oManagementObjectk in oManagementObjectCollection)
+                    {
+                        if (HW != string.Empty) continue;
+                        HW = oManagementObjectk.Properties[ProcessMemoryAccessor.DecryptString(3064)].Value.ToString();
+                        if (HW.Length != 0) break;
+                        HW = string.Empty;
+                    }
+                }
+                catch
+                {
+                }
+
+                driveSerial = HW;
+                driveSerialRead = true;
+            }
+
+            if (driveSerial == string.Empty)
+            {
+                driveSerial = "";
+            }
+
+            return driveSerial;
+        }
+
+        private static string GetCpuId()
+        {
+            if (!cpuIdRead)
+            {
+                try
+                {
+                    string HW = string.Empty;
+                    System.Management.ManagementClass oManagementClass = new System.Management.ManagementClass(ProcessMemoryAccessor.DecryptString(3092));
+                    System.Management.ManagementObjectCollection oManagementObjectCollection = oManagementClass.GetInstances();
+                    foreach (System.Management.ManagementObject oManagementObjectk in oManagementObjectCollection)
+                    {
+                        if (HW != string.Empty) break;
+                        if (oManagementObjectk[ProcessMemoryAccessor.DecryptString(3162)] == null) continue;
+                        if (!(bool)oManagementObjectk[ProcessMemoryAccessor.DecryptString(3184)]) continue;
+                        if (oManagementObjectk[ProcessMemoryAccessor.DecryptString(3206)] == null) continue;
+                        HW = oManagementObjectk[ProcessMemoryAccessor.DecryptString(3230)].ToString();
+                        HW = HW.Replace(ProcessMemoryAccessor.DecryptString(3254), "");
+                    }
+
+                    cpuId = HW;
+                }
+                catch
+                {
+                }
+
+                cpuIdRead = true;
+            }
+
+            if (cpuId == string.Empty)
+            {
+                cpuId = "";
+            }
+
+            return cpuId;
+        }
+
+        private static string GetNetworkId()
+        {
+            if (!networkIdRead)
+            {
+                try
+                {
+                    networkId = GetPrimaryAdapterId() + ProcessMemoryAccessor.DecryptString(3260) + GetSecondaryAdapterId();
+                }
+                catch
+                {
+                }
+
+                networkIdRead = true;
+            }
+
+            if (networkId == string.Empty)
+            {
+                networkId = "";
+            }
+
+            return networkId;
+        }
+
+        private static string GetPrimaryAdapterId()
+        {
+            string HW = string.Empty;
+            try
+            {
+                HW = string.Empty;
+                System.Management.ManagementClass oManagementClass = new System.Management.ManagementClass(ProcessMemoryAccessor.DecryptString(3266));
+                System.Management.ManagementObjectCollection oManagementObjectCollection = oManagementClass.GetInstances();
+                foreach (System.Management.ManagementObject oManagementObjectk in oManagementObjectCollection)
+                {
+                    if (oManagementObjectk.Properties[ProcessMemoryAccessor.DecryptString(3300)] == null) continue;
+                    if (oManagementObjectk.Properties[ProcessMemoryAccessor.DecryptString(3318)].Value == null) continue;
+                    if (HW != string.Empty) continue;
+                    HW = oManagementObjectk.Properties[ProcessMemoryAccessor.DecryptString(3336)].Value.ToString();
+                    if (HW.Length != 0) break;
+                    HW = string.Empty;
+                }
+            }
+            catch
+            {
+                HW = "";
+            }
+
+            return HW;
+        }
+
+        private static string GetSecondaryAdapterId()
+        {
+            string HW = string.Empty;
+            try
+            {
+                HW = string.Empty;
+                System.Management.ManagementClass oManagementClass = new System.Management.ManagementClass(ProcessMemoryAccessor.DecryptString(3354));
+                System.Management.ManagementObjectCollection oManagementObjectCollection = oManagementClass.GetInstances();
+                foreach (System.Management.ManagementObject oManagementObjectk in oManagementObjectCollection)
+                {
+                    if (HW != string.Empty) continue;
+                    if (oManagementObjectk.Properties[ProcessMemoryAccessor.DecryptString(3388)] == null) continue;
+                    if (oManagementObjectk.Properties[ProcessMemoryAccessor.DecryptString(3416)].Value == null) continue;
+                    HW = oManagementObjectk.Properties[ProcessMemoryAccessor.DecryptString(3444)].Value.ToString();
+                    if (HW.Length != 0) break;
+                    HW = string.Empty;
+                }
+            }
+            catch
+            {
+                HW = "";
+            }
+
+            return HW;
+        }
+
+        public static ArchiveReader CreateSystemProfile()
+        {
+            ArchiveReader profile = new ArchiveReader();
+
+            System.Management.ManagementClass oManagementClass = new System.Management.ManagementClass(ProcessMemoryAccessor.DecryptString(3472));
+            System.Management.ManagementObjectCollection oManagementObjectCollection = oManagementClass.GetInstances();
+            foreach (System.Management.ManagementObject oManagementObject in oManagementObjectCollection)
+            {
+                System.Management.PropertyDataCollection props = oManagementObject.Properties;
+                ItemSequence item = new ItemSequence(ProcessMemoryAccessor.DecryptString(3496));
+                if (props[ProcessMemoryAccessor.DecryptString(3508)].Value != null)
+                    item.AddField(ProcessMemoryAccessor.DecryptString(3536), props[ProcessMemoryAccessor.DecryptString(3564)].Value.ToString(), "");
+                else
+                    item.AddField(ProcessMemoryAccessor.DecryptString(3592), "", "");
+                if (props[ProcessMemoryAccessor.DecryptString(3620)].Value != null)
+                    item.AddField(ProcessMemoryAccessor.DecryptString(3638), props[ProcessMemoryAccessor.DecryptString(3656)].Value.ToString(), "");
+                else
+                    item.AddField(ProcessMemoryAccessor.DecryptString(3674), "", "");
+                if (props[ProcessMemoryAccessor.DecryptString(3692)].Value != null)
+                    item.AddField(ProcessMemoryAccessor.DecryptString(3730), props[ProcessMemoryAccessor.DecryptString(3768)].Value.ToString(), "");
+                else
+                    item.AddField(ProcessMemoryAccessor.DecryptString(3806), "", "");
+                AddRecordItem(GetRecordBytes(profile), item);
+                break;
+            }
+
+            oManagementClass = new System.Management.ManagementClass(ProcessMemoryAccessor.DecryptString(3844));
+            oManagementObjectCollection = oManagementClass.GetInstances();
+            foreach (System.Management.ManagementObject oManagementObject in oManagementObjectCollection)
+            {
+                System.Management.PropertyDataCollection props = oManagementObject.Properties;
+                ItemSequence item = new ItemSequence(ProcessMemoryAccessor.DecryptString(3878));
+                if (props[ProcessMemoryAccessor.DecryptString(3892)].Value != null)
+                    item.AddField(ProcessMemoryAccessor.DecryptString(3920), props[ProcessMemoryAccessor.DecryptString(3948)].Value.ToString(), "");
+                else
+                    item.AddField(ProcessMemoryAccessor.DecryptString(3976), "", "");
+                AddRecordItem(GetRecordBytes(profile), item);
+                break;
+            }
+
+            oManagementClass = new System.Management.ManagementClass(ProcessMemoryAccessor.DecryptString(4004));
+            oManagementObjectCollection = oManagementClass.GetInstances();
+            foreach (System.Management.ManagementObject oManagementObject in oManagementObjectCollection)
+            {
+                System.Management.PropertyDataCollection props = oManagementObject.Properties;
+                ItemSequence item = new ItemSequence(ProcessMemoryAccessor.DecryptString(4038));
+                if (props[ProcessMemoryAccessor.DecryptString(4060)].Value != null)
+                    item.AddField(ProcessMemoryAccessor.DecryptString(4088), props[ProcessMemoryAccessor.DecryptString(4116)].Value.ToString(), "");
+                else
+                    item.AddField(ProcessMemoryAccessor.DecryptString(4144), "", "");
+                if (props[ProcessMemoryAccessor.DecryptString(4172)].Value != null)
+                    item.AddField(ProcessMemoryAccessor.DecryptString(4184), props[ProcessMemoryAccessor.DecryptString(4196)].Value.ToString(), "");
+                else
+                    item.AddField(ProcessMemoryAccessor.DecryptString(4208), "", "");
+                if (props[ProcessMemoryAccessor.DecryptString(4220)].Value != null)
+                    item.AddField(ProcessMemoryAccessor.DecryptString(4246), props[ProcessMemoryAccessor.DecryptString(4272)].Value.ToString(), "");
+                else
+                    item.AddField(ProcessMemoryAccessor.DecryptString(4298), "", "");
+                AddRecordItem(GetRecordBytes(profile), item);
+                break;
+            }
+
+            return profile;
+        }
+
+        public static string EncodeDate(DateTime dt)
+        {
+            byte[] myBytes = new byte[4];
+            myBytes[0] = Convert.ToByte(dt.Year.ToString(ProcessMemoryAccessor.DecryptString(4332)).Substring(0, 2));
+            myBytes[1] = Convert.ToByte(dt.Year.ToString(ProcessMemoryAccessor.DecryptString(4340)).Substring(2, 2));
+            myBytes[2] = Convert.ToByte(dt.Month);
+            myBytes[3] = Convert.ToByte(dt.Day);
+
+            return EncryptBytesToHex(myBytes);
+        }
+
+        public static DateTime DecodeDate(string str)
+        {
+            byte[] myBytes = new byte[str.Length / 3];
+            for (int i = 0; i < str.Length / 3; i++)
+            {
+                myBytes[i] = Convert.ToByte(str.Substring(i * 3, 3));
+            }
+
+            MemoryStream msin = new MemoryStream();
+            msin.Write(myBytes, 0, myBytes.Length);
+            msin.Position = 0;
+
+            MachineLicense x = new MachineLicense();
+            byte[] b1 = (byte[])x.DecryptStream(msin, true);
+            DateTime dt = new DateTime(Convert.ToInt32(b1[0].ToString(ProcessMemoryAccessor.DecryptString(4348)) + b1[1].ToString(ProcessMemoryAccessor.DecryptString(4356))), (int)b1[2], (int)b1[3]);
+   
+            return dt;
+        }
+
+        public static string BytesToHexString(byte[] bytesIn)
+        {
+            string s = "";
+            for (int i = 0; i < bytesIn.Length; i++)
+            {
+                s += bytesIn[i].ToString(ProcessMemoryAccessor.DecryptString(4364));
+            }
+
+            return s;
+        }
+
+        public static string EncryptBytesToHex(byte[] bytesIn)
+        {
+            MemoryStream ms = new MemoryStream();
+            ms.Write(bytesIn, 0, bytesIn.Length);
+            ms.Position = 0;
+
+            MachineLicense x = new MachineLicense();
+            byte[] bd = (byte[])x.EncryptStream(ms, true);
+    
+            return BytesToHexString(bd);
+        }
+
+        public static string EncryptAndHash(string strIn, byte[] Key)
+        {
+            byte[] myBytes = new byte[strIn.Length];
+            for (int i = 0; i < strIn.Length; i++)
+            {
+                myBytes[i] = Convert.ToByte(strIn[i]);
+            }
+
+            MemoryStream ms = new MemoryStream();
+            ms.Write(myBytes, 0, myBytes.Length);
+            ms.Position = 0;
+
+            MachineLicense x = new MachineLicense();
+            byte[] bd = x.EncryptStreamWithKey(ms, Key, true);
+
+            return ComputeHashBase64(Convert.ToBase64String(bd));
+        }
+
+        public static string StringToHexString(string strIn)
+        {
+            byte[] myBytes = new byte[strIn.Length];
+            for (int i = 0; i < strIn.Length; i++)
+            {
+                myBytes[i] = Convert.ToByte(strIn[i]);
+            }
+
+            return EncryptBytesToHex(myBytes);
+        }
+
+        public static string DecodeBytesFromText(string str)
+        {
+            byte[] myBytes = new byte[str.Length / 3];
+            for (int i = 0; i < str.Length / 3; i++)
+            {
+                myBytes[i] = Convert.ToByte(str.Substring(i * 3, 3));
+            }
+
+            MemoryStream msin = new MemoryStream();
+            msin.Write(myBytes, 0, myBytes.Length);
+            msin.Position = 0;
+
+            MachineLicense x = new MachineLicense();
+            byte[] b1 = x.DecryptStream(msin, true);
+            string sr = "";
+            for (int i = 0; i < b1.Length; i++)
+            {
+                sr += Convert.ToChar(b1[i]);
+            }
+
+            return sr;
+        }
+
+        static MachineLicense()
+        {
+            Startup.Initializer.Initialize();
+            LicenseSupport.Bootstrapper.Initialize();
+            VerifyEnvironment();
+
+            boardSerial = "";
+            boardSerialRead = false;
+
+            driveSerial = "";
+            driveSerialRead = false;
+
+            cpuId = "";
+            cpuIdRead = false;
+
+            networkId = "";
+            networkIdRead = false;
+        }
+
+
+        internal static void VerifyEnvironment()
+        {
+            LicenseSupport.Bootstrapper.Initialize();
+        }
+
+        internal static bool IsReady()
+        {
+            return true;
+        }
+
+        internal static bool IsStopped()
+        {
+            return false;
+        }
+
+        internal static long GetStreamLength(Object o)
+        {
+            return ((Stream)o).Length;
+        }
+
+        internal static int ReadStream(Object o1, Object o2, int i1, int i2)
+        {
+            return ((Stream)o1).Read((byte[])o2, i1, i2);
+        }
+
+        internal static void WriteStream(Object o1, Object o2, int i1, int i2)
+        {
+            ((Stream)o1).Write((byte[])o2, i1, i2);
+        }
+
+        internal static void CloseStream(Object o)
+        {
+            ((Stream)o).Close();
+        }
+
+        internal static int GetStringLength(Object o)
+        {
+            return ((string)o).Length;
+        }
+
+        internal static char GetCharAt(Object o, int i)
+        {
+            return ((string)o)[i];
+        }
+
+        internal static byte CharToByte(char c)
+        {
+            return System.Convert.ToByte(c);
+        }
+
+        internal static void SetCipherMode(Object o, CipherMode c)
+        {
+            ((SymmetricAlgorithm)o).Mode = c;
+        }
+
+        internal static object CreateEncryptor3(Object o1, Object o2, Object o3)
+        {
+            return ((SymmetricAlgorithm)o1).CreateEncryptor((byte[])o2, (byte[])o3);
+        }
+
+        internal static object StreamToArray(Object o)
+        {
+            return ((MemoryStream)o).ToArray();
+        }
+
+        internal static void FlushCryptoStream(Object o)
+        {
+            ((CryptoStream)o).FlushFinalBlock();
+        }
+
+        internal static object ExceptionToString(Object o)
+        {
+            return ((Exception)o).ToString();
+        }
+
+        internal static object JoinFourStrings(Object o1, Object o2, Object o3, Object o4)
+        {
+            return (string)o1 + (string)o2 + (string)o3 + (string)o4;
+        }
+
+        internal static DialogResult ShowMessage(Object o)
+        {
+            return MessageBox.Show((string)o);
+        }
+
+        internal static object CreateDecryptor3(Object o1, Object o2, Object o3)
+        {
+            return ((SymmetricAlgorithm)o1).CreateDecryptor((byte[])o2, (byte[])o3);
+        }
+
+        internal static object GetInstances2(Object o)
+        {
+            return ((System.Management.ManagementClass)o).GetInstances();
+        }
+
+        internal static object GetEnumerator2(Object o)
+        {
+            return ((System.Management.ManagementObjectCollection)o).GetEnumerator();
+        }
+
+        internal static object GetCurrentObject(Object o)
+        {
+            return ((System.Management.ManagementObjectCollection.ManagementObjectEnumerator)o).Current;
+        }
+
+        internal static object GetProperties(Object o)
+        {
+            return ((System.Management.ManagementBaseObject)o).Properties;
+        }
+
+        internal static object GetPropertyData(Object o1, Object o2)
+        {
+            return ((System.Management.PropertyDataCollection)o1)[(string)o2];
+        }
+
+        internal static object GetPropertyValue(Object o)
+        {
+            return ((System.Management.PropertyData)o).Value;
+        }
+
+        internal static void AppendRecordField(Object o1, Object o2, Object o3, Object o4)
+        {
+            ((ItemSequence)o1).AddField((string)o2, (string)o3, (string)o4);
+        }
+
+        internal static object GetRecordBytes(Object o)
+        {
+            return ((ArchiveReader)o).Entries();
+        }
+
+        internal static void AddRecordItem(Object o1, Object o2)
+        {
+            ((EntryList)o1).Add((ItemSequence)o2);
+        }
+
+        internal static bool MoveNextItem(Object o)
+        {
+            return ((System.Management.ManagementObjectCollection.ManagementObjectEnumerator)o).MoveNext();
+        }
+
+        internal static void DisposeObject(Object o)
+        {
+            ((System.IDisposable)o).Dispose();
+        }
+
+        internal static void WriteProfile(Object o1, Object o2)
+        {
+            ((ArchiveReader)o1).Save((System.IO.TextWriter)o2);
+        }
+
+        internal static object GetUnicodeEncoding()
+        {
+            return System.Text.Encoding.Unicode;
+        }
+
+        internal static object GetBytesFromEncoding(Object o1, Object o2)
+        {
+            return ((System.Text.Encoding)o1).GetBytes((string)o2);
+        }
+
+        internal static object CreateSha256()
+        {
+            return System.Security.Cryptography.SHA256.Create();
+        }
+
+        internal static object ComputeHashOf(Object o1, Object o2)
+        {
+            return ((System.Security.Cryptography.HashAlgorithm)o1).ComputeHash((byte[])o2);
+        }
+
+        internal static object BytesToHexObject(Object o)
+        {
+            return EncryptBytesToHex((byte[])o);
+        }
+
+        internal static void ReverseBytes(Object o)
+        {
+            System.Array.Reverse((Array)o);
+        }
+
+        internal static object ToBase64(Object o)
+        {
+            return System.Convert.ToBase64String((byte[])o);
+        }
+
+        internal static object CreateSystemProfileObject()
+        {
+            return CreateSystemProfile();
+        }
+
+        internal static object SerializeProfile(Object o)
+        {
+            return ProfileSerializer.Serialize((ArchiveReader)o);
+        }
+
+        internal static void SetStreamPosition(Object o, long l)
+        {
+            ((Stream)o).Position = l;
+        }
+
+        internal static object EncryptStreamWithKeyObject(Object o1, Object o2, Object o3, bool b)
+        {
+            return ((MachineLicense)o1).EncryptStreamWithKey((MemoryStream)o2, (byte[])o3, b);
+        }
+
+        internal static object ReadBoardSerialObject()
+        {
+            return GetBoardSerial();
+        }
+
+        internal static object ConcatStrings(Object o1, Object o2)
+        {
+            return (string)o1 + (string)o2;
+        }
+
+        internal static object ReadCpuIdObject()
+        {
+            return GetCpuId();
+        }
+
+        internal static object ReadNetworkIdObject()
+        {
+            return GetNetworkId();
+        }
+
+        internal static object ReadDriveSerialObject()
+        {
+            return GetDriveSerial();
+        }
+
+        internal static bool StringEquals(Object o1, Object o2)
+        {
+            return (string)o1 == (string)o2;
+        }
+
+        internal static object GetManagementProperty(Object o1, Object o2)
+        {
+            return ((System.Management.ManagementBaseObject)o1)[(string)o2];
+        }
+
+        internal static object ReplaceText(Object o1, Object o2, Object o3)
+        {
+            return ((String)o1).Replace((string)o2, (string)o3);
+        }
+
+        internal static object ReadPrimaryAdapterIdObject()
+        {
+            return GetPrimaryAdapterId();
+        }
+
+        internal static object ReadSecondaryAdapterIdObject()
+        {
+            return GetSecondaryAdapterId();
+        }
+
+        internal static object ConcatThreeStrings(Object o1, Object o2, Object o3)
+        {
+            return (string)o1 + (string)o2 + (string)o3;
+        }
+
+        internal static Object GetSubstring(Object o, int i1, int i2)
+        {
+            return ((String)o).Substring(i1, i2);
+        }
+
+        internal static byte ParseByte(Object o)
+        {
+            return System.Convert.ToByte((string)o);
+        }
+
+        internal static byte IntToByte(int i)
+        {
+            return System.Convert.ToByte((int)i);
+        }
+
+        internal static object DecryptStreamObject(Object o1, Object o2, bool b)
+        {
+            return ((MachineLicense)o1).DecryptStream((MemoryStream)o2, b);
+        }
+
+        internal static int ParseInt(Object o)
+        {
+            return System.Convert.ToInt32((string)o);
+        }
+
+        internal static object EncryptStreamObject(Object o1, Object o2, bool b)
+        {
+            return ((MachineLicense)o1).EncryptStream((MemoryStream)o2, b);
+        }
+
+        internal static object BytesToHexStringObject(Object o)
+        {
+            return BytesToHexString((byte[])o);
+        }
+
+        internal static object ComputeHashBase64Object(Object o)
+        {
+            return ComputeHashBase64((string)o);
+        }
+
+        internal static char ByteToChar(byte b)
+        {
+            return System.Convert.ToChar((byte)b);
+        }
+
+        internal static object ConcatObjects(Object o1, Object o2)
+        {
+            return string.Concat(o1, o2);
+        }
+    }
+}

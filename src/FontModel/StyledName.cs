@@ -1,0 +1,28 @@
+using System.Windows.Forms;
+using System.Drawing;
+
+namespace FontModel {
+	/// <summary>
+	/// Pairs a font name with a FontStyle. Neither value is checked when set.
+	/// </summary>
+	class StyledName {
+		string name;
+		FontStyle style;
+		
+		internal StyledName(string c1,
+			System.Drawing.FontStyle c2) {
+			Name = c1;
+			SetStyle(c2);
+		}
+		internal string Name {
+			get {return name;}
+			set {name = value;}
+		}
+		internal FontStyle GetStyle() {
+			return style;
+		}
+		internal void SetStyle(FontStyle value) {
+			style = value;
+		}
+	}
+}

@@ -1,0 +1,116 @@
+using System;
+using System.ComponentModel;
+using System.Drawing;
+using System.Runtime.CompilerServices;
+using PointerInput;
+using BaseLibrary;
+using AsnLicensing;
+using PreviewState;
+using TextScanning;
+
+namespace PointerTracking
+{
+    [LicenseProvider(typeof(AsnLicenseProvider))]
+    class LocationTracker : ProcessorBase
+    {
+        internal static PointF FallbackLocation;
+        private static PointF originLocation;
+        /// <summary>
+        /// A non-empty position held by LabelSettingsHolder wins; FallbackLocation is used only
+        /// while that one equals PointF.Empty.
+        /// </summary>
+        internal static PointF Location
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get
+            {
+                if (LabelSettingsHolder.Location != PointF.Empty)
+                {
+                    return LabelSettingsHolder.Location;
+                }
+                return FallbackLocation;
+            }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set
+            {
+                FallbackLocation = value;
+            }
+        }
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        [SpecialName]
+        internal static PointF GetOriginLocation()
+        {
+            return LocationTracker.originLocation;
+        }
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        [SpecialName]
+        internal static void SetOriginLocation(PointF c)
+        {
+            LocationTracker.originLocation = c;
+        }
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        internal static void MoveBy(float c, float e)
+        {
+            // Moves whichever position the Location getter would return, so a move never lands on
+            // the copy that is being ignored.
+            if (LabelSettingsHolder.Location != PointF.Empty)
+            {
+                LabelSettingsHolder.Offset(c, e);
+            }
+            else
+            {
+                LocationTracker.FallbackLocation.X += c;
+                LocationTracker.FallbackLocation.Y += e;
+            }
+        }
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public void Processing(object c)
+        {
+            try
+            {
+                string text = ScanContext.ReadUntil(ScanContext.Separator);
+                if (text.Trim().Length > 0)
+                {
+                    // Input with no comma is ignored, leaving the position unchanged.
+                    if (text.Split(new char[] { ',' }).Length > 1)
+                    {
+                        // Each part is scaled by the spacing and added to the clamped base, e.g.
+                        // base 10, part "5", spacing 2 gives 20 before the origin is subtracted.
+                        LocationTracker.FallbackLocation.X = CursorClamper.GetClampedPosition().X + Convert.ToSingle(text.Split(new char[] { ',' })[0], ScanContext.GetCulture()) * ScanContext.GetSpacing();
+                        LocationTracker.FallbackLocation.Y = CursorClamper.GetClampedPosition().Y + Convert.ToSingle(text.Split(new char[] { ',' })[1], ScanContext.GetCulture()) * ScanContext.GetSpacing();
+                        LocationTracker.FallbackLocation.X -= LocationTracker.originLocation.X;
+                        LocationTracker.FallbackLocation.Y -= LocationTracker.originLocation.Y;
+                        // Pulls the layout origin back so it never lies right of or below the new
+                        // position; Math.Truncate drops the fraction toward zero, so 3.7 becomes 3
+                        // and -3.7 becomes -3.
+                        if (ScanContext.GetOrigin().X > LocationTracker.FallbackLocation.X)
+                        {
+                            ScanContext.SetOrigin(new Point((int)Math.Truncate((double)LocationTracker.FallbackLocation.X), ScanContext.GetOrigin().Y));
+                        }
+                        if (ScanContext.GetOrigin().Y > LocationTracker.FallbackLocation.Y)
+                        {
+                            ScanContext.SetOrigin(new Point(ScanContext.GetOrigin().X, (int)Math.Truncate((double)LocationTracker.FallbackLocation.Y)));
+                        }
+                    }
+                }
+            }
+            catch (Exception ex)
+            {
+                // Rethrowing with "throw ex" resets the exception's stack trace to this method.
+                throw ex;
+            }
+        }
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public LocationTracker()
+        {
+            // Throws LicenseException when no valid license is found, so no instance is created.
+            LicenseManager.Validate(typeof(LocationTracker));
+        }
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        static LocationTracker()
+        {
+            LocationTracker.FallbackLocation = PointF.Empty;
+            LocationTracker.originLocation = PointF.Empty;
+        }
+    }
+}

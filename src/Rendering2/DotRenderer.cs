@@ -1,0 +1,86 @@
+using BaseLibrary;
+
+using System;
+using System.Drawing;
+using System.Drawing.Drawing2D;
+
+namespace Rendering2 {
+	class DotRenderer : ProcessorBase {
+		public void Processing(object oGraph) {
+			Graphics g = null;
+			if(oGraph != null) g = (Graphics)oGraph;
+			
+			string strValues = TextScanning.ScanContext.ReadUntil(TextScanning.ScanContext.Separator);
+			float radius = 3;
+			float outLine = 1;
+			
+			// Split always returns at least one element, so the default radius of 3 is always
+			// replaced.
+			if(strValues.Split(new char[] {','}).Length > 0)
+				radius = Convert.ToSingle(strValues.Split(new char[] {','})[0], TextScanning.ScanContext.GetCulture()) * TextScanning.ScanContext.GetSpacing();
+			
+			// Without a second field the outline stays 1, unscaled by spacing.
+			if(strValues.Split(new char[] {','}).Length > 1)
+				outLine = Convert.ToSingle(strValues.Split(new char[] {','})[1], TextScanning.ScanContext.GetCulture()) * TextScanning.ScanContext.GetSpacing();
+			
+			// The canvas grows before the null-graphics return, so a measuring pass with no
+			// Graphics still sizes the frame. For example, X 10, radius 20 and outline 2 need a
+			// width of at least 32.
+			Size cnvSize = TextScanning.ScanContext.GetFrameSize();
+			if(cnvSize.Width < PointerTracking.LocationTracker.Location.X + radius + outLine) {
+				PointF currentDAT = PointerTracking.LocationTracker.Location;
+				TextScanning.ScanContext.SetFrameSize(new Size((int)Math.Ceiling(currentDAT.X + radius + outLine), TextScanning.ScanContext.GetFrameSize().Height));
+			}
+			
+			if(TextScanning.ScanContext.GetFrameSize().Height < PointerTracking.LocationTracker.Location.Y + radius + outLine)
+				TextScanning.ScanContext.SetFrameSize(new Size(TextScanning.ScanContext.GetFrameSize().Width, (int)Math.Ceiling(PointerTracking.LocationTracker.Location.Y + radius + outLine)));
+			
+			if(g == null) return;
+
+			using(GraphicsPath path = new GraphicsPath()) {
+				// The ellipse box is max(radius, outline) wide, while the canvas reserves radius
+				// plus outline.
+				path.AddEllipse(new RectangleF(PointerTracking.LocationTracker.Location.X, PointerTracking.LocationTracker.Location.Y, Math.Max(radius, outLine), Math.Max(radius, outLine)));
+
+				// When twice the outline reaches the radius, the inner ellipse would have no
+				// positive size, so a solid dot is drawn instead.
+				if(outLine * 2 >= radius) {
+					g.FillPath(Brushes.Black, path);
+					if(Rendering.RenderState.ShouldRender() && TextScanning.ScanContext.GetClipRegion() != null){
+						using(Region clipCloneRegion = TextScanning.ScanContext.GetClipRegion().Clone()) {
+							clipCloneRegion.Intersect(path);
+							// Parts that overlap the clip region are repainted white, which
+							// inverts them.
+							g.FillRegion(Brushes.White, clipCloneRegion);
+						}
+					}
+					
+					if(!Rendering.RenderState.IsDisabled())
+						TextScanning.ScanContext.AddPath(path);
+				} else {
+					using(GraphicsPath path2 = new GraphicsPath()) {
+						path2.AddEllipse(new RectangleF(PointerTracking.LocationTracker.Location.X + outLine, PointerTracking.LocationTracker.Location.Y + outLine,
+							Math.Max(radius, outLine) - outLine * 2, Math.Max(radius, outLine) - outLine * 2));
+
+						using(Region region = new Region(path2)) {
+							// Complement keeps the outer ellipse minus the inner one, which leaves
+							// a ring.
+							region.Complement(path);
+							g.FillRegion(Brushes.Black, region);
+							
+							if(Rendering.RenderState.ShouldRender() && TextScanning.ScanContext.GetClipRegion() != null){
+								using(Region clipCloneRegion = TextScanning.ScanContext.GetClipRegion().Clone()) {
+									clipCloneRegion.Intersect(region);
+									g.FillRegion(Brushes.White, clipCloneRegion);
+								}
+							}
+							
+							if(!Rendering.RenderState.IsDisabled())
+								TextScanning.ScanContext.AddRegion(region);
+						}
+					}
+				}
+			}
+		}
+	}
+}

@@ -1,0 +1,67 @@
+using System.Runtime.CompilerServices;
+
+namespace XObYKjf2aApuGcUoUk4 {
+    [cMleJ8fERdfLHsTiJom.RegistrationAttribute(9223372036854775908UL)]
+    internal partial class ResourceDescriptor {
+        /// <summary>
+        /// Defaults apply only until the constructor runs, which overwrites every field, including
+        /// with null.
+        /// </summary>
+        private ruyvZpf5j9vBrOLG6Qw.ResourceKind kind = ruyvZpf5j9vBrOLG6Qw.ResourceKind.Unknown;
+        private string title = "";
+        private string location = "";
+        private string source = null;
+
+        public ruyvZpf5j9vBrOLG6Qw.ResourceKind Kind {
+            [MethodImpl(MethodImplOptions.NoInlining)] get {
+                return kind;
+            }
+            [MethodImpl(MethodImplOptions.NoInlining)] set {
+                kind = value;
+            }
+        }
+
+        public string Location {
+            [MethodImpl(MethodImplOptions.NoInlining)] get {
+                return location;
+            }
+            [MethodImpl(MethodImplOptions.NoInlining)] set {
+                location = value;
+            }
+        }
+
+        /// <summary>
+        /// Title has no setter, so it is fixed at construction.
+        /// </summary>
+        public string Title {
+            [MethodImpl(MethodImplOptions.NoInlining)] get {
+                return title;
+            }
+        }
+
+        /// <summary>
+        /// Source may be null, both by default and when passed in.
+        /// </summary>
+        public string Source {
+            [MethodImpl(MethodImplOptions.NoInlining)] get {
+                return source;
+            }
+            [MethodImpl(MethodImplOptions.NoInlining)] set {
+                source = value;
+            }
+        }
+
+        /// <summary>
+        /// Callers outside this assembly can reach this only through a derived type, since it is
+        /// protected internal.
+        /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        protected internal ResourceDescriptor(string title, string location, ruyvZpf5j9vBrOLG6Qw.ResourceKind kind, string source) {
+            CallBaseConstructor(this);
+            this.title = title;
+            this.location = location;
+            this.kind = kind;
+            this.source = source;
+        }
+    }
+}
