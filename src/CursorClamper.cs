@@ -1,4 +1,6 @@
+using BaseLibrary;
 using System;
+using TextScanning;
 using System.Drawing;
 using System.Drawing.Printing;
 

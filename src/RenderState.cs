@@ -1,3 +1,4 @@
+using BaseLibrary;
 using System.Drawing.Printing;
 
 internal class RenderState : ProcessorBase
@@ -35,7 +36,7 @@ internal class RenderState : ProcessorBase
         {
             // Disabled always wins; otherwise renders when the feature flag is set or rendering is
             // forced.
-            return (!disabled && (FeatureFlags.I1SwRxnXoM() || forceRender));
+            return (!disabled && (Matching.FeatureFlags.Matched() || forceRender));
         }
         #endregion
 

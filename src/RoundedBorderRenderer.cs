@@ -1,4 +1,7 @@
+using BaseLibrary;
+using Resources2;
 using System;
+using TextScanning;
 using System.Drawing;
 using System.Windows.Forms;
 using System.Drawing.Drawing2D;
@@ -152,7 +155,7 @@ internal class RoundedBorderRenderer : ProcessorBase
 
                         if (!RenderState.IsDisabled())
                         {
-                            ScanContext.O2kyP4Sopy(graphicsPath);
+                            ScanContext.AddPath(graphicsPath);
                         }
                     }
                     else

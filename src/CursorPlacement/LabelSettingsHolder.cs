@@ -1,7 +1,5 @@
-using Assets;
 using AsnLicensing;
 using BaseLibrary;
-using CursorClamping;
 using LicenseSupport;
 using PointerTracking;
 using Startup;
@@ -10,6 +8,7 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Runtime.CompilerServices;
 using TextScanning;
+using WELVOBEX.ZPL;
 
 namespace CursorPlacement
 {

@@ -58,11 +58,11 @@ namespace ImageStamping
                     catch { }
                 }
                 // check if there is an image folder defined?
-                if (TextScanning.ScanContext.GetImageFolder().Length > 0 && Directory.Exists(TextScanning.ScanContext.GetImageFolder()))
+                if (TextScanning.ScanContext.GetTag().Length > 0 && Directory.Exists(TextScanning.ScanContext.GetTag()))
                 {
                     bool blnFileFound = false;
                     // get all the images that match the file name
-                    string[] waypoints = Directory.GetFiles(TextScanning.ScanContext.GetImageFolder(), String.Format(Resources2.StringTable.GetString(30204), image),
+                    string[] waypoints = Directory.GetFiles(TextScanning.ScanContext.GetTag(), String.Format(Resources2.StringTable.GetString(30204), image),
                                                            System.IO.SearchOption.TopDirectoryOnly);
                     // start the process to draw the full size.
                     foreach (string wp in waypoints)
@@ -115,7 +115,7 @@ namespace ImageStamping
                                         // need this to overcome the issue of the reference point
                                         // the height adjustment is required as the reference point
                                         // is the bottom left corner.
-                                        if (PreviewState.LabelSettingsHolder.Location != PointF.Empty)
+                                        if (CursorPlacement.LabelSettingsHolder.Location != PointF.Empty)
                                         {
                                             // The reference point is the bottom left corner, so
                                             // the position is lifted by the scaled height before
@@ -136,7 +136,7 @@ namespace ImageStamping
                                                             0, 0, img.Width, img.Height,
                                                             GraphicsUnit.Pixel, imageAttr);
 
-                                        if (PreviewState.LabelSettingsHolder.Location != PointF.Empty)
+                                        if (CursorPlacement.LabelSettingsHolder.Location != PointF.Empty)
                                         {
                                             PointerTracking.LocationTracker.MoveBy(0, imgHeight * myhs);
                                         }
@@ -163,20 +163,20 @@ namespace ImageStamping
                     if (!blnFileFound
                        && !TextScanning.ScanContext.GetEnabled())
                     {
-                        throw new FileNotFoundException(Path.Combine(TextScanning.ScanContext.GetImageFolder(), image));
+                        throw new FileNotFoundException(Path.Combine(TextScanning.ScanContext.GetTag(), image));
                     }
 
 
                 }
                 else if (!TextScanning.ScanContext.GetEnabled())
                 {
-                    if (TextScanning.ScanContext.GetImageFolder().Length <= 0)
+                    if (TextScanning.ScanContext.GetTag().Length <= 0)
                     {
                         throw new DirectoryNotFoundException(Resources2.StringTable.GetString(30230));
                     }
                     else
                     {
-                        throw new DirectoryNotFoundException(TextScanning.ScanContext.GetImageFolder());
+                        throw new DirectoryNotFoundException(TextScanning.ScanContext.GetTag());
                     }
                 }
 

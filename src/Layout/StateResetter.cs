@@ -7,15 +7,15 @@ namespace Layout {
 		/// Loaded means the next label has to re-read its settings.
 		/// </summary>
 		public void Processing(object absolute) {
-			PageLayout.PageLayoutComponent.SetPageIndex(0);
+			PageLayout.PageLayoutComponent.SetRotation(0);
 			PageLayout.PageLayoutComponent.SetPageSize(System.Drawing.SizeF.Empty);
-			PageLayout.PageLayoutComponent.SetLabelSize(System.Drawing.SizeF.Empty);
-			PageLayout.PageLayoutComponent.SetPrintSize(System.Drawing.SizeF.Empty);
-			PageLayout.PageLayoutComponent.SetPageName(string.Empty);
-			Rendering.RenderState.SetForceRender(false);
-			Viewing.ViewState.SetEnabled(false);
+			PageLayout.PageLayoutComponent.SetTranslation(System.Drawing.SizeF.Empty);
+			PageLayout.PageLayoutComponent.SetScale(System.Drawing.SizeF.Empty);
+			PageLayout.PageLayoutComponent.SetPageSizeName(string.Empty);
+			global::RenderState.SetForceRender(false);
+			App.Jobs.Status.ViewState.SetReady(false);
 			Config.ConfigLoader.SetLoaded(false);
-			PreviewState.LabelSettingsHolder.Reset();
+			CursorPlacement.LabelSettingsHolder.ResetLocation();
 		}
 	}
 }

@@ -730,8 +730,10 @@ namespace Licensing
                     // found.
                     if (isLicenseFileValid == false && deviceWatcher == null)
                     {
-                        deviceWatcher = new ManagementEventWatcher();
+                        // The query is built first: where WMI is missing (Mono) it throws before
+                        // a watcher exists whose finalizer would throw too.
                         WqlEventQuery query = new WqlEventQuery(StringTable.zVA8qpptQD(15114));
+                        deviceWatcher = new ManagementEventWatcher();
                         deviceWatcher.EventArrived += new EventArrivedEventHandler(OnDeviceEvent);
                         deviceWatcher.Query = query;
                         deviceWatcher.Start();

@@ -59,15 +59,15 @@ namespace Overlay
             }
             // Width must cover the bar's rightmost corner, X + width + thickness. Example: X 10,
             // width 40, thickness 3 grows the frame to at least 53.
-            if (global::TextScanning.ScanContext.GetFrameSize().Width < global::PageLayout2.LocationTracker.Location.X + width + thickness)
+            if (global::TextScanning.ScanContext.GetFrameSize().Width < global::PointerTracking.LocationTracker.Location.X + width + thickness)
             {
-                global::System.Drawing.PointF location = global::PageLayout2.LocationTracker.Location;
+                global::System.Drawing.PointF location = global::PointerTracking.LocationTracker.Location;
                 // Only grows, never shrinks; the rounded size keeps the other dimension unchanged.
                 global::TextScanning.ScanContext.SetFrameSize(new global::System.Drawing.Size((int) global::System.Math.Round((double) (location.X + width + thickness)), global::TextScanning.ScanContext.GetFrameSize().Height));
             }
-            if (global::TextScanning.ScanContext.GetFrameSize().Height < global::PageLayout2.LocationTracker.Location.Y + height + thickness)
+            if (global::TextScanning.ScanContext.GetFrameSize().Height < global::PointerTracking.LocationTracker.Location.Y + height + thickness)
             {
-                global::TextScanning.ScanContext.SetFrameSize(new global::System.Drawing.Size(global::TextScanning.ScanContext.GetFrameSize().Width, (int) global::System.Math.Round((double) (global::PageLayout2.LocationTracker.Location.Y + height + thickness))));
+                global::TextScanning.ScanContext.SetFrameSize(new global::System.Drawing.Size(global::TextScanning.ScanContext.GetFrameSize().Width, (int) global::System.Math.Round((double) (global::PointerTracking.LocationTracker.Location.Y + height + thickness))));
             }
             // Sizing must finish before this return so measure-only calls still enlarge the frame.
             if (graphics == null)
@@ -83,20 +83,20 @@ namespace Overlay
                 {
                     path.AddLines(new global::System.Drawing.PointF[]
                         {
-                            new global::System.Drawing.PointF(global::PageLayout2.LocationTracker.Location.X, global::PageLayout2.LocationTracker.Location.Y), new global::System.Drawing.PointF(global::PageLayout2.LocationTracker.Location.X + thickness, global::PageLayout2.LocationTracker.Location.Y), new global::System.Drawing.PointF(global::PageLayout2.LocationTracker.Location.X + width + thickness, global::PageLayout2.LocationTracker.Location.Y + height), new global::System.Drawing.PointF(global::PageLayout2.LocationTracker.Location.X + width, global::PageLayout2.LocationTracker.Location.Y + height)
+                            new global::System.Drawing.PointF(global::PointerTracking.LocationTracker.Location.X, global::PointerTracking.LocationTracker.Location.Y), new global::System.Drawing.PointF(global::PointerTracking.LocationTracker.Location.X + thickness, global::PointerTracking.LocationTracker.Location.Y), new global::System.Drawing.PointF(global::PointerTracking.LocationTracker.Location.X + width + thickness, global::PointerTracking.LocationTracker.Location.Y + height), new global::System.Drawing.PointF(global::PointerTracking.LocationTracker.Location.X + width, global::PointerTracking.LocationTracker.Location.Y + height)
                         });
                 }
                 else
                 {
                     path.AddLines(new global::System.Drawing.PointF[]
                         {
-                            new global::System.Drawing.PointF(global::PageLayout2.LocationTracker.Location.X + width, global::PageLayout2.LocationTracker.Location.Y), new global::System.Drawing.PointF(global::PageLayout2.LocationTracker.Location.X + width + thickness, global::PageLayout2.LocationTracker.Location.Y), new global::System.Drawing.PointF(global::PageLayout2.LocationTracker.Location.X + thickness, global::PageLayout2.LocationTracker.Location.Y + height), new global::System.Drawing.PointF(global::PageLayout2.LocationTracker.Location.X, global::PageLayout2.LocationTracker.Location.Y + height)
+                            new global::System.Drawing.PointF(global::PointerTracking.LocationTracker.Location.X + width, global::PointerTracking.LocationTracker.Location.Y), new global::System.Drawing.PointF(global::PointerTracking.LocationTracker.Location.X + width + thickness, global::PointerTracking.LocationTracker.Location.Y), new global::System.Drawing.PointF(global::PointerTracking.LocationTracker.Location.X + thickness, global::PointerTracking.LocationTracker.Location.Y + height), new global::System.Drawing.PointF(global::PointerTracking.LocationTracker.Location.X, global::PointerTracking.LocationTracker.Location.Y + height)
                         });
                 }
                 graphics.FillPath(global::System.Drawing.Brushes.Black, path);
                 // Whitens only where the bar overlaps the reverse-print region, after the black
                 // fill, so the overlap ends up white.
-                if (global::DPvoVykt5HTvwnBuXr.RenderState.ShouldRender() && global::TextScanning.ScanContext.GetClipRegion() != null)
+                if (global::RenderState.ShouldRender() && global::TextScanning.ScanContext.GetClipRegion() != null)
                 {
                     // Cloned so Intersect does not change the shared clip region.
                     global::System.Drawing.Region clip = global::TextScanning.ScanContext.GetClipRegion().Clone();
@@ -111,10 +111,10 @@ namespace Overlay
                         ((global::System.IDisposable) clip).Dispose();
                     }
                 }
-                if (!global::DPvoVykt5HTvwnBuXr.RenderState.IsDisabled())
+                if (!global::RenderState.IsDisabled())
                 {
                     // Registered before the finally disposes the path.
-                    global::TextScanning.ScanContext.RegisterPath(path);
+                    global::TextScanning.ScanContext.AddPath(path);
                 }
             }
             finally

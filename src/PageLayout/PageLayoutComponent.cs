@@ -128,7 +128,7 @@ namespace PageLayout
             }
             else
             {
-                SetRotation(Orientation.RotationSource.GetRotation());
+                SetRotation(global::Rotation.RotationSource.GetRotation());
             }
             // These are reset before parsing, so values from a previous command never leak into
             // this one.
@@ -264,7 +264,7 @@ namespace PageLayout
             }
             else
             {
-                SetRotation(Orientation.RotationSource.GetRotation());
+                SetRotation(global::Rotation.RotationSource.GetRotation());
             }
             SetHasVerticalValue(false);
             SetTranslation(Size.Empty);

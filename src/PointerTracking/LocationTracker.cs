@@ -2,11 +2,10 @@ using System;
 using System.ComponentModel;
 using System.Drawing;
 using System.Runtime.CompilerServices;
-using PointerInput;
 using BaseLibrary;
 using AsnLicensing;
-using PreviewState;
 using TextScanning;
+using CursorPlacement;
 
 namespace PointerTracking
 {
@@ -55,7 +54,7 @@ namespace PointerTracking
             // the copy that is being ignored.
             if (LabelSettingsHolder.Location != PointF.Empty)
             {
-                LabelSettingsHolder.Offset(c, e);
+                LabelSettingsHolder.MoveBy(c, e);
             }
             else
             {

@@ -46,7 +46,7 @@ namespace Rendering2 {
 				// positive size, so a solid dot is drawn instead.
 				if(outLine * 2 >= radius) {
 					g.FillPath(Brushes.Black, path);
-					if(Rendering.RenderState.ShouldRender() && TextScanning.ScanContext.GetClipRegion() != null){
+					if(global::RenderState.ShouldRender() && TextScanning.ScanContext.GetClipRegion() != null){
 						using(Region clipCloneRegion = TextScanning.ScanContext.GetClipRegion().Clone()) {
 							clipCloneRegion.Intersect(path);
 							// Parts that overlap the clip region are repainted white, which
@@ -55,7 +55,7 @@ namespace Rendering2 {
 						}
 					}
 					
-					if(!Rendering.RenderState.IsDisabled())
+					if(!global::RenderState.IsDisabled())
 						TextScanning.ScanContext.AddPath(path);
 				} else {
 					using(GraphicsPath path2 = new GraphicsPath()) {
@@ -68,14 +68,14 @@ namespace Rendering2 {
 							region.Complement(path);
 							g.FillRegion(Brushes.Black, region);
 							
-							if(Rendering.RenderState.ShouldRender() && TextScanning.ScanContext.GetClipRegion() != null){
+							if(global::RenderState.ShouldRender() && TextScanning.ScanContext.GetClipRegion() != null){
 								using(Region clipCloneRegion = TextScanning.ScanContext.GetClipRegion().Clone()) {
 									clipCloneRegion.Intersect(region);
 									g.FillRegion(Brushes.White, clipCloneRegion);
 								}
 							}
 							
-							if(!Rendering.RenderState.IsDisabled())
+							if(!global::RenderState.IsDisabled())
 								TextScanning.ScanContext.AddRegion(region);
 						}
 					}

@@ -1,6 +1,5 @@
 namespace Rendering.Dots
 {
-    using RenderOptions;
     using BaseLibrary;
     using AsnLicensing;
     using Startup;

@@ -15,7 +15,7 @@ namespace App.Jobs.Reset
    try
    {
     TextScanning.ScanContext.Separator = Resources2.StringTable.Get(9392);
-    PageLayout.PageLayoutComponent.SetPageIndex(0);
+    PageLayout.PageLayoutComponent.SetRotation(0);
     PageLayout.PageLayoutComponent.SetPageSize(System.Drawing.Size.Empty);
     CursorClamper.SetClampedPosition(System.Drawing.Point.Empty);
     Rotation.RotationSource.SetRotation(0);

@@ -1,10 +1,10 @@
-namespace Imaging {
+namespace WELVOBEX.ZPL {
 	using System.ComponentModel;
 	using System.Drawing;
 	using System;
 	
 	[LicenseProvider(typeof(AsnLicensing.AsnLicenseProvider))]
-	internal class BitmapHolder : IDisposable {
+	public class ResultConverted : IDisposable {
 
 		Bitmap _image;
 		long _pressure;
@@ -24,7 +24,7 @@ namespace Imaging {
 		}
 
 		[System.Runtime.CompilerServices.MethodImplAttribute( System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-		~BitmapHolder() {            
+		~ResultConverted() {            
 			// Dispose sets Image to null, but a null value leaves _pressure unchanged, so the
 			// pressure added earlier can still be removed here.
 			Dispose();                        
@@ -42,8 +42,8 @@ namespace Imaging {
         }
 
 		[System.Runtime.CompilerServices.MethodImplAttribute( System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]		
-		public BitmapHolder() {			
-			System.ComponentModel.LicenseManager.Validate(((System.Type)(typeof(BitmapHolder))));
+		public ResultConverted() {			
+			System.ComponentModel.LicenseManager.Validate(((System.Type)(typeof(ResultConverted))));
 			LicenseSupport.Bootstrapper.Initialize();
 		}        
 	}
