@@ -3,7 +3,7 @@ namespace BarcodeEncoding
 {
 	 
 	[global::System.ComponentModel.LicenseProvider(typeof(global::AsnLicensing.AsnLicenseProvider))]
-	internal class BarcodeGenerator : global::wcite57vD7MigenR8W.DataParserBase, global::VPR2KxvVtdtuLHmPlM.ICodeSource, global::System.IDisposable
+	internal class BarcodeGenerator : global::DataParserBase, global::ICodeSource, global::System.IDisposable
 	{
 		 
 		private string[] leftPatterns;
@@ -102,7 +102,7 @@ namespace BarcodeEncoding
 			}
 			// Each digit is later used as an index into the pattern arrays through int.Parse, so
 			// anything other than 0-9 must be turned away here.
-			bool notNumeric = !global::W9aRjEHWxEVtqeByCj2.BarcodeWriter.IsNumeric(this.rawData);
+			bool notNumeric = !global::BarcodeWriter.IsNumeric(this.rawData);
 			if (notNumeric)
 			{
 				this.Reject(global::Resources2.StringTable.Get(26776));

@@ -5,7 +5,7 @@ using System.Runtime.CompilerServices;
 namespace Barcodes2
 {
 	[LicenseProvider(typeof(AsnLicensing.NDOWL3O8maiowATKIT8))]
-	internal partial class NumericCode : wcite57vD7MigenR8W.DataParserBase, VPR2KxvVtdtuLHmPlM.ICodeSource, IDisposable
+	internal partial class NumericCode : DataParserBase, ICodeSource, IDisposable
 	{
 		private string firstPattern;
 

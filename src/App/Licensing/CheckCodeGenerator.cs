@@ -6,10 +6,7 @@ using System.Security.Cryptography;
 using System.Runtime.CompilerServices;
 using System.ComponentModel;
 
-using wcite57vD7MigenR8W;
 using Resources2;
-using VPR2KxvVtdtuLHmPlM;
-using W9aRjEHWxEVtqeByCj2;
 using Startup;
 using LicenseSupport;
 

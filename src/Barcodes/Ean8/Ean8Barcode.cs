@@ -5,7 +5,7 @@ using System.Runtime.CompilerServices;
 namespace Barcodes.Ean8
 {
 	[LicenseProvider(typeof(AsnLicensing.NDOWL3O8maiowATKIT8))]
-	internal class Ean8Barcode : wcite57vD7MigenR8W.DataParserBase, VPR2KxvVtdtuLHmPlM.ICodeSource, IDisposable
+	internal class Ean8Barcode : DataParserBase, ICodeSource, IDisposable
 	{
 		private string[] leftPatterns;
 
@@ -70,7 +70,7 @@ namespace Barcodes.Ean8
 			{
 				Reject(Resources2.StringTable.zVA8qpptQD(5962));
 			}
-			if (!W9aRjEHWxEVtqeByCj2.BarcodeWriter.DIELmtOYFO(rawData))
+			if (!BarcodeWriter.DIELmtOYFO(rawData))
 			{
 				Reject(Resources2.StringTable.zVA8qpptQD(6068));
 			}
