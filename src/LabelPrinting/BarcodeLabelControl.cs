@@ -220,7 +220,7 @@ namespace LabelPrinting {
                     // Orientation defaults to the current global rotation. An empty or
                     // unrecognised first parameter keeps that default rather than resetting it to
                     // 0.
-                    int num3 = RotationSource.GetRotation();
+                    int num3 = Rotation.RotationSource.GetRotation();
                     if (array.Length > 0 && array[0].Trim().Length > 0) {
                         string rotation = array[0];
                         if (rotation == Resources2.StringTable.Get(8764)) {
@@ -524,14 +524,14 @@ namespace LabelPrinting {
                                     // When a preview location is set, the cursor is moved up by
                                     // the image height before drawing and restored afterwards. The
                                     // net position therefore stays unchanged for later commands.
-                                    if (PreviewState.LabelSettingsHolder.Location != PointF.Empty) {
+                                    if (CursorPlacement.LabelSettingsHolder.Location != PointF.Empty) {
                                         PointerTracking.LocationTracker.MoveBy(0f, -resultConverted.Image.Height);
                                     }
                                     Point point = new Point((int)Math.Round((double)PointerTracking.LocationTracker.Location.X, 0, MidpointRounding.AwayFromZero), (int)Math.Round((double)PointerTracking.LocationTracker.Location.Y, 0, MidpointRounding.AwayFromZero));
                                     // This draws from the source pixel rectangle at its native
                                     // size; no scaling is applied.
                                     graphics.DrawImage(resultConverted.Image, new System.Drawing.Rectangle(point, resultConverted.Image.Size), 0, 0, resultConverted.Image.Width, resultConverted.Image.Height, GraphicsUnit.Pixel, imageAttributes);
-                                    if (PreviewState.LabelSettingsHolder.Location != PointF.Empty) {
+                                    if (CursorPlacement.LabelSettingsHolder.Location != PointF.Empty) {
                                         PointerTracking.LocationTracker.MoveBy(0f, resultConverted.Image.Height);
                                     }
                                 }
@@ -663,12 +663,12 @@ namespace LabelPrinting {
                     if (c != null) {
                         using (ImageAttributes imageAttributes = new ImageAttributes()) {
                             imageAttributes.SetColorKey(Color.White, Color.White);
-                            if (PreviewState.LabelSettingsHolder.Location != PointF.Empty) {
+                            if (CursorPlacement.LabelSettingsHolder.Location != PointF.Empty) {
                                 PointerTracking.LocationTracker.MoveBy(0f, -bitmap.Height);
                             }
                             Point point = new Point((int)Math.Round((double)PointerTracking.LocationTracker.Location.X, 0, MidpointRounding.AwayFromZero), (int)Math.Round((double)PointerTracking.LocationTracker.Location.Y, 0, MidpointRounding.AwayFromZero));
                             ((Graphics)c).DrawImage(bitmap, new System.Drawing.Rectangle(point, bitmap.Size), 0, 0, bitmap.Width, bitmap.Height, GraphicsUnit.Pixel, imageAttributes);
-                            if (PreviewState.LabelSettingsHolder.Location != PointF.Empty) {
+                            if (CursorPlacement.LabelSettingsHolder.Location != PointF.Empty) {
                                 PointerTracking.LocationTracker.MoveBy(0f, bitmap.Height);
                             }
                         }
@@ -690,7 +690,7 @@ namespace LabelPrinting {
         private void ProcessExternalMatrixCode(object c) {
             try {
                 string[] array = TextScanning.ScanContext.ReadUntil(TextScanning.ScanContext.Separator + Resources2.StringTable.Get(26126)).Split(new char[] { ',' });
-                RotationSource.GetRotation();
+                Rotation.RotationSource.GetRotation();
                 int num = SignalTuning.SignalTuner.GetCount();
                 if (array.Length > 1 && array[1].Trim().Length > 0) {
                     num = Convert.ToInt32(array[1], TextScanning.ScanContext.GetCulture());
@@ -788,7 +788,7 @@ namespace LabelPrinting {
                                 if (c != null) {
                                     using (ImageAttributes imageAttributes = new ImageAttributes()) {
                                         imageAttributes.SetColorKey(Color.White, Color.White);
-                                        if (PreviewState.LabelSettingsHolder.Location != PointF.Empty) {
+                                        if (CursorPlacement.LabelSettingsHolder.Location != PointF.Empty) {
                                             PointerTracking.LocationTracker.MoveBy(0f, -bitmap.Height);
                                         }
                                         Point point = new Point((int)Math.Round((double)PointerTracking.LocationTracker.Location.X, 0, MidpointRounding.AwayFromZero), (int)Math.Round((double)PointerTracking.LocationTracker.Location.Y, 0, MidpointRounding.AwayFromZero));
