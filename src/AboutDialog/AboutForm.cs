@@ -137,9 +137,9 @@ namespace AboutDialog
             InitializeComponent();
             // Reuses each designer font's size but replaces its family and forces Regular style,
             // so the bold designer style does not survive.
-            titleLabel.Font = new Font(Fonts.FontCache.FindFontFamily(Resources2.StringTable.Get(19542)), titleLabel.Font.Size, FontStyle.Regular);
-            websiteLinkLabel.Font = new Font(Fonts.FontCache.FindFontFamily(Resources2.StringTable.Get(19542)), websiteLinkLabel.Font.Size, FontStyle.Regular);
-            contactLinkLabel.Font = new Font(Fonts.FontCache.FindFontFamily(Resources2.StringTable.Get(19542)), contactLinkLabel.Font.Size, FontStyle.Regular);
+            titleLabel.Font = new Font(FontMetrics.FontCache.FindFontFamily(Resources2.StringTable.Get(19542)), titleLabel.Font.Size, FontStyle.Regular);
+            websiteLinkLabel.Font = new Font(FontMetrics.FontCache.FindFontFamily(Resources2.StringTable.Get(19542)), websiteLinkLabel.Font.Size, FontStyle.Regular);
+            contactLinkLabel.Font = new Font(FontMetrics.FontCache.FindFontFamily(Resources2.StringTable.Get(19542)), contactLinkLabel.Font.Size, FontStyle.Regular);
             // The handler locals are still null here, so each conditional assigns its method once
             // and subscribes it.
             websiteLinkLabel.Click += (websiteClickHandler == null ? (websiteClickHandler = this.WebsiteLinkLabel_Click) : websiteClickHandler);

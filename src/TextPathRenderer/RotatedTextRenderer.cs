@@ -35,9 +35,9 @@ namespace TextPathRenderer
 				{
 					primaryZpl = PageLayout.PageLayoutComponent.PageSizeName();
 				}
-				else if (Scaling.SizeScaler.GetSizeName() != null)
+				else if (Scaling.SizeScaler.GetCurrentCode() != null)
 				{
-					primaryZpl = Scaling.SizeScaler.GetSizeName();
+					primaryZpl = Scaling.SizeScaler.GetCurrentCode();
 				}
 				
 				//转换的尺寸
@@ -59,16 +59,16 @@ namespace TextPathRenderer
 				// Each escape is the indicator plus two hex digits. Adjacent escapes are gathered
 				// into one byte buffer so a multi-byte character decodes as a whole. For example,
 				// two escapes in a row give two bytes and then one character.
-				if (Display.ViewState.IsHexEscaped() && drawStr.IndexOf(Display.ViewState.GetHexIndicator()) >= 0)
+				if (App.Jobs.Status.ViewState.IsReady() && drawStr.IndexOf(App.Jobs.Status.ViewState.GetStatus()) >= 0)
 				{
 					int i = 0;
 					byte[] buffTxt = new byte[]{};
 		        	string orgStr = string.Empty;
-					while(drawStr.IndexOf(Display.ViewState.GetHexIndicator(), i) >= 0)
+					while(drawStr.IndexOf(App.Jobs.Status.ViewState.GetStatus(), i) >= 0)
 					{
 			        	try
 			        	{
-			        		i = drawStr.IndexOf(Display.ViewState.GetHexIndicator(), i);
+			        		i = drawStr.IndexOf(App.Jobs.Status.ViewState.GetStatus(), i);
 				        	orgStr += drawStr.Substring(i, 3);
 				        	string ch_hex = drawStr.Substring(i + 1, 2);
 				        	Array.Resize(ref buffTxt, buffTxt.Length + 1);
@@ -76,10 +76,10 @@ namespace TextPathRenderer
 				        	// The run ends at the end of the text or when the next character is
 				        	// not another indicator. Only then are the gathered bytes decoded.
 				        	if (drawStr.Length <= i + 3 || 
-				        	   drawStr.Substring(i + 3, 1) != Display.ViewState.GetHexIndicator())
+				        	   drawStr.Substring(i + 3, 1) != App.Jobs.Status.ViewState.GetStatus())
 				        	{
 					        	string newCh = string.Empty;
-					        	newCh = TextEncoding.CharsetProvider.GetEncoding().GetString(buffTxt);
+					        	newCh = Encodings.DefaultEncodingHolder.DefaultEncoding().GetString(buffTxt);
 					        	// After the replacement the decoded text sits where the run began,
 					        	// so skipping its length resumes just after it.
 					        	i += newCh.Length;
@@ -118,7 +118,7 @@ namespace TextPathRenderer
 				PointF point = PointF.Empty;
 				// There is one path per row. rowCount is only increased while it is below the row
 				// count, so rowCount - 1 always stays inside the array.
-				GraphicsPath[] gPathArr = new GraphicsPath[Config.ConfigLoader.GetRowCount()];
+				GraphicsPath[] gPathArr = new GraphicsPath[Config.ConfigLoader.GetCount()];
 				GraphicsPath gPath = new GraphicsPath();
 				try 
 				{
@@ -192,7 +192,7 @@ namespace TextPathRenderer
 								    		recheck = false;
 								    		if ((point.X + gPathTmp.GetBounds().Width) > Config.ConfigLoader.GetScale())
 								    		{
-									    		if (rowCount < Config.ConfigLoader.GetRowCount())
+									    		if (rowCount < Config.ConfigLoader.GetCount())
 									    		{
 										        	point = new PointF(Config.ConfigLoader.GetOffset(), 
 										        	                  point.Y + (TextPathRendering.TextPathBuilder.GetOutputSize().Height - Config.ConfigLoader.GetMargin()));
@@ -257,7 +257,7 @@ namespace TextPathRenderer
 						        		// For 90 and 270 with a label location set, the glyph is
 						        		// moved left by half its output height. The frame origin
 						        		// then follows any glyph that now starts further left.
-						        		if (PreviewState.LabelSettingsHolder.Location != PointF.Empty && 
+						        		if (CursorPlacement.LabelSettingsHolder.Location != PointF.Empty && 
 						        		    (PageLayout.PageLayoutComponent.Rotation() == 90 || 
 						        		     PageLayout.PageLayoutComponent.Rotation() == 270))
 						        		{
@@ -270,7 +270,7 @@ namespace TextPathRenderer
 						        					TextScanning.ScanContext.SetOrigin(new Point((int)newPath.GetBounds().X, TextScanning.ScanContext.GetOrigin().Y));
 					        				}
 						        		}
-						        		else if (PreviewState.LabelSettingsHolder.Location != PointF.Empty && 
+						        		else if (CursorPlacement.LabelSettingsHolder.Location != PointF.Empty && 
 						        		    PageLayout.PageLayoutComponent.Rotation() == 180)
 						        		{
 						        			var newPF = gPathTmp.PathPoints.Select(_pt => new PointF(_pt.X, _pt.Y - TextPathRendering.TextPathBuilder.GetOutputSize().Height / 2));
@@ -350,7 +350,7 @@ namespace TextPathRenderer
 						if (mGraphics != null)
 						{
 				        	//自动定位
-				        	if (PreviewState.LabelSettingsHolder.Location != PointF.Empty && 
+				        	if (CursorPlacement.LabelSettingsHolder.Location != PointF.Empty && 
 				        	    (PageLayout.PageLayoutComponent.Rotation() == 180 || 
 				        	     PageLayout.PageLayoutComponent.Rotation() == 270))
 				        	{
@@ -390,7 +390,7 @@ namespace TextPathRenderer
 		        		Func<PointF, PointF> func2 = null;
 		        		float offX = 0f;
 		        		IEnumerable<PointF> newPF = null;
-		        		if (Config.ConfigLoader.GetAlignment() == Resources2.StringTable.Get(6940))
+		        		if (Config.ConfigLoader.GetCaption() == Resources2.StringTable.Get(6940))
 		        		{
 		        			foreach (var gPathTmp in gPathArr)
 		        			{
@@ -404,7 +404,7 @@ namespace TextPathRenderer
 					    		gPath.AddPath(new GraphicsPath(newPF.ToArray(), gPathTmp.PathTypes), true);
 		        			}
 		        		}
-		        		else if (Config.ConfigLoader.GetAlignment() == Resources2.StringTable.Get(8918))
+		        		else if (Config.ConfigLoader.GetCaption() == Resources2.StringTable.Get(8918))
 		        		{
 		        			foreach (var gPathTmp in gPathArr)
 		        			{
@@ -439,7 +439,7 @@ namespace TextPathRenderer
 					        	// Multi-line text is rotated as one block, the scale wide and one
 					        	// image height per row tall, using the same pivot rules as single
 					        	// glyphs.
-					        	float tmpHeight = image_size.Height * Config.ConfigLoader.GetRowCount();
+					        	float tmpHeight = image_size.Height * Config.ConfigLoader.GetCount();
 					        	if (PageLayout.PageLayoutComponent.Rotation() == 90)
 					        	{
 					        		m2.RotateAt(PageLayout.PageLayoutComponent.Rotation(), new PointF(tmpWidth / 2+ (tmpHeight - tmpWidth) / 2 + PointerTracking.LocationTracker.Location.X, 
@@ -502,7 +502,7 @@ namespace TextPathRenderer
 		        	}
 					
 		        	//路径添加水印层
-		        	if (Rendering.RenderState.ShouldRender() && !(TextScanning.ScanContext.GetClipRegion() == null) && 
+		        	if (global::RenderState.ShouldRender() && !(TextScanning.ScanContext.GetClipRegion() == null) && 
 		        	   !(mGraphics == null))
 		        	{
 						// The shared clip region is cloned so the intersection does not change it.
@@ -515,10 +515,10 @@ namespace TextPathRenderer
 					
 		        	if (mGraphics != null)
 					{
-						if (!Rendering.RenderState.IsDisabled())
+						if (!global::RenderState.IsDisabled())
 						{
 				        	//让引擎知道当前生成的最大预览图
-							TextScanning.ScanContext.RegisterPath(gPath);
+							TextScanning.ScanContext.AddPath(gPath);
 						}
 					}
 					

@@ -9,7 +9,6 @@ using System.Runtime.CompilerServices;
 using System.Runtime.ConstrainedExecution;
 using System.Security;
 using System.Security.Permissions;
-using System.Web.UI;
 using System.Management;
 
 
@@ -62,8 +61,8 @@ namespace TextPathRendering
       // The Unicode font is used only when the label encoding needs more than one byte for the
       // text, or when its first byte is above 126 (outside printable ASCII). Otherwise the default
       // font is kept.
-      if (global::ViewState.IsUnicodeFontEnabled())
-        if (global::TextEncoding.LabelEncoding.GetEncoding().GetBytes(text).Length > 1 || global::TextEncoding.LabelEncoding.GetEncoding().GetBytes(text)[0] > 126 )
+      if (global::StateFlags.FlagToggler.GetEnabled())
+        if (global::Encodings.DefaultEncodingHolder.DefaultEncoding().GetBytes(text).Length > 1 || global::Encodings.DefaultEncodingHolder.DefaultEncoding().GetBytes(text)[0] > 126 )
         {
           font = global::FontMetrics.FontCache.CreateFont( global::FontMetrics.FontCache.ResolveEntry(global::Resources2.StringTable.GetString(19924)), (int)GetDefaultFont().Size );
         }
@@ -119,8 +118,8 @@ namespace TextPathRendering
       float scaleX = 1f;
       Font font = null;
 
-      if (global::ViewState.IsUnicodeFontEnabled()
-        && (global::TextEncoding.LabelEncoding.GetEncoding().GetBytes(text).Length > 1 || global::TextEncoding.LabelEncoding.GetEncoding().GetBytes(text)[0] > 126))
+      if (global::StateFlags.FlagToggler.GetEnabled()
+        && (global::Encodings.DefaultEncodingHolder.DefaultEncoding().GetBytes(text).Length > 1 || global::Encodings.DefaultEncodingHolder.DefaultEncoding().GetBytes(text)[0] > 126))
       {
         font = global::FontMetrics.FontCache.CreateFont( global::FontMetrics.FontCache.ResolveEntry(global::Resources2.StringTable.GetString(19924)), (int)GetDefaultFont().Size );
       }
@@ -188,8 +187,8 @@ namespace TextPathRendering
         // glyphs.
         layoutContext.internalLeading = num2 + num3 - GetDefaultFont().Size;
 
-        if (global::ViewState.IsUnicodeFontEnabled()
-          && (global::TextEncoding.LabelEncoding.GetEncoding().GetBytes(text).Length > 1 || global::TextEncoding.LabelEncoding.GetEncoding().GetBytes(text)[0] > 126))
+        if (global::StateFlags.FlagToggler.GetEnabled()
+          && (global::Encodings.DefaultEncodingHolder.DefaultEncoding().GetBytes(text).Length > 1 || global::Encodings.DefaultEncodingHolder.DefaultEncoding().GetBytes(text)[0] > 126))
           {
             // The Unicode font gets a larger upward shift than the default font. Both branches add
             // the string the same way, so this shift is the only difference between them.
@@ -247,7 +246,7 @@ namespace TextPathRendering
                select layoutContext.ApplyLeadingOffset(_pt)).ToArray<PointF>(), graphicsPath.PathTypes);
           }
           else
-            if (global::PreviewState.LabelSettingsHolder.Location != PointF.Empty && global::PageLayout.PageLayoutComponent.Rotation() == 0)
+            if (global::CursorPlacement.LabelSettingsHolder.Location != PointF.Empty && global::PageLayout.PageLayoutComponent.Rotation() == 0)
           {
             graphicsPath = new GraphicsPath(
               (from _pt in graphicsPath.PathPoints
@@ -543,9 +542,9 @@ namespace TextPathRendering
       public PointF ApplyLocationOffset(PointF _pt)
       {
         return new PointF(
-            _pt.X + global::PreviewState.LabelSettingsHolder.Location.X,
+            _pt.X + global::CursorPlacement.LabelSettingsHolder.Location.X,
             _pt.Y - internalLeading * HeightRatio * adjust
-            + global::PreviewState.LabelSettingsHolder.Location.Y - CharSizeContext.pCharSize.Height * 0.8f);
+            + global::CursorPlacement.LabelSettingsHolder.Location.Y - CharSizeContext.pCharSize.Height * 0.8f);
       }
 
       public PointF ApplyTargetOffset(PointF _pt)

@@ -83,14 +83,32 @@ namespace WELVOBEX.ZPL
             }
         }
 
-        private static Dictionary<string, ProcessorBase> CreateCommands()
+        /// <summary>
+        /// Shows the About box. Throws a LicenseException when no licence is found.
+        /// </summary>
+        public static void ShowAbout()
+        {
+            using (AboutDialog.AboutForm about = new AboutDialog.AboutForm())
+            {
+                about.ShowDialog();
+            }
+        }
+
+        internal static Dictionary<string, ProcessorBase> CreateCommands()
         {
             return new Dictionary<string, ProcessorBase>
             {
+                { "A", new PageLayout.PageLayoutComponent() },
                 { "CC", new StampReset.ImagePathResetter() },
+                { "CF", new Scaling.SizeScaler() },
                 { "CI", new Encodings.DefaultEncodingHolder() },
+                { "CW", new Configuration.SettingsLoader() },
+                { "FB", new Config.ConfigLoader() },
+                { "FD", new TextPathRenderer.RotatedTextRenderer() },
+                { "FH", new App.Jobs.Status.ViewState() },
                 { "FO", new PointerTracking.LocationTracker() },
                 { "FR", new RenderState() },
+                { "FS", new Layout.StateResetter() },
                 { "FT", new CursorPlacement.LabelSettingsHolder() },
                 { "FW", new Rotation.RotationSource() },
                 { "GB", new RoundedBorderRenderer() },
@@ -102,6 +120,8 @@ namespace WELVOBEX.ZPL
                 { "PM", new StateFlags.FlagToggler() },
                 { "PO", new TaskProcessing.ProcessingGuard() },
                 { "PQ", new InputParsing.NumberReader() },
+                { "XA", new App.Jobs.Reset.ResetJob() },
+                { "XG", new ImageStamping.ImageStamper() },
             };
         }
 
@@ -125,7 +145,7 @@ namespace WELVOBEX.ZPL
         /// Runs the commands of one label from just after its ^XA, on the graphics or (null) as a
         /// measuring pass, and returns the position after its ^XZ or the end of the code.
         /// </summary>
-        private static int RunLabel(Dictionary<string, ProcessorBase> commands, string zpl, int body, Graphics graphics)
+        internal static int RunLabel(Dictionary<string, ProcessorBase> commands, string zpl, int body, Graphics graphics)
         {
             string rest = zpl.Substring(body);
             while (true)

@@ -1,0 +1,91 @@
+using System;
+using System.Drawing;
+using TextScanning;
+using Xunit;
+
+namespace ZplConverter.Tests
+{
+    /// <summary>
+    /// The reading rules every command processor rests on, and the processors' own rules for
+    /// position and frame, driven as the converter drives them. The command prefix is set through
+    /// the ^CC processor, the program's own way to change it.
+    /// </summary>
+    [Collection("converter")]
+    public class ScanningTests
+    {
+        internal static void Run(BaseLibrary.ProcessorBase processor, string code, Graphics graphics = null)
+        {
+            ScanContext.ZplCode = code;
+            processor.Processing(graphics);
+        }
+
+        internal static void StartLabel()
+        {
+            Licence.Grant();
+            Run(new StampReset.ImagePathResetter(), "^");
+            ScanContext.SetFrameSize(Size.Empty);
+            ScanContext.SetOrigin(Point.Empty);
+            CursorPlacement.LabelSettingsHolder.ResetLocation();
+            PointerTracking.LocationTracker.Location = PointF.Empty;
+            PointerTracking.LocationTracker.SetOriginLocation(PointF.Empty);
+        }
+
+        [Fact]
+        public void ReadUntilStopsBeforeTheSeparatorAndNeverConsumesIt()
+        {
+            ScanContext.ZplCode = "10,20^FS";
+            Assert.Equal("10,20", ScanContext.ReadUntil("^"));
+            Assert.Equal("", ScanContext.ReadUntil("^"));
+            Assert.Equal(5, ScanContext.GetPosition());
+            Assert.Equal("", ScanContext.ReadUntil("~"));
+            Assert.Equal(5, ScanContext.GetPosition());
+            Assert.Equal("^", ScanContext.ReadUntil());
+            Assert.Equal("FS", ScanContext.PeekChars(5));
+            ScanContext.ReadUntil();
+            ScanContext.ReadUntil();
+            Assert.Throws<ArgumentOutOfRangeException>(() => ScanContext.ReadUntil());
+        }
+
+        [Fact]
+        public void FieldOriginIsScaledBySpacingAndPullsTheOriginBack()
+        {
+            StartLabel();
+            Run(new PointerTracking.LocationTracker(), "10,20^FS");
+            Assert.Equal(new PointF(20, 40), PointerTracking.LocationTracker.Location);
+            Run(new PointerTracking.LocationTracker(), "-5,3^FS");
+            Assert.Equal(new Point(-10, 0), ScanContext.GetOrigin());
+        }
+
+        [Fact]
+        public void BoxGrowsTheFrameWhenMeasuringAndDrawsOnlyOnGraphics()
+        {
+            StartLabel();
+            Run(new PointerTracking.LocationTracker(), "5,5^FS");
+            Run(new RoundedBorderRenderer(), "20,10,2^FS");
+            Assert.Equal(new Size(50, 30), ScanContext.GetFrameSize());
+            using (Bitmap image = new Bitmap(60, 40))
+            using (Graphics graphics = Graphics.FromImage(image))
+            {
+                graphics.Clear(Color.White);
+                Run(new RoundedBorderRenderer(), "20,10,2^FS", graphics);
+                Assert.Equal(Color.Black.ToArgb(), image.GetPixel(12, 20).ToArgb());
+                Assert.Equal(Color.White.ToArgb(), image.GetPixel(30, 20).ToArgb());
+                Assert.Equal(Color.White.ToArgb(), image.GetPixel(55, 35).ToArgb());
+            }
+        }
+
+        [Fact]
+        public void LabelHomeIsIgnoredWhilePausedAndShiftsLaterFields()
+        {
+            StartLabel();
+            CursorClamper.SetPaused(true);
+            Run(new CursorClamper(), "7,7^FS");
+            Assert.Equal(Point.Empty, CursorClamper.GetClampedPosition());
+            CursorClamper.SetPaused(false);
+            Run(new CursorClamper(), "10,10^FS");
+            Run(new PointerTracking.LocationTracker(), "1,2^FS");
+            Assert.Equal(new PointF(22, 24), PointerTracking.LocationTracker.Location);
+            CursorClamper.SetClampedPosition(Point.Empty);
+        }
+    }
+}
