@@ -35,7 +35,7 @@ internal abstract class Identifier
 
         if (_Count < 900)
         {
-            return InstanceFactory.K1dwCHu4pY(_Count);
+            return EncodingModes.InstanceFactory.FromId(_Count);
         }
 
         return null;

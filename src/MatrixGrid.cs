@@ -1,6 +1,7 @@
 using System.Drawing.Imaging;
 
 using DeviceControl;
+using Matrices;
 
 /// <summary>
 /// Copies a square cursor grid of side GetStart() into a BoolMatrix, any nonzero cell becoming
@@ -33,7 +34,7 @@ internal class MatrixGrid
         {
             for (int j = 0; j < c.GetStart(); j++)
             {
-                GetGrid().E913usMlPT(i, j, !(c.GetCursor().F5RFtwHrAm(i, j) == 0));
+                GetGrid()[i, j] = !(c.GetCursor().F5RFtwHrAm(i, j) == 0);
             }
         }
     }

@@ -3,7 +3,7 @@ namespace DeviceControl
     [System.ComponentModel.LicenseProvider(typeof(AsnLicensing.AsnLicenseProvider))]
     internal sealed class DeviceState
     {
-        private SessionTypes.SessionHandle session;
+        private ErrorCorrection.SessionHandle session;
 
         private MarkerKinds.MarkerKind handler;
 
@@ -23,12 +23,12 @@ namespace DeviceControl
 
         private CursorTypes.CursorPosition cursor;
 
-        internal SessionTypes.SessionHandle GetSession()
+        internal ErrorCorrection.SessionHandle GetSession()
         {
             return session;
         }
 
-        internal void SetSession(SessionTypes.SessionHandle value)
+        internal void SetSession(ErrorCorrection.SessionHandle value)
         {
             session = value;
         }

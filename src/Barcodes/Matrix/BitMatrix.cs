@@ -154,7 +154,7 @@ namespace Barcodes.Matrix
 			for (int i = 0; i < rowStride; i++)
 			{
 				// Whole words are handed over, each at its starting bit index i * 32.
-				row.WayejfiodU(i << 5, bits[num + i]);
+				row.SetWord(i << 5, bits[num + i]);
 			}
 			return row;
 		}
