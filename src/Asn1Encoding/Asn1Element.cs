@@ -24,7 +24,6 @@ namespace Asn1Encoding
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		public Asn1Element(byte tag, byte[] content)
 		{
-			InitializeObject(this);
 
 			this.tag = tag;
 
@@ -37,7 +36,6 @@ namespace Asn1Encoding
 			int lengthOfLength = 0;
 			int length;
 
-			InitializeObject(this);
 
 			tag = data[0];
 			length = data[1];
@@ -340,6 +338,29 @@ namespace Asn1Encoding
 			value = new byte[length];
 
 			CopyBytes(data, offset, value, 0, length);
+		}
+
+		// Reads the child nodes held in data between offset and end; constructed children are
+		// parsed in turn. Zero tags (trailing padding) are skipped.
+		protected void ParseChildren(byte[] data, ref int offset, int end)
+		{
+			while (offset < end - 1)
+			{
+				byte childTag;
+				int length;
+				byte[] value;
+				ReadTagLengthValue(data, ref offset, out childTag, out length, out value);
+				if (childTag != 0)
+				{
+					Asn1Element child = AddChild(new Asn1Element(childTag, value));
+					if ((childTag & 32) == 32)
+					{
+						int childOffset = offset;
+						child.ParseChildren(data, ref childOffset, childOffset + length);
+					}
+				}
+				offset += length;
+			}
 		}
 
 		public Asn1Element this[int index]

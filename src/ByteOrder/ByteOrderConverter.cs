@@ -18,7 +18,6 @@ namespace ByteOrder
 			LicenseManager.Validate(typeof(ByteOrderConverter));
 			LicenseSupport.Bootstrapper.Initialize();
 			InitializeRuntime();
-			Register(this);
 		}
 		/// <summary>
 		/// Copies a native-order 16-bit value at c into a new 2-byte array, least significant byte

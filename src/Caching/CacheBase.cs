@@ -1,5 +1,9 @@
 namespace Caching {
     using System.Runtime.CompilerServices;
+    using CacheSource = Mono.Math.Prime.Generator.PrimeGeneratorBase;
+    using CacheItem = Mono.Math.BigInteger;
+    using CacheValidator = Mono.Math.Prime.ConfidenceFactor;
+    using ValidationHandler = Mono.Math.Prime.PrimalityTest;
     using System.ComponentModel;
 
     [LicenseProvider(typeof(AsnLicensing.NDOWL3O8maiowATKIT8))]
@@ -14,7 +18,7 @@ namespace Caching {
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public override CacheItem Resolve(int size) {
+        public override CacheItem GenerateNewPrime(int size) {
             return (CacheItem) Resolve(size, null);
         }
 
@@ -27,7 +31,7 @@ namespace Caching {
             int limit = ReadCount(this);
             // Entries from index 10 upward are tested directly against the candidate. Earlier
             // entries are not rechecked here.
-            uint[] smallPrimes = CacheItem.PMYaoXsqO4;
+            uint[] smallPrimes = (uint[]) typeof(CacheItem).GetField("smallPrimes", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).GetValue(null);
             // This loop has no exit other than returning an accepted candidate. If nothing ever
             // passes, it runs forever.
             while (true) {
@@ -80,11 +84,11 @@ namespace Caching {
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal static object CreateHandle(int size) {
-            return CacheItem.auxYAAJUFc(size);
+            return CacheItem.GenerateRandom(size);
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal static void ApplyMask(object item, uint mask) {
-            ((CacheItem) item).Xf4YmyPgeN(mask);
+            ((CacheItem) item).SetBit(mask);
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal static bool ShouldContinue() {
@@ -108,7 +112,7 @@ namespace Caching {
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal static int ReadCount(object source) {
-            return ((CacheSource) source).lNS8ZRAOvia();
+            return ((CacheSource) source).TrialDivisionBounds;
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal static bool InvokeCanAccept(object target, object item, object context) {
@@ -116,11 +120,11 @@ namespace Caching {
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal static object FetchSource(object source) {
-            return ((CacheSource) source).oHc8ZItKyX3();
+            return ((CacheSource) source).PrimalityTest;
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal static CacheValidator GetValidator(object source) {
-            return ((CacheSource) source).zIu8ZfRHn3I();
+            return ((CacheSource) source).Confidence;
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal static bool RunValidator(object handler, object item, CacheValidator validator) {
@@ -128,7 +132,7 @@ namespace Caching {
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal static void Finish(object item) {
-            ((CacheItem) item).CkVYYGsMsA();
+            ((CacheItem) item).Incr2();
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal static void EnsureLicensed() {

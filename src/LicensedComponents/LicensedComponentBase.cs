@@ -14,7 +14,6 @@ namespace LicensedComponents
             System.ComponentModel.LicenseManager.Validate(typeof(LicensedComponentBase));
             LicenseSupport.Bootstrapper.lYVTNQmYdEDQr();
             CheckLicense();
-            cT80FieU8F(this);
             // A component built this way has no name or payload. Subclasses are expected to fill
             // them, and the OnLoading hook can supply the payload later.
             IsActive = false;
@@ -25,7 +24,6 @@ namespace LicensedComponents
             System.ComponentModel.LicenseManager.Validate(typeof(LicensedComponentBase));
             LicenseSupport.Bootstrapper.lYVTNQmYdEDQr();
             CheckLicense();
-            cT80FieU8F(this);
             // 48 is the ASN.1 universal tag for a constructed SEQUENCE. Any other outer element is
             // rejected before its children are read.
             if (GetTag(c) != 48)
@@ -61,7 +59,6 @@ namespace LicensedComponents
             System.ComponentModel.LicenseManager.Validate(typeof(LicensedComponentBase));
             LicenseSupport.Bootstrapper.lYVTNQmYdEDQr();
             CheckLicense();
-            cT80FieU8F(this);
             if (c == null)
             {
                 throw new System.ArgumentNullException(ProcessMemoryTools.ProcessMemoryAccessor.DecryptString(35658));
@@ -269,27 +266,27 @@ namespace LicensedComponents
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         internal static byte GetTag(object c)
         {
-            return ((Asn1Encoding.Asn1Element)c).Tag();
+            return ((Asn1Encoding.Asn1Element)c).Tag;
         }
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         internal static int GetChildCount(object c)
         {
-            return ((Asn1Encoding.Asn1Element)c).ChildCount();
+            return ((Asn1Encoding.Asn1Element)c).ChildCount;
         }
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         internal static object GetChild(object c, int e)
         {
-            return ((Asn1Encoding.Asn1Element)c).jy(e);
+            return ((Asn1Encoding.Asn1Element)c)[e];
         }
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         internal static object DecodeValue(object c)
         {
-            return Conversion.Converter.MSil32fJLH((Asn1Encoding.Asn1Element)c);
+            return Mono.Security.ASN1Convert.ToOid(new Mono.Security.ASN1(((Asn1Encoding.Asn1Element)c).Encode()));
         }
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         internal static object GetRawBytes(object c)
         {
-            return ((Asn1Encoding.Asn1Element)c).Content();
+            return ((Asn1Encoding.Asn1Element)c).Content;
         }
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         internal static void InvokeOnCreated(object c)
@@ -314,7 +311,7 @@ namespace LicensedComponents
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         internal static object EncodeString(object c)
         {
-            return Conversion.Converter.p05lcFoEjr((string)c);
+            return new Asn1Encoding.Asn1Element(Mono.Security.ASN1Convert.FromOid((string)c).GetBytes());
         }
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         internal static object AddChild(object c, object e)
@@ -335,7 +332,7 @@ namespace LicensedComponents
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         internal static int GetLength(object c)
         {
-            return ((Asn1Encoding.Asn1Element)c).ContentLength();
+            return ((Asn1Encoding.Asn1Element)c).ContentLength;
         }
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         internal static object ExportBytes(object c)

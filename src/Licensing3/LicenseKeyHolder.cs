@@ -37,7 +37,6 @@ namespace Licensing3
 			keyBytes = new byte[0];
 			rsaXml = "";
 			isDecimalEncoded = false;
-			RegisterInstance(this);
 			// The default state is always a fresh random 32-byte key and a new 1024-bit RSA pair,
 			// so a new holder never shares key material with another.
 			global::System.Security.Cryptography.RNGCryptoServiceProvider rNGCryptoServiceProvider = new global::System.Security.Cryptography.RNGCryptoServiceProvider();
@@ -65,7 +64,6 @@ namespace Licensing3
 			keyBytes = new byte[0];
 			rsaXml = "";
 			isDecimalEncoded = false;
-			RegisterInstance(this);
 			// The licence check and registration have already run by the time a null key is
 			// rejected, so the exception comes after those side effects.
 			if (rsaKey == null)

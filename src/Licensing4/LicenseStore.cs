@@ -115,11 +115,11 @@ namespace Licensing4
             if (key == null)
                 return null;
 
-            string keyText = KeyEncoding.KeyTextConverter.ToKeyText(key);
+            string keyText = Mono.Security.Cryptography.CryptoConvert.ToHex(key);
             string stored = (string)_store[keyText];
             if (stored == null)
                 return null;
-            return KeyEncoding.KeyTextConverter.FromKeyText(stored);
+            return Mono.Security.Cryptography.CryptoConvert.FromHex(stored);
         }
 
         public static bool IsAssemblyLicensed(AssemblyName name)
@@ -130,7 +130,7 @@ namespace Licensing4
             if (_litsCache == null)
                 return true;
 
-            string token = KeyEncoding.KeyTextConverter.ToKeyText(name.GetPublicKeyToken());
+            string token = Mono.Security.Cryptography.CryptoConvert.ToHex(name.GetPublicKeyToken());
             var lits = (AssemblyLicense)_litsCache[token];
             if (lits == null)
                 return true;
@@ -198,6 +198,11 @@ namespace Licensing4
             public AssemblyLicense()
             {
                 licenses = new Hashtable();
+            }
+
+            public AssemblyLicense(string name, string value) : this()
+            {
+                AddLicense(licenses, name, value);
             }
 
             public string FindLicense(string name)

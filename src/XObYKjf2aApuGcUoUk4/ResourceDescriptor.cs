@@ -57,7 +57,6 @@ namespace XObYKjf2aApuGcUoUk4 {
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
         protected internal ResourceDescriptor(string title, string location, ruyvZpf5j9vBrOLG6Qw.ResourceKind kind, string source) {
-            CallBaseConstructor(this);
             this.title = title;
             this.location = location;
             this.kind = kind;

@@ -8,7 +8,6 @@ namespace cMleJ8fERdfLHsTiJom {
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
         public RegistrationAttribute(ulong value) {
-            CallBaseConstructor(this);
         }
     }
 }

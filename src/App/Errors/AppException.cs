@@ -51,19 +51,16 @@ namespace App.Errors {
         /// leaves messageText empty.
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public AppException() {
-            CallBaseConstructor(this);
+        public AppException() : base() {
             messageText = ProcessMemoryTools.ProcessMemoryAccessor.DecryptString(24174);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public AppException(string message, Exception innerException) {
-            CallBaseInnerConstructor(this, message, innerException);
+        public AppException(string message, Exception innerException) : base(message, innerException) {
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public AppException(string message) {
-            CallBaseMessageConstructor(this, message);
+        public AppException(string message) : base(message) {
             messageText = message;
         }
 
@@ -72,8 +69,7 @@ namespace App.Errors {
         /// deserialized instance reports zero codes.
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        protected AppException(SerializationInfo info, StreamingContext context) {
-            CallBaseSerializationConstructor(this, info, context);
+        protected AppException(SerializationInfo info, StreamingContext context) : base(info, context) {
         }
 
         /// <summary>

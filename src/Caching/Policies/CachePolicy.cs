@@ -1,5 +1,6 @@
 namespace Caching.Policies {
     using System;
+    using CacheItem = Mono.Math.BigInteger;
     using System.Runtime.CompilerServices;
     using System.ComponentModel;
 
@@ -32,7 +33,7 @@ namespace Caching.Policies {
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal static void ApplyMask2(object item, uint mask) {
-            ((CacheItem) item).Xf4YmyPgeN(mask);
+            ((CacheItem) item).SetBit(mask);
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal static void EnsureLicensed2() {
