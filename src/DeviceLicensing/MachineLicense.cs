@@ -6,10 +6,6 @@ using System.Windows.Forms;
 using System.Data;
 using System.Security.Cryptography;
 using System.IO;
-using tx9FMUfSBeVGR3kbd6Y;
-using KrpSM1fMR186vuDLNAc;
-using E1LHIZfzPmoAJOGQdYB;
-using Pya5vnf7XS1d4Q4h515;
 using ProcessMemoryTools;
 
 namespace DeviceLicensing
@@ -43,7 +39,6 @@ namespace DeviceLicensing
             this.AK2 = "";
             this.IV1 = "";
             this.IV2 = "";
-            PrepareInstance(this);
             this.AK1 = ProcessMemoryAccessor.DecryptString(1752);
             this.IV1 = ProcessMemoryAccessor.DecryptString(1820);
             this.AK2 = ProcessMemoryAccessor.DecryptString(1856);

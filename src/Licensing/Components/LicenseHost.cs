@@ -16,7 +16,6 @@ namespace Licensing.Components
             LicenseManager.Validate(typeof(LicenseHost));
             LicenseSupport.Bootstrapper.lYVTNQmYdEDQr();
             ValidateHost();
-            tEHhyO8CH5(this);
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal static void ValidateHost()
@@ -60,7 +59,6 @@ namespace Licensing.Components
                 LicenseManager.Validate(typeof(StringValueBase));
                 LicenseSupport.Bootstrapper.lYVTNQmYdEDQr();
                 ValidateLicense();
-                Q9yhsBTHk6(this);
                 this.objectId = objectId;
                 // The limit is only checked in the Value setter. The constructor sets no text, so
                 // a new instance starts with null text.
@@ -77,7 +75,6 @@ namespace Licensing.Components
                 LicenseManager.Validate(typeof(StringValueBase));
                 LicenseSupport.Bootstrapper.lYVTNQmYdEDQr();
                 ValidateLicense();
-                Q9yhsBTHk6(this);
                 this.objectId = objectId;
                 this.maxLength = maxLength;
                 defaultTag = tag;
@@ -230,7 +227,7 @@ namespace Licensing.Components
             {
                 // The dotted identifier string is turned into an element here. The format it
                 // accepts depends on that converter.
-                return Conversion.Converter.p05lcFoEjr((string)c);
+                return new Asn1Element(Mono.Security.ASN1Convert.FromOid((string)c).GetBytes());
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
             internal static object AppendChild(object c,object e)
@@ -275,6 +272,7 @@ namespace Licensing.Components
         [LicenseProvider(typeof(NDOWL3O8maiowATKIT8))]
         public class TextValue : StringValueBase
         {
+            public TextValue() : base("2.5.4.41", 32768) { }
             [MethodImpl(MethodImplOptions.NoInlining)]
             internal static void EnsureTextLicense()
             {
@@ -302,6 +300,7 @@ namespace Licensing.Components
         [LicenseProvider(typeof(NDOWL3O8maiowATKIT8))]
         public class NumberValue : StringValueBase
         {
+            public NumberValue() : base("2.5.4.3", 64) { }
             [MethodImpl(MethodImplOptions.NoInlining)]
             internal static void EnsureNumberLicense()
             {
@@ -329,6 +328,7 @@ namespace Licensing.Components
         [LicenseProvider(typeof(NDOWL3O8maiowATKIT8))]
         public class BinaryValue : StringValueBase
         {
+            public BinaryValue() : base("2.5.4.5", 64, 19) { }
             [MethodImpl(MethodImplOptions.NoInlining)]
             internal static void EnsureBinaryLicense()
             {
@@ -356,6 +356,7 @@ namespace Licensing.Components
         [LicenseProvider(typeof(NDOWL3O8maiowATKIT8))]
         public class IntegerValue : StringValueBase
         {
+            public IntegerValue() : base("2.5.4.7", 128) { }
             [MethodImpl(MethodImplOptions.NoInlining)]
             internal static void EnsureIntegerLicense()
             {
@@ -383,6 +384,7 @@ namespace Licensing.Components
         [LicenseProvider(typeof(NDOWL3O8maiowATKIT8))]
         public class BooleanValue : StringValueBase
         {
+            public BooleanValue() : base("2.5.4.8", 128) { }
             [MethodImpl(MethodImplOptions.NoInlining)]
             internal static void EnsureBooleanLicense()
             {
@@ -410,6 +412,7 @@ namespace Licensing.Components
         [LicenseProvider(typeof(NDOWL3O8maiowATKIT8))]
         public class DecimalValue : StringValueBase
         {
+            public DecimalValue() : base("2.5.4.10", 64) { }
             [MethodImpl(MethodImplOptions.NoInlining)]
             internal static void EnsureDecimalLicense()
             {
@@ -437,6 +440,7 @@ namespace Licensing.Components
         [LicenseProvider(typeof(NDOWL3O8maiowATKIT8))]
         public class GuidValue : StringValueBase
         {
+            public GuidValue() : base("2.5.4.11", 64) { }
             [MethodImpl(MethodImplOptions.NoInlining)]
             internal static void EnsureGuidLicense()
             {
@@ -464,6 +468,7 @@ namespace Licensing.Components
         [LicenseProvider(typeof(NDOWL3O8maiowATKIT8))]
         public class DateValue : StringValueBase
         {
+            public DateValue() : base("1.2.840.113549.1.9.1", 128, 22) { }
             [MethodImpl(MethodImplOptions.NoInlining)]
             internal static void EnsureDateLicense()
             {
@@ -491,6 +496,7 @@ namespace Licensing.Components
         [LicenseProvider(typeof(NDOWL3O8maiowATKIT8))]
         public class TimeValue : StringValueBase
         {
+            public TimeValue() : base("0.9.2342.19200300.100.1.25", 2147483647, 22) { }
             [MethodImpl(MethodImplOptions.NoInlining)]
             internal static void EnsureTimeLicense()
             {
@@ -518,6 +524,7 @@ namespace Licensing.Components
         [LicenseProvider(typeof(NDOWL3O8maiowATKIT8))]
         public class ObjectIdValue : StringValueBase
         {
+            public ObjectIdValue() : base("0.9.2342.19200300.100.1.1", 256) { }
             [MethodImpl(MethodImplOptions.NoInlining)]
             internal static void EnsureObjectIdLicense()
             {
@@ -583,6 +590,7 @@ namespace Licensing.Components
         [LicenseProvider(typeof(NDOWL3O8maiowATKIT8))]
         public class SequenceValue : StringValueBase
         {
+            public SequenceValue() : base("2.5.4.12", 64) { }
             [MethodImpl(MethodImplOptions.NoInlining)]
             internal static void EnsureSequenceLicense()
             {
@@ -610,6 +618,7 @@ namespace Licensing.Components
         [LicenseProvider(typeof(NDOWL3O8maiowATKIT8))]
         public class NullValue : StringValueBase
         {
+            public NullValue() : base("2.5.4.6", 2, 19) { }
             [MethodImpl(MethodImplOptions.NoInlining)]
             internal static void EnsureNullLicense()
             {
