@@ -555,7 +555,7 @@ namespace LabelPrinting {
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void ProcessMatrixCode(object c) {
             try {
-                FontFlagsBuilder encoder = new FontFlagsBuilder();
+                App.Licensing.Host.FontFlagsBuilder encoder = new App.Licensing.Host.FontFlagsBuilder();
                 // Optional leading parameters are skipped only when the next character is not the
                 // field separator, so empty parameters do not consume the following field.
                 if (TextScanning.ScanContext.PeekChars(1) != Resources2.StringTable.Get(7500)) {
@@ -610,19 +610,19 @@ namespace LabelPrinting {
                 if (text.Substring(0, 1) != Resources2.StringTable.Get(7500)) {
                     string mode = text.Substring(0, 1);
                     if (mode == Resources2.StringTable.Get(110)) {
-                        encoder.SetMarker(encoder.GetMarker() | (ZplFlags.MarkerCode.Primary | ZplFlags.MarkerCode.Secondary));
+                        encoder.SetLevel(encoder.GetLevel() | (ZplFlags.MarkerCode.Primary | ZplFlags.MarkerCode.Secondary));
                         text = text.Substring(1);
                     }
                     else if (mode == Resources2.StringTable.Get(92)) {
-                        encoder.SetMarker(encoder.GetMarker());
+                        encoder.SetLevel(encoder.GetLevel());
                         text = text.Substring(1);
                     }
                     else if (mode == Resources2.StringTable.Get(104)) {
-                        encoder.SetMarker(encoder.GetMarker() | ZplFlags.MarkerCode.Secondary);
+                        encoder.SetLevel(encoder.GetLevel() | ZplFlags.MarkerCode.Secondary);
                         text = text.Substring(1);
                     }
                     else {
-                        encoder.SetMarker(ZplFlags.MarkerCode.Primary);
+                        encoder.SetLevel(ZplFlags.MarkerCode.Primary);
                         if (text.Substring(0, 1) != Resources2.StringTable.Get(7500)) {
                             text = text.Substring(1);
                         }
@@ -632,7 +632,7 @@ namespace LabelPrinting {
                     }
                 }
                 else {
-                    encoder.SetMarker(ZplFlags.MarkerCode.Secondary);
+                    encoder.SetLevel(ZplFlags.MarkerCode.Secondary);
                 }
                 // A single leading mode character from this set is dropped before encoding.
                 string prefix = text.Substring(0, 1);
@@ -646,15 +646,15 @@ namespace LabelPrinting {
                 }
                 // The bitmap side is the grid size times the module size plus one, rounded up. For
                 // example, a 21-module grid at 3 dots per module gives 64 pixels.
-                int num2 = (int)Math.Ceiling((double)(o.GetGrid().GetSize() * num + 1f));
-                int num3 = (int)Math.Ceiling((double)(o.GetGrid().GetSize() * num + 1f));
+                int num2 = (int)Math.Ceiling((double)(o.GetGrid().Dimension() * num + 1f));
+                int num3 = (int)Math.Ceiling((double)(o.GetGrid().Dimension() * num + 1f));
                 using (Bitmap bitmap = new Bitmap(num2, num3)) {
                     using (Graphics graphics = Graphics.FromImage(bitmap)) {
-                        for (int num4 = 0; num4 < o.GetGrid().GetSize(); num4++) {
-                            for (int num5 = 0; num5 < o.GetGrid().GetSize(); num5++) {
+                        for (int num4 = 0; num4 < o.GetGrid().Dimension(); num4++) {
+                            for (int num5 = 0; num5 < o.GetGrid().Dimension(); num5++) {
                                 // Only dark modules are painted. The bitmap is not cleared first,
                                 // so unpainted pixels keep the bitmap's initial color.
-                                if (o.GetGrid().IsDark(num5, num4)) {
+                                if (o.GetGrid()[num5, num4]) {
                                     graphics.FillRectangle(Brushes.Black, num5 * num, num4 * num, num, num);
                                 }
                             }

@@ -99,6 +99,7 @@ namespace WELVOBEX.ZPL
             return new Dictionary<string, ProcessorBase>
             {
                 { "A", new PageLayout.PageLayoutComponent() },
+                { "B", new LabelPrinting.BarcodeLabelControl() },
                 { "CC", new StampReset.ImagePathResetter() },
                 { "CF", new Scaling.SizeScaler() },
                 { "CI", new Encodings.DefaultEncodingHolder() },
