@@ -5,6 +5,7 @@ using System.Security.Cryptography;
 using System.Security.Cryptography.X509Certificates;
 using System.Security.Permissions;
 using System.Text;
+using AsymmetricKeyInfo = Mono.Security.X509.X509Certificate;
 
 namespace Crypto.KeyStorage
 {
@@ -18,17 +19,17 @@ namespace Crypto.KeyStorage
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		private Asn1Encoding.Asn1Element EncodePrivateKey(System.Security.Cryptography.AsymmetricAlgorithm algorithm, System.Collections.IDictionary attributes)
 		{
-			KeyCodec.KeyDataFormats.ByteSegment keyData = new KeyCodec.KeyDataFormats.ByteSegment();
+			Mono.Security.Cryptography.PKCS8.PrivateKeyInfo keyData = new Mono.Security.Cryptography.PKCS8.PrivateKeyInfo();
 			if (algorithm is System.Security.Cryptography.RSA)
 			{
-				SetAlgorithmName(keyData, Resources2.StringTable.GetString(39014));
-				SetKeyBlob(keyData, ExportRsaKey((System.Security.Cryptography.RSA)algorithm));
+				SetCertificateName(keyData, Resources2.StringTable.GetString(39014));
+				WriteKeyBytes(keyData, ExportRsaKey((System.Security.Cryptography.RSA)algorithm));
 			}
 			else if (algorithm is System.Security.Cryptography.DSA)
 			{
 				// DSA keys are stored with no algorithm name, unlike RSA.
-				SetAlgorithmName(keyData, null);
-				SetKeyBlob(keyData, ExportDsaKey((System.Security.Cryptography.DSA)algorithm));
+				SetCertificateName(keyData, null);
+				WriteKeyBytes(keyData, ExportDsaKey((System.Security.Cryptography.DSA)algorithm));
 			}
 			else
 			{
@@ -38,10 +39,10 @@ namespace Crypto.KeyStorage
 			}
 
 			Asn1Encoding.Asn1Element result = new Asn1Encoding.Asn1Element((byte)48);
-			AddChild(result, CreateObjectIdentifier(Resources2.StringTable.GetString(38024)));
+			CombineChunks(result, DecodeHexString(Resources2.StringTable.GetString(38024)));
 			Asn1Encoding.Asn1Element content = new Asn1Encoding.Asn1Element((byte)160);
-			AddChild(content, new Asn1Encoding.Asn1Element((byte[])GetSegmentBytes(keyData)));
-			AddChild(result, content);
+			CombineChunks(content, new Asn1Encoding.Asn1Element((byte[])CreateCipherInstance(keyData)));
+			CombineChunks(result, content);
 
 			// A null dictionary yields the element without any attribute set.
 			if (attributes == null)
@@ -49,14 +50,14 @@ namespace Crypto.KeyStorage
 
 			Asn1Encoding.Asn1Element attributeSet = new Asn1Encoding.Asn1Element((byte)49);
 			System.Collections.IDictionaryEnumerator entries = (System.Collections.IDictionaryEnumerator)GetDictionaryEnumerator(attributes);
-			while (EnumeratorMoveNext(entries))
+			while (MoveNextEnumerator(entries))
 			{
 				string key = (string)GetEntryKey(entries);
 				// Entries with a null key are skipped; keys matching neither known name are
 				// ignored silently.
 				if (key == null)
 					continue;
-				key = (string)InternString(key);
+				key = (string)IsInternedString(key);
 
 				// Keys were interned, so reference comparison matches only when the string-table
 				// entry returns the interned instance of the same text; an equal but separate
@@ -66,23 +67,23 @@ namespace Crypto.KeyStorage
 					System.Collections.ArrayList values = (System.Collections.ArrayList)GetEntryValue(entries);
 					// An empty value list adds nothing, so no attribute carries an empty value
 					// set.
-					if (GetListCount(values) <= 0)
+					if (GetArrayListCount(values) <= 0)
 						continue;
 
-					Asn1Element attribute = new Asn1Encoding.Asn1Element((byte)48);
-					AddChild(attribute, CreateObjectIdentifier(Resources2.StringTable.GetString(38578)));
+					Asn1Encoding.Asn1Element attribute = new Asn1Encoding.Asn1Element((byte)48);
+					CombineChunks(attribute, DecodeHexString(Resources2.StringTable.GetString(38578)));
 					Asn1Encoding.Asn1Element valueSet = new Asn1Encoding.Asn1Element((byte)49);
-					System.Collections.IEnumerator items = (System.Collections.IEnumerator)GetListEnumerator(values);
+					System.Collections.IEnumerator items = (System.Collections.IEnumerator)GetArrayListEnumerator(values);
 					try
 					{
-						while (EnumeratorMoveNext(items))
+						while (MoveNextEnumerator(items))
 						{
 							byte[] value = (byte[])GetEnumeratorCurrent(items);
 							// Tag 30 is the ASN.1 BMPString type; each byte array is written
 							// as-is, so callers must already supply the encoded text bytes.
 							Asn1Encoding.Asn1Element item = new Asn1Encoding.Asn1Element((byte)30);
-							SetElementValue(item, value);
-							AddChild(valueSet, item);
+							SetContent(item, value);
+							CombineChunks(valueSet, item);
 						}
 					}
 					finally
@@ -93,28 +94,28 @@ namespace Crypto.KeyStorage
 						if (disposable != null)
 							DisposeObject(disposable);
 					}
-					AddChild(attribute, valueSet);
-					AddChild(attributeSet, attribute);
+					CombineChunks(attribute, valueSet);
+					CombineChunks(attributeSet, attribute);
 				}
 				else if ((object)key == (object)Resources2.StringTable.GetString(38624))
 				{
 					System.Collections.ArrayList values = (System.Collections.ArrayList)GetEntryValue(entries);
-					if (GetListCount(values) <= 0)
+					if (GetArrayListCount(values) <= 0)
 						continue;
 
 					Asn1Encoding.Asn1Element attribute = new Asn1Encoding.Asn1Element((byte)48);
-					AddChild(attribute, CreateObjectIdentifier(Resources2.StringTable.GetString(38624)));
+					CombineChunks(attribute, DecodeHexString(Resources2.StringTable.GetString(38624)));
 					Asn1Encoding.Asn1Element valueSet = new Asn1Encoding.Asn1Element((byte)49);
-					System.Collections.IEnumerator items = (System.Collections.IEnumerator)GetListEnumerator(values);
+					System.Collections.IEnumerator items = (System.Collections.IEnumerator)GetArrayListEnumerator(values);
 					try
 					{
-						while (EnumeratorMoveNext(items))
+						while (MoveNextEnumerator(items))
 						{
 							byte[] value = (byte[])GetEnumeratorCurrent(items);
 							// Tag 4 is OCTET STRING; values are raw bytes.
 							Asn1Encoding.Asn1Element item = new Asn1Encoding.Asn1Element((byte)4);
-							SetElementValue(item, value);
-							AddChild(valueSet, item);
+							SetContent(item, value);
+							CombineChunks(valueSet, item);
 						}
 					}
 					finally
@@ -123,15 +124,15 @@ namespace Crypto.KeyStorage
 						if (disposable != null)
 							DisposeObject(disposable);
 					}
-					AddChild(attribute, valueSet);
-					AddChild(attributeSet, attribute);
+					CombineChunks(attribute, valueSet);
+					CombineChunks(attributeSet, attribute);
 				}
 			}
 
 			// The attribute set is appended only when at least one attribute was written, so an
 			// all-empty dictionary produces the same output as a null one.
 			if (GetCount(attributeSet) > 0)
-				AddChild(result, attributeSet);
+				CombineChunks(result, attributeSet);
 			return result;
 		}
 
@@ -143,17 +144,19 @@ namespace Crypto.KeyStorage
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		private Asn1Encoding.Asn1Element EncodeKeyInfo(AsymmetricKeyInfo keyInfo, System.Collections.IDictionary attributes)
 		{
-			Asn1Encoding.Asn1Element keyData = new Asn1Encoding.Asn1Element((byte)4, (byte[])GetKeyInfoData(keyInfo));
-			KeyInfoEncoder.KeyInfoFormats.EncryptedKeyInfo encryptedInfo = new KeyInfoEncoder.KeyInfoFormats.EncryptedKeyInfo();
-			SetAlgorithmOid(encryptedInfo, Resources2.StringTable.GetString(38760));
-			AddChild(GetContentElement(encryptedInfo), keyData);
+			Asn1Encoding.Asn1Element keyData = new Asn1Encoding.Asn1Element((byte)4, (byte[])GetRawData(keyInfo));
+			Mono.Security.PKCS7.ContentInfo encryptedInfo = new Mono.Security.PKCS7.ContentInfo();
+			SetStreamName(encryptedInfo, Resources2.StringTable.GetString(38760));
+			Asn1Encoding.Asn1Element certificateContent = (Asn1Encoding.Asn1Element)ReadNextValue(encryptedInfo);
+			CombineChunks(certificateContent, keyData);
+			SetStreamSource(encryptedInfo, certificateContent);
 
 			Asn1Encoding.Asn1Element content = new Asn1Encoding.Asn1Element((byte)160);
-			AddChild(content, EncodeStructure(encryptedInfo));
+			CombineChunks(content, GetStreamName(encryptedInfo));
 
 			Asn1Encoding.Asn1Element result = new Asn1Encoding.Asn1Element((byte)48);
-			AddChild(result, CreateObjectIdentifier(Resources2.StringTable.GetString(38136)));
-			AddChild(result, content);
+			CombineChunks(result, DecodeHexString(Resources2.StringTable.GetString(38136)));
+			CombineChunks(result, content);
 
 			// Attribute handling below follows the same rules as in EncodePrivateKey, so changes
 			// to one should be made to both.
@@ -162,31 +165,31 @@ namespace Crypto.KeyStorage
 
 			Asn1Encoding.Asn1Element attributeSet = new Asn1Encoding.Asn1Element((byte)49);
 			System.Collections.IDictionaryEnumerator entries = (System.Collections.IDictionaryEnumerator)GetDictionaryEnumerator(attributes);
-			while (EnumeratorMoveNext(entries))
+			while (MoveNextEnumerator(entries))
 			{
 				string key = (string)GetEntryKey(entries);
 				if (key == null)
 					continue;
-				key = (string)InternString(key);
+				key = (string)IsInternedString(key);
 
 				if ((object)key == (object)Resources2.StringTable.GetString(38578))
 				{
 					System.Collections.ArrayList values = (System.Collections.ArrayList)GetEntryValue(entries);
-					if (GetListCount(values) <= 0)
+					if (GetArrayListCount(values) <= 0)
 						continue;
 
 					Asn1Encoding.Asn1Element attribute = new Asn1Encoding.Asn1Element((byte)48);
-					AddChild(attribute, CreateObjectIdentifier(Resources2.StringTable.GetString(38578)));
+					CombineChunks(attribute, DecodeHexString(Resources2.StringTable.GetString(38578)));
 					Asn1Encoding.Asn1Element valueSet = new Asn1Encoding.Asn1Element((byte)49);
-					System.Collections.IEnumerator items = (System.Collections.IEnumerator)GetListEnumerator(values);
+					System.Collections.IEnumerator items = (System.Collections.IEnumerator)GetArrayListEnumerator(values);
 					try
 					{
-						while (EnumeratorMoveNext(items))
+						while (MoveNextEnumerator(items))
 						{
 							byte[] value = (byte[])GetEnumeratorCurrent(items);
 							Asn1Encoding.Asn1Element item = new Asn1Encoding.Asn1Element((byte)30);
-							SetElementValue(item, value);
-							AddChild(valueSet, item);
+							SetContent(item, value);
+							CombineChunks(valueSet, item);
 						}
 					}
 					finally
@@ -195,27 +198,27 @@ namespace Crypto.KeyStorage
 						if (disposable != null)
 							DisposeObject(disposable);
 					}
-					AddChild(attribute, valueSet);
-					AddChild(attributeSet, attribute);
+					CombineChunks(attribute, valueSet);
+					CombineChunks(attributeSet, attribute);
 				}
 				else if ((object)key == (object)Resources2.StringTable.GetString(38624))
 				{
 					System.Collections.ArrayList values = (System.Collections.ArrayList)GetEntryValue(entries);
-					if (GetListCount(values) <= 0)
+					if (GetArrayListCount(values) <= 0)
 						continue;
 
 					Asn1Encoding.Asn1Element attribute = new Asn1Encoding.Asn1Element((byte)48);
-					AddChild(attribute, CreateObjectIdentifier(Resources2.StringTable.GetString(38624)));
+					CombineChunks(attribute, DecodeHexString(Resources2.StringTable.GetString(38624)));
 					Asn1Encoding.Asn1Element valueSet = new Asn1Encoding.Asn1Element((byte)49);
-					System.Collections.IEnumerator items = (System.Collections.IEnumerator)GetListEnumerator(values);
+					System.Collections.IEnumerator items = (System.Collections.IEnumerator)GetArrayListEnumerator(values);
 					try
 					{
-						while (EnumeratorMoveNext(items))
+						while (MoveNextEnumerator(items))
 						{
 							byte[] value = (byte[])GetEnumeratorCurrent(items);
 							Asn1Encoding.Asn1Element item = new Asn1Encoding.Asn1Element((byte)4);
-							SetElementValue(item, value);
-							AddChild(valueSet, item);
+							SetContent(item, value);
+							CombineChunks(valueSet, item);
 						}
 					}
 					finally
@@ -224,13 +227,13 @@ namespace Crypto.KeyStorage
 						if (disposable != null)
 							DisposeObject(disposable);
 					}
-					AddChild(attribute, valueSet);
-					AddChild(attributeSet, attribute);
+					CombineChunks(attribute, valueSet);
+					CombineChunks(attributeSet, attribute);
 				}
 			}
 
 			if (GetCount(attributeSet) > 0)
-				AddChild(result, attributeSet);
+				CombineChunks(result, attributeSet);
 			return result;
 		}
 
@@ -242,16 +245,16 @@ namespace Crypto.KeyStorage
 		private byte[] ComputeKeyedHash(byte[] password, byte[] salt, int iterations, byte[] data)
 		{
 			AsymmetricKeyBlob.CipherContext context = new AsymmetricKeyBlob.CipherContext();
-			SetHashAlgorithm(context, ProcessMemoryTools.ProcessMemoryAccessor.DecryptString(30158));
-			SetPassword(context, password);
-			SetSalt(context, salt);
-			SetIterationCount(context, iterations);
+			SetProtectedLabel(context, ProcessMemoryTools.ProcessMemoryAccessor.DecryptString(30158));
+			WriteBytesToBuffer(context, password);
+			AppendBytes(context, salt);
+			SetBufferOffset(context, iterations);
 
-			System.Security.Cryptography.HMACSHA1 hmac = (System.Security.Cryptography.HMACSHA1)CreateHmacSha1();
+			System.Security.Cryptography.HMACSHA1 hmac = (System.Security.Cryptography.HMACSHA1)CreateKeyedHash();
 			// 20 bytes matches the SHA-1 output length, the natural key size for HMAC-SHA1.
-			SetHmacKey(hmac, DeriveKey(context, 20));
+			SetKeyedHashKey(hmac, ReadKeyedSlice(context, 20));
 			// The result is always 20 bytes; a null data array throws on reading its Length.
-			return (byte[])ComputeHash(hmac, data, 0, data.Length);
+			return (byte[])ComputeHashBytes(hmac, data, 0, data.Length);
 		}
 	}
 }

@@ -3,6 +3,10 @@ using System.Collections;
 using System.Runtime.CompilerServices;
 using Asn1Encoding;
 using ProcessMemoryTools;
+using rr3eyrh348bFQ0osDCv;
+using AsymmetricKeyInfo = Mono.Security.X509.X509Certificate;
+using EntryList = Mono.Security.X509.X509CertificateCollection;
+using ObjectIdentifiers = Mono.Security.PKCS7;
 
 namespace Crypto.KeyStorage
 {
@@ -49,7 +53,7 @@ namespace Crypto.KeyStorage
             // comparisons see the same snapshot of stored and current keys.
             ArrayList keysToAdd = new ArrayList();
             ArrayList keysToRemove = new ArrayList();
-            EntryList.EntryEnumerator keyEnumerator = (EntryList.EntryEnumerator)GetNextEntry(BuildResultSet());
+            EntryList.X509CertificateEnumerator keyEnumerator = (EntryList.X509CertificateEnumerator)GetNextEntry(BuildResultSet());
             try
             {
                 while (HasMoreEntries(keyEnumerator))
@@ -103,7 +107,7 @@ namespace Crypto.KeyStorage
                     bool found = false;
                     // A fresh enumerator is needed for each stored key, because the previous one
                     // is consumed and disposed.
-                    keyEnumerator = (EntryList.EntryEnumerator)GetNextEntry(BuildResultSet());
+                    keyEnumerator = (EntryList.X509CertificateEnumerator)GetNextEntry(BuildResultSet());
                     try
                     {
                         while (HasMoreEntries(keyEnumerator))

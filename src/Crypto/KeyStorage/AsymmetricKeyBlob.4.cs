@@ -1,3 +1,5 @@
+using rr3eyrh348bFQ0osDCv;
+using AsymmetricKeyInfo = Mono.Security.X509.X509Certificate;
 namespace Crypto.KeyStorage {
 internal partial class AsymmetricKeyBlob : System.ICloneable {
  [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
@@ -5,32 +7,32 @@ internal partial class AsymmetricKeyBlob : System.ICloneable {
   bool found = false;
   // The loop stops at the first stored key equal to the given one, so a key already present is
   // never added a second time.
-  for (int index = 0; !found && index < GetListCount(entries); index++) {
-   KeyEntry entry = (KeyEntry)GetListItem(entries, index);
-   if (!StringsEqual(GetEntryName(entry), ProcessMemoryTools.ProcessMemoryAccessor.DecryptString(31148))) {
+  for (int index = 0; !found && index < GetArrayListCount(entries); index++) {
+   KeyEntry entry = (KeyEntry)GetArrayListItem(entries, index);
+   if (!StringsAreEqual(ReadChunk(entry), ProcessMemoryTools.ProcessMemoryAccessor.DecryptString(31148))) {
     continue;
    }
-   Asn1Encoding.Asn1Element element = (Asn1Encoding.Asn1Element)GetAt(GetEntryValue(entry), 1);
-   KeyCodec.KeyDataFormats.ByteSegment segment = new KeyCodec.KeyDataFormats.ByteSegment((byte[])GetElementBytes(element));
-   byte[] data = (byte[])GetSegmentData(segment);
+   Asn1Encoding.Asn1Element element = (Asn1Encoding.Asn1Element)GetAt(ReadBlock(entry), 1);
+   Mono.Security.Cryptography.PKCS8.PrivateKeyInfo segment = new Mono.Security.Cryptography.PKCS8.PrivateKeyInfo((byte[])ResolveCachedItem(element));
+   byte[] data = (byte[])GetHashAlgorithm(segment);
    System.Security.Cryptography.AsymmetricAlgorithm stored = null;
    // The first byte picks the decoder: 2 goes through the DSA-parameter path, 48 through the plain
    // path, and any other value is rejected.
    byte tag = data[0];
    if (tag == 2) {
     System.Security.Cryptography.DSAParameters parameters = default(System.Security.Cryptography.DSAParameters);
-    stored = (System.Security.Cryptography.AsymmetricAlgorithm)DecodeKeyWithParameters(data, parameters);
+    stored = (System.Security.Cryptography.AsymmetricAlgorithm)ImportDsaKeyBlob(data, parameters);
    } else if (tag == 48) {
-    stored = (System.Security.Cryptography.AsymmetricAlgorithm)DecodeKey(data);
+    stored = (System.Security.Cryptography.AsymmetricAlgorithm)LoadKey(data);
    } else {
     // The decoded bytes are cleared before throwing so the key material does not stay in memory on
     // the failure path.
-    ClearBytes(data, 0, data.Length);
+    ClearArrayRange(data, 0, data.Length);
     throw new System.Security.Cryptography.CryptographicException(ProcessMemoryTools.ProcessMemoryAccessor.DecryptString(31204));
    }
    // Cleared once decoding is done; only the decoded algorithm object is still needed for the
    // comparison.
-   ClearBytes(data, 0, data.Length);
+   ClearArrayRange(data, 0, data.Length);
    if (KeysMatch(key, stored)) {
     found = true;
    }
@@ -40,7 +42,7 @@ internal partial class AsymmetricKeyBlob : System.ICloneable {
   }
   // Reached only when no entry matched, so the list holds at most one entry per equal key added
   // through this method.
-  AddToList(entries, new KeyEntry(ProcessMemoryTools.ProcessMemoryAccessor.DecryptString(31260), EncodePrivateKey(key, attributes)));
+  AddToArrayList(entries, new KeyEntry(ProcessMemoryTools.ProcessMemoryAccessor.DecryptString(31260), EncodePrivateKey(key, attributes)));
   // Marks the store as changed so the new entry can be written out later.
   isDirty = true;
  }
@@ -49,26 +51,26 @@ internal partial class AsymmetricKeyBlob : System.ICloneable {
   int foundIndex = -1;
   // Only the first matching index is kept; if equal keys were stored more than once, one call
   // removes just one of them.
-  for (int index = 0; foundIndex == -1 && index < GetListCount(entries); index++) {
-   KeyEntry entry = (KeyEntry)GetListItem(entries, index);
-   if (!StringsEqual(GetEntryName(entry), ProcessMemoryTools.ProcessMemoryAccessor.DecryptString(31316))) {
+  for (int index = 0; foundIndex == -1 && index < GetArrayListCount(entries); index++) {
+   KeyEntry entry = (KeyEntry)GetArrayListItem(entries, index);
+   if (!StringsAreEqual(ReadChunk(entry), ProcessMemoryTools.ProcessMemoryAccessor.DecryptString(31316))) {
     continue;
    }
-   Asn1Encoding.Asn1Element element = (Asn1Encoding.Asn1Element)GetAt(GetEntryValue(entry), 1);
-   KeyCodec.KeyDataFormats.ByteSegment segment = new KeyCodec.KeyDataFormats.ByteSegment((byte[])GetElementBytes(element));
-   byte[] data = (byte[])GetSegmentData(segment);
+   Asn1Encoding.Asn1Element element = (Asn1Encoding.Asn1Element)GetAt(ReadBlock(entry), 1);
+   Mono.Security.Cryptography.PKCS8.PrivateKeyInfo segment = new Mono.Security.Cryptography.PKCS8.PrivateKeyInfo((byte[])ResolveCachedItem(element));
+   byte[] data = (byte[])GetHashAlgorithm(segment);
    System.Security.Cryptography.AsymmetricAlgorithm stored = null;
    byte tag = data[0];
    if (tag == 2) {
     System.Security.Cryptography.DSAParameters parameters = default(System.Security.Cryptography.DSAParameters);
-    stored = (System.Security.Cryptography.AsymmetricAlgorithm)DecodeKeyWithParameters(data, parameters);
+    stored = (System.Security.Cryptography.AsymmetricAlgorithm)ImportDsaKeyBlob(data, parameters);
    } else if (tag == 48) {
-    stored = (System.Security.Cryptography.AsymmetricAlgorithm)DecodeKey(data);
+    stored = (System.Security.Cryptography.AsymmetricAlgorithm)LoadKey(data);
    } else {
-    ClearBytes(data, 0, data.Length);
+    ClearArrayRange(data, 0, data.Length);
     throw new System.Security.Cryptography.CryptographicException(ProcessMemoryTools.ProcessMemoryAccessor.DecryptString(31372));
    }
-   ClearBytes(data, 0, data.Length);
+   ClearArrayRange(data, 0, data.Length);
    if (KeysMatch(key, stored)) {
     foundIndex = index;
    }
@@ -77,20 +79,20 @@ internal partial class AsymmetricKeyBlob : System.ICloneable {
   if (foundIndex == -1) {
    return;
   }
-  RemoveFromList(entries, foundIndex);
+  RemoveArrayListItemAt(entries, foundIndex);
   isDirty = true;
  }
  [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
  public System.Security.Cryptography.AsymmetricAlgorithm LoadKey(System.Collections.IDictionary attributes) {
-  System.Collections.IEnumerator enumerator = (System.Collections.IEnumerator)GetListEnumerator(entries);
+  System.Collections.IEnumerator enumerator = (System.Collections.IEnumerator)GetArrayListEnumerator(entries);
   try {
-   while (MoveNext(enumerator)) {
-    KeyEntry entry = (KeyEntry)GetCurrent(enumerator);
-    if (!StringsEqual(GetEntryName(entry), ProcessMemoryTools.ProcessMemoryAccessor.DecryptString(31428))
-     && !StringsEqual(GetEntryName(entry), ProcessMemoryTools.ProcessMemoryAccessor.DecryptString(31484))) {
+   while (MoveNextEnumerator(enumerator)) {
+    KeyEntry entry = (KeyEntry)GetEnumeratorCurrent(enumerator);
+    if (!StringsAreEqual(ReadChunk(entry), ProcessMemoryTools.ProcessMemoryAccessor.DecryptString(31428))
+     && !StringsAreEqual(ReadChunk(entry), ProcessMemoryTools.ProcessMemoryAccessor.DecryptString(31484))) {
      continue;
     }
-    Asn1Encoding.Asn1Element value = (Asn1Encoding.Asn1Element)GetEntryValue(entry);
+    Asn1Encoding.Asn1Element value = (Asn1Encoding.Asn1Element)ReadBlock(entry);
     // Only entries with exactly three parts are considered; index 1 holds the key and index 2 the
     // condition set, so other shapes are skipped rather than failing.
     if (GetCount(value) != 3) {
@@ -102,7 +104,7 @@ internal partial class AsymmetricKeyBlob : System.ICloneable {
      Asn1Encoding.Asn1Element condition = (Asn1Encoding.Asn1Element)GetAt(conditions, conditionIndex);
      Asn1Encoding.Asn1Element nameElement = (Asn1Encoding.Asn1Element)GetAt(condition, 0);
      string attributeName = (string)ResolveName(nameElement);
-     System.Collections.ArrayList expected = (System.Collections.ArrayList)GetDictionaryValue(attributes, attributeName);
+     System.Collections.ArrayList expected = (System.Collections.ArrayList)GetDictionaryItem(attributes, attributeName);
      // A condition whose attribute name is absent from the caller's set is not counted as matched,
      // so the entry then fails the all-conditions check below.
      if (expected == null) {
@@ -111,14 +113,14 @@ internal partial class AsymmetricKeyBlob : System.ICloneable {
      Asn1Encoding.Asn1Element values = (Asn1Encoding.Asn1Element)GetAt(condition, 1);
      // Value lists of different length can never match element by element, and skipping here also
      // keeps the indexed read into expected within range.
-     if (GetListCount(expected) != GetCount(values)) {
+     if (GetArrayListCount(expected) != GetCount(values)) {
       continue;
      }
      int equalValues = 0;
      for (int valueIndex = 0; valueIndex < GetCount(values); valueIndex++) {
       Asn1Encoding.Asn1Element valueElement = (Asn1Encoding.Asn1Element)GetAt(values, valueIndex);
-      byte[] expectedBytes = (byte[])GetListItem(expected, valueIndex);
-      if (ArraysEqual(expectedBytes, (byte[])GetElementBytes(valueElement))) {
+      byte[] expectedBytes = (byte[])GetArrayListItem(expected, valueIndex);
+      if (ArraysEqual(expectedBytes, (byte[])ResolveCachedItem(valueElement))) {
        equalValues++;
       }
      }
@@ -135,36 +137,36 @@ internal partial class AsymmetricKeyBlob : System.ICloneable {
     System.Security.Cryptography.AsymmetricAlgorithm result = null;
     // The entry name decides whether the key bytes are read directly or first decrypted from a
     // password-protected blob.
-    if (StringsEqual(GetEntryName(entry), ProcessMemoryTools.ProcessMemoryAccessor.DecryptString(31540))) {
-     KeyCodec.KeyDataFormats.ByteSegment segment = new KeyCodec.KeyDataFormats.ByteSegment((byte[])GetElementBytes(keyElement));
-     byte[] data = (byte[])GetSegmentData(segment);
+    if (StringsAreEqual(ReadChunk(entry), ProcessMemoryTools.ProcessMemoryAccessor.DecryptString(31540))) {
+     Mono.Security.Cryptography.PKCS8.PrivateKeyInfo segment = new Mono.Security.Cryptography.PKCS8.PrivateKeyInfo((byte[])ResolveCachedItem(keyElement));
+     byte[] data = (byte[])GetHashAlgorithm(segment);
      // An unknown leading byte leaves result null, so the method returns null for this entry
      // instead of trying later entries.
      byte tag = data[0];
      if (tag == 2) {
       System.Security.Cryptography.DSAParameters parameters = default(System.Security.Cryptography.DSAParameters);
-      result = (System.Security.Cryptography.AsymmetricAlgorithm)DecodeKeyWithParameters(data, parameters);
+      result = (System.Security.Cryptography.AsymmetricAlgorithm)ImportDsaKeyBlob(data, parameters);
      } else if (tag == 48) {
-      result = (System.Security.Cryptography.AsymmetricAlgorithm)DecodeKey(data);
+      result = (System.Security.Cryptography.AsymmetricAlgorithm)LoadKey(data);
      }
-     ClearBytes(data, 0, data.Length);
-    } else if (StringsEqual(GetEntryName(entry), ProcessMemoryTools.ProcessMemoryAccessor.DecryptString(31596))) {
-     KeyCodec.KeyDataFormats.DecodedBlob blob = new KeyCodec.KeyDataFormats.DecodedBlob((byte[])GetElementBytes(keyElement));
+     ClearArrayRange(data, 0, data.Length);
+    } else if (StringsAreEqual(ReadChunk(entry), ProcessMemoryTools.ProcessMemoryAccessor.DecryptString(31596))) {
+     Mono.Security.Cryptography.PKCS8.EncryptedPrivateKeyInfo blob = new Mono.Security.Cryptography.PKCS8.EncryptedPrivateKeyInfo((byte[])ResolveCachedItem(keyElement));
      // The name, salt, count and encrypted data all come from the stored blob, which holds
      // everything needed to decrypt it.
-     byte[] decrypted = DecryptWithKey((string)GetBlobName(blob), (byte[])GetBlobSalt(blob), GetBlobCount(blob), (byte[])GetBlobData(blob));
-     KeyCodec.KeyDataFormats.ByteSegment segment = new KeyCodec.KeyDataFormats.ByteSegment(decrypted);
-     byte[] data = (byte[])GetSegmentData(segment);
+     byte[] decrypted = DecryptWithKey((string)GetHashState(blob), (byte[])GetHashResult(blob), GetHashSize(blob), (byte[])GetHashBytes(blob));
+     Mono.Security.Cryptography.PKCS8.PrivateKeyInfo segment = new Mono.Security.Cryptography.PKCS8.PrivateKeyInfo(decrypted);
+     byte[] data = (byte[])GetHashAlgorithm(segment);
      byte tag = data[0];
      if (tag == 2) {
       System.Security.Cryptography.DSAParameters parameters = default(System.Security.Cryptography.DSAParameters);
-      result = (System.Security.Cryptography.AsymmetricAlgorithm)DecodeKeyWithParameters(data, parameters);
+      result = (System.Security.Cryptography.AsymmetricAlgorithm)ImportDsaKeyBlob(data, parameters);
      } else if (tag == 48) {
-      result = (System.Security.Cryptography.AsymmetricAlgorithm)DecodeKey(data);
+      result = (System.Security.Cryptography.AsymmetricAlgorithm)LoadKey(data);
      }
-     ClearBytes(data, 0, data.Length);
+     ClearArrayRange(data, 0, data.Length);
      // Both the decoded segment and the decrypted buffer hold key material, so both are cleared.
-     ClearBytes(decrypted, 0, decrypted.Length);
+     ClearArrayRange(decrypted, 0, decrypted.Length);
     }
     // The first entry whose conditions all match ends the search, even when its key could not be
     // decoded.
@@ -182,14 +184,14 @@ internal partial class AsymmetricKeyBlob : System.ICloneable {
  }
  [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
  public AsymmetricKeyInfo LoadKeyBlob(System.Collections.IDictionary attributes) {
-  System.Collections.IEnumerator enumerator = (System.Collections.IEnumerator)GetListEnumerator(entries);
+  System.Collections.IEnumerator enumerator = (System.Collections.IEnumerator)GetArrayListEnumerator(entries);
   try {
-   while (MoveNext(enumerator)) {
-    KeyEntry entry = (KeyEntry)GetCurrent(enumerator);
-    if (!StringsEqual(GetEntryName(entry), ProcessMemoryTools.ProcessMemoryAccessor.DecryptString(31652))) {
+   while (MoveNextEnumerator(enumerator)) {
+    KeyEntry entry = (KeyEntry)GetEnumeratorCurrent(enumerator);
+    if (!StringsAreEqual(ReadChunk(entry), ProcessMemoryTools.ProcessMemoryAccessor.DecryptString(31652))) {
      continue;
     }
-    Asn1Encoding.Asn1Element value = (Asn1Encoding.Asn1Element)GetEntryValue(entry);
+    Asn1Encoding.Asn1Element value = (Asn1Encoding.Asn1Element)ReadBlock(entry);
     if (GetCount(value) != 3) {
      continue;
     }
@@ -199,19 +201,19 @@ internal partial class AsymmetricKeyBlob : System.ICloneable {
      Asn1Encoding.Asn1Element condition = (Asn1Encoding.Asn1Element)GetAt(conditions, conditionIndex);
      Asn1Encoding.Asn1Element nameElement = (Asn1Encoding.Asn1Element)GetAt(condition, 0);
      string attributeName = (string)ResolveName(nameElement);
-     System.Collections.ArrayList expected = (System.Collections.ArrayList)GetDictionaryValue(attributes, attributeName);
+     System.Collections.ArrayList expected = (System.Collections.ArrayList)GetDictionaryItem(attributes, attributeName);
      if (expected == null) {
       continue;
      }
      Asn1Encoding.Asn1Element values = (Asn1Encoding.Asn1Element)GetAt(condition, 1);
-     if (GetListCount(expected) != GetCount(values)) {
+     if (GetArrayListCount(expected) != GetCount(values)) {
       continue;
      }
      int equalValues = 0;
      for (int valueIndex = 0; valueIndex < GetCount(values); valueIndex++) {
       Asn1Encoding.Asn1Element valueElement = (Asn1Encoding.Asn1Element)GetAt(values, valueIndex);
-      byte[] expectedBytes = (byte[])GetListItem(expected, valueIndex);
-      if (ArraysEqual(expectedBytes, (byte[])GetElementBytes(valueElement))) {
+      byte[] expectedBytes = (byte[])GetArrayListItem(expected, valueIndex);
+      if (ArraysEqual(expectedBytes, (byte[])ResolveCachedItem(valueElement))) {
        equalValues++;
       }
      }
@@ -225,10 +227,10 @@ internal partial class AsymmetricKeyBlob : System.ICloneable {
      continue;
     }
     Asn1Encoding.Asn1Element keyElement = (Asn1Encoding.Asn1Element)GetAt(value, 1);
-    KeyContainers.ContainerFormats.EncodedContainer container = new KeyContainers.ContainerFormats.EncodedContainer((byte[])GetElementBytes(keyElement));
+    Mono.Security.PKCS7.ContentInfo container = new Mono.Security.PKCS7.ContentInfo((byte[])ResolveCachedItem(keyElement));
     // Returns only the first element of the stored container, wrapped as key info, without
     // decoding the key.
-    return new AsymmetricKeyInfo((byte[])GetElementBytes(GetAt(GetContainerElements(container), 0)));
+    return new AsymmetricKeyInfo((byte[])ResolveCachedItem(GetAt(ReadNextValue(container), 0)));
    }
   } finally {
    System.IDisposable disposable = enumerator as System.IDisposable;

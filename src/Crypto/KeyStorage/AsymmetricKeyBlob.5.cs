@@ -5,9 +5,11 @@ using System.Runtime.CompilerServices;
 using System.Security.Cryptography;
 using Asn1Encoding;
 using ProcessMemoryTools;
-using ByteSegment = KeyCodec.KeyDataFormats.ByteSegment;
-using DecodedBlob = KeyCodec.KeyDataFormats.DecodedBlob;
-using CertificateData = CertificateSupport.CertificateFormats.CertificateData;
+using rr3eyrh348bFQ0osDCv;
+using AsymmetricKeyInfo = Mono.Security.X509.X509Certificate;
+using ByteSegment = Mono.Security.Cryptography.PKCS8.PrivateKeyInfo;
+using DecodedBlob = Mono.Security.Cryptography.PKCS8.EncryptedPrivateKeyInfo;
+using CertificateData = Mono.Security.PKCS7.ContentInfo;
 
 namespace Crypto.KeyStorage
 {
@@ -19,46 +21,46 @@ namespace Crypto.KeyStorage
 			IDictionary dictionary = new Hashtable();
 			// Entries are matched against the given key one by one; every matching entry's name
 			// lists are merged into one map, so a name that recurs in a later entry is handled by
-			// AddToMap.
-			IEnumerator enumerator = (IEnumerator)GetEnumeratorOf(entries);
+			// AddToDictionary.
+			IEnumerator enumerator = (IEnumerator)GetArrayListEnumerator(entries);
 			try
 			{
-				while (MoveNextItem(enumerator))
+				while (MoveNextEnumerator(enumerator))
 				{
-					KeyEntry entry = (KeyEntry)GetCurrent(enumerator);
+					KeyEntry entry = (KeyEntry)GetEnumeratorCurrent(enumerator);
 					// Only two entry kinds can hold a private key here; the inner branches below
 					// pick between them, so other kinds are skipped before any parsing.
-					if (!TextEquals(GetEntryKind(entry), ProcessMemoryAccessor.DecryptString(31708)) && !TextEquals(GetEntryKind(entry), ProcessMemoryAccessor.DecryptString(31764)))
+					if (!StringsAreEqual(ReadChunk(entry), ProcessMemoryAccessor.DecryptString(31708)) && !StringsAreEqual(ReadChunk(entry), ProcessMemoryAccessor.DecryptString(31764)))
 					{
 						continue;
 					}
-					Asn1Element root = (Asn1Element)ParseEntry(entry);
+					Asn1Element root = (Asn1Element)ReadBlock(entry);
 					// Child 1 of the entry holds the key material, either plain or protected;
 					// child 2, when present, holds the named value lists.
 					Asn1Element keyElement = (Asn1Element)GetAt(root, 1);
 					AsymmetricAlgorithm asymmetricAlgorithm = null;
-					if (TextEquals(GetEntryKind(entry), ProcessMemoryAccessor.DecryptString(31820)))
+					if (StringsAreEqual(ReadChunk(entry), ProcessMemoryAccessor.DecryptString(31820)))
 					{
-						ByteSegment segment = new ByteSegment((byte[])GetElementBytes(keyElement));
-						byte[] keyBytes = (byte[])GetSegmentBytes(segment);
+						ByteSegment segment = new ByteSegment((byte[])ResolveCachedItem(keyElement));
+						byte[] keyBytes = (byte[])GetHashAlgorithm(segment);
 						asymmetricAlgorithm = LoadKey(keyBytes);
 						// Key bytes are wiped as soon as the key object exists, so plaintext key
 						// material does not outlive this iteration.
-						ClearBytes(keyBytes, 0, keyBytes.Length);
+						ClearArrayRange(keyBytes, 0, keyBytes.Length);
 					}
-					else if (TextEquals(GetEntryKind(entry), ProcessMemoryAccessor.DecryptString(31876)))
+					else if (StringsAreEqual(ReadChunk(entry), ProcessMemoryAccessor.DecryptString(31876)))
 					{
-						DecodedBlob blob = new DecodedBlob((byte[])GetElementBytes(keyElement));
+						DecodedBlob blob = new DecodedBlob((byte[])ResolveCachedItem(keyElement));
 						// The protected form carries its own algorithm name, salt and iteration
 						// count, so each entry is decrypted with the parameters stored alongside
 						// it.
-						byte[] decrypted = DecryptWithKey((string)GetAlgorithmName(blob), (byte[])GetSalt(blob), GetIterationCount(blob), (byte[])GetCipherText(blob));
+						byte[] decrypted = DecryptWithKey((string)GetHashState(blob), (byte[])GetHashResult(blob), GetHashSize(blob), (byte[])GetHashBytes(blob));
 						ByteSegment segment = new ByteSegment(decrypted);
-						byte[] keyBytes = (byte[])GetSegmentBytes(segment);
+						byte[] keyBytes = (byte[])GetHashAlgorithm(segment);
 						asymmetricAlgorithm = LoadKey(keyBytes);
-						ClearBytes(keyBytes, 0, keyBytes.Length);
+						ClearArrayRange(keyBytes, 0, keyBytes.Length);
 						// Both the decrypted buffer and the extracted key bytes are wiped.
-						ClearBytes(decrypted, 0, decrypted.Length);
+						ClearArrayRange(decrypted, 0, decrypted.Length);
 					}
 					// An entry whose key fails to load, belongs to a different key, or lacks the
 					// third child contributes nothing.
@@ -77,9 +79,9 @@ namespace Crypto.KeyStorage
 						for (int j = 0; j < GetCount(valueList); j++)
 						{
 							Asn1Element value = (Asn1Element)GetAt(valueList, j);
-							AddItem(values, GetElementBytes(value));
+							AddToArrayList(values, ResolveCachedItem(value));
 						}
-						AddToMap(dictionary, name, values);
+						AddToDictionary(dictionary, name, values);
 					}
 				}
 			}
@@ -106,11 +108,11 @@ namespace Crypto.KeyStorage
 			byte tag = keyBytes[0];
 			if (tag == 2)
 			{
-				return (AsymmetricAlgorithm)CreateDsaKey(keyBytes, default(DSAParameters));
+				return (AsymmetricAlgorithm)ImportDsaKeyBlob(keyBytes, default(DSAParameters));
 			}
 			if (tag == 48)
 			{
-				return (AsymmetricAlgorithm)CreateKeyFromSequence(keyBytes);
+				return (AsymmetricAlgorithm)DecodeKeyBlob(keyBytes);
 			}
 			return null;
 		}
@@ -119,22 +121,22 @@ namespace Crypto.KeyStorage
 		public IDictionary ExportRsaMap(AsymmetricKeyInfo c)
 		{
 			IDictionary dictionary = new Hashtable();
-			IEnumerator enumerator = (IEnumerator)GetEnumeratorOf(entries);
+			IEnumerator enumerator = (IEnumerator)GetArrayListEnumerator(entries);
 			try
 			{
-				while (MoveNextItem(enumerator))
+				while (MoveNextEnumerator(enumerator))
 				{
-					KeyEntry entry = (KeyEntry)GetCurrent(enumerator);
-					if (!TextEquals(GetEntryKind(entry), ProcessMemoryAccessor.DecryptString(31932)))
+					KeyEntry entry = (KeyEntry)GetEnumeratorCurrent(enumerator);
+					if (!StringsAreEqual(ReadChunk(entry), ProcessMemoryAccessor.DecryptString(31932)))
 					{
 						continue;
 					}
-					Asn1Element root = (Asn1Element)ParseEntry(entry);
+					Asn1Element root = (Asn1Element)ReadBlock(entry);
 					Asn1Element certificateElement = (Asn1Element)GetAt(root, 1);
-					CertificateData certificate = new CertificateData((byte[])GetElementBytes(certificateElement));
+					CertificateData certificate = new CertificateData((byte[])ResolveCachedItem(certificateElement));
 					// The public key is read from the certificate stored in the entry, so matching
 					// compares public key bytes alone and needs no decryption.
-					AsymmetricKeyInfo keyInfo = new AsymmetricKeyInfo((byte[])GetElementBytes(GetAt(GetKeyElement(certificate), 0)));
+					AsymmetricKeyInfo keyInfo = new AsymmetricKeyInfo((byte[])ResolveCachedItem(GetAt(ReadNextValue(certificate), 0)));
 					if (!ArraysEqual((byte[])GetPublicKeyBytes(c), (byte[])GetPublicKeyBytes(keyInfo)))
 					{
 						continue;
@@ -156,9 +158,9 @@ namespace Crypto.KeyStorage
 						for (int j = 0; j < GetCount(valueList); j++)
 						{
 							Asn1Element value = (Asn1Element)GetAt(valueList, j);
-							AddItem(values, GetElementBytes(value));
+							AddToArrayList(values, ResolveCachedItem(value));
 						}
-						AddToMap(dictionary, name, values);
+						AddToDictionary(dictionary, name, values);
 					}
 				}
 			}
@@ -185,8 +187,8 @@ namespace Crypto.KeyStorage
 			{
 				// The whole store is serialised before writing, so an encoding failure leaves the
 				// created file empty.
-				byte[] array = ToByteArray();
-				WriteBytes(fileStream, array, 0, array.Length);
+				byte[] array = BuildBlob();
+				WriteStreamBytes(fileStream, array, 0, array.Length);
 				FlushStream(fileStream);
 				CloseStream(fileStream);
 			}
@@ -205,17 +207,17 @@ namespace Crypto.KeyStorage
 			AsymmetricKeyBlob clone;
 			if (keyData == null)
 			{
-				clone = new AsymmetricKeyBlob(ToByteArray());
+				clone = new AsymmetricKeyBlob(BuildBlob());
 			}
 			else
 			{
 				// When keyData is set, the clone is built with that text, decoded with the store's
 				// text encoding, so it can be opened the same way.
-				clone = new AsymmetricKeyBlob(ToByteArray(), (string)DecodeText(GetTextEncoding(), keyData));
+				clone = new AsymmetricKeyBlob(BuildBlob(), (string)DecodeBytesToString(GetBigEndianUnicode(), keyData));
 			}
 			// The offset is copied after construction because the constructor does not carry it
 			// over.
-			ApplyOffset(clone, GetOffset());
+			SetMaxSize(clone, GetOffset());
 			return clone;
 		}
 
@@ -240,7 +242,7 @@ namespace Crypto.KeyStorage
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		private static byte[] ReadFileBytes(string text)
 		{
-			FileStream fileStream = (FileStream)OpenFile(text);
+			FileStream fileStream = (FileStream)OpenReadFile(text);
 			byte[] array;
 			try
 			{
@@ -248,7 +250,7 @@ namespace Crypto.KeyStorage
 				// cannot be loaded.
 				array = new byte[GetStreamLength(fileStream)];
 				// A single read is issued, and its returned count is not checked.
-				ReadBytes(fileStream, array, 0, array.Length);
+				ReadStreamBytes(fileStream, array, 0, array.Length);
 				CloseStream(fileStream);
 			}
 			finally
@@ -284,19 +286,19 @@ namespace Crypto.KeyStorage
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		internal static byte ToByte(object element)
 		{
-			return ((Asn1Element)element).Tag();
+			return ((Asn1Element)element).Tag;
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		internal static object GetAt(object element, int index)
 		{
-			return ((Asn1Element)element).GetChild(index);
+			return ((Asn1Element)element)[index];
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		internal static object UnwrapValue(object certificate)
 		{
-			return ((CertificateData)certificate).GetRawData();
+			return ((CertificateData)certificate).ContentType;
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
@@ -308,13 +310,13 @@ namespace Crypto.KeyStorage
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		internal static int GetCount(object element)
 		{
-			return ((Asn1Element)element).ChildCount();
+			return ((Asn1Element)element).ChildCount;
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		internal static object ResolveName(object element)
 		{
-			return Conversion.Converter.ToText((Asn1Element)element);
+			return Mono.Security.ASN1Convert.ToOid(new Mono.Security.ASN1(((Asn1Element)element).Encode()));
 		}
 
 		static AsymmetricKeyBlob()

@@ -6,15 +6,15 @@ using System.Reflection;
 using System.Runtime.CompilerServices;
 using System.Security.Cryptography;
 using System.Text;
-using KeyEntries;
-using KeyInfos;
-using KeyCodec;
+using rr3eyrh348bFQ0osDCv;
+using AsymmetricKeyInfo = Mono.Security.X509.X509Certificate;
+using KeyDataFormats = Mono.Security.Cryptography.PKCS8;
 using LicenseSupport;
-using KeyCollections;
+using EntryList = Mono.Security.X509.X509CertificateCollection;
 using AsnLicensing;
 using Asn1Encoding;
-using Asn1Objects;
-using Conversion;
+using ObjectIdentifiers = Mono.Security.PKCS7;
+using Mono.Security;
 
 namespace Crypto.KeyStorage
 {
@@ -31,10 +31,10 @@ namespace Crypto.KeyStorage
         static object ResolveCachedItem(object c) { return ((Asn1Element)c).Content; }
         
         [MethodImpl(MethodImplOptions.NoInlining)]
-        static int CountEntries(object c) { return Converter.ToInt32((Asn1Element)c); }
+        static int CountEntries(object c) { return ASN1Convert.ToInt32(new ASN1(((Asn1Element)c).Encode())); }
         
         [MethodImpl(MethodImplOptions.NoInlining)]
-        static object ReadNextValue(object c) { return ((ObjectIdentifiers.NamedObject)c).GetSource(); }
+        static object ReadNextValue(object c) { return new Asn1Element(((ObjectIdentifiers.ContentInfo)c).Content.GetBytes()); }
         
         /// <summary>
         /// Returns the interned reference, or null when the string is not in the intern pool.
@@ -106,28 +106,28 @@ namespace Crypto.KeyStorage
         static object ReadBlock(object c) { return ((KeyEntry)c).GetBlock(); }
         
         [MethodImpl(MethodImplOptions.NoInlining)]
-        static object CreateCipherInstance(object c) { return ((KeyDataFormats.ByteSegment)c).CreateCipher(); }
+        static object CreateCipherInstance(object c) { return ((KeyDataFormats.PrivateKeyInfo)c).GetBytes(); }
         
         [MethodImpl(MethodImplOptions.NoInlining)]
-        static object ImportDsaKeyBlob(object c, DSAParameters e) { return KeyDataFormats.ByteSegment.ImportDsa(((byte[])(c)), e); }
+        static object ImportDsaKeyBlob(object c, DSAParameters e) { return KeyDataFormats.PrivateKeyInfo.DecodeDSA(((byte[])(c)), e); }
         
         [MethodImpl(MethodImplOptions.NoInlining)]
         static int AddToArrayList(object c, object e) { return ((ArrayList)c).Add(e); }
         
         [MethodImpl(MethodImplOptions.NoInlining)]
-        static object DecodeKeyBlob(object c) { return KeyDataFormats.ByteSegment.Decode(((byte[])(c))); }
+        static object DecodeKeyBlob(object c) { return KeyDataFormats.PrivateKeyInfo.DecodeRSA(((byte[])(c))); }
         
         [MethodImpl(MethodImplOptions.NoInlining)]
-        static object GetHashState(object c) { return ((KeyDataFormats.DecodedBlob)c).GetHashName(); }
+        static object GetHashState(object c) { return ((KeyDataFormats.EncryptedPrivateKeyInfo)c).Algorithm; }
         
         [MethodImpl(MethodImplOptions.NoInlining)]
-        static object GetHashResult(object c) { return ((KeyDataFormats.DecodedBlob)c).GetHashResult(); }
+        static object GetHashResult(object c) { return ((KeyDataFormats.EncryptedPrivateKeyInfo)c).Salt; }
         
         [MethodImpl(MethodImplOptions.NoInlining)]
-        static int GetHashSize(object c) { return ((KeyDataFormats.DecodedBlob)c).GetHashSize(); }
+        static int GetHashSize(object c) { return ((KeyDataFormats.EncryptedPrivateKeyInfo)c).IterationCount; }
         
         [MethodImpl(MethodImplOptions.NoInlining)]
-        static object GetHashBytes(object c) { return ((KeyDataFormats.DecodedBlob)c).GetHashKey(); }
+        static object GetHashBytes(object c) { return ((KeyDataFormats.EncryptedPrivateKeyInfo)c).EncryptedData; }
         
         [MethodImpl(MethodImplOptions.NoInlining)]
         static bool MoveNextEnumerator(object c) { return ((IEnumerator)c).MoveNext(); }
@@ -159,10 +159,10 @@ namespace Crypto.KeyStorage
         static void AddToHashtable(object c, object e, object g) { ((Hashtable)c).Add(e, g); }
         
         [MethodImpl(MethodImplOptions.NoInlining)]
-        static void WriteBytesToBuffer(object c, object e) { ((CipherContext)c).SetData(((byte[])(e))); }
+        static void WriteBytesToBuffer(object c, object e) { ((CipherContext)c).Password = ((byte[])(e)); }
         
         [MethodImpl(MethodImplOptions.NoInlining)]
-        static void AppendBytes(object c, object e) { ((CipherContext)c).Append(((byte[])(e))); }
+        static void AppendBytes(object c, object e) { ((CipherContext)c).Salt = ((byte[])(e)); }
         
         [MethodImpl(MethodImplOptions.NoInlining)]
         static void SetBufferOffset(object c, int e) { ((CipherContext)c).SetOffset(e); }
@@ -187,13 +187,13 @@ namespace Crypto.KeyStorage
         static object CreateSymmetricAlgorithm(object c) { return SymmetricAlgorithm.Create(((String)(c))); }
         
         [MethodImpl(MethodImplOptions.NoInlining)]
-        static object ReadPayloadSlice(object c, int e) { return ((CipherContext)c).ReadSlice(e); }
+        static object ReadPayloadSlice(object c, int e) { return ((CipherContext)c).DeriveKey(e); }
         
         [MethodImpl(MethodImplOptions.NoInlining)]
         static void SetAlgorithmKey(object c, object e) { ((SymmetricAlgorithm)c).Key = ((byte[])(e)); }
         
         [MethodImpl(MethodImplOptions.NoInlining)]
-        static object ReadPayloadBytes(object c, int e) { return ((CipherContext)c).ReadBytes(e); }
+        static object ReadPayloadBytes(object c, int e) { return ((CipherContext)c).DeriveIV(e); }
         
         [MethodImpl(MethodImplOptions.NoInlining)]
         static void SetAlgorithmIv(object c, object e) { ((SymmetricAlgorithm)c).IV = ((byte[])(e)); }
@@ -218,46 +218,46 @@ namespace Crypto.KeyStorage
         static void ClearAlgorithm(object c) { ((SymmetricAlgorithm)c).Clear(); }
         
         [MethodImpl(MethodImplOptions.NoInlining)]
-        static object ReadSignature(object c) { return ((ObjectIdentifiers.EncryptedPayload)c).GetSignature(); }
+        static object ReadSignature(object c) { return ((ObjectIdentifiers.EncryptedData)c).EncryptionAlgorithm; }
         
         [MethodImpl(MethodImplOptions.NoInlining)]
-        static object ReadDigest(object c) { return ((ObjectIdentifiers.EncryptedPayload)c).GetDigest(); }
+        static object ReadDigest(object c) { return ((ObjectIdentifiers.EncryptedData)c).EncryptedContent; }
         
         [MethodImpl(MethodImplOptions.NoInlining)]
         static object CreateEncryptor4(object c) { return ((SymmetricAlgorithm)c).CreateEncryptor(); }
         
         [MethodImpl(MethodImplOptions.NoInlining)]
-        static void SetCertificateName(object c, object e) { ((KeyDataFormats.ByteSegment)c).SetName(((String)(e))); }
+        static void SetCertificateName(object c, object e) { ((KeyDataFormats.PrivateKeyInfo)c).Algorithm = ((String)(e)); }
         
         [MethodImpl(MethodImplOptions.NoInlining)]
-        static object ExportRsaKey(object c) { return KeyDataFormats.ByteSegment.FromRsa(((RSA)c)); }
+        static object ExportRsaKey(object c) { return KeyDataFormats.PrivateKeyInfo.Encode(((RSA)c)); }
         
         [MethodImpl(MethodImplOptions.NoInlining)]
-        static void WriteKeyBytes(object c, object e) { ((KeyDataFormats.ByteSegment)c).SetKey(((byte[])(e))); }
+        static void WriteKeyBytes(object c, object e) { ((KeyDataFormats.PrivateKeyInfo)c).PrivateKey = ((byte[])(e)); }
         
         [MethodImpl(MethodImplOptions.NoInlining)]
-        static object ExportDsaKey(object c) { return KeyDataFormats.ByteSegment.FromDsa(((DSA)c)); }
+        static object ExportDsaKey(object c) { return KeyDataFormats.PrivateKeyInfo.Encode(((DSA)c)); }
         
         [MethodImpl(MethodImplOptions.NoInlining)]
-        static void SetHashName(object c, object e) { ((KeyDataFormats.DecodedBlob)c).SetHashName(((String)(e))); }
+        static void SetHashName(object c, object e) { ((KeyDataFormats.EncryptedPrivateKeyInfo)c).Algorithm = ((String)(e)); }
         
         [MethodImpl(MethodImplOptions.NoInlining)]
-        static void SetHashSize(object c, int e) { ((KeyDataFormats.DecodedBlob)c).SetHashSize(e); }
+        static void SetHashSize(object c, int e) { ((KeyDataFormats.EncryptedPrivateKeyInfo)c).IterationCount = e; }
         
         [MethodImpl(MethodImplOptions.NoInlining)]
-        static object GetHashAlgorithm(object c) { return ((KeyDataFormats.ByteSegment)c).GetHashAlgorithm(); }
+        static object GetHashAlgorithm(object c) { return ((KeyDataFormats.PrivateKeyInfo)c).PrivateKey; }
         
         [MethodImpl(MethodImplOptions.NoInlining)]
-        static void SetHashKey(object c, object e) { ((KeyDataFormats.DecodedBlob)c).SetHashKey(((byte[])(e))); }
+        static void SetHashKey(object c, object e) { ((KeyDataFormats.EncryptedPrivateKeyInfo)c).EncryptedData = ((byte[])(e)); }
         
         [MethodImpl(MethodImplOptions.NoInlining)]
-        static object DecodeHexString(object c) { return Converter.HexToBytes(((String)(c))); }
+        static object DecodeHexString(object c) { return new Asn1Element(ASN1Convert.FromOid(((String)(c))).GetBytes()); }
         
         [MethodImpl(MethodImplOptions.NoInlining)]
         static object CombineChunks(object c, object e) { return ((Asn1Element)c).AddChild(((Asn1Element)e)); }
         
         [MethodImpl(MethodImplOptions.NoInlining)]
-        static object GetSecretHandle(object c) { return ((KeyDataFormats.DecodedBlob)c).CreateSecret(); }
+        static object GetSecretHandle(object c) { return ((KeyDataFormats.EncryptedPrivateKeyInfo)c).GetBytes(); }
         
         [MethodImpl(MethodImplOptions.NoInlining)]
         static object GetDictionaryEnumerator(object c) { return ((IDictionary)c).GetEnumerator(); }
@@ -278,10 +278,10 @@ namespace Crypto.KeyStorage
         static object GetRawData(object c) { return ((AsymmetricKeyInfo)c).RawData; }
         
         [MethodImpl(MethodImplOptions.NoInlining)]
-        static void SetStreamName(object c, object e) { ((ObjectIdentifiers.NamedObject)c).SetName(((String)(e))); }
+        static void SetStreamName(object c, object e) { ((ObjectIdentifiers.ContentInfo)c).ContentType = ((String)(e)); }
         
         [MethodImpl(MethodImplOptions.NoInlining)]
-        static object GetStreamName(object c) { return ((ObjectIdentifiers.NamedObject)c).GetName(); }
+        static object GetStreamName(object c) { return new Asn1Element(((ObjectIdentifiers.ContentInfo)c).GetBytes()); }
         
         /// <summary>
         /// The parameterless Create returns the framework's default keyed hash, which is HMACSHA1
@@ -291,7 +291,7 @@ namespace Crypto.KeyStorage
         static object CreateKeyedHash() { return KeyedHashAlgorithm.Create(); }
         
         [MethodImpl(MethodImplOptions.NoInlining)]
-        static object ReadKeyedSlice(object c, int e) { return ((CipherContext)c).ReadKeyedSlice(e); }
+        static object ReadKeyedSlice(object c, int e) { return ((CipherContext)c).DeriveMAC(e); }
         
         [MethodImpl(MethodImplOptions.NoInlining)]
         static void SetKeyedHashKey(object c, object e) { ((KeyedHashAlgorithm)c).Key = ((byte[])(e)); }
@@ -300,13 +300,13 @@ namespace Crypto.KeyStorage
         static object ComputeHashBytes(object c, object e, int g, int h) { return ((HashAlgorithm)c).ComputeHash(((byte[])(e)), g, h); }
         
         [MethodImpl(MethodImplOptions.NoInlining)]
-        static object GetNextEntry(object c) { return ((EntryList)c).CreateEnumerator(); }
+        static object GetNextEntry(object c) { return ((EntryList)c).GetEnumerator(); }
         
         [MethodImpl(MethodImplOptions.NoInlining)]
-        static object ReadNestedEntry(object c) { return ((EntryList.EntryEnumerator)c).GetCurrent(); }
+        static object ReadNestedEntry(object c) { return ((EntryList.X509CertificateEnumerator)c).Current; }
         
         [MethodImpl(MethodImplOptions.NoInlining)]
-        static bool HasMoreEntries(object c) { return ((EntryList.EntryEnumerator)c).HasNext(); }
+        static bool HasMoreEntries(object c) { return ((EntryList.X509CertificateEnumerator)c).MoveNext(); }
         
         /// <summary>
         /// Fills the whole array with random bytes, whatever its length.
@@ -315,13 +315,13 @@ namespace Crypto.KeyStorage
         static void FillRandomBytes(object c, object e) { ((RandomNumberGenerator)c).GetBytes(((byte[])(e))); }
         
         [MethodImpl(MethodImplOptions.NoInlining)]
-        static object BoxInteger(int c) { return Converter.EncodeInteger(c); }
+        static object BoxInteger(int c) { return new Asn1Element(ASN1Convert.FromInt32(c).GetBytes()); }
         
         [MethodImpl(MethodImplOptions.NoInlining)]
         static object GetSourceHandle(object c) { return ((Asn1Element)c).Encode(); }
         
         [MethodImpl(MethodImplOptions.NoInlining)]
-        static void SetStreamSource(object c, object e) { ((ObjectIdentifiers.NamedObject)c).SetSource(((Asn1Element)e)); }
+        static void SetStreamSource(object c, object e) { ((ObjectIdentifiers.ContentInfo)c).Content = new ASN1(((Asn1Element)e).Encode()); }
         
         [MethodImpl(MethodImplOptions.NoInlining)]
         static object GetArrayListItem(object c, int e) { return ((ArrayList)c)[e]; }
@@ -403,30 +403,24 @@ namespace Crypto.KeyStorage
         [MethodImpl(MethodImplOptions.NoInlining)]
         static object LoadConfigFile(object c) { return ReadFileBytes(((String)(c))); }
         
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        static int AddEntry(object c, object e) { return ((EntryList)c).Add(((AsymmetricKeyInfo)e)); }
+        
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        static object GetPublicKeyBytes(object c) { return ((AsymmetricKeyInfo)c).PublicKey; }
+        
+        /// <summary>
+        /// File.Create truncates an existing file, so no bytes of an earlier, longer store remain.
+        /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        static object CreateFile(object c) { return File.Create(((String)(c))); }
+        
         [LicenseProviderAttribute(typeof(AsnLicenseProvider))]
-        public partial class CipherContext
+        public partial class CipherContext : Mono.Security.X509.PKCS12.DeriveBytes
         {
-            /// <summary>
-            /// These three fields are static, so every CipherContext shares them. Replacing any of
-            /// them changes behaviour for all instances at once.
-            /// </summary>
-            static byte[] sharedKey;
-            static byte[] sharedIv;
-            static byte[] salt;
-            
-            /// <summary>
-            /// Stays null until SetLabel is called.
-            /// </summary>
-            string label;
-            
-            /// <summary>
-            /// Defaults to zero.
-            /// </summary>
-            int offset;
-            
-            byte[] cipherText;
-            
-            byte[] buffer;
+            // The PKCS#12 key derivation (hash name, password, salt, iteration count and the
+            // shared key, IV and MAC diversifiers) is Mono.Security's DeriveBytes; the members
+            // below are its values under this class's names.
             
             [MethodImpl(MethodImplOptions.NoInlining)]
             public CipherContext()
@@ -434,30 +428,25 @@ namespace Crypto.KeyStorage
                 // Validate throws LicenseException when no valid license is found. It comes first
                 // so that a failed check leaves nothing initialised.
                 LicenseManager.Validate(typeof(global::Crypto.KeyStorage.AsymmetricKeyBlob.CipherContext));
-                // Initialisation order matters: the bootstrap step, then the static shared state,
-                // then this instance. Instance setup may rely on the shared values already being
-                // present.
                 Bootstrapper.Initialize();
-                InitializeShared();
-                InitializeInstance(this);
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
-            public string Label() { return (label); }
+            public string Label() { return HashName; }
             [MethodImpl(MethodImplOptions.NoInlining)]
-            public void SetLabel(string c) { label = c; }
+            public void SetLabel(string c) { HashName = c; }
             [MethodImpl(MethodImplOptions.NoInlining)]
-            public int Offset() { return offset; }
+            public int Offset() { return IterationCount; }
             /// <summary>
             /// No range check is made, so any int, including a negative one, is stored as given.
             /// </summary>
             [MethodImpl(MethodImplOptions.NoInlining)]
-            public void SetOffset(int c) { offset = c; }
+            public void SetOffset(int c) { IterationCount = c; }
             /// <summary>
             /// Returns a copy rather than the stored array, so callers cannot alter the held
             /// payload through the result.
             /// </summary>
             [MethodImpl(MethodImplOptions.NoInlining)]
-            public byte[] Data() { return (byte[])CloneBytes(cipherText); }
+            public byte[] Data() { return Password; }
         }
     }
 }

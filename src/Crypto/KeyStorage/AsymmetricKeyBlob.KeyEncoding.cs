@@ -2,7 +2,9 @@ using System;
 using System.Collections;
 using System.Security.Cryptography;
 using Asn1Encoding;
-using KeyContainers;
+using rr3eyrh348bFQ0osDCv;
+using AsymmetricKeyInfo = Mono.Security.X509.X509Certificate;
+using WrappedKeyContent = Mono.Security.PKCS7.ContentInfo;
 
 namespace Crypto.KeyStorage
 {
@@ -26,27 +28,27 @@ namespace Crypto.KeyStorage
 			string name = (string)ResolveName(identifier);
 			if (name == Resources2.StringTable.GetString(38024))
 			{
-				ParseDsaParameters(new KeyCodec.KeyDataFormats.ByteSegment((byte[])GetBytes(content)));
+				ParseDsaParameters(new Mono.Security.Cryptography.PKCS8.PrivateKeyInfo((byte[])ResolveCachedItem(content)));
 			}
 			else if (name == Resources2.StringTable.GetString(38080))
 			{
-				KeyCodec.KeyDataFormats.DecodedBlob blob = new KeyCodec.KeyDataFormats.DecodedBlob((byte[])GetBytes(content));
+				Mono.Security.Cryptography.PKCS8.EncryptedPrivateKeyInfo blob = new Mono.Security.Cryptography.PKCS8.EncryptedPrivateKeyInfo((byte[])ResolveCachedItem(content));
 				// The cleartext key is zeroed right after parsing, so it does not stay in memory.
 				// The order matters: parse first, then clear.
-				byte[] plain = DecryptWithKey((string)GetAlgorithm(blob), (byte[])GetSalt(blob), GetIterationCount(blob), (byte[])GetEncryptedData(blob));
-				ParseDsaParameters(new KeyCodec.KeyDataFormats.ByteSegment(plain));
-				ClearArray(plain, 0, plain.Length);
+				byte[] plain = DecryptWithKey((string)GetHashState(blob), (byte[])GetHashResult(blob), GetHashSize(blob), (byte[])GetHashBytes(blob));
+				ParseDsaParameters(new Mono.Security.Cryptography.PKCS8.PrivateKeyInfo(plain));
+				ClearArrayRange(plain, 0, plain.Length);
 			}
 			else if (name == Resources2.StringTable.GetString(38136))
 			{
-				WrappedKeyContent wrapped = new WrappedKeyContent((byte[])GetBytes(content));
+				WrappedKeyContent wrapped = new WrappedKeyContent((byte[])ResolveCachedItem(content));
 				// Only one inner content kind is accepted. Any other kind is rejected as
 				// unsupported, not as malformed.
 				if (NotEqualStrings(UnwrapValue(wrapped), Resources2.StringTable.GetString(38760)))
 				{
 					throw new NotSupportedException(Resources2.StringTable.GetString(38670));
 				}
-				AsymmetricKeyInfo keyInfo = new AsymmetricKeyInfo((byte[])GetBytes(GetAt(GetInnerElement(wrapped), 0)));
+				AsymmetricKeyInfo keyInfo = new AsymmetricKeyInfo((byte[])ResolveCachedItem(GetAt(ReadNextValue(wrapped), 0)));
 				AddEntry(cursor, keyInfo);
 			}
 			else if (name != Resources2.StringTable.GetString(38192) && name != Resources2.StringTable.GetString(38248) && name != Resources2.StringTable.GetString(38304))
@@ -103,42 +105,42 @@ namespace Crypto.KeyStorage
 			}
 			// The whole element c is stored with its name, including attributes, so a later
 			// rewrite can keep them.
-			AddToList(entries, new KeyEntry(name, c));
+			AddToArrayList(entries, new KeyEntry(name, c));
 		}
 
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		private Asn1Element EncodeAsymmetricKey(AsymmetricAlgorithm c, IDictionary e)
 		{
-			KeyCodec.KeyDataFormats.ByteSegment keyData = new KeyCodec.KeyDataFormats.ByteSegment();
+			Mono.Security.Cryptography.PKCS8.PrivateKeyInfo keyData = new Mono.Security.Cryptography.PKCS8.PrivateKeyInfo();
 			if (c is RSA)
 			{
-				SetKeyAlgorithm(keyData, Resources2.StringTable.GetString(39014));
-				SetKeyData(keyData, EncodeRsaKey((RSA)c));
+				SetCertificateName(keyData, Resources2.StringTable.GetString(39014));
+				WriteKeyBytes(keyData, ExportRsaKey((RSA)c));
 			}
 			else if (c is DSA)
 			{
 				// DSA records are written with a null key algorithm. Only RSA gets an algorithm
 				// identifier.
-				SetKeyAlgorithm(keyData, null);
-				SetKeyData(keyData, EncodeDsaKey((DSA)c));
+				SetCertificateName(keyData, null);
+				WriteKeyBytes(keyData, ExportDsaKey((DSA)c));
 			}
 			else
 			{
 				throw new CryptographicException(Resources2.StringTable.GetString(38896), c.ToString());
 			}
-			KeyCodec.KeyDataFormats.DecodedBlob blob = new KeyCodec.KeyDataFormats.DecodedBlob();
-			SetAlgorithm(blob, Resources2.StringTable.GetString(38964));
-			SetIterationCount(blob, keySize);
+			Mono.Security.Cryptography.PKCS8.EncryptedPrivateKeyInfo blob = new Mono.Security.Cryptography.PKCS8.EncryptedPrivateKeyInfo();
+			SetHashName(blob, Resources2.StringTable.GetString(38964));
+			SetHashSize(blob, keySize);
 			// The salt passed here is whatever the new blob already holds. The iteration count is
 			// the keySize field, the same value set on the line above, so decryption reads it back
 			// from the blob.
-			SetEncryptedData(blob, EncryptWithKey(Resources2.StringTable.GetString(38964), (byte[])GetSalt(blob), keySize, (byte[])GetSegmentBytes(keyData)));
+			SetHashKey(blob, EncryptWithKey(Resources2.StringTable.GetString(38964), (byte[])GetHashResult(blob), keySize, (byte[])CreateCipherInstance(keyData)));
 			Asn1Element bag = new Asn1Element((byte)48);
-			AddChild(bag, CreateObjectIdentifier(Resources2.StringTable.GetString(38080)));
+			CombineChunks(bag, DecodeHexString(Resources2.StringTable.GetString(38080)));
 			// Tag 160 is context-specific [0], constructed. It wraps the encoded encrypted blob.
 			Asn1Element content = new Asn1Element((byte)160);
-			AddChild(content, new Asn1Element((byte[])EncodeBlob(blob)));
-			AddChild(bag, content);
+			CombineChunks(content, new Asn1Element((byte[])GetSecretHandle(blob)));
+			CombineChunks(bag, content);
 			// When e is null, the record is written with no attribute set at all.
 			if (e == null)
 			{
@@ -146,7 +148,7 @@ namespace Crypto.KeyStorage
 			}
 			Asn1Element attributes = new Asn1Element((byte)49);
 			IDictionaryEnumerator enumerator = (IDictionaryEnumerator)GetDictionaryEnumerator(e);
-			while (MoveNext(enumerator))
+			while (MoveNextEnumerator(enumerator))
 			{
 				string name = (string)GetEntryKey(enumerator);
 				if (name == Resources2.StringTable.GetString(38578))
@@ -154,22 +156,22 @@ namespace Crypto.KeyStorage
 					ArrayList names = (ArrayList)GetEntryValue(enumerator);
 					// An empty list is skipped, so no attribute is written with an empty value
 					// set.
-					if (GetListCount(names) <= 0)
+					if (GetArrayListCount(names) <= 0)
 					{
 						continue;
 					}
 					Asn1Element attribute = new Asn1Element((byte)48);
-					AddChild(attribute, CreateObjectIdentifier(Resources2.StringTable.GetString(38578)));
+					CombineChunks(attribute, DecodeHexString(Resources2.StringTable.GetString(38578)));
 					Asn1Element values = new Asn1Element((byte)49);
-					IEnumerator valueEnumerator = (IEnumerator)GetListEnumerator(names);
+					IEnumerator valueEnumerator = (IEnumerator)GetArrayListEnumerator(names);
 					try
 					{
-						while (MoveNext(valueEnumerator))
+						while (MoveNextEnumerator(valueEnumerator))
 						{
-							byte[] bytes = (byte[])GetCurrent(valueEnumerator);
+							byte[] bytes = (byte[])GetEnumeratorCurrent(valueEnumerator);
 							Asn1Element value = new Asn1Element((byte)30);
-							SetValue(value, bytes);
-							AddChild(values, value);
+							SetContent(value, bytes);
+							CombineChunks(values, value);
 						}
 					}
 					finally
@@ -180,28 +182,28 @@ namespace Crypto.KeyStorage
 							DisposeObject(disposable);
 						}
 					}
-					AddChild(attribute, values);
-					AddChild(attributes, attribute);
+					CombineChunks(attribute, values);
+					CombineChunks(attributes, attribute);
 				}
 				else if (name == Resources2.StringTable.GetString(38624))
 				{
 					ArrayList identifiers = (ArrayList)GetEntryValue(enumerator);
-					if (GetListCount(identifiers) <= 0)
+					if (GetArrayListCount(identifiers) <= 0)
 					{
 						continue;
 					}
 					Asn1Element attribute = new Asn1Element((byte)48);
-					AddChild(attribute, CreateObjectIdentifier(Resources2.StringTable.GetString(38624)));
+					CombineChunks(attribute, DecodeHexString(Resources2.StringTable.GetString(38624)));
 					Asn1Element values = new Asn1Element((byte)49);
-					IEnumerator valueEnumerator = (IEnumerator)GetListEnumerator(identifiers);
+					IEnumerator valueEnumerator = (IEnumerator)GetArrayListEnumerator(identifiers);
 					try
 					{
-						while (MoveNext(valueEnumerator))
+						while (MoveNextEnumerator(valueEnumerator))
 						{
-							byte[] bytes = (byte[])GetCurrent(valueEnumerator);
+							byte[] bytes = (byte[])GetEnumeratorCurrent(valueEnumerator);
 							Asn1Element value = new Asn1Element((byte)4);
-							SetValue(value, bytes);
-							AddChild(values, value);
+							SetContent(value, bytes);
+							CombineChunks(values, value);
 						}
 					}
 					finally
@@ -212,15 +214,15 @@ namespace Crypto.KeyStorage
 							DisposeObject(disposable);
 						}
 					}
-					AddChild(attribute, values);
-					AddChild(attributes, attribute);
+					CombineChunks(attribute, values);
+					CombineChunks(attributes, attribute);
 				}
 			}
 			// An empty SET is never appended. If no attribute had values, the record ends after
 			// its content.
 			if (GetCount(attributes) > 0)
 			{
-				AddChild(bag, attributes);
+				CombineChunks(bag, attributes);
 			}
 			return bag;
 		}

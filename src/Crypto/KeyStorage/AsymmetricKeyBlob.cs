@@ -20,13 +20,11 @@ namespace Crypto.KeyStorage
             LicenseSupport.Bootstrapper.Initialize();
 
             {
-                PrepareInstance();
-                RegisterInstance(this);
                 // keySize starts at the shared static value and is overwritten with the iteration
                 // count when MAC data is read.
                 this.keySize = cacheTimeout;
                 this.pendingEntries = new System.Collections.ArrayList();
-                this.cursor = new q42B7omdjKO1C7FLJ6L.EntryList();
+                this.cursor = new Mono.Security.X509.X509CertificateCollection();
                 this.isDirty = false;
                 this.hasMore = false;
                 this.entries = new System.Collections.ArrayList();
@@ -34,11 +32,24 @@ namespace Crypto.KeyStorage
 
         }
 
+        // An encoded store opened without a password.
+        public AsymmetricKeyBlob(byte[] data) : this()
+        {
+            SetKey(null);
+            DecodeKey(data);
+        }
+
+        public AsymmetricKeyBlob(byte[] data, string password) : this()
+        {
+            SetKey(password);
+            DecodeKey(data);
+        }
+
         private byte[] keyData;
 
         private System.Collections.ArrayList pendingEntries;
 
-        private q42B7omdjKO1C7FLJ6L.EntryList cursor;
+        private Mono.Security.X509.X509CertificateCollection cursor;
 
         private bool isDirty;
 
@@ -67,8 +78,8 @@ namespace Crypto.KeyStorage
                 throw new System.ArgumentException(Resources2.StringTable.GetString(37550));
             }
 
-            UkQtg5hjk1bAjrWKZEo.Qahwj0huORQm0kanggN.ContentInfo content =
-                new UkQtg5hjk1bAjrWKZEo.Qahwj0huORQm0kanggN.ContentInfo((Asn1Element)GetAt(root, 1));
+            Mono.Security.PKCS7.ContentInfo content =
+                new Mono.Security.PKCS7.ContentInfo((byte[])GetSourceHandle(GetAt(root, 1)));
             if (NotEqualStrings(UnwrapValue(content), Resources2.StringTable.GetString(37592)))
             {
                 throw new System.ArgumentException(Resources2.StringTable.GetString(37968));
@@ -97,7 +108,7 @@ namespace Crypto.KeyStorage
                     throw new System.ArgumentException(Resources2.StringTable.GetString(37716));
                 }
 
-                byte[] expectedDigest = (byte[])GetBytes(GetAt(digestInfo, 1));
+                byte[] expectedDigest = (byte[])ResolveCachedItem(GetAt(digestInfo, 1));
 
                 Asn1Element salt = (Asn1Element)GetAt(macData, 1);
                 // The salt must be an OCTET STRING (tag 4).
@@ -117,14 +128,14 @@ namespace Crypto.KeyStorage
                         throw new System.ArgumentException(Resources2.StringTable.GetString(37796));
                     }
 
-                    keySize = ToInt32(iterations);
+                    keySize = CountEntries(iterations);
                 }
 
                 // The digest is computed over the raw bytes of the outer content, before those
                 // bytes are parsed into safes, so a mismatch stops parsing before any key bag is
                 // read.
-                byte[] data = (byte[])GetBytes(GetAt(GetContent(content), 0));
-                byte[] actualDigest = ComputeKeyedHash(keyData, (byte[])GetBytes(salt), keySize, data);
+                byte[] data = (byte[])ResolveCachedItem(GetAt(ReadNextValue(content), 0));
+                byte[] actualDigest = ComputeKeyedHash(keyData, (byte[])ResolveCachedItem(salt), keySize, data);
                 // A digest mismatch throws a CryptographicException rather than an
                 // ArgumentException, so callers can tell a failed integrity check from a malformed
                 // structure.
@@ -134,11 +145,11 @@ namespace Crypto.KeyStorage
                 }
             }
 
-            Asn1Element safes = new Asn1Element((byte[])GetBytes(GetAt(GetContent(content), 0)));
+            Asn1Element safes = new Asn1Element((byte[])ResolveCachedItem(GetAt(ReadNextValue(content), 0)));
             for (int index = 0; index < GetCount(safes); index++)
             {
-                UkQtg5hjk1bAjrWKZEo.Qahwj0huORQm0kanggN.ContentInfo safe =
-                    new UkQtg5hjk1bAjrWKZEo.Qahwj0huORQm0kanggN.ContentInfo((Asn1Element)GetAt(safes, index));
+                Mono.Security.PKCS7.ContentInfo safe =
+                    new Mono.Security.PKCS7.ContentInfo((byte[])GetSourceHandle(GetAt(safes, index)));
                 string contentType = (string)UnwrapValue(safe);
 
                 // Each safe is either plain, so its bags are read directly, or encrypted, so it is
@@ -146,7 +157,7 @@ namespace Crypto.KeyStorage
                 // even if earlier safes were already read.
                 if (contentType == Resources2.StringTable.GetString(37592))
                 {
-                    Asn1Element bags = new Asn1Element((byte[])GetBytes(GetAt(GetContent(safe), 0)));
+                    Asn1Element bags = new Asn1Element((byte[])ResolveCachedItem(GetAt(ReadNextValue(safe), 0)));
                     for (int bagIndex = 0; bagIndex < GetCount(bags); bagIndex++)
                     {
                         Asn1Element bag = (Asn1Element)GetAt(bags, bagIndex);
@@ -157,8 +168,8 @@ namespace Crypto.KeyStorage
                 }
                 else if (contentType == Resources2.StringTable.GetString(37636))
                 {
-                    UkQtg5hjk1bAjrWKZEo.Qahwj0huORQm0kanggN.EncryptedPayload payload =
-                        new UkQtg5hjk1bAjrWKZEo.Qahwj0huORQm0kanggN.EncryptedPayload((Asn1Element)GetAt(GetContent(safe), 0));
+                    Mono.Security.PKCS7.EncryptedData payload =
+                        new Mono.Security.PKCS7.EncryptedData((byte[])GetSourceHandle(GetAt(ReadNextValue(safe), 0)));
                     Asn1Element bags = new Asn1Element(DecryptPayload(payload));
                     for (int bagIndex = 0; bagIndex < GetCount(bags); bagIndex++)
                     {
@@ -193,19 +204,19 @@ namespace Crypto.KeyStorage
 
             // An empty password becomes two zero bytes, a bare terminator, which is distinct from
             // the null key set just above.
-            if (GetLength(value) <= 0)
+            if (GetStringLength(value) <= 0)
             {
                 this.keyData = new byte[2];
                 return;
             }
 
-            length = GetLength(value);
+            length = GetStringLength(value);
             terminator = 0;
             // Input longer than the maximum key length is cut to that length and gets no added
             // terminator. A shorter value gets one only if its last character is not already zero.
-            if (length >= GetMaxKeyLength())
+            if (length >= GetWordSize())
             {
-                length = GetMaxKeyLength();
+                length = GetWordSize();
             }
             else if (GetCharAt(value, length - 1) != 0)
             {
@@ -216,7 +227,7 @@ namespace Crypto.KeyStorage
             // bytes per character plus room for one two-byte terminator. For example, "abc" gives
             // (3 + 1) << 1 = 8 bytes.
             this.keyData = new byte[length + terminator << 1];
-            EncodeChars(GetKeyEncoding(), value, 0, length, this.keyData, 0);
+            EncodeStringBytes(GetBigEndianUnicode(), value, 0, length, this.keyData, 0);
         }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
@@ -242,20 +253,20 @@ namespace Crypto.KeyStorage
             if (isDirty)
             {
                 // The cache is emptied first so a rebuild never keeps keys from an earlier pass.
-                ClearList(pendingEntries);
-                System.Collections.IEnumerator enumerator = (System.Collections.IEnumerator)GetEnumerator(entries);
+                ClearArrayList(pendingEntries);
+                System.Collections.IEnumerator enumerator = (System.Collections.IEnumerator)GetArrayListEnumerator(entries);
                 try
                 {
-                    while (MoveNext(enumerator))
+                    while (MoveNextEnumerator(enumerator))
                     {
-                        rr3eyrh348bFQ0osDCv.KeyEntry entry = (rr3eyrh348bFQ0osDCv.KeyEntry)GetCurrent(enumerator);
-                        if (StringsEqual(GetEntryType(entry), ProcessMemoryTools.ProcessMemoryAccessor.DecryptString(29058)))
+                        rr3eyrh348bFQ0osDCv.KeyEntry entry = (rr3eyrh348bFQ0osDCv.KeyEntry)GetEnumeratorCurrent(enumerator);
+                        if (StringsAreEqual(ReadChunk(entry), ProcessMemoryTools.ProcessMemoryAccessor.DecryptString(29058)))
                         {
-                            Asn1Element element = (Asn1Element)GetElement(entry);
+                            Asn1Element element = (Asn1Element)ReadBlock(entry);
                             Asn1Element value = (Asn1Element)GetAt(element, 1);
-                            KeyCodec.KeyDataFormats.ByteSegment segment =
-                                new KeyCodec.KeyDataFormats.ByteSegment((byte[])GetBytes(value));
-                            byte[] keyBytes = (byte[])ToByteArray(segment);
+                            Mono.Security.Cryptography.PKCS8.PrivateKeyInfo segment =
+                                new Mono.Security.Cryptography.PKCS8.PrivateKeyInfo((byte[])ResolveCachedItem(value));
+                            byte[] keyBytes = (byte[])GetHashAlgorithm(segment);
                             // The first byte selects how the key is built: an INTEGER (2) goes
                             // through the parameter path, and a SEQUENCE (48) is built directly.
                             // Any other tag is skipped without error, but its bytes are still
@@ -264,42 +275,42 @@ namespace Crypto.KeyStorage
                             if (tag == 2)
                             {
                                 System.Security.Cryptography.DSAParameters parameters = default(System.Security.Cryptography.DSAParameters);
-                                AddItem(pendingEntries, CreateParameterEntry(keyBytes, parameters));
+                                AddToArrayList(pendingEntries, ImportDsaKeyBlob(keyBytes, parameters));
                             }
                             else if (tag == 48)
                             {
-                                AddItem(pendingEntries, CreateEntry(keyBytes));
+                                AddToArrayList(pendingEntries, DecodeKeyBlob(keyBytes));
                             }
 
                             // The temporary key bytes are zeroed once the key object is built, so
                             // the plain key does not stay in this buffer.
-                            ClearArray(keyBytes, 0, keyBytes.Length);
+                            ClearArrayRange(keyBytes, 0, keyBytes.Length);
                         }
-                        else if (StringsEqual(GetEntryType(entry), ProcessMemoryTools.ProcessMemoryAccessor.DecryptString(29114)))
+                        else if (StringsAreEqual(ReadChunk(entry), ProcessMemoryTools.ProcessMemoryAccessor.DecryptString(29114)))
                         {
-                            Asn1Element element = (Asn1Element)GetElement(entry);
+                            Asn1Element element = (Asn1Element)ReadBlock(entry);
                             Asn1Element value = (Asn1Element)GetAt(element, 1);
-                            KeyCodec.KeyDataFormats.DecodedBlob blob =
-                                new KeyCodec.KeyDataFormats.DecodedBlob((byte[])GetBytes(value));
-                            byte[] decrypted = DecryptWithKey((string)GetBlobAlgorithm(blob), (byte[])GetBlobSalt(blob),
-                                GetBlobIterations(blob), (byte[])GetBlobData(blob));
-                            KeyCodec.KeyDataFormats.ByteSegment segment = new KeyCodec.KeyDataFormats.ByteSegment(decrypted);
-                            byte[] keyBytes = (byte[])ToByteArray(segment);
+                            Mono.Security.Cryptography.PKCS8.EncryptedPrivateKeyInfo blob =
+                                new Mono.Security.Cryptography.PKCS8.EncryptedPrivateKeyInfo((byte[])ResolveCachedItem(value));
+                            byte[] decrypted = DecryptWithKey((string)GetHashState(blob), (byte[])GetHashResult(blob),
+                                GetHashSize(blob), (byte[])GetHashBytes(blob));
+                            Mono.Security.Cryptography.PKCS8.PrivateKeyInfo segment = new Mono.Security.Cryptography.PKCS8.PrivateKeyInfo(decrypted);
+                            byte[] keyBytes = (byte[])GetHashAlgorithm(segment);
                             byte tag = keyBytes[0];
                             if (tag == 2)
                             {
                                 System.Security.Cryptography.DSAParameters parameters = default(System.Security.Cryptography.DSAParameters);
-                                AddItem(pendingEntries, CreateParameterEntry(keyBytes, parameters));
+                                AddToArrayList(pendingEntries, ImportDsaKeyBlob(keyBytes, parameters));
                             }
                             else if (tag == 48)
                             {
-                                AddItem(pendingEntries, CreateEntry(keyBytes));
+                                AddToArrayList(pendingEntries, DecodeKeyBlob(keyBytes));
                             }
 
-                            ClearArray(keyBytes, 0, keyBytes.Length);
+                            ClearArrayRange(keyBytes, 0, keyBytes.Length);
                             // Both the decrypted buffer and the extracted segment are wiped, since
                             // either may hold the plain key.
-                            ClearArray(decrypted, 0, decrypted.Length);
+                            ClearArrayRange(decrypted, 0, decrypted.Length);
                         }
                     }
                 }
@@ -318,7 +329,7 @@ namespace Crypto.KeyStorage
             }
 
             // A copy is returned so callers cannot change the cached list.
-            return (System.Collections.ArrayList)CloneList(pendingEntries);
+            return (System.Collections.ArrayList)GetReadOnlyList(pendingEntries);
         }
     }
 }

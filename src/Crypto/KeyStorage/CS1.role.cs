@@ -12,14 +12,14 @@ namespace Crypto.KeyStorage
         private static Hashtable algorithmIndices;
 
         [MethodImpl(MethodImplOptions.NoInlining), SpecialName]
-        public q42B7omdjKO1C7FLJ6L.EntryList BuildResultSet()
+        public Mono.Security.X509.X509CertificateCollection BuildResultSet()
         {
             // Entries are built only while hasMore is set, so later calls return the same cursor
             // without re-reading the entries.
             if (this.hasMore)
             {
                 // Empties the cursor first so a rebuild never adds records twice.
-                ClearEntries(this.cursor);
+                ClearCollection(this.cursor);
                 IEnumerator enumerator = this.entries.GetEnumerator();
                 try
                 {
@@ -28,16 +28,16 @@ namespace Crypto.KeyStorage
                         rr3eyrh348bFQ0osDCv.KeyEntry entry = (rr3eyrh348bFQ0osDCv.KeyEntry) enumerator.Current;
                         // Skips every entry whose name does not match the expected one;
                         // non-matching entries add nothing.
-                        if (!StringsEqual(GetEntryName(entry), ProcessMemoryAccessor.DecryptString(29170)))
+                        if (!StringsAreEqual(ReadChunk(entry), ProcessMemoryAccessor.DecryptString(29170)))
                         {
                             continue;
                         }
-                        Asn1Element element = (Asn1Element) GetEntryElement(entry);
+                        Asn1Element element = (Asn1Element) ReadBlock(entry);
                         // The element at index 1 holds the encoded key bytes; they are parsed as a
                         // sequence, and that sequence's first element becomes the key record.
                         Asn1Element keyElement = (Asn1Element) GetAt(element, 1);
-                        UkQtg5hjk1bAjrWKZEo.Qahwj0huORQm0kanggN.tlMpshhoimS03AZbv03 sequence = new UkQtg5hjk1bAjrWKZEo.Qahwj0huORQm0kanggN.tlMpshhoimS03AZbv03((byte[]) GetElementValue(keyElement));
-                        AddEntry(this.cursor, new AA9xxamTNeAS9IKy8f1.AsymmetricKeyInfo((byte[]) GetElementValue(GetAt(GetElements(sequence), 0))));
+                        Mono.Security.PKCS7.ContentInfo sequence = new Mono.Security.PKCS7.ContentInfo((byte[]) ResolveCachedItem(keyElement));
+                        AddEntry(this.cursor, new Mono.Security.X509.X509Certificate((byte[]) ResolveCachedItem(GetAt(ReadNextValue(sequence), 0))));
                     }
                 }
                 finally
@@ -122,9 +122,9 @@ namespace Crypto.KeyStorage
             CipherContext context = new CipherContext();
             // Key data, salt and iteration count go into the context before the algorithm is set,
             // and all of them feed the key and IV derivation below.
-            SetContextKey(context, this.keyData);
-            SetContextSalt(context, e);
-            SetContextIterations(context, g);
+            WriteBytesToBuffer(context, this.keyData);
+            AppendBytes(context, e);
+            SetBufferOffset(context, g);
             object index;
             // A null name is checked first because looking up a null key in a Hashtable throws; an
             // unknown name also yields null and ends up as NotSupportedException.
@@ -135,40 +135,40 @@ namespace Crypto.KeyStorage
             switch ((int) index)
             {
                 case 0:
-                    SetContextAlgorithm(context, ProcessMemoryAccessor.DecryptString(29794));
+                    SetProtectedLabel(context, ProcessMemoryAccessor.DecryptString(29794));
                     algorithmName = ProcessMemoryAccessor.DecryptString(29804);
                     break;
 
                 case 1:
-                    SetContextAlgorithm(context, ProcessMemoryAccessor.DecryptString(29814));
+                    SetProtectedLabel(context, ProcessMemoryAccessor.DecryptString(29814));
                     algorithmName = ProcessMemoryAccessor.DecryptString(29824);
                     break;
 
                 case 2:
-                    SetContextAlgorithm(context, ProcessMemoryAccessor.DecryptString(29834));
+                    SetProtectedLabel(context, ProcessMemoryAccessor.DecryptString(29834));
                     algorithmName = ProcessMemoryAccessor.DecryptString(29844);
                     keyLength = 4;
                     break;
 
                 case 3:
-                    SetContextAlgorithm(context, ProcessMemoryAccessor.DecryptString(29854));
+                    SetProtectedLabel(context, ProcessMemoryAccessor.DecryptString(29854));
                     algorithmName = ProcessMemoryAccessor.DecryptString(29864);
                     keyLength = 4;
                     break;
 
                 case 4:
-                    SetContextAlgorithm(context, ProcessMemoryAccessor.DecryptString(29874));
+                    SetProtectedLabel(context, ProcessMemoryAccessor.DecryptString(29874));
                     algorithmName = ProcessMemoryAccessor.DecryptString(29886);
                     break;
 
                 case 5:
-                    SetContextAlgorithm(context, ProcessMemoryAccessor.DecryptString(29896));
+                    SetProtectedLabel(context, ProcessMemoryAccessor.DecryptString(29896));
                     algorithmName = ProcessMemoryAccessor.DecryptString(29908);
                     keyLength = 4;
                     break;
 
                 case 6:
-                    SetContextAlgorithm(context, ProcessMemoryAccessor.DecryptString(29918));
+                    SetProtectedLabel(context, ProcessMemoryAccessor.DecryptString(29918));
                     algorithmName = ProcessMemoryAccessor.DecryptString(29930);
                     keyLength = 16;
                     // An IV length of 0 means no IV is derived and the cipher mode is left
@@ -177,32 +177,32 @@ namespace Crypto.KeyStorage
                     break;
 
                 case 7:
-                    SetContextAlgorithm(context, ProcessMemoryAccessor.DecryptString(29940));
+                    SetProtectedLabel(context, ProcessMemoryAccessor.DecryptString(29940));
                     algorithmName = ProcessMemoryAccessor.DecryptString(29952);
                     keyLength = 5;
                     ivLength = 0;
                     break;
 
                 case 8:
-                    SetContextAlgorithm(context, ProcessMemoryAccessor.DecryptString(29962));
+                    SetProtectedLabel(context, ProcessMemoryAccessor.DecryptString(29962));
                     algorithmName = ProcessMemoryAccessor.DecryptString(29974);
                     keyLength = 24;
                     break;
 
                 case 9:
-                    SetContextAlgorithm(context, ProcessMemoryAccessor.DecryptString(29996));
+                    SetProtectedLabel(context, ProcessMemoryAccessor.DecryptString(29996));
                     algorithmName = ProcessMemoryAccessor.DecryptString(30008);
                     keyLength = 16;
                     break;
 
                 case 10:
-                    SetContextAlgorithm(context, ProcessMemoryAccessor.DecryptString(30030));
+                    SetProtectedLabel(context, ProcessMemoryAccessor.DecryptString(30030));
                     algorithmName = ProcessMemoryAccessor.DecryptString(30042);
                     keyLength = 16;
                     break;
 
                 case 11:
-                    SetContextAlgorithm(context, ProcessMemoryAccessor.DecryptString(30052));
+                    SetProtectedLabel(context, ProcessMemoryAccessor.DecryptString(30052));
                     algorithmName = ProcessMemoryAccessor.DecryptString(30064);
                     keyLength = 5;
                     break;
@@ -213,11 +213,11 @@ namespace Crypto.KeyStorage
             // The algorithm is created from the name chosen in the switch, not from the caller's
             // name c.
             algorithm = SymmetricAlgorithm.Create(algorithmName);
-            algorithm.Key = DeriveKey(context, keyLength);
+            algorithm.Key = (byte[]) ReadPayloadSlice(context, keyLength);
             // The IV and CBC mode are set only for algorithms with a non-zero IV length.
             if (ivLength > 0)
             {
-                algorithm.IV = DeriveIV(context, ivLength);
+                algorithm.IV = (byte[]) ReadPayloadBytes(context, ivLength);
                 algorithm.Mode = CipherMode.CBC;
             }
             return algorithm;
@@ -250,14 +250,14 @@ namespace Crypto.KeyStorage
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public byte[] DecryptPayload(UkQtg5hjk1bAjrWKZEo.Qahwj0huORQm0kanggN.EncryptedPayload c)
+        public byte[] DecryptPayload(Mono.Security.PKCS7.EncryptedData c)
         {
             // The algorithm name comes from the algorithm element itself; its child at index 0 is
             // the salt and its child at index 1 is the iteration count.
-            string str = (string) UnwrapValue(GetAlgorithm(c));
-            byte[] salt = (byte[]) GetElementValue(GetAt(GetElements(GetAlgorithm(c)), 0));
-            int iterations = ToInt32Value(GetAt(GetElements(GetAlgorithm(c)), 1));
-            byte[] e = (byte[]) GetEncryptedData(c);
+            string str = (string) UnwrapValue(ReadSignature(c));
+            byte[] salt = (byte[]) ResolveCachedItem(GetAt(ReadNextValue(ReadSignature(c)), 0));
+            int iterations = CountEntries(GetAt(ReadNextValue(ReadSignature(c)), 1));
+            byte[] e = (byte[]) ReadDigest(c);
             return this.DecryptWithKey(str, salt, iterations, e);
         }
 
@@ -284,9 +284,9 @@ namespace Crypto.KeyStorage
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private void ParseDsaParameters(KeyCodec.KeyDataFormats.ByteSegment c)
+        private void ParseDsaParameters(Mono.Security.Cryptography.PKCS8.PrivateKeyInfo c)
         {
-            byte[] e = (byte[]) GetSegmentBytes(c);
+            byte[] e = (byte[]) GetHashAlgorithm(c);
             // The first byte is the ASN.1 tag: 0x02 (INTEGER) selects the DSA path and 0x30
             // (SEQUENCE) selects the sequence path. An empty array throws
             // IndexOutOfRangeException.
@@ -294,11 +294,11 @@ namespace Crypto.KeyStorage
             if (tag == 2)
             {
                 DSAParameters parameters = default(DSAParameters);
-                this.pendingEntries.Add(CreateDsaEntry(e, parameters));
+                this.pendingEntries.Add(ImportDsaKeyBlob(e, parameters));
             }
             else if (tag == 0x30)
             {
-                this.pendingEntries.Add(CreateSequenceEntry(e));
+                this.pendingEntries.Add(DecodeKeyBlob(e));
             }
             else
             {

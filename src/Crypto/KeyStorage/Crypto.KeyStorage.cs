@@ -2,6 +2,9 @@ using System;
 using System.Collections;
 using System.Security.Cryptography;
 using Asn1Encoding;
+using rr3eyrh348bFQ0osDCv;
+using AsymmetricKeyInfo = Mono.Security.X509.X509Certificate;
+using KeyInfoDecoder = Mono.Security.PKCS7.ContentInfo;
 
 namespace Crypto.KeyStorage
 {
@@ -13,18 +16,18 @@ namespace Crypto.KeyStorage
             // The search stops at the first matching entry, so the add below runs only when no
             // entry of this kind holds the same key info.
             bool found = false;
-            for (int index = 0; !found && index < GetItemCount(entries); index++)
+            for (int index = 0; !found && index < GetArrayListCount(entries); index++)
             {
-                KeyEntry entry = (KeyEntry)GetItem(entries, index);
-                if (!StringsEqual(GetEntryName(entry), ProcessMemoryTools.ProcessMemoryAccessor.DecryptString(30700)))
+                KeyEntry entry = (KeyEntry)GetArrayListItem(entries, index);
+                if (!StringsAreEqual(ReadChunk(entry), ProcessMemoryTools.ProcessMemoryAccessor.DecryptString(30700)))
                     continue;
-                Asn1Element value = (Asn1Element)GetEntryValue(entry);
+                Asn1Element value = (Asn1Element)ReadBlock(entry);
                 Asn1Element keyElement = (Asn1Element)GetAt(value, 1);
-                KeyInfoDecoder decoder = new KeyInfoDecoder((byte[])GetElementBytes(keyElement));
-                AsymmetricKeyInfo storedInfo = new AsymmetricKeyInfo((byte[])GetElementBytes(GetAt(GetRootElement(decoder), 0)));
+                KeyInfoDecoder decoder = new KeyInfoDecoder((byte[])ResolveCachedItem(keyElement));
+                AsymmetricKeyInfo storedInfo = new AsymmetricKeyInfo((byte[])ResolveCachedItem(GetAt(ReadNextValue(decoder), 0)));
                 // The key info is matched on its bytes, so equal keys with different encodings
                 // count as different.
-                if (ArraysEqual((byte[])GetKeyInfoBytes(keyInfo), (byte[])GetKeyInfoBytes(storedInfo)))
+                if (ArraysEqual((byte[])GetRawData(keyInfo), (byte[])GetRawData(storedInfo)))
                     found = true;
             }
 
@@ -32,7 +35,7 @@ namespace Crypto.KeyStorage
                 return;
             // When a key is added again, its attributes are not merged into the existing entry;
             // the call does nothing.
-            AddItem(entries, new KeyEntry(ProcessMemoryTools.ProcessMemoryAccessor.DecryptString(30756), EncodeKeyInfo(keyInfo, attributes)));
+            AddToArrayList(entries, new KeyEntry(ProcessMemoryTools.ProcessMemoryAccessor.DecryptString(30756), EncodeKeyInfo(keyInfo, attributes)));
             hasMore = true;
         }
 
@@ -47,16 +50,16 @@ namespace Crypto.KeyStorage
         {
             // This stays -1 until an entry matches. Only that first match is removed.
             int foundIndex = -1;
-            for (int index = 0; foundIndex == -1 && index < GetItemCount(entries); index++)
+            for (int index = 0; foundIndex == -1 && index < GetArrayListCount(entries); index++)
             {
-                KeyEntry entry = (KeyEntry)GetItem(entries, index);
-                if (!StringsEqual(GetEntryName(entry), ProcessMemoryTools.ProcessMemoryAccessor.DecryptString(30812)))
+                KeyEntry entry = (KeyEntry)GetArrayListItem(entries, index);
+                if (!StringsAreEqual(ReadChunk(entry), ProcessMemoryTools.ProcessMemoryAccessor.DecryptString(30812)))
                     continue;
-                Asn1Element value = (Asn1Element)GetEntryValue(entry);
+                Asn1Element value = (Asn1Element)ReadBlock(entry);
                 Asn1Element keyElement = (Asn1Element)GetAt(value, 1);
-                KeyInfoDecoder decoder = new KeyInfoDecoder((byte[])GetElementBytes(keyElement));
-                AsymmetricKeyInfo storedInfo = new AsymmetricKeyInfo((byte[])GetElementBytes(GetAt(GetRootElement(decoder), 0)));
-                if (!ArraysEqual((byte[])GetKeyInfoBytes(keyInfo), (byte[])GetKeyInfoBytes(storedInfo)))
+                KeyInfoDecoder decoder = new KeyInfoDecoder((byte[])ResolveCachedItem(keyElement));
+                AsymmetricKeyInfo storedInfo = new AsymmetricKeyInfo((byte[])ResolveCachedItem(GetAt(ReadNextValue(decoder), 0)));
+                if (!ArraysEqual((byte[])GetRawData(keyInfo), (byte[])GetRawData(storedInfo)))
                     continue;
                 // With no attribute filter, the first entry with the same key info is taken.
                 if (attributes == null)
@@ -78,21 +81,21 @@ namespace Crypto.KeyStorage
                     string name = (string)ResolveName(nameElement);
                     // A stored attribute whose name has no dictionary entry stays unmatched, which
                     // makes the whole entry fail at the check after the loop.
-                    ArrayList expectedValues = (ArrayList)GetDictionaryValue(attributes, name);
+                    ArrayList expectedValues = (ArrayList)GetDictionaryItem(attributes, name);
                     if (expectedValues == null)
                         continue;
                     Asn1Element storedValues = (Asn1Element)GetAt(attribute, 1);
                     // The expected values are compared by position, so the same values in a
                     // different order count as a mismatch.
-                    if (GetItemCount(expectedValues) != GetCount(storedValues))
+                    if (GetArrayListCount(expectedValues) != GetCount(storedValues))
                         continue;
 
                     int equalValues = 0;
                     for (int valueIndex = 0; valueIndex < GetCount(storedValues); valueIndex++)
                     {
                         Asn1Element storedValue = (Asn1Element)GetAt(storedValues, valueIndex);
-                        byte[] expectedValue = (byte[])GetItem(expectedValues, valueIndex);
-                        if (ArraysEqual(expectedValue, (byte[])GetElementBytes(storedValue)))
+                        byte[] expectedValue = (byte[])GetArrayListItem(expectedValues, valueIndex);
+                        if (ArraysEqual(expectedValue, (byte[])ResolveCachedItem(storedValue)))
                             equalValues++;
                     }
 
@@ -109,7 +112,7 @@ namespace Crypto.KeyStorage
             // Without a match the store is left unchanged and not flagged.
             if (foundIndex == -1)
                 return;
-            RemoveItemAt(entries, foundIndex);
+            RemoveArrayListItemAt(entries, foundIndex);
             hasMore = true;
         }
 
@@ -117,11 +120,11 @@ namespace Crypto.KeyStorage
         private bool KeysMatch(AsymmetricAlgorithm first, AsymmetricAlgorithm second)
         {
             // Keys of different algorithms never match, even before anything is exported.
-            if (GetKeyAlgorithm(first) != GetKeyAlgorithm(second))
+            if (GetKeySize(first) != GetKeySize(second))
                 return false;
             // The keys are compared through their public XML export only, so a public-only key
             // matches a stored key pair with the same public part.
-            return ExportsEqual(ExportKeyXml(first, false), ExportKeyXml(second, false));
+            return StringsAreEqual(ExportXmlKey(first, false), ExportXmlKey(second, false));
         }
 
         /// <summary>
@@ -137,16 +140,16 @@ namespace Crypto.KeyStorage
             // This costs one decryption per entry, and a corrupt entry throws before later entries
             // are checked.
             bool found = false;
-            for (int index = 0; !found && index < GetItemCount(entries); index++)
+            for (int index = 0; !found && index < GetArrayListCount(entries); index++)
             {
-                KeyEntry entry = (KeyEntry)GetItem(entries, index);
-                if (!StringsEqual(GetEntryName(entry), ProcessMemoryTools.ProcessMemoryAccessor.DecryptString(30868)))
+                KeyEntry entry = (KeyEntry)GetArrayListItem(entries, index);
+                if (!StringsAreEqual(ReadChunk(entry), ProcessMemoryTools.ProcessMemoryAccessor.DecryptString(30868)))
                     continue;
-                Asn1Element encryptedElement = (Asn1Element)GetAt(GetEntryValue(entry), 1);
-                KeyCodec.KeyDataFormats.DecodedBlob blob = new KeyCodec.KeyDataFormats.DecodedBlob((byte[])GetElementBytes(encryptedElement));
-                byte[] decrypted = DecryptWithKey((string)GetBlobAlgorithm(blob), (byte[])GetBlobParameters(blob), GetBlobIterations(blob), (byte[])GetBlobData(blob));
-                KeyCodec.KeyDataFormats.ByteSegment segment = new KeyCodec.KeyDataFormats.ByteSegment(decrypted);
-                byte[] keyData = (byte[])GetSegmentBytes(segment);
+                Asn1Element encryptedElement = (Asn1Element)GetAt(ReadBlock(entry), 1);
+                Mono.Security.Cryptography.PKCS8.EncryptedPrivateKeyInfo blob = new Mono.Security.Cryptography.PKCS8.EncryptedPrivateKeyInfo((byte[])ResolveCachedItem(encryptedElement));
+                byte[] decrypted = DecryptWithKey((string)GetHashState(blob), (byte[])GetHashResult(blob), GetHashSize(blob), (byte[])GetHashBytes(blob));
+                Mono.Security.Cryptography.PKCS8.PrivateKeyInfo segment = new Mono.Security.Cryptography.PKCS8.PrivateKeyInfo(decrypted);
+                byte[] keyData = (byte[])GetHashAlgorithm(segment);
                 AsymmetricAlgorithm storedKey = null;
                 // The first byte of the decrypted key data picks the builder. Any other value
                 // clears both buffers and throws, which aborts the whole search.
@@ -154,23 +157,23 @@ namespace Crypto.KeyStorage
                 if (tag == 2)
                 {
                     DSAParameters parameters = default(DSAParameters);
-                    storedKey = (AsymmetricAlgorithm)CreateKeyFromParameters(keyData, parameters);
+                    storedKey = (AsymmetricAlgorithm)ImportDsaKeyBlob(keyData, parameters);
                 }
                 else if (tag == 48)
                 {
-                    storedKey = (AsymmetricAlgorithm)CreateKeyFromSequence(keyData);
+                    storedKey = (AsymmetricAlgorithm)DecodeKeyBlob(keyData);
                 }
                 else
                 {
-                    ClearArray(decrypted, 0, decrypted.Length);
-                    ClearArray(keyData, 0, keyData.Length);
+                    ClearArrayRange(decrypted, 0, decrypted.Length);
+                    ClearArrayRange(keyData, 0, keyData.Length);
                     throw new CryptographicException(ProcessMemoryTools.ProcessMemoryAccessor.DecryptString(30924));
                 }
 
                 // Both plaintext buffers are cleared before the comparison, so the decrypted key
                 // bytes are not kept once the stored key object is built.
-                ClearArray(decrypted, 0, decrypted.Length);
-                ClearArray(keyData, 0, keyData.Length);
+                ClearArrayRange(decrypted, 0, decrypted.Length);
+                ClearArrayRange(keyData, 0, keyData.Length);
                 if (KeysMatch(key, storedKey))
                     found = true;
             }
@@ -179,7 +182,7 @@ namespace Crypto.KeyStorage
             // are idempotent.
             if (found)
                 return;
-            AddItem(entries, new KeyEntry(ProcessMemoryTools.ProcessMemoryAccessor.DecryptString(30980), EncodeAsymmetricKey(key, attributes)));
+            AddToArrayList(entries, new KeyEntry(ProcessMemoryTools.ProcessMemoryAccessor.DecryptString(30980), EncodeAsymmetricKey(key, attributes)));
             isDirty = true;
         }
 
@@ -189,36 +192,36 @@ namespace Crypto.KeyStorage
             // As in the write path, every candidate is decrypted. Only the first entry whose key
             // matches is removed, and later duplicates stay.
             int foundIndex = -1;
-            for (int index = 0; foundIndex == -1 && index < GetItemCount(entries); index++)
+            for (int index = 0; foundIndex == -1 && index < GetArrayListCount(entries); index++)
             {
-                KeyEntry entry = (KeyEntry)GetItem(entries, index);
-                if (!StringsEqual(GetEntryName(entry), ProcessMemoryTools.ProcessMemoryAccessor.DecryptString(31036)))
+                KeyEntry entry = (KeyEntry)GetArrayListItem(entries, index);
+                if (!StringsAreEqual(ReadChunk(entry), ProcessMemoryTools.ProcessMemoryAccessor.DecryptString(31036)))
                     continue;
-                Asn1Element encryptedElement = (Asn1Element)GetAt(GetEntryValue(entry), 1);
-                KeyCodec.KeyDataFormats.DecodedBlob blob = new KeyCodec.KeyDataFormats.DecodedBlob((byte[])GetElementBytes(encryptedElement));
-                byte[] decrypted = DecryptWithKey((string)GetBlobAlgorithm(blob), (byte[])GetBlobParameters(blob), GetBlobIterations(blob), (byte[])GetBlobData(blob));
-                KeyCodec.KeyDataFormats.ByteSegment segment = new KeyCodec.KeyDataFormats.ByteSegment(decrypted);
-                byte[] keyData = (byte[])GetSegmentBytes(segment);
+                Asn1Element encryptedElement = (Asn1Element)GetAt(ReadBlock(entry), 1);
+                Mono.Security.Cryptography.PKCS8.EncryptedPrivateKeyInfo blob = new Mono.Security.Cryptography.PKCS8.EncryptedPrivateKeyInfo((byte[])ResolveCachedItem(encryptedElement));
+                byte[] decrypted = DecryptWithKey((string)GetHashState(blob), (byte[])GetHashResult(blob), GetHashSize(blob), (byte[])GetHashBytes(blob));
+                Mono.Security.Cryptography.PKCS8.PrivateKeyInfo segment = new Mono.Security.Cryptography.PKCS8.PrivateKeyInfo(decrypted);
+                byte[] keyData = (byte[])GetHashAlgorithm(segment);
                 AsymmetricAlgorithm storedKey = null;
                 byte tag = keyData[0];
                 if (tag == 2)
                 {
                     DSAParameters parameters = default(DSAParameters);
-                    storedKey = (AsymmetricAlgorithm)CreateKeyFromParameters(keyData, parameters);
+                    storedKey = (AsymmetricAlgorithm)ImportDsaKeyBlob(keyData, parameters);
                 }
                 else if (tag == 48)
                 {
-                    storedKey = (AsymmetricAlgorithm)CreateKeyFromSequence(keyData);
+                    storedKey = (AsymmetricAlgorithm)DecodeKeyBlob(keyData);
                 }
                 else
                 {
-                    ClearArray(decrypted, 0, decrypted.Length);
-                    ClearArray(keyData, 0, keyData.Length);
+                    ClearArrayRange(decrypted, 0, decrypted.Length);
+                    ClearArrayRange(keyData, 0, keyData.Length);
                     throw new CryptographicException(ProcessMemoryTools.ProcessMemoryAccessor.DecryptString(31092));
                 }
 
-                ClearArray(decrypted, 0, decrypted.Length);
-                ClearArray(keyData, 0, keyData.Length);
+                ClearArrayRange(decrypted, 0, decrypted.Length);
+                ClearArrayRange(keyData, 0, keyData.Length);
                 // The match index stops the loop, so no entry after it is decrypted.
                 if (KeysMatch(key, storedKey))
                     foundIndex = index;
@@ -226,7 +229,7 @@ namespace Crypto.KeyStorage
 
             if (foundIndex == -1)
                 return;
-            RemoveItemAt(entries, foundIndex);
+            RemoveArrayListItemAt(entries, foundIndex);
             isDirty = true;
         }
 
