@@ -25,6 +25,8 @@ namespace ZplConverter.Tests
             Run(new StampReset.ImagePathResetter(), "^");
             ScanContext.SetFrameSize(Size.Empty);
             ScanContext.SetOrigin(Point.Empty);
+            ScanContext.SetClipRegion(null);
+            RenderState.SetForceRender(false);
             CursorPlacement.LabelSettingsHolder.ResetLocation();
             PointerTracking.LocationTracker.Location = PointF.Empty;
             PointerTracking.LocationTracker.SetOriginLocation(PointF.Empty);
@@ -71,6 +73,42 @@ namespace ZplConverter.Tests
                 Assert.Equal(Color.Black.ToArgb(), image.GetPixel(12, 20).ToArgb());
                 Assert.Equal(Color.White.ToArgb(), image.GetPixel(30, 20).ToArgb());
                 Assert.Equal(Color.White.ToArgb(), image.GetPixel(55, 35).ToArgb());
+            }
+        }
+
+        [Theory]
+        [InlineData("GC", "20,4", 48, 48, 20, 2, 20, 20)]
+        [InlineData("GE", "30,20,4", 68, 48, 30, 3, 30, 20)]
+        [InlineData("GD", "20,20,4", 48, 48, 24, 20, 4, 20)]
+        public void ShapesGrowTheFrameAndFillTheirOutline(string command, string parameters, int width, int height, int blackX, int blackY, int whiteX, int whiteY)
+        {
+            StartLabel();
+            BaseLibrary.ProcessorBase shape = WELVOBEX.ZPL.ZplConverter.CreateCommands()[command];
+            Run(shape, parameters + "^FS");
+            Assert.Equal(new Size(width, height), ScanContext.GetFrameSize());
+            using (Bitmap image = new Bitmap(width, height))
+            using (Graphics graphics = Graphics.FromImage(image))
+            {
+                graphics.Clear(Color.White);
+                Run(shape, parameters + "^FS", graphics);
+                Assert.Equal(Color.Black.ToArgb(), image.GetPixel(blackX, blackY).ToArgb());
+                Assert.Equal(Color.White.ToArgb(), image.GetPixel(whiteX, whiteY).ToArgb());
+            }
+        }
+
+        [Fact]
+        public void ReversedFieldWhitensWhereItOverlapsEarlierShapes()
+        {
+            StartLabel();
+            using (Bitmap image = new Bitmap(80, 80))
+            using (Graphics graphics = Graphics.FromImage(image))
+            {
+                graphics.Clear(Color.White);
+                Run(new RoundedBorderRenderer(), "30,30,30^FS", graphics);
+                Run(new RenderState(), "^FS");
+                Run(new Rendering2.DotRenderer(), "20,20^FS", graphics);
+                Assert.Equal(Color.White.ToArgb(), image.GetPixel(20, 20).ToArgb());
+                Assert.Equal(Color.Black.ToArgb(), image.GetPixel(50, 50).ToArgb());
             }
         }
 
