@@ -27,6 +27,7 @@ namespace ZplConverter.Tests
             ScanContext.SetOrigin(Point.Empty);
             ScanContext.SetClipRegion(null);
             RenderState.SetForceRender(false);
+            Config.ConfigLoader.SetLoaded(false);
             CursorPlacement.LabelSettingsHolder.ResetLocation();
             PointerTracking.LocationTracker.Location = PointF.Empty;
             PointerTracking.LocationTracker.SetOriginLocation(PointF.Empty);
