@@ -150,6 +150,12 @@ internal class BarcodeWriter
 		return encoded;
 	}
 
+	// A wide element ('W' bar, 'w' space) is the ratio times the narrow module.
+	private float ElementWidth(char c)
+	{
+		return c == 'W' || c == 'w' ? barWidth * ratio : barWidth;
+	}
+
 	[MethodImpl(MethodImplOptions.NoInlining)]
 	internal Image Encode(BarcodeType type, string data)
 	{
@@ -166,7 +172,7 @@ internal class BarcodeWriter
 			{
 				throw new Exception("The " + type + " encoder gave an unknown element '" + c + "'.");
 			}
-			barsWidth += c == 'W' || c == 'w' ? barWidth * ratio : barWidth;
+			barsWidth += ElementWidth(c);
 		}
 		float textWidth = 0f;
 		if (IncludeLabel)
@@ -191,7 +197,7 @@ internal class BarcodeWriter
 			float x = leftMargin;
 			foreach (char c in encoded)
 			{
-				float w = c == 'W' || c == 'w' ? barWidth * ratio : barWidth;
+				float w = ElementWidth(c);
 				// Edges are rounded to whole pixels so that every bar is solid black.
 				if (c == '1' || c == 'W')
 				{

@@ -48,6 +48,7 @@ namespace WELVOBEX.ZPL
                 int start = 0;
                 while (true)
                 {
+                    // Also the reset before the measuring pass: it gives the default prefix.
                     ResetPass(commands, Point.Empty);
                     string prefix = ScanContext.Separator;
                     int labelStart = prefix.Length > 0 ? zpl.IndexOf(prefix + "XA", start, StringComparison.Ordinal) : -1;
@@ -56,7 +57,6 @@ namespace WELVOBEX.ZPL
                         return results;
                     }
                     int body = labelStart + prefix.Length + 2;
-                    ResetPass(commands, Point.Empty);
                     start = RunLabel(commands, zpl, body, null);
                     Size frame = ScanContext.GetFrameSize();
                     Point origin = ScanContext.GetOrigin();
