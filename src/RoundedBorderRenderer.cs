@@ -86,8 +86,8 @@ internal class RoundedBorderRenderer : ProcessorBase
                 try
                 {
                     // Rounding is a scale of 0 to 8 against half the shorter side, e.g. value 4 on
-                    // an 80 by 40 box gives 4/8 * 20 = 10 when spacing is 1.
-                    _round = Convert.ToSingle(stringarr.Split(',')[4], ScanContext.GetCulture()) * ScanContext.GetSpacing();
+                    // an 80 by 40 box gives 4/8 * 20 = 10; the sides already carry the spacing.
+                    _round = Convert.ToSingle(stringarr.Split(',')[4], ScanContext.GetCulture());
                     _round = _round / 8f * (Math.Min(_width, _heigth) / 2f);
                 }
                 catch { }
@@ -113,6 +113,7 @@ internal class RoundedBorderRenderer : ProcessorBase
             return;
 
         using (Pen pen = new Pen(_color))
+        using (Brush brush = new SolidBrush(_color))
         {
             pen.Width = _thickness;
             if (_round <= 0)
@@ -141,7 +142,7 @@ internal class RoundedBorderRenderer : ProcessorBase
                     // outline is filled.
                     if (_thickness * 2 >= _width || _thickness * 2 >= _heigth)
                     {
-                        graphics.FillPath(Brushes.Black, graphicsPath);
+                        graphics.FillPath(brush, graphicsPath);
                         if (RenderState.ShouldRender() && ScanContext.GetClipRegion() != null)
                         {
                             // The clip region is cloned so intersecting does not change the shared
@@ -199,7 +200,7 @@ internal class RoundedBorderRenderer : ProcessorBase
                                 // Complement keeps the part of the outer path outside the inner
                                 // path, which is the border ring.
                                 region.Complement(graphicsPath);
-                                graphics.FillRegion(Brushes.Black, region);
+                                graphics.FillRegion(brush, region);
 
                                 if (RenderState.ShouldRender() && ScanContext.GetClipRegion() != null)
                                 {

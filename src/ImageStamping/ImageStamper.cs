@@ -88,19 +88,19 @@ namespace ImageStamping
                                     imgHeight = imgHeight * TextScanning.ScanContext.GetSpacing();
 
                                     // make sure the panel is large enough
-                                    if ((PointerTracking.LocationTracker.Location.X + imgWidth) > TextScanning.ScanContext.GetFrameSize().Width)
+                                    if ((PointerTracking.LocationTracker.Location.X + imgWidth * myws) > TextScanning.ScanContext.GetFrameSize().Width)
                                     {
                                         // The new width also adds the origin X offset, so the
                                         // frame keeps that margin on the right; Ceiling means a
                                         // width of 120.3 becomes 121, never cutting off a partial
                                         // pixel.
-                                        TextScanning.ScanContext.SetFrameSize(new Size((int)Math.Ceiling(PointerTracking.LocationTracker.Location.X + imgWidth + PointerTracking.LocationTracker.GetOriginLocation().X),
+                                        TextScanning.ScanContext.SetFrameSize(new Size((int)Math.Ceiling(PointerTracking.LocationTracker.Location.X + imgWidth * myws + PointerTracking.LocationTracker.GetOriginLocation().X),
                                                              TextScanning.ScanContext.GetFrameSize().Height));
                                     }
-                                    if ((PointerTracking.LocationTracker.Location.Y + imgHeight) > TextScanning.ScanContext.GetFrameSize().Height)
+                                    if ((PointerTracking.LocationTracker.Location.Y + imgHeight * myhs) > TextScanning.ScanContext.GetFrameSize().Height)
                                     {
                                         TextScanning.ScanContext.SetFrameSize(new Size(TextScanning.ScanContext.GetFrameSize().Width,
-                                                             (int)Math.Ceiling(PointerTracking.LocationTracker.Location.Y + imgHeight + PointerTracking.LocationTracker.GetOriginLocation().Y)));
+                                                             (int)Math.Ceiling(PointerTracking.LocationTracker.Location.Y + imgHeight * myhs + PointerTracking.LocationTracker.GetOriginLocation().Y)));
                                     }
                                     // The frame size is still grown when no Graphics is passed, so
                                     // a measuring pass with null sizes the panel without drawing
@@ -119,8 +119,8 @@ namespace ImageStamping
                                         {
                                             // The reference point is the bottom left corner, so
                                             // the position is lifted by the scaled height before
-                                            // drawing and restored right after; both moves must
-                                            // stay paired or later fields drift.
+                                            // drawing and restored in the finally below, so a
+                                            // failed draw cannot leave later fields drifted.
                                             PointerTracking.LocationTracker.MoveBy(0, -(imgHeight * myhs));
                                         }
                                         Point myPoint = new Point((int)Math.Round(PointerTracking.LocationTracker.Location.X, 0, MidpointRounding.AwayFromZero),
@@ -136,14 +136,13 @@ namespace ImageStamping
                                                             0, 0, img.Width, img.Height,
                                                             GraphicsUnit.Pixel, imageAttr);
 
+                                    }
+                                    finally
+                                    {
                                         if (CursorPlacement.LabelSettingsHolder.Location != PointF.Empty)
                                         {
                                             PointerTracking.LocationTracker.MoveBy(0, imgHeight * myhs);
                                         }
-
-                                    }
-                                    finally
-                                    {
                                         if (imageAttr != null)
                                             ((IDisposable)imageAttr).Dispose();
                                     }

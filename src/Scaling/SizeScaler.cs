@@ -108,7 +108,7 @@ namespace Scaling
                 }
                 defaultSize = new SizeF(width, height);
                 scaleFactor = new SizeF(1, 1);
-                if (!char.IsDigit(currentCode[0]))
+                if (currentCode.Length > 0 && !char.IsDigit(currentCode[0]))
                 {
                     if (defaultSize.Width == 5)
                     {

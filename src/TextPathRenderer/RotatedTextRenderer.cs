@@ -81,8 +81,9 @@ namespace TextPathRenderer
 					        	string newCh = string.Empty;
 					        	newCh = Encodings.DefaultEncodingHolder.DefaultEncoding().GetString(buffTxt);
 					        	// After the replacement the decoded text sits where the run began,
-					        	// so skipping its length resumes just after it.
-					        	i += newCh.Length;
+					        	// three characters per escape before this last one, so skipping
+					        	// its length from there resumes just after it.
+					        	i += 3 - orgStr.Length + newCh.Length;
 					        	drawStr = drawStr.Replace(orgStr, newCh);
 					        	orgStr = string.Empty;
 					        	Array.Resize(ref buffTxt, 0);
@@ -204,14 +205,14 @@ namespace TextPathRenderer
 									        			gPathArr[rowCount - 1] = new GraphicsPath();
 									        		}
 										        	
-										        	gPathArr[rowCount - 1].AddPath(new GraphicsPath(newPF.ToArray(), gPathTmp.PathTypes), true);
+										        	using (var rowPath = new GraphicsPath(newPF.ToArray(), gPathTmp.PathTypes)) gPathArr[rowCount - 1].AddPath(rowPath, true);
 									    		}
 									    		else
 									    		{
 									    			point = new PointF(Config.ConfigLoader.GetOffset(), point.Y);
 									        		newPF = gPathTmp.PathPoints.Select(_pt => new PointF(_pt.X + point.X, _pt.Y));
 									        		
-									        		gPathArr[rowCount - 1].AddPath(new GraphicsPath(newPF.ToArray(), gPathTmp.PathTypes), true);
+									        		using (var rowPath = new GraphicsPath(newPF.ToArray(), gPathTmp.PathTypes)) gPathArr[rowCount - 1].AddPath(rowPath, true);
 									    		}
 									    		added = true;
 									    		break;
@@ -249,7 +250,7 @@ namespace TextPathRenderer
 								    	{
 							        		newPF = gPathTmp.PathPoints.Select(_pt => new PointF(_pt.X + point.X, _pt.Y + point.Y));
 							        		
-						        			gPathArr[rowCount - 1].AddPath(new GraphicsPath(newPF.ToArray(), gPathTmp.PathTypes), true);
+						        			using (var rowPath = new GraphicsPath(newPF.ToArray(), gPathTmp.PathTypes)) gPathArr[rowCount - 1].AddPath(rowPath, true);
 								    	}
 				        			}
 				        			else
@@ -401,7 +402,7 @@ namespace TextPathRenderer
 						    	offX = Math.Max(0f, Config.ConfigLoader.GetScale() / 2f - gPathTmp.GetBounds().Width / 2f);
 					    		newPF = gPathTmp.PathPoints.Select(_pt => new PointF(_pt.X + offX + PointerTracking.LocationTracker.Location.X, 
 						        	                                                _pt.Y + PointerTracking.LocationTracker.Location.Y));
-					    		gPath.AddPath(new GraphicsPath(newPF.ToArray(), gPathTmp.PathTypes), true);
+					    		using (var rowPath = new GraphicsPath(newPF.ToArray(), gPathTmp.PathTypes)) gPath.AddPath(rowPath, true);
 		        			}
 		        		}
 		        		else if (Config.ConfigLoader.GetCaption() == Resources2.StringTable.Get(8918))
@@ -415,7 +416,7 @@ namespace TextPathRenderer
 						    	func2 = _pt => new PointF(_pt.X + offX + PointerTracking.LocationTracker.Location.X, 
 						        	                                                _pt.Y + PointerTracking.LocationTracker.Location.Y);
 					    		newPF = gPathTmp.PathPoints.Select(func2);
-					    		gPath.AddPath(new GraphicsPath(newPF.ToArray(), gPathTmp.PathTypes), true);
+					    		using (var rowPath = new GraphicsPath(newPF.ToArray(), gPathTmp.PathTypes)) gPath.AddPath(rowPath, true);
 		        			}
 		        		}
 		        		else
@@ -426,7 +427,7 @@ namespace TextPathRenderer
 		        				{
 					    			newPF = gPathTmp.PathPoints.Select(_pt => new PointF(_pt.X + PointerTracking.LocationTracker.Location.X, 
 						        	                                                _pt.Y + PointerTracking.LocationTracker.Location.Y));
-					    			gPath.AddPath(new GraphicsPath(newPF.ToArray(), gPathTmp.PathTypes), true);
+					    			using (var rowPath = new GraphicsPath(newPF.ToArray(), gPathTmp.PathTypes)) gPath.AddPath(rowPath, true);
 		        				}
 		        			}
 		        		}

@@ -62,7 +62,7 @@ namespace TextPathRendering
       // text, or when its first byte is above 126 (outside printable ASCII). Otherwise the default
       // font is kept.
       if (global::StateFlags.FlagToggler.GetEnabled())
-        if (global::Encodings.DefaultEncodingHolder.DefaultEncoding().GetBytes(text).Length > 1 || global::Encodings.DefaultEncodingHolder.DefaultEncoding().GetBytes(text)[0] > 126 )
+        if (global::Encodings.DefaultEncodingHolder.DefaultEncoding().GetBytes(text).Length > 1 || global::Encodings.DefaultEncodingHolder.DefaultEncoding().GetBytes(text).FirstOrDefault() > 126 )
         {
           font = global::FontMetrics.FontCache.CreateFont( global::FontMetrics.FontCache.ResolveEntry(global::Resources2.StringTable.GetString(19924)), (int)GetDefaultFont().Size );
         }
@@ -119,7 +119,7 @@ namespace TextPathRendering
       Font font = null;
 
       if (global::StateFlags.FlagToggler.GetEnabled()
-        && (global::Encodings.DefaultEncodingHolder.DefaultEncoding().GetBytes(text).Length > 1 || global::Encodings.DefaultEncodingHolder.DefaultEncoding().GetBytes(text)[0] > 126))
+        && (global::Encodings.DefaultEncodingHolder.DefaultEncoding().GetBytes(text).Length > 1 || global::Encodings.DefaultEncodingHolder.DefaultEncoding().GetBytes(text).FirstOrDefault() > 126))
       {
         font = global::FontMetrics.FontCache.CreateFont( global::FontMetrics.FontCache.ResolveEntry(global::Resources2.StringTable.GetString(19924)), (int)GetDefaultFont().Size );
       }
@@ -188,7 +188,7 @@ namespace TextPathRendering
         layoutContext.internalLeading = num2 + num3 - GetDefaultFont().Size;
 
         if (global::StateFlags.FlagToggler.GetEnabled()
-          && (global::Encodings.DefaultEncodingHolder.DefaultEncoding().GetBytes(text).Length > 1 || global::Encodings.DefaultEncodingHolder.DefaultEncoding().GetBytes(text)[0] > 126))
+          && (global::Encodings.DefaultEncodingHolder.DefaultEncoding().GetBytes(text).Length > 1 || global::Encodings.DefaultEncodingHolder.DefaultEncoding().GetBytes(text).FirstOrDefault() > 126))
           {
             // The Unicode font gets a larger upward shift than the default font. Both branches add
             // the string the same way, so this shift is the only difference between them.
@@ -239,6 +239,8 @@ namespace TextPathRendering
           // Offset precedence: with a loaded config, only the leading shift is applied. Otherwise,
           // a non-empty label location with no page rotation places the text at that location. In
           // every other case the text is placed at the tracked pointer location.
+          // The path is replaced by its offset copy and released once the copy is built.
+          using (GraphicsPath original = graphicsPath)
           if (global::Config.ConfigLoader.GetLoaded())
           {
             graphicsPath = new GraphicsPath(
@@ -360,6 +362,7 @@ namespace TextPathRendering
        }
        if (graphicsPath.GetBounds() != RectangleF.Empty)
        {
+         using (GraphicsPath original = graphicsPath)
          graphicsPath = new GraphicsPath(
            (from _pt in graphicsPath.PathPoints
             select baselineContext.ApplyPivotOffset(_pt)).ToArray<PointF>(), graphicsPath.PathTypes);
@@ -458,6 +461,7 @@ namespace TextPathRendering
        }
        if (graphicsPath.GetBounds() != RectangleF.Empty)
        {
+         using (GraphicsPath original = graphicsPath)
          graphicsPath = new GraphicsPath(
            (from _pt in graphicsPath.PathPoints
             select ascentContext.ApplyAscentOffset(_pt)).ToArray<PointF>(), graphicsPath.PathTypes);
@@ -491,6 +495,9 @@ namespace TextPathRendering
               imageGraphics.FillPath(brush, graphicsPath);
             }
         }
+        // An unpublished path has no other owner, so it is released once drawn.
+        if (global::RenderState.IsDisabled())
+          graphicsPath.Dispose();
 
 
 

@@ -77,6 +77,26 @@ namespace ZplConverter.Tests
             }
         }
 
+        [Fact]
+        public void BoxRoundsItsCornersOnceAndTakesItsColour()
+        {
+            StartLabel();
+            using (Bitmap image = new Bitmap(80, 80))
+            using (Graphics graphics = Graphics.FromImage(image))
+            {
+                graphics.Clear(Color.White);
+                // Rounding 8 on a filled 40 x 40 box, 80 x 80 at spacing 2: corner arcs of radius 20.
+                Run(new RoundedBorderRenderer(), "40,40,40,B,8^FS", graphics);
+                Assert.Equal(Color.White.ToArgb(), image.GetPixel(2, 2).ToArgb());
+                Assert.Equal(Color.Black.ToArgb(), image.GetPixel(8, 8).ToArgb());
+                // The colour field that selects white draws a white border over it.
+                Run(new PointerTracking.LocationTracker(), "10,10^FS");
+                Run(new RoundedBorderRenderer(), "20,10,2," + Resources2.StringTable.zVA8qpptQD(116) + "^FS", graphics);
+                Assert.Equal(Color.White.ToArgb(), image.GetPixel(21, 30).ToArgb());
+                Assert.Equal(Color.Black.ToArgb(), image.GetPixel(30, 30).ToArgb());
+            }
+        }
+
         [Theory]
         [InlineData("GC", "20,4", 48, 48, 20, 2, 20, 20)]
         [InlineData("GE", "30,20,4", 68, 48, 30, 3, 30, 20)]

@@ -75,6 +75,8 @@ namespace ZplConverter.Tests
             Assert.Equal(new SizeF(40, 72), Scaling.SizeScaler.GetOutputSize());
             ScanningTests.Run(new Scaling.SizeScaler(), "0,40,30^FS");
             Assert.Equal(new SizeF(60, 80), Scaling.SizeScaler.GetOutputSize());
+            ScanningTests.Run(new Scaling.SizeScaler(), ",40,30^FS");
+            Assert.Equal(new SizeF(60, 80), Scaling.SizeScaler.GetOutputSize());
         }
 
         [Fact]
@@ -105,6 +107,19 @@ namespace ZplConverter.Tests
                 using (System.Drawing.Drawing2D.GraphicsPath path = TextPathRendering.TextPathBuilder.CreateTextPath("i", new SizeF(20, 36), false))
                 {
                     Assert.True(path.GetBounds().Width < 20);
+                }
+                StateFlags.FlagToggler.SetEnabled(true);
+                try
+                {
+                    Assert.Equal(new SizeF(0, 36), TextPathRendering.TextPathBuilder.MeasureStringSize("", new SizeF(20, 36)));
+                    using (System.Drawing.Drawing2D.GraphicsPath path = TextPathRendering.TextPathBuilder.CreateTextPath("", new SizeF(20, 36)))
+                    {
+                        Assert.Equal(0, path.PointCount);
+                    }
+                }
+                finally
+                {
+                    StateFlags.FlagToggler.SetEnabled(false);
                 }
             }
         }
