@@ -43,16 +43,16 @@ namespace CursorPlacement
 			location = new PointF(location.X + dx, location.Y + dy);
 			Point point = ScanContext.GetOrigin();
 			// Pulls the scan origin back to the cursor whenever the cursor lies left of or above
-			// it. The cast truncates toward zero, so 12.7 becomes 12 and -3.5 becomes -3.
+			// it. Math.Floor rounds down, so 12.7 becomes 12 and -3.5 becomes -4.
 			if (point.X > location.X)
 			{
-				ScanContext.SetOrigin(new Point((int)Math.Truncate(location.X), point.Y));
+				ScanContext.SetOrigin(new Point((int)Math.Floor(location.X), point.Y));
 			}
 			// Re-reads the origin so the Y update keeps the X just written.
 			point = ScanContext.GetOrigin();
 			if (point.Y > location.Y)
 			{
-				ScanContext.SetOrigin(new Point(point.X, (int)Math.Truncate(location.Y)));
+				ScanContext.SetOrigin(new Point(point.X, (int)Math.Floor(location.Y)));
 			}
 		}
 
@@ -71,7 +71,7 @@ namespace CursorPlacement
 					Point point = ScanContext.GetOrigin();
 					if (point.X > location.X)
 					{
-						ScanContext.SetOrigin(new Point((int)Math.Truncate(location.X), point.Y));
+						ScanContext.SetOrigin(new Point((int)Math.Floor(location.X), point.Y));
 					}
 				}
 				if (text.Split(',').Length > 1 && text.Split(',')[1].Trim().Length > 0 && ExternalMethods.IsNumber(text.Split(',')[1].Trim()))
@@ -81,7 +81,7 @@ namespace CursorPlacement
 					Point point2 = ScanContext.GetOrigin();
 					if (point2.Y > location.Y)
 					{
-						ScanContext.SetOrigin(new Point(point2.X, (int)Math.Truncate(location.Y)));
+						ScanContext.SetOrigin(new Point(point2.X, (int)Math.Floor(location.Y)));
 					}
 				}
 				else

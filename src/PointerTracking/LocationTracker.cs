@@ -80,15 +80,14 @@ namespace PointerTracking
                         LocationTracker.FallbackLocation.X -= LocationTracker.originLocation.X;
                         LocationTracker.FallbackLocation.Y -= LocationTracker.originLocation.Y;
                         // Pulls the layout origin back so it never lies right of or below the new
-                        // position; Math.Truncate drops the fraction toward zero, so 3.7 becomes 3
-                        // and -3.7 becomes -3.
+                        // position; Math.Floor rounds down, so 3.7 becomes 3 and -3.7 becomes -4.
                         if (ScanContext.GetOrigin().X > LocationTracker.FallbackLocation.X)
                         {
-                            ScanContext.SetOrigin(new Point((int)Math.Truncate((double)LocationTracker.FallbackLocation.X), ScanContext.GetOrigin().Y));
+                            ScanContext.SetOrigin(new Point((int)Math.Floor((double)LocationTracker.FallbackLocation.X), ScanContext.GetOrigin().Y));
                         }
                         if (ScanContext.GetOrigin().Y > LocationTracker.FallbackLocation.Y)
                         {
-                            ScanContext.SetOrigin(new Point(ScanContext.GetOrigin().X, (int)Math.Truncate((double)LocationTracker.FallbackLocation.Y)));
+                            ScanContext.SetOrigin(new Point(ScanContext.GetOrigin().X, (int)Math.Floor((double)LocationTracker.FallbackLocation.Y)));
                         }
                     }
                 }

@@ -14,9 +14,8 @@ namespace Rendering2 {
 			float radius = 3;
 			float outLine = 1;
 			
-			// Split always returns at least one element, so the default radius of 3 is always
-			// replaced.
-			if(strValues.Split(new char[] {','}).Length > 0)
+			// An empty first field keeps the default radius of 3.
+			if(strValues.Split(new char[] {','})[0].Length > 0)
 				radius = Convert.ToSingle(strValues.Split(new char[] {','})[0], TextScanning.ScanContext.GetCulture()) * TextScanning.ScanContext.GetSpacing();
 			
 			// Without a second field the outline stays 1, unscaled by spacing.

@@ -16,8 +16,10 @@ namespace WELVOBEX.ZPL {
 				_image= value;
 				if (_image != null) {
 					// The memory estimate is 16 bytes per pixel. For example, a 100x50 image gives
-					// 80000.
-					_pressure= _image.Width*_image.Height*16;
+					// 80000. The estimate of an image it replaces is taken back first.
+					if (_pressure > 0)
+						GC.RemoveMemoryPressure(_pressure);
+					_pressure= (long)_image.Width*_image.Height*16;
 					GC.AddMemoryPressure(_pressure);
 				}
 			}
