@@ -72,11 +72,11 @@ namespace Asn1Encoding
 			CopyBytes(data, 2 + lengthOfLength, content, 0, length);
 
 			// Bit 0x20 marks a constructed node. Its content is parsed again as child nodes,
-			// starting at the same offset the content was copied from.
+			// from the same offset the content was copied from to the end of the content.
 			if ((tag & 32) == 32)
 			{
 				int offset = 2 + lengthOfLength;
-				ParseChildren(data, ref offset, data.Length);
+				ParseChildren(data, ref offset, offset + length);
 			}
 		}
 
@@ -122,8 +122,9 @@ namespace Asn1Encoding
 					// children, or leaves it null when there is nothing to encode.
 					EncodeNode(this);
 				}
-				// A copy is returned so callers cannot change the stored bytes.
-				return (byte[])CloneArray(content);
+				// A copy is returned so callers cannot change the stored bytes; with nothing to
+				// encode, the content is empty.
+				return content == null ? new byte[0] : (byte[])CloneArray(content);
 			}
 			[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 			set
@@ -578,7 +579,7 @@ namespace Asn1Encoding
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		internal static object OpenWriteFile(object path)
 		{
-			return System.IO.File.OpenWrite((string)path);
+			return System.IO.File.Create((string)path);
 		}
 
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]

@@ -175,14 +175,15 @@ namespace LicensedComponents
             {
                 return false;
             }
-            // Payloads of different content length are unequal without comparing elements.
-            if (GetLength(Payload) != GetLength(other.Payload))
+            // Payloads of different content length are unequal without comparing their bytes.
+            byte[] mine = (byte[])GetRawBytes(Payload), theirs = (byte[])GetRawBytes(other.Payload);
+            if (mine.Length != theirs.Length)
             {
                 return false;
             }
-            for (int index = 0; index < GetLength(Payload); index++)
+            for (int index = 0; index < mine.Length; index++)
             {
-                if (GetChild(Payload, index) != GetChild(other.Payload, index))
+                if (mine[index] != theirs[index])
                 {
                     return false;
                 }

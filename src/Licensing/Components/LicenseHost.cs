@@ -182,8 +182,8 @@ namespace Licensing.Components
             private byte DetectStringTag()
             {
                 // The loop reads the field once into a local, so the scan runs over a single
-                // string.
-                string current = text;
+                // string. Null text scans as empty.
+                string current = text ?? string.Empty;
                 for (int i = 0; i < GetLength(current); i++)
                 {
                     char ch = GetCharAt(current,i);
@@ -244,7 +244,8 @@ namespace Licensing.Components
             [MethodImpl(MethodImplOptions.NoInlining)]
             internal static object GetEncodedBytes(object c,object e)
             {
-                return ((System.Text.Encoding)c).GetBytes((string)e);
+                // Null text encodes as an empty string.
+                return ((System.Text.Encoding)c).GetBytes((string)e ?? string.Empty);
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
             internal static object GetUnicodeEncoding()
