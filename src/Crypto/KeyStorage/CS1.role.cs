@@ -130,7 +130,7 @@ namespace Crypto.KeyStorage
             // unknown name also yields null and ends up as NotSupportedException.
             if (c == null || (index = algorithmIndices[c]) == null)
             {
-                throw new NotSupportedException(string.Format(ProcessMemoryAccessor.DecryptString(30074), algorithmName));
+                throw new NotSupportedException(string.Format(ProcessMemoryAccessor.DecryptString(30074), c));
             }
             switch ((int) index)
             {
@@ -208,7 +208,7 @@ namespace Crypto.KeyStorage
                     break;
 
                 default:
-                    throw new NotSupportedException(string.Format(ProcessMemoryAccessor.DecryptString(30074), algorithmName));
+                    throw new NotSupportedException(string.Format(ProcessMemoryAccessor.DecryptString(30074), c));
             }
             // The algorithm is created from the name chosen in the switch, not from the caller's
             // name c.
