@@ -168,9 +168,9 @@ namespace SignalTuning
                 // the later fields alone.
                 if ((strArray.Length > 0) && (strArray[0].Trim().Length > 0))
                 {
-                    // Rounds half away from zero, so 2.5 becomes 3, and caps the result at 10.
-                    // Nothing here raises it to the lower bound of 1 that GetRate needs.
-                    SetDepth((float)System.Math.Min((double)10.0, System.Math.Round((double)Convert.ToSingle(strArray[0], ScanContext.GetCulture()), 0, MidpointRounding.AwayFromZero)));
+                    // Rounds half away from zero, so 2.5 becomes 3, and keeps the result within 1
+                    // to 10, the columns GetRate reads.
+                    SetDepth((float)System.Math.Max((double)1.0, System.Math.Min((double)10.0, System.Math.Round((double)Convert.ToSingle(strArray[0], ScanContext.GetCulture()), 0, MidpointRounding.AwayFromZero))));
                 }
                 if ((strArray.Length > 1) && (strArray[1].Trim().Length > 0))
                 {
@@ -178,7 +178,7 @@ namespace SignalTuning
                     // first colon. Otherwise the field is taken as the scale.
                     if (strArray[1].IndexOf(StringTable.GetString(0x1f40)) >= 0)
                     {
-                        FixedRate = Convert.ToSingle(strArray[1].Split(new char[] { ':' })[0]);
+                        FixedRate = Convert.ToSingle(strArray[1].Split(new char[] { ':' })[0], ScanContext.GetCulture());
                     }
                     else
                     {
