@@ -27,9 +27,9 @@ namespace Barcodes2
 				Reject(Resources2.StringTable.zVA8qpptQD(5234));
 			}
 			int num = Convert.ToInt32(value);
-			// Leading zeros count toward the length, so "0000005" passes this check with a value
-			// of 5. The value must then lie from 3 to 131070.
-			if (value.Length <= 6)
+			// At most six characters pass, leading zeros counted, so "0000005" fails this check
+			// though its value is 5. The value must then lie from 3 to 131070.
+			if (value.Length > 6)
 			{
 				Reject(Resources2.StringTable.zVA8qpptQD(5354));
 			}

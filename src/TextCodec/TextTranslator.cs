@@ -11,6 +11,7 @@ namespace TextCodec
 	[LicenseProvider(typeof(AsnLicenseProvider))]
 	internal partial class TextTranslator : DataParserBase, ICodeSource, IDisposable
 	{
+		[ThreadStatic]
 		private static Hashtable patternTable;
 
 		private ChunkMode startMode;
@@ -41,8 +42,8 @@ namespace TextCodec
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		~TextTranslator()
 		{
-			// This clears the shared static table, not per-instance data. Other instances rebuild
-			// it on their next Encode.
+			// This clears the finalizer thread's own copy of the table, not per-instance data; the
+			// table is kept per thread, so instances encoding on other threads keep theirs.
 			Dispose();
 		}
 
@@ -59,8 +60,8 @@ namespace TextCodec
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		private string Encode()
 		{
-			// The table is static and shared by every instance. Dispose or the finalizer of any
-			// instance clears it, so it is rebuilt here on demand before each use.
+			// The table is static per thread and shared by every instance on that thread. Dispose
+			// clears the calling thread's table, so it is rebuilt here on demand before each use.
 			if (patternTable == null)
 			{
 				patternTable = new Hashtable();
@@ -111,7 +112,9 @@ namespace TextCodec
 				string text = c;
 				foreach (char c2 in text)
 				{
-					e += patternTable[c2];
+					// A character outside the table has no entry: ToString throws, and the catch
+					// rejects the data.
+					e += patternTable[c2].ToString();
 					// Text characters add their own character code to the checksum. Digit pairs
 					// add their mapped code instead.
 					checksum += Convert.ToInt32(c2);

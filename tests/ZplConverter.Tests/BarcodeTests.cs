@@ -66,6 +66,20 @@ namespace ZplConverter.Tests
             Assert.Throws<System.Exception>(() => Encoded("I2OF5", data));
         }
 
+        [Fact]
+        public void PharmacodeTakesAnInRangeValueOfFourDigits()
+        {
+            Licence.Grant();
+            new Barcodes2.NumericCode("1234");
+        }
+
+        [Fact]
+        public void TelepenRefusesACharacterOutsideItsTable()
+        {
+            Licence.Grant();
+            Assert.Throws<System.Exception>(() => new TextCodec.TextTranslator("caf\u00e9").GetEncoded());
+        }
+
         private static Bitmap Draw(BarcodeWriter writer)
         {
             Licence.Grant();
