@@ -75,8 +75,8 @@ namespace App.Licensing
 			String text = rawData;
 			for(int i = rawData.Length - 1; i >= 0; i--)
 			{
-				// Weights run 1 to 9 from the rightmost character, then wrap back to 1.
-				if(weight == 10)
+				// Weights run 1 to 10 from the rightmost character, then wrap back to 1.
+				if(weight == 11)
 				{
 					weight = 1;
 				}
@@ -95,15 +95,16 @@ namespace App.Licensing
 			// gives 2*1 + 1*2 = 4, so C is "4".
 			int checkC = sumC % 11;
 			text += (checkC == 10) ? "-" : checkC.ToString();
-			if (rawData.Length >= 1)
+			// K is added only to data of ten or more characters.
+			if (rawData.Length >= 10)
 			{
 				weight = 1;
 				int sumK = 0;
-				// K is computed over the data plus C, weights 1 to 8 repeating from the right, so
+				// K is computed over the data plus C, weights 1 to 9 repeating from the right, so
 				// C must be appended first.
 				for(int j = text.Length - 1; j >= 0; j--)
 				{
-					if(weight == 9)
+					if(weight == 10)
 					{
 						weight = 1;
 					}
