@@ -627,7 +627,7 @@ namespace LabelPrinting {
                             text = text.Substring(1);
                         }
                     }
-                    if (text.Substring(1, 1) == Resources2.StringTable.Get(7500)) {
+                    if (text.Length > 1 && text.Substring(1, 1) == Resources2.StringTable.Get(7500)) {
                         text = text.Substring(2);
                     }
                 }
@@ -635,7 +635,7 @@ namespace LabelPrinting {
                     encoder.SetLevel(ZplFlags.MarkerCode.Secondary);
                 }
                 // A single leading mode character from this set is dropped before encoding.
-                string prefix = text.Substring(0, 1);
+                string prefix = text.Length > 0 ? text.Substring(0, 1) : null;
                 if (prefix == Resources2.StringTable.Get(8764) || prefix == Resources2.StringTable.Get(6928) || prefix == Resources2.StringTable.Get(6934) || prefix == Resources2.StringTable.Get(8656)) {
                     text = text.Substring(1);
                 }
@@ -793,6 +793,9 @@ namespace LabelPrinting {
                                         }
                                         Point point = new Point((int)Math.Round((double)PointerTracking.LocationTracker.Location.X, 0, MidpointRounding.AwayFromZero), (int)Math.Round((double)PointerTracking.LocationTracker.Location.Y, 0, MidpointRounding.AwayFromZero));
                                         ((Graphics)c).DrawImage(bitmap, new System.Drawing.Rectangle(point, bitmap.Size), 0, 0, bitmap.Width, bitmap.Height, GraphicsUnit.Pixel, imageAttributes);
+                                        if (CursorPlacement.LabelSettingsHolder.Location != PointF.Empty) {
+                                            PointerTracking.LocationTracker.MoveBy(0f, bitmap.Height);
+                                        }
                                     }
                                 }
                                 if (PointerTracking.LocationTracker.Location.X + bitmap.Width > TextScanning.ScanContext.GetFrameSize().Width) {
