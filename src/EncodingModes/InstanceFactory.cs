@@ -79,7 +79,7 @@ namespace EncodingModes
 				nameToInstance[(object)names[i]] = instance;
 			}
 		}
-		[MethodImpl(MethodImplOptions.NoInlining)]
+		[MethodImpl(MethodImplOptions.NoInlining | MethodImplOptions.Synchronized)]
 		internal static InstanceFactory FromId(int value)
 		{
 			if (valueToInstance == null)
@@ -93,7 +93,7 @@ namespace EncodingModes
 			}
 			return (InstanceFactory)valueToInstance[(object)value];
 		}
-		[MethodImpl(MethodImplOptions.NoInlining)]
+		[MethodImpl(MethodImplOptions.NoInlining | MethodImplOptions.Synchronized)]
 		internal static InstanceFactory FromName(string name)
 		{
 			if (nameToInstance == null)
