@@ -511,10 +511,10 @@ namespace LabelPrinting {
                             // The page origin tracks the smallest X and Y drawn so far, so that
                             // shifts to the left or upward stay inside the page.
                             if (TextScanning.ScanContext.GetOrigin().X > PointerTracking.LocationTracker.Location.X) {
-                                TextScanning.ScanContext.SetOrigin(new Point((int)Math.Truncate((double)PointerTracking.LocationTracker.Location.X), TextScanning.ScanContext.GetOrigin().Y));
+                                TextScanning.ScanContext.SetOrigin(new Point((int)Math.Floor((double)PointerTracking.LocationTracker.Location.X), TextScanning.ScanContext.GetOrigin().Y));
                             }
                             if (TextScanning.ScanContext.GetOrigin().Y > PointerTracking.LocationTracker.Location.Y) {
-                                TextScanning.ScanContext.SetOrigin(new Point(TextScanning.ScanContext.GetOrigin().X, (int)Math.Truncate((double)PointerTracking.LocationTracker.Location.Y)));
+                                TextScanning.ScanContext.SetOrigin(new Point(TextScanning.ScanContext.GetOrigin().X, (int)Math.Floor((double)PointerTracking.LocationTracker.Location.Y)));
                             }
                             if (graphics != null) {
                                 using (ImageAttributes imageAttributes = new ImageAttributes()) {
