@@ -55,29 +55,19 @@ internal class BarcodeWriter
 		return true;
 	}
 
-	internal static bool IsValidData(string data)
+	internal void SetRatio(float value)
 	{
-		return IsNumeric(data);
+		ratio = value;
 	}
 
-	internal static bool DIELmtOYFO(string data)
+	internal void SetBarHeight(float value)
 	{
-		return IsNumeric(data);
+		barHeight = value;
 	}
 
-	internal void SetRatio(float c)
+	internal void SetBarWidth(float value)
 	{
-		ratio = c;
-	}
-
-	internal void SetBarHeight(float c)
-	{
-		barHeight = c;
-	}
-
-	internal void SetBarWidth(float c)
-	{
-		barWidth = c;
+		barWidth = value;
 	}
 
 	internal float GetBarWidth()
@@ -85,14 +75,14 @@ internal class BarcodeWriter
 		return barWidth;
 	}
 
-	internal void SetModuleSpacing(float c)
+	internal void SetModuleSpacing(float value)
 	{
-		moduleSpacing = c;
+		moduleSpacing = value;
 	}
 
-	internal void SetLabelGap(float c)
+	internal void SetLabelGap(float value)
 	{
-		labelGap = c;
+		labelGap = value;
 	}
 
 	/// <summary>
@@ -139,7 +129,7 @@ internal class BarcodeWriter
 			case BarcodeType.MSI_2Mod10: { var s = new Symbologies.Msi(data); source = s; encoded = s.Encoded(); break; }
 			case BarcodeType.Modified_Plessey: { var s = new Symbologies.Plessey(data); source = s; encoded = s.Encoded(); break; }
 			case BarcodeType.UPCA: { var s = new BarcodeEncoding.BarcodeGenerator(data); source = s; encoded = s.GetBarcode(); break; }
-			case BarcodeType.PostNet: { var s = new Licensing2.LuhnCodeGenerator(data); source = s; encoded = s.ReadCode(); break; }
+			case BarcodeType.PostNet: { var s = new Barcodes.LuhnCodeGenerator(data); source = s; encoded = s.ReadCode(); break; }
 			case BarcodeType.ITF14: { var s = new Barcodes.Itf14Barcode(data); source = s; encoded = s.Encoded(); break; }
 			case BarcodeType.UPC_SUPPLEMENTAL_2DIGIT: { var s = new LicenseKeys.KeyGenerator(data); source = s; encoded = s.ProductKey(); break; }
 			case BarcodeType.UPC_SUPPLEMENTAL_5DIGIT: { var s = new App.CheckDigits.Generator.CheckDigitGenerator(data); source = s; encoded = s.Result(); break; }

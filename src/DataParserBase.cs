@@ -22,10 +22,10 @@ internal abstract class DataParserBase
         /// <summary>
         /// Records the message, then always throws, so callers never continue after it.
         /// </summary>
-        public void Reject(string _Error)
+        public void Reject(string message)
         {
-            this.entries.Add(_Error);
-            throw new Exception(_Error);
+            this.entries.Add(message);
+            throw new Exception(message);
         }
     #endregion
 
@@ -37,21 +37,21 @@ internal abstract class DataParserBase
         }
     #endregion
 
-    #region IsNumeric(string c)
+    #region IsNumeric(string data)
     /// <summary>
     /// Returns true for any int text, or for text made only of digits, so values too large for int
     /// still count and an empty string counts too.
     /// </summary>
-    public bool IsNumeric(string c)
+    public bool IsNumeric(string data)
         {
             try
             {
                 int i = 0;
                 // A leading sign or surrounding spaces pass through TryParse but would fail the
                 // digit check.
-                if (!int.TryParse(c, out i))
+                if (!int.TryParse(data, out i))
                 {
-                    foreach (char ch in c)
+                    foreach (char ch in data)
                     {
                         if (!char.IsDigit(ch))
                         {

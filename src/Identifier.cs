@@ -3,20 +3,20 @@ using System;
 internal abstract class Identifier
 {
     #region Variables
-    private int _Z39_Code;
+    private int value;
     #endregion
 
     #region Properties
     internal virtual int Value
     {
-        get { return this._Z39_Code; }
+        get { return this.value; }
     }
     #endregion
 
-    #region Class internal Identifier(int c)
-    internal Identifier(int c)
+    #region Class internal Identifier(int value)
+    internal Identifier(int value)
     {
-        this._Z39_Code = c;
+        this.value = value;
     }
     #endregion
 
@@ -25,17 +25,17 @@ internal abstract class Identifier
     /// Accepts 0 to 999999; values below 900 go to the factory and values from 900 upward return
     /// null.
     /// </summary>
-    internal static Identifier Create(int _Count)
+    internal static Identifier Create(int value)
     {
         // Negative or over-range counts throw ArgumentException with the count in the message.
-        if ((_Count < 0) || (_Count > 999999))
+        if ((value < 0) || (value > 999999))
         {
-            throw new ArgumentException("Invalid CODE 39. Count = " + _Count);
+            throw new ArgumentException("Invalid CODE 39. Count = " + value);
         }
 
-        if (_Count < 900)
+        if (value < 900)
         {
-            return EncodingModes.InstanceFactory.FromId(_Count);
+            return EncodingModes.InstanceFactory.FromId(value);
         }
 
         return null;

@@ -4,7 +4,7 @@ using DeviceControl;
 using Matrices;
 
 /// <summary>
-/// Copies a square cursor grid of side GetStart() into a BoolMatrix, any nonzero cell becoming
+/// Copies a square module matrix of side GetDimension() into a BoolMatrix, any nonzero cell becoming
 /// true.
 /// </summary>
 internal class MatrixGrid
@@ -24,17 +24,17 @@ internal class MatrixGrid
     #endregion
 
     #region Class internal MatrixGrid(DeviceState c)
-    internal MatrixGrid(DeviceState c)
+    internal MatrixGrid(DeviceState state)
     {
         //  Initialize
-        SetGrid(new BoolMatrix(c.GetStart()));
+        SetGrid(new BoolMatrix(state.GetDimension()));
 
-        // Both loops use GetStart(), so a non-square source is read only in its top-left square.
-        for (int i = 0; i < c.GetStart(); i++)
+        // Both loops use GetDimension(), so a non-square source is read only in its top-left square.
+        for (int i = 0; i < state.GetDimension(); i++)
         {
-            for (int j = 0; j < c.GetStart(); j++)
+            for (int j = 0; j < state.GetDimension(); j++)
             {
-                GetGrid()[i, j] = !(c.GetCursor().F5RFtwHrAm(i, j) == 0);
+                GetGrid()[i, j] = !(state.GetMatrix().F5RFtwHrAm(i, j) == 0);
             }
         }
     }

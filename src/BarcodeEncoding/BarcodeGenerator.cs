@@ -19,7 +19,7 @@ namespace BarcodeEncoding
 
 		 
 		[global::System.Runtime.CompilerServices.MethodImpl(global::System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-		public BarcodeGenerator(string c)
+		public BarcodeGenerator(string data)
 		{
 			// LicenseManager.Validate throws LicenseException when no valid license is granted, so
 			// an instance is never built without one.
@@ -58,7 +58,7 @@ namespace BarcodeEncoding
 			this.countryTable = new global::System.Collections.Hashtable();
 			// The input is stored unchecked. Length and digit checks happen only when GetBarcode
 			// is called.
-			this.rawData = c;
+			this.rawData = data;
 		}
 
 		 
@@ -81,8 +81,7 @@ namespace BarcodeEncoding
 			this.countryName = null;
 			// The null check keeps a second Dispose (from the finalizer) from calling Clear on a
 			// table that was already released.
-			bool hasTable = this.countryTable != null;
-			if (hasTable)
+			if (this.countryTable != null)
 			{
 				this.countryTable.Clear();
 			}
@@ -95,15 +94,13 @@ namespace BarcodeEncoding
 		{
 			// Only 11 digits (no check digit) or 12 digits (with one) are accepted. A 12th digit
 			// is never trusted: ApplyCheckDigit rebuilds it from the first 11.
-			bool invalidLength = this.rawData.Length != 11 && this.rawData.Length != 12;
-			if (invalidLength)
+			if (this.rawData.Length != 11 && this.rawData.Length != 12)
 			{
 				this.Reject(global::Resources2.StringTable.Get(30288));
 			}
 			// Each digit is later used as an index into the pattern arrays through int.Parse, so
 			// anything other than 0-9 must be turned away here.
-			bool notNumeric = !global::BarcodeWriter.IsNumeric(this.rawData);
-			if (notNumeric)
+			if (!global::BarcodeWriter.IsNumeric(this.rawData))
 			{
 				this.Reject(global::Resources2.StringTable.Get(26776));
 			}
@@ -313,8 +310,7 @@ namespace BarcodeEncoding
 					// Positions 0, 2, 4, 6, 8 and 10 are weighted by 3, and the odd positions by
 					// 1. Worked example for 03600029145: the even digits 0+6+0+2+1+5=14 give 42,
 					// the odd digits 3+0+0+9+4=16, and the total is 58.
-					bool isEven = i % 2 == 0;
-					if (isEven)
+					if (i % 2 == 0)
 					{
 						weightedSum += int.Parse(text.Substring(i, 1)) * 3;
 					}
@@ -331,8 +327,7 @@ namespace BarcodeEncoding
 				checkDigit = 10 - checkDigit;
 				// When the total is already a multiple of 10 (for example 60), 10 - 0 gives 10,
 				// which must become 0 so the check stays a single digit.
-				bool isTen = checkDigit == 10;
-				if (isTen)
+				if (checkDigit == 10)
 				{
 					checkDigit = 0;
 				}

@@ -64,24 +64,22 @@ namespace Barcodes
 			// Digits are taken in pairs, and i + 1 is read, so the length must be even.
 			for (int i = 0; i < rawData.Length; i += 2)
 			{
-				// Within each pair, flag is true for characters taken from the first digit and
+				// Within each pair, isBar is true for characters taken from the first digit and
 				// false for the second. It is reset for every pair.
-				bool flag = true;
-				string text = patterns[int.Parse(rawData[i].ToString())];
-				string text2 = patterns[int.Parse(rawData[i + 1].ToString())];
-				string text3 = "";
-				while (text.Length > 0)
+				bool isBar = true;
+				string barPattern = patterns[int.Parse(rawData[i].ToString())];
+				string spacePattern = patterns[int.Parse(rawData[i + 1].ToString())];
+				string pairPattern = "";
+				while (barPattern.Length > 0)
 				{
 					// The two patterns are zipped. For example, "abc" and "xyz" give "axbycz".
-					text3 = string.Concat(text3, text[0].ToString(), text2[0].ToString());
-					text = text.Substring(1);
-					text2 = text2.Substring(1);
+					pairPattern = string.Concat(pairPattern, barPattern[0].ToString(), spacePattern[0].ToString());
+					barPattern = barPattern.Substring(1);
+					spacePattern = spacePattern.Substring(1);
 				}
-				string text4 = text3;
-
-				foreach (char c in text4)
+				foreach (char c in pairPattern)
 				{
-					if (flag)
+					if (isBar)
 					{
 						if (c == 'N')
 						{
@@ -100,7 +98,7 @@ namespace Barcodes
 					{
 						encoded += Resources2.StringTable.GetString(5216);
 					}
-					flag = !flag;
+					isBar = !isBar;
 				}
 			}
 			encoded += Resources2.StringTable.GetString(19530);
@@ -116,23 +114,23 @@ namespace Barcodes
 			// Inputs of any other length are left unchanged.
 			if (rawData.Length == 13)
 			{
-				int num = 0;
+				int sum = 0;
 				for (int i = 0; i <= rawData.Length - 1; i++)
 				{
-					int num2 = int.Parse(rawData.Substring(i, 1));
+					int digit = int.Parse(rawData.Substring(i, 1));
 					// Even positions are weighted 3 and odd positions 1. For example,
 					// 1234567890123 sums to 87 + 22 = 109, giving check digit 10 - 9 = 1 and the
 					// result 12345678901231.
-					num += num2 * ((i == 0 || i % 2 == 0) ? 3 : 1);
+					sum += digit * ((i == 0 || i % 2 == 0) ? 3 : 1);
 				}
-				int num3 = num % 10;
-				num3 = 10 - num3;
+				int checkDigit = sum % 10;
+				checkDigit = 10 - checkDigit;
 				// A remainder of 0 would give 10, so it maps to 0.
-				if (num3 == 10)
+				if (checkDigit == 10)
 				{
-					num3 = 0;
+					checkDigit = 0;
 				}
-				rawData += num3.ToString();
+				rawData += checkDigit.ToString();
 			}
 		}
 

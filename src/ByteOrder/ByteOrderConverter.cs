@@ -20,82 +20,83 @@ namespace ByteOrder
 			InitializeRuntime();
 		}
 		/// <summary>
-		/// Copies a native-order 16-bit value at c into a new 2-byte array, least significant byte
+		/// Copies a native-order 16-bit value at source into a new 2-byte array, least significant byte
 		/// first. On a big-endian machine the bytes are reversed, so 0x1234 always yields { 0x34,
 		/// 0x12 }.
 		/// </summary>
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		unsafe static Byte[] ToLittleEndian16(Byte* c)
+		unsafe static Byte[] ToLittleEndian16(Byte* source)
 		{
-			Byte[] e = new Byte[2];
-			for (Int32 h = 0; h < 2; h++)
+			Byte[] bytes = new Byte[2];
+			for (Int32 i = 0; i < 2; i++)
 			{
 				// On a big-endian host, index 1 - h reads the source back to front. The pointer
 				// must address at least 2 readable bytes.
-				e[h] = BitConverter.IsLittleEndian ? c[h] : c[1 - h];
+				bytes[i] = BitConverter.IsLittleEndian ? source[i] : source[1 - i];
 			}
-			return e;
+			return bytes;
 		}
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		unsafe static Byte[] ToLittleEndian32(Byte* c)
+		unsafe static Byte[] ToLittleEndian32(Byte* source)
 		{
-			Byte[] e = new Byte[4];
-			for (Int32 h = 0; h < 4; h++)
+			Byte[] bytes = new Byte[4];
+			for (Int32 i = 0; i < 4; i++)
 			{
-				e[h] = BitConverter.IsLittleEndian ? c[h] : c[3 - h];
+				bytes[i] = BitConverter.IsLittleEndian ? source[i] : source[3 - i];
 			}
-			return e;
+			return bytes;
 		}
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		unsafe static Byte[] ToLittleEndian64(Byte* c)
+		unsafe static Byte[] ToLittleEndian64(Byte* source)
 		{
-			Byte[] e = new Byte[8];
-			for (Int32 h = 0; h < 8; h++)
+			Byte[] bytes = new Byte[8];
+			for (Int32 i = 0; i < 8; i++)
 			{
-				e[h] = BitConverter.IsLittleEndian ? c[h] : c[7 - h];
+				bytes[i] = BitConverter.IsLittleEndian ? source[i] : source[7 - i];
 			}
-			return e;
+			return bytes;
 		}
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		internal static Byte[] ToBytes(Boolean c)
+		internal static Byte[] ToBytes(Boolean value)
 		{
-			return new[] { c ? (Byte)0x01 : (Byte)0x00 };
+			return new[] { value ? (Byte)0x01 : (Byte)0x00 };
 		}
 		/// <summary>
-		/// The reverse of ToLittleEndian16. It reads 2 bytes of e starting at offset g and writes
-		/// them to c in native order. g + 1 must lie within e, otherwise indexing throws.
+		/// The reverse of ToLittleEndian16. It reads 2 bytes of bytes starting at offset and writes
+		/// them to destination in native order. offset + 1 must lie within bytes, otherwise indexing
+		/// throws.
 		/// </summary>
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		unsafe static void FromLittleEndian16(Byte* c, Byte[] e, Int32 g)
+		unsafe static void FromLittleEndian16(Byte* destination, Byte[] bytes, Int32 offset)
 		{
-			for (Int32 h = 0; h < 2; h++)
+			for (Int32 i = 0; i < 2; i++)
 			{
-				c[h] = BitConverter.IsLittleEndian ? e[g + h] : e[g + (1 - h)];
+				destination[i] = BitConverter.IsLittleEndian ? bytes[offset + i] : bytes[offset + (1 - i)];
 			}
 		}
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		unsafe static void FromLittleEndian32(Byte* c, Byte[] e, Int32 g)
+		unsafe static void FromLittleEndian32(Byte* destination, Byte[] bytes, Int32 offset)
 		{
-			for (Int32 h = 0; h < 4; h++)
+			for (Int32 i = 0; i < 4; i++)
 			{
-				c[h] = BitConverter.IsLittleEndian ? e[g + h] : e[g + (3 - h)];
+				destination[i] = BitConverter.IsLittleEndian ? bytes[offset + i] : bytes[offset + (3 - i)];
 			}
 		}
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		unsafe static void FromLittleEndian64(Byte* c, Byte[] e, Int32 g)
+		unsafe static void FromLittleEndian64(Byte* destination, Byte[] bytes, Int32 offset)
 		{
-			for (Int32 h = 0; h < 8; h++)
+			for (Int32 i = 0; i < 8; i++)
 			{
-				c[h] = BitConverter.IsLittleEndian ? e[g + h] : e[g + (7 - h)];
+				destination[i] = BitConverter.IsLittleEndian ? bytes[offset + i] : bytes[offset + (7 - i)];
 			}
 		}
 		/// <summary>
-		/// Throws if e is outside c.
+		/// Throws if index is outside bytes.
 		/// </summary>
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		internal static Boolean IsNonZeroAt(Byte[] c, Int32 e)
+		internal static Boolean IsNonZeroAt(Byte[] bytes, Int32 index)
 		{
-			return c[e] != 0;
+			return bytes[index] != 0;
 		}
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		internal static void InitializeRuntime()

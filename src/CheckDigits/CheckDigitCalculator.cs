@@ -21,7 +21,7 @@ namespace CheckDigits
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		private string Calculate()
 		{
-			if (!BarcodeWriter.IsValidData(rawData))
+			if (!BarcodeWriter.IsNumeric(rawData))
 			{
 				Reject(Resources2.StringTable.GetString(16490));
 			}

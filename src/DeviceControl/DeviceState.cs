@@ -3,44 +3,44 @@ namespace DeviceControl
     [System.ComponentModel.LicenseProvider(typeof(AsnLicensing.AsnLicenseProvider))]
     internal sealed class DeviceState
     {
-        private ErrorCorrection.SessionHandle session;
+        private ErrorCorrection.SessionHandle mode;
 
-        private MarkerKinds.MarkerKind handler;
+        private MarkerKinds.MarkerKind level;
 
         private int version;
 
-        private int start;
+        private int dimension;
 
-        private int channel;
+        private int maskPattern;
 
-        private int total;
+        private int totalBytes;
 
-        private int left;
+        private int dataBytes;
 
-        private int right;
+        private int ecBytes;
 
-        private int flags;
+        private int blockCount;
 
-        private CursorTypes.CursorPosition cursor;
+        private CursorTypes.CursorPosition matrix;
 
-        internal ErrorCorrection.SessionHandle GetSession()
+        internal ErrorCorrection.SessionHandle GetMode()
         {
-            return session;
+            return mode;
         }
 
-        internal void SetSession(ErrorCorrection.SessionHandle value)
+        internal void SetMode(ErrorCorrection.SessionHandle value)
         {
-            session = value;
+            mode = value;
         }
 
-        internal MarkerKinds.MarkerKind GetHandler()
+        internal MarkerKinds.MarkerKind GetLevel()
         {
-            return handler;
+            return level;
         }
 
-        internal void SetHandler(MarkerKinds.MarkerKind value)
+        internal void SetLevel(MarkerKinds.MarkerKind value)
         {
-            handler = value;
+            level = value;
         }
 
         internal int Version
@@ -56,83 +56,83 @@ namespace DeviceControl
             }
         }
 
-        internal int GetStart()
+        internal int GetDimension()
         {
-            return start;
+            return dimension;
         }
 
-        internal void SetStart(int value)
+        internal void SetDimension(int value)
         {
-            start = value;
+            dimension = value;
         }
 
-        internal int GetChannel()
+        internal int GetMaskPattern()
         {
-            return channel;
+            return maskPattern;
         }
 
-        internal void SetChannel(int value)
+        internal void SetMaskPattern(int value)
         {
-            channel = value;
+            maskPattern = value;
         }
 
-        internal int GetTotal()
+        internal int GetTotalBytes()
         {
-            return total;
+            return totalBytes;
         }
 
-        internal void SetTotal(int value)
+        internal void SetTotalBytes(int value)
         {
-            total = value;
+            totalBytes = value;
         }
 
-        internal int GetLeft()
+        internal int GetDataBytes()
         {
-            return left;
+            return dataBytes;
         }
 
-        internal void SetLeft(int value)
+        internal void SetDataBytes(int value)
         {
-            left = value;
+            dataBytes = value;
         }
 
-        internal int GetRight()
+        internal int GetEcBytes()
         {
-            return right;
+            return ecBytes;
         }
 
-        internal void SetRight(int value)
+        internal void SetEcBytes(int value)
         {
-            right = value;
+            ecBytes = value;
         }
 
-        internal int GetFlags()
+        internal int GetBlockCount()
         {
-            return flags;
+            return blockCount;
         }
 
-        internal void SetFlags(int value)
+        internal void SetBlockCount(int value)
         {
-            flags = value;
+            blockCount = value;
         }
 
-        internal CursorTypes.CursorPosition GetCursor()
+        internal CursorTypes.CursorPosition GetMatrix()
         {
-            return cursor;
+            return matrix;
         }
 
-        internal void SetCursor(CursorTypes.CursorPosition value)
+        internal void SetMatrix(CursorTypes.CursorPosition value)
         {
-            cursor = value;
+            matrix = value;
         }
 
         internal bool IsValid()
         {
             // Valid only when every field has been assigned (none still at the -1 or null
-            // sentinel), the channel is in range, total equals left plus right (e.g. 3 + 5 = 8)
-            // and start, cursor position and cursor anchor all coincide.
-            return session != null && handler != null && version != -1 && start != -1 && channel != -1 && total != -1 && left != -1 && right != -1 && flags != -1 && IsValidChannel(channel) && total == left + right &&
-                   cursor != null && start == cursor.GetPosition() && cursor.GetPosition() == cursor.GetAnchor();
+            // sentinel), the mask pattern is in range, the total bytes equal data plus EC bytes
+            // (e.g. 3 + 5 = 8) and the dimension, matrix width and matrix height all coincide.
+            return mode != null && level != null && version != -1 && dimension != -1 && maskPattern != -1 && totalBytes != -1 && dataBytes != -1 && ecBytes != -1 && blockCount != -1 && IsValidMaskPattern(maskPattern) && totalBytes == dataBytes + ecBytes &&
+                   matrix != null && dimension == matrix.GetPosition() && matrix.GetPosition() == matrix.GetAnchor();
         }
 
         internal DeviceState()
@@ -141,18 +141,18 @@ namespace DeviceControl
             // initialised.
             System.ComponentModel.LicenseManager.Validate(typeof(DeviceState));
             LicenseSupport.Bootstrapper.Run();
-            session = null;
-            handler = null;
+            mode = null;
+            level = null;
             // The value -1 marks an unassigned counter, so real values for these fields must never
             // be -1 or IsValid treats the field as unset.
             version = -1;
-            start = -1;
-            channel = -1;
-            total = -1;
-            left = -1;
-            right = -1;
-            flags = -1;
-            cursor = null;
+            dimension = -1;
+            maskPattern = -1;
+            totalBytes = -1;
+            dataBytes = -1;
+            ecBytes = -1;
+            blockCount = -1;
+            matrix = null;
         }
 
         static DeviceState()
@@ -160,11 +160,11 @@ namespace DeviceControl
             Startup.Initializer.Initialize();
         }
 
-        internal int ApplyMove(int first, int second)
+        internal int ReadModule(int x, int y)
         {
-            // Requires a cursor to have been set; only the results 0 and 1 are accepted, and any
+            // Requires a matrix to have been set; only the results 0 and 1 are accepted, and any
             // other value throws instead of being passed back to the caller.
-            int result = cursor.Move(first, second);
+            int result = matrix.Move(x, y);
             if (result != 0 && result != 1)
             {
                 throw new System.SystemException(Resources2.StringTable.GetString(28844));
@@ -178,45 +178,45 @@ namespace DeviceControl
             System.Text.StringBuilder builder = new System.Text.StringBuilder(200);
             builder.Append(Resources2.StringTable.GetString(28866));
             builder.Append(Resources2.StringTable.GetString(28876));
-            // Null session or handler appends nothing, so ToString works on a new or partly set
+            // A null mode or level appends nothing, so ToString works on a new or partly set
             // state.
-            builder.Append((object)session);
+            builder.Append(mode);
             builder.Append(Resources2.StringTable.GetString(28894));
-            builder.Append((object)handler);
+            builder.Append(level);
             builder.Append(Resources2.StringTable.GetString(28940));
             builder.Append(version);
             builder.Append(Resources2.StringTable.GetString(28966));
-            builder.Append(start);
+            builder.Append(dimension);
             builder.Append(Resources2.StringTable.GetString(29000));
-            builder.Append(channel);
+            builder.Append(maskPattern);
             builder.Append(Resources2.StringTable.GetString(29034));
-            builder.Append(total);
+            builder.Append(totalBytes);
             builder.Append(Resources2.StringTable.GetString(29072));
-            builder.Append(left);
+            builder.Append(dataBytes);
             builder.Append(Resources2.StringTable.GetString(29108));
-            builder.Append(right);
+            builder.Append(ecBytes);
             builder.Append(Resources2.StringTable.GetString(29140));
-            builder.Append(flags);
-            // A null cursor gets its own text rather than calling ToString on it, which would
+            builder.Append(blockCount);
+            // A null matrix gets its own text rather than calling ToString on it, which would
             // throw.
-            if (cursor == null)
+            if (matrix == null)
             {
                 builder.Append(Resources2.StringTable.GetString(29174));
             }
             else
             {
                 builder.Append(Resources2.StringTable.GetString(29208));
-                builder.Append(cursor.ToString());
+                builder.Append(matrix.ToString());
             }
 
             builder.Append(Resources2.StringTable.GetString(29232));
             return builder.ToString();
         }
 
-        internal static bool IsValidChannel(int value)
+        internal static bool IsValidMaskPattern(int value)
         {
-            // Channels run from 0 to 7 inclusive, so 8 channels; a negative value, including the
-            // -1 sentinel, fails.
+            // Mask patterns run from 0 to 7 inclusive, so 8 patterns; a negative value, including
+            // the -1 sentinel, fails.
             return value >= 0 && value < 8;
         }
     }

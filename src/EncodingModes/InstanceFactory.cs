@@ -64,8 +64,8 @@ namespace EncodingModes
 		private static void AddInstance(int value, string name)
 		{
 			InstanceFactory instance = new InstanceFactory(value, name);
-			valueToInstance[(object)value] = instance;
-			nameToInstance[(object)name] = instance;
+			valueToInstance[value] = instance;
+			nameToInstance[name] = instance;
 		}
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		private static void AddInstances(int value, string[] names)
@@ -73,10 +73,10 @@ namespace EncodingModes
 			// Only the first name becomes Name(). Every name in the array maps to the same
 			// instance.
 			InstanceFactory instance = new InstanceFactory(value, names[0]);
-			valueToInstance[(object)value] = instance;
+			valueToInstance[value] = instance;
 			for (int i = 0; i < names.Length; i++)
 			{
-				nameToInstance[(object)names[i]] = instance;
+				nameToInstance[names[i]] = instance;
 			}
 		}
 		[MethodImpl(MethodImplOptions.NoInlining | MethodImplOptions.Synchronized)]
@@ -91,7 +91,7 @@ namespace EncodingModes
 			{
 				throw new ArgumentException(Resources2.StringTable.GetString(122) + value);
 			}
-			return (InstanceFactory)valueToInstance[(object)value];
+			return (InstanceFactory)valueToInstance[value];
 		}
 		[MethodImpl(MethodImplOptions.NoInlining | MethodImplOptions.Synchronized)]
 		internal static InstanceFactory FromName(string name)
@@ -102,7 +102,7 @@ namespace EncodingModes
 			}
 			// Lookup is case-sensitive. A null name throws ArgumentNullException; an unknown name
 			// returns null.
-			return (InstanceFactory)nameToInstance[(object)name];
+			return (InstanceFactory)nameToInstance[name];
 		}
 	}
 }

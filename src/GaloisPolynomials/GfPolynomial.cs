@@ -43,52 +43,52 @@ namespace GaloisPolynomials
 		}
 
 		/// <summary>
-		/// Takes ownership of ret without copying when it has no leading zeros, so the caller must
+		/// Takes ownership of values without copying when it has no leading zeros, so the caller must
 		/// not change that array afterwards.
 		/// </summary>
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		internal GfPolynomial(GaloisField gf, int[] ret)
+		internal GfPolynomial(GaloisField field, int[] values)
 		{
 			LicenseManager.Validate(typeof(GfPolynomial));
 			Bootstrapper.Initialize();
-			if (ret == null || ret.Length == 0)
+			if (values == null || values.Length == 0)
 			{
 				throw new ArgumentException();
 			}
-			field = gf;
-			int num = ret.Length;
+			this.field = field;
+			int length = values.Length;
 			// Strips leading zeros so that Degree and IsZero can read the array's ends directly.
 			// For example, {0,0,3,5} becomes {3,5} with degree 1. An all-zero input becomes the
 			// field's zero polynomial.
-			if (num > 1 && ret[0] == 0)
+			if (length > 1 && values[0] == 0)
 			{
-				int num2 = 1;
-				while (num2 < num && ret[num2] == 0)
+				int firstNonZero = 1;
+				while (firstNonZero < length && values[firstNonZero] == 0)
 				{
-					num2++;
+					firstNonZero++;
 				}
-				if (num2 == num)
+				if (firstNonZero == length)
 				{
-					coefficients = gf.GetZero().coefficients;
+					coefficients = field.GetZero().coefficients;
 				}
 				else
 				{
-					coefficients = new int[num - num2];
-					Array.Copy(ret, num2, coefficients, 0, coefficients.Length);
+					coefficients = new int[length - firstNonZero];
+					Array.Copy(values, firstNonZero, coefficients, 0, coefficients.Length);
 				}
 			}
 			else
 			{
-				coefficients = ret;
+				coefficients = values;
 			}
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		internal int GetCoefficient(int a)
+		internal int GetCoefficient(int degree)
 		{
-			// Index a counts from the constant term. For {3,5}, GetCoefficient(0) is 5 and
+			// The degree counts from the constant term. For {3,5}, GetCoefficient(0) is 5 and
 			// GetCoefficient(1) is 3.
-			return coefficients[coefficients.Length - 1 - a];
+			return coefficients[coefficients.Length - 1 - degree];
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
@@ -98,60 +98,60 @@ namespace GaloisPolynomials
 			{
 				return GetCoefficient(0);
 			}
-			int num = coefficients.Length;
+			int length = coefficients.Length;
 			if (a == 1)
 			{
-				int num2 = 0;
-				for (int i = 0; i < num; i++)
+				int sum = 0;
+				for (int i = 0; i < length; i++)
 				{
-					num2 = GaloisField.Add(num2, coefficients[i]);
+					sum = GaloisField.Add(sum, coefficients[i]);
 				}
-				return num2;
+				return sum;
 			}
 			// Horner's rule, starting from the highest-degree coefficient.
-			int num3 = coefficients[0];
-			for (int j = 1; j < num; j++)
+			int result = coefficients[0];
+			for (int j = 1; j < length; j++)
 			{
-				num3 = GaloisField.Add(field.Multiply(a, num3), coefficients[j]);
+				result = GaloisField.Add(field.Multiply(a, result), coefficients[j]);
 			}
-			return num3;
+			return result;
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		internal GfPolynomial Add(GfPolynomial o)
+		internal GfPolynomial Add(GfPolynomial other)
 		{
-			if (!field.Equals(o.field))
+			if (!field.Equals(other.field))
 			{
 				throw new ArgumentException(StringTable.GetString(36852));
 			}
 			if (IsZero())
 			{
-				return o;
+				return other;
 			}
-			if (o.IsZero())
+			if (other.IsZero())
 			{
 				return this;
 			}
-			int[] array = coefficients;
-			int[] array2 = o.GetCoefficients();
-			// Puts the shorter array in array. The longer one's extra high-order terms are copied
+			int[] smaller = coefficients;
+			int[] larger = other.GetCoefficients();
+			// Puts the shorter array in smaller. The longer one's extra high-order terms are copied
 			// unchanged, and the rest are added aligned at the constant end. With lengths 2 and 4,
-			// num is 2.
-			if (array.Length > array2.Length)
+			// lengthDifference is 2.
+			if (smaller.Length > larger.Length)
 			{
-				int[] array3 = array;
-				array = array2;
-				array2 = array3;
+				int[] swap = smaller;
+				smaller = larger;
+				larger = swap;
 			}
-			int[] array4 = new int[array2.Length];
-			int num = array2.Length - array.Length;
-			Array.Copy(array2, 0, array4, 0, num);
-			for (int i = num; i < array2.Length; i++)
+			int[] sum = new int[larger.Length];
+			int lengthDifference = larger.Length - smaller.Length;
+			Array.Copy(larger, 0, sum, 0, lengthDifference);
+			for (int i = lengthDifference; i < larger.Length; i++)
 			{
-				array4[i] = GaloisField.Add(array[i - num], array2[i]);
+				sum[i] = GaloisField.Add(smaller[i - lengthDifference], larger[i]);
 			}
 			// The constructor strips any leading terms that cancel to zero.
-			return new GfPolynomial(field, array4);
+			return new GfPolynomial(field, sum);
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
@@ -165,21 +165,21 @@ namespace GaloisPolynomials
 			{
 				return field.GetZero();
 			}
-			int[] array = coefficients;
-			int num = array.Length;
-			int[] array2 = other.GetCoefficients();
-			int num2 = array2.Length;
+			int[] a = coefficients;
+			int aLength = a.Length;
+			int[] b = other.GetCoefficients();
+			int bLength = b.Length;
 			// Degrees 2 and 3 give lengths 3 and 4, so the product has length 6 and degree 5.
-			int[] array3 = new int[num + num2 - 1];
-			for (int i = 0; i < num; i++)
+			int[] product = new int[aLength + bLength - 1];
+			for (int i = 0; i < aLength; i++)
 			{
-				int coefficient = array[i];
-				for (int j = 0; j < num2; j++)
+				int coefficient = a[i];
+				for (int j = 0; j < bLength; j++)
 				{
-					array3[i + j] = GaloisField.Add(array3[i + j], field.Multiply(coefficient, array2[j]));
+					product[i + j] = GaloisField.Add(product[i + j], field.Multiply(coefficient, b[j]));
 				}
 			}
-			return new GfPolynomial(field, array3);
+			return new GfPolynomial(field, product);
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
@@ -194,13 +194,13 @@ namespace GaloisPolynomials
 				// Returns this same instance, not a copy.
 				return this;
 			}
-			int num = coefficients.Length;
-			int[] array = new int[num];
-			for (int i = 0; i < num; i++)
+			int length = coefficients.Length;
+			int[] product = new int[length];
+			for (int i = 0; i < length; i++)
 			{
-				array[i] = field.Multiply(coefficients[i], scalar);
+				product[i] = field.Multiply(coefficients[i], scalar);
 			}
-			return new GfPolynomial(field, array);
+			return new GfPolynomial(field, product);
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
@@ -214,44 +214,44 @@ namespace GaloisPolynomials
 			{
 				return field.GetZero();
 			}
-			int num = coefficients.Length;
+			int length = coefficients.Length;
 			// The extra low-order slots stay zero, which multiplies by x^degree. For example,
 			// {3,5} with degree 2 becomes {3c,5c,0,0}.
-			int[] array = new int[num + degree];
-			for (int i = 0; i < num; i++)
+			int[] product = new int[length + degree];
+			for (int i = 0; i < length; i++)
 			{
-				array[i] = field.Multiply(coefficients[i], coefficient);
+				product[i] = field.Multiply(coefficients[i], coefficient);
 			}
-			return new GfPolynomial(field, array);
+			return new GfPolynomial(field, product);
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		internal GfPolynomial[] DivideWithRemainder(GfPolynomial c)
+		internal GfPolynomial[] DivideWithRemainder(GfPolynomial divisor)
 		{
-			if (!field.Equals(c.field))
+			if (!field.Equals(divisor.field))
 			{
 				throw new ArgumentException(StringTable.GetString(36852));
 			}
-			if (c.IsZero())
+			if (divisor.IsZero())
 			{
 				throw new ArgumentException(StringTable.GetString(36934));
 			}
 			GfPolynomial quotient = field.GetZero();
 			GfPolynomial remainder = this;
-			int coefficient = c.GetCoefficient(c.Degree());
+			int leadingCoefficient = divisor.GetCoefficient(divisor.Degree());
 			// The divisor's leading inverse is computed once because every step divides by the
 			// same leading coefficient.
-			int num = field.Inverse(coefficient);
+			int inverseLeading = field.Inverse(leadingCoefficient);
 			// Each pass must remove the remainder's leading term, or the loop never ends. The
 			// result is {quotient, remainder}.
-			while (remainder.Degree() >= c.Degree() && !remainder.IsZero())
+			while (remainder.Degree() >= divisor.Degree() && !remainder.IsZero())
 			{
-				int a = remainder.Degree() - c.Degree();
-				int coefficient2 = field.Multiply(remainder.GetCoefficient(remainder.Degree()), num);
-				GfPolynomial b = c.ShiftAndScale(a, coefficient2);
-				GfPolynomial b2 = field.Monomial(a, coefficient2);
-				quotient = quotient.Add(b2);
-				remainder = remainder.Add(b);
+				int degreeDifference = remainder.Degree() - divisor.Degree();
+				int scale = field.Multiply(remainder.GetCoefficient(remainder.Degree()), inverseLeading);
+				GfPolynomial term = divisor.ShiftAndScale(degreeDifference, scale);
+				GfPolynomial quotientTerm = field.Monomial(degreeDifference, scale);
+				quotient = quotient.Add(quotientTerm);
+				remainder = remainder.Add(term);
 			}
 			return new GfPolynomial[2] { quotient, remainder };
 		}
@@ -259,55 +259,55 @@ namespace GaloisPolynomials
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public override string ToString()
 		{
-			StringBuilder stringBuilder = new StringBuilder(8 * Degree());
-			for (int num = Degree(); num >= 0; num--)
+			StringBuilder builder = new StringBuilder(8 * Degree());
+			for (int degree = Degree(); degree >= 0; degree--)
 			{
-				int num2 = GetCoefficient(num);
-				if (num2 == 0)
+				int coefficient = GetCoefficient(degree);
+				if (coefficient == 0)
 				{
 					continue;
 				}
-				if (num2 < 0)
+				if (coefficient < 0)
 				{
-					stringBuilder.Append(StringTable.GetString(36960));
-					num2 = -num2;
+					builder.Append(StringTable.GetString(36960));
+					coefficient = -coefficient;
 				}
-				else if (stringBuilder.Length > 0)
+				else if (builder.Length > 0)
 				{
-					stringBuilder.Append(StringTable.GetString(36970));
+					builder.Append(StringTable.GetString(36970));
 				}
-				if (num == 0 || num2 != 1)
+				if (degree == 0 || coefficient != 1)
 				{
 					// Nonzero coefficients are written as powers of a through the field's log, so
 					// log 0 prints "1" and log 1 prints "a".
-					int num3 = field.Log(num2);
-					if (num3 == 0)
+					int alphaPower = field.Log(coefficient);
+					if (alphaPower == 0)
 					{
-						stringBuilder.Append('1');
+						builder.Append('1');
 					}
-					else if (num3 == 1)
+					else if (alphaPower == 1)
 					{
-						stringBuilder.Append('a');
+						builder.Append('a');
 					}
 					else
 					{
-						stringBuilder.Append(StringTable.GetString(36980));
-						stringBuilder.Append(num3);
+						builder.Append(StringTable.GetString(36980));
+						builder.Append(alphaPower);
 					}
 				}
-				if (num == 0)
+				if (degree == 0)
 				{
 					continue;
 				}
-				if (num == 1)
+				if (degree == 1)
 				{
-					stringBuilder.Append('x');
+					builder.Append('x');
 					continue;
 				}
-				stringBuilder.Append(StringTable.GetString(36988));
-				stringBuilder.Append(num);
+				builder.Append(StringTable.GetString(36988));
+				builder.Append(degree);
 			}
-			return stringBuilder.ToString();
+			return builder.ToString();
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]

@@ -26,34 +26,34 @@ namespace LabelPrinting {
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal static float GetBarWidth() {
-            return SignalTuning.SignalTuner.GetDepth();
+            return SignalTuning.SignalTuner.GetModuleWidth();
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static void SetBarWidth(float c) {
-            SignalTuning.SignalTuner.SetDepth(c);
+        internal static void SetBarWidth(float value) {
+            SignalTuning.SignalTuner.SetModuleWidth(value);
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal static float GetBarRatio() {
-            return SignalTuning.SignalTuner.GetRate();
+            return SignalTuning.SignalTuner.GetRatio();
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static void SetBarRatio(float c) {
-            SignalTuning.SignalTuner.SetScale(c);
+        internal static void SetBarRatio(float value) {
+            SignalTuning.SignalTuner.SetRatio(value);
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal static int GetDefaultHeight() {
-            return SignalTuning.SignalTuner.GetCount();
+            return SignalTuning.SignalTuner.GetBarHeight();
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static void SetDefaultHeight(int c) {
-            SignalTuning.SignalTuner.SetCount(c);
+        internal static void SetDefaultHeight(int value) {
+            SignalTuning.SignalTuner.SetBarHeight(value);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public void Processing(object c) {
+        public void Processing(object graphicsObject) {
             Graphics graphics = null;
-            if (c != null) {
-                graphics = (Graphics)c;
+            if (graphicsObject != null) {
+                graphics = (Graphics)graphicsObject;
             }
             try {
                 string code = TextScanning.ScanContext.ReadUntil("").ToUpper();
@@ -152,7 +152,7 @@ namespace LabelPrinting {
                         barcodeType = BarcodeType.Modified_Plessey;
                     }
                     else if (code == Resources2.StringTable.Get(104)) {
-                        ProcessMatrixCode(c);
+                        ProcessMatrixCode(graphicsObject);
                         return;
                     }
                     else if (code == Resources2.StringTable.Get(8918)) {
@@ -170,7 +170,7 @@ namespace LabelPrinting {
                         barcodeType = BarcodeType.UPCA;
                     }
                     else if (code == Resources2.StringTable.Get(9152)) {
-                        ProcessExternalMatrixCode(c);
+                        ProcessExternalMatrixCode(graphicsObject);
                         return;
                     }
                     else if (code == Resources2.StringTable.Get(9232)) {
@@ -178,25 +178,24 @@ namespace LabelPrinting {
                     }
                     // The parameter block runs up to the next field command. Fields are split on
                     // commas, and their positions are fixed per symbology.
-                    string text = TextScanning.ScanContext.ReadUntil(TextScanning.ScanContext.Separator + Resources2.StringTable.Get(26126));
+                    string parameterText = TextScanning.ScanContext.ReadUntil(TextScanning.ScanContext.Separator + Resources2.StringTable.Get(26126));
                     // The parameter block can carry an embedded tuning command. It is applied
-                    // before height and ratio are read, so that GetCount() and GetRate() below
+                    // before height and ratio are read, so that GetBarHeight() and GetRatio() below
                     // already reflect it.
-                    int num = text.IndexOf(TextScanning.ScanContext.Separator + Resources2.StringTable.Get(34082));
-                    if (num >= 0) {
+                    int tuningIndex = parameterText.IndexOf(TextScanning.ScanContext.Separator + Resources2.StringTable.Get(34082));
+                    if (tuningIndex >= 0) {
                         // This skips the separator and the two-character command name, so that
                         // only the embedded arguments reach the tuner.
-                        num += TextScanning.ScanContext.Separator.Length + 2;
-                        string command = text.Substring(num);
+                        tuningIndex += TextScanning.ScanContext.Separator.Length + 2;
+                        string command = parameterText.Substring(tuningIndex);
                         SignalTuning.SignalTuner tuner = new SignalTuning.SignalTuner();
                         tuner.Processing(command);
-                        tuner = null;
                     }
                     // Only the symbologies in this list use the tuned wide-to-narrow ratio. All
                     // others are forced to a ratio of 1, so a ratio left over from an earlier
                     // command never changes their bar widths.
                     if (code == Resources2.StringTable.Get(5210) || code == Resources2.StringTable.Get(7044) || code == Resources2.StringTable.Get(7090) || code == Resources2.StringTable.Get(8576) || code == Resources2.StringTable.Get(8616) || code == Resources2.StringTable.Get(8656) || code == Resources2.StringTable.Get(92) || code == Resources2.StringTable.Get(98) || code == Resources2.StringTable.Get(8844)) {
-                        this.barcodeWriter.SetRatio(SignalTuning.SignalTuner.GetRate());
+                        this.barcodeWriter.SetRatio(SignalTuning.SignalTuner.GetRatio());
                     }
                     else {
                         this.barcodeWriter.SetRatio(1f);
@@ -205,195 +204,195 @@ namespace LabelPrinting {
                     // consuming it. If a separator-change command appears before that point, its
                     // single following character becomes the separator for the rest of the scan.
                     // This must happen before the data field is read below.
-                    int num2 = TextScanning.ScanContext.ZplCode.Substring(TextScanning.ScanContext.GetPosition()).IndexOf(Resources2.StringTable.Get(26126));
-                    if (num2 >= 0) {
-                        string zplDataCommandString = TextScanning.ScanContext.ZplCode.Substring(TextScanning.ScanContext.GetPosition(), num2);
-                        num2 = zplDataCommandString.IndexOf(TextScanning.ScanContext.Separator + Resources2.StringTable.Get(26078));
-                        if (num2 >= 0) {
+                    int fieldIndex = TextScanning.ScanContext.ZplCode.Substring(TextScanning.ScanContext.GetPosition()).IndexOf(Resources2.StringTable.Get(26126));
+                    if (fieldIndex >= 0) {
+                        string zplDataCommandString = TextScanning.ScanContext.ZplCode.Substring(TextScanning.ScanContext.GetPosition(), fieldIndex);
+                        fieldIndex = zplDataCommandString.IndexOf(TextScanning.ScanContext.Separator + Resources2.StringTable.Get(26078));
+                        if (fieldIndex >= 0) {
                             // This skips the separator plus the two-character command name to land
                             // on the new separator character.
-                            num2 += TextScanning.ScanContext.Separator.Length + 2;
-                            TextScanning.ScanContext.Separator = zplDataCommandString.Substring(num2, 1);
+                            fieldIndex += TextScanning.ScanContext.Separator.Length + 2;
+                            TextScanning.ScanContext.Separator = zplDataCommandString.Substring(fieldIndex, 1);
                         }
                     }
-                    string[] array = text.Split(new char[] { ',' });
+                    string[] parameters = parameterText.Split(new char[] { ',' });
                     // Orientation defaults to the current global rotation. An empty or
                     // unrecognised first parameter keeps that default rather than resetting it to
                     // 0.
-                    int num3 = Rotation.RotationSource.GetRotation();
-                    if (array.Length > 0 && array[0].Trim().Length > 0) {
-                        string rotation = array[0];
+                    int angle = Rotation.RotationSource.GetRotation();
+                    if (parameters.Length > 0 && parameters[0].Trim().Length > 0) {
+                        string rotation = parameters[0];
                         if (rotation == Resources2.StringTable.Get(8764)) {
-                            num3 = 0;
+                            angle = 0;
                         }
                         else if (rotation == Resources2.StringTable.Get(8918)) {
-                            num3 = 90;
+                            angle = 90;
                         }
                         else if (rotation == Resources2.StringTable.Get(8576)) {
-                            num3 = 180;
+                            angle = 180;
                         }
                         else if (rotation == Resources2.StringTable.Get(6934)) {
-                            num3 = 270;
+                            angle = 270;
                         }
                     }
-                    // The height defaults to the tuned count. Each symbology reads its own
+                    // The height defaults to the tuned bar height. Each symbology reads its own
                     // parameter index for the height, because the parameter layouts differ.
                     // Numeric heights are capped at 3200 dots before being scaled by the spacing.
-                    int num4 = SignalTuning.SignalTuner.GetCount();
+                    int height = SignalTuning.SignalTuner.GetBarHeight();
                     bool includeLabel = false;
                     LabelPosition labelPosition = LabelPosition.BOTTOMCENTER;
                     if (barcodeType == BarcodeType.CODE11) {
                         includeLabel = true;
-                        if (array.Length > 2 && array[2].Trim().Length > 0 && WELVOBEX.ZPL.ExternalMethods.IsNumber(array[2].Trim())) {
+                        if (parameters.Length > 2 && parameters[2].Trim().Length > 0 && WELVOBEX.ZPL.ExternalMethods.IsNumber(parameters[2].Trim())) {
                             // Convert.ToInt32 is given the untrimmed parameter, while the numeric
                             // check ran on the trimmed one.
-                            num4 = Math.Min(3200, Convert.ToInt32(array[2], TextScanning.ScanContext.GetCulture()));
+                            height = Math.Min(3200, Convert.ToInt32(parameters[2], TextScanning.ScanContext.GetCulture()));
                         }
-                        if (array.Length > 3 && array[3].Trim().Length > 0) {
-                            includeLabel = (array[3] == Resources2.StringTable.Get(9192));
+                        if (parameters.Length > 3 && parameters[3].Trim().Length > 0) {
+                            includeLabel = (parameters[3] == Resources2.StringTable.Get(9192));
                         }
                     }
                     else if (barcodeType == BarcodeType.Interleaved2of5) {
                         includeLabel = true;
-                        if (array.Length > 1 && array[1].Trim().Length > 0 && WELVOBEX.ZPL.ExternalMethods.IsNumber(array[1].Trim())) {
-                            num4 = Math.Min(3200, Convert.ToInt32(array[1], TextScanning.ScanContext.GetCulture()));
+                        if (parameters.Length > 1 && parameters[1].Trim().Length > 0 && WELVOBEX.ZPL.ExternalMethods.IsNumber(parameters[1].Trim())) {
+                            height = Math.Min(3200, Convert.ToInt32(parameters[1], TextScanning.ScanContext.GetCulture()));
                         }
-                        if (array.Length > 2 && array[2].Trim().Length > 0) {
-                            includeLabel = (array[2] == Resources2.StringTable.Get(9192));
+                        if (parameters.Length > 2 && parameters[2].Trim().Length > 0) {
+                            includeLabel = (parameters[2] == Resources2.StringTable.Get(9192));
                         }
                     }
                     else if (barcodeType == BarcodeType.CODE39) {
                         includeLabel = true;
-                        if (array.Length > 2 && array[2].Trim().Length > 0 && WELVOBEX.ZPL.ExternalMethods.IsNumber(array[2].Trim())) {
-                            num4 = Math.Min(3200, Convert.ToInt32(array[2], TextScanning.ScanContext.GetCulture()));
+                        if (parameters.Length > 2 && parameters[2].Trim().Length > 0 && WELVOBEX.ZPL.ExternalMethods.IsNumber(parameters[2].Trim())) {
+                            height = Math.Min(3200, Convert.ToInt32(parameters[2], TextScanning.ScanContext.GetCulture()));
                         }
-                        if (array.Length > 3 && array[3].Trim().Length > 0) {
-                            includeLabel = (array[3] == Resources2.StringTable.Get(9192));
+                        if (parameters.Length > 3 && parameters[3].Trim().Length > 0) {
+                            includeLabel = (parameters[3] == Resources2.StringTable.Get(9192));
                         }
                     }
                     else if (barcodeType == BarcodeType.EAN8) {
                         includeLabel = true;
-                        if (array.Length > 1 && array[1].Trim().Length > 0 && WELVOBEX.ZPL.ExternalMethods.IsNumber(array[1].Trim())) {
-                            num4 = Math.Min(3200, Convert.ToInt32(array[1], TextScanning.ScanContext.GetCulture()));
+                        if (parameters.Length > 1 && parameters[1].Trim().Length > 0 && WELVOBEX.ZPL.ExternalMethods.IsNumber(parameters[1].Trim())) {
+                            height = Math.Min(3200, Convert.ToInt32(parameters[1], TextScanning.ScanContext.GetCulture()));
                         }
-                        if (array.Length > 2 && array[2].Trim().Length > 0) {
-                            includeLabel = (array[2] == Resources2.StringTable.Get(9192));
+                        if (parameters.Length > 2 && parameters[2].Trim().Length > 0) {
+                            includeLabel = (parameters[2] == Resources2.StringTable.Get(9192));
                         }
                     }
                     else if (barcodeType == BarcodeType.UPCE) {
                         includeLabel = true;
-                        if (array.Length > 1 && array[1].Trim().Length > 0 && WELVOBEX.ZPL.ExternalMethods.IsNumber(array[1].Trim())) {
-                            num4 = Math.Min(3200, Convert.ToInt32(array[1], TextScanning.ScanContext.GetCulture()));
+                        if (parameters.Length > 1 && parameters[1].Trim().Length > 0 && WELVOBEX.ZPL.ExternalMethods.IsNumber(parameters[1].Trim())) {
+                            height = Math.Min(3200, Convert.ToInt32(parameters[1], TextScanning.ScanContext.GetCulture()));
                         }
-                        if (array.Length > 2 && array[2].Trim().Length > 0) {
-                            includeLabel = (array[2] == Resources2.StringTable.Get(9192));
+                        if (parameters.Length > 2 && parameters[2].Trim().Length > 0) {
+                            includeLabel = (parameters[2] == Resources2.StringTable.Get(9192));
                         }
                     }
                     else if (barcodeType == BarcodeType.CODE93) {
                         includeLabel = true;
-                        if (array.Length > 1 && array[1].Trim().Length > 0 && WELVOBEX.ZPL.ExternalMethods.IsNumber(array[1].Trim())) {
-                            num4 = Math.Min(3200, Convert.ToInt32(array[1], TextScanning.ScanContext.GetCulture()));
+                        if (parameters.Length > 1 && parameters[1].Trim().Length > 0 && WELVOBEX.ZPL.ExternalMethods.IsNumber(parameters[1].Trim())) {
+                            height = Math.Min(3200, Convert.ToInt32(parameters[1], TextScanning.ScanContext.GetCulture()));
                         }
-                        if (array.Length > 2 && array[2].Trim().Length > 0) {
-                            includeLabel = (array[2] == Resources2.StringTable.Get(9192));
+                        if (parameters.Length > 2 && parameters[2].Trim().Length > 0) {
+                            includeLabel = (parameters[2] == Resources2.StringTable.Get(9192));
                         }
                     }
                     else if (barcodeType == BarcodeType.BOOKLAND) {
                         includeLabel = true;
-                        if (array.Length > 1 && array[1].Trim().Length > 0 && WELVOBEX.ZPL.ExternalMethods.IsNumber(array[1].Trim())) {
-                            num4 = Math.Min(3200, Convert.ToInt32(array[1], TextScanning.ScanContext.GetCulture()));
+                        if (parameters.Length > 1 && parameters[1].Trim().Length > 0 && WELVOBEX.ZPL.ExternalMethods.IsNumber(parameters[1].Trim())) {
+                            height = Math.Min(3200, Convert.ToInt32(parameters[1], TextScanning.ScanContext.GetCulture()));
                         }
                     }
                     else if (barcodeType.ToString().IndexOf(Resources2.StringTable.Get(28030)) >= 0) {
                         includeLabel = true;
-                        if (array.Length > 1 && array[1].Trim().Length > 0 && WELVOBEX.ZPL.ExternalMethods.IsNumber(array[1].Trim())) {
-                            num4 = Math.Min(3200, Convert.ToInt32(array[1], TextScanning.ScanContext.GetCulture()));
+                        if (parameters.Length > 1 && parameters[1].Trim().Length > 0 && WELVOBEX.ZPL.ExternalMethods.IsNumber(parameters[1].Trim())) {
+                            height = Math.Min(3200, Convert.ToInt32(parameters[1], TextScanning.ScanContext.GetCulture()));
                         }
-                        if (array.Length > 2 && array[2].Trim().Length > 0) {
+                        if (parameters.Length > 2 && parameters[2].Trim().Length > 0) {
                             // The comparison is case-insensitive here, unlike the exact match used
                             // by the other symbologies.
-                            includeLabel = (array[2].ToLower() != Resources2.StringTable.Get(10038));
-                            if (array.Length > 3 && array[3].Trim().Length > 0 && array[3].ToLower() == Resources2.StringTable.Get(10478)) {
+                            includeLabel = (parameters[2].ToLower() != Resources2.StringTable.Get(10038));
+                            if (parameters.Length > 3 && parameters[3].Trim().Length > 0 && parameters[3].ToLower() == Resources2.StringTable.Get(10478)) {
                                 labelPosition = LabelPosition.TOPCENTER;
                             }
                         }
                     }
                     else if (barcodeType == BarcodeType.EAN13) {
                         includeLabel = true;
-                        if (array.Length > 1 && array[1].Trim().Length > 0 && WELVOBEX.ZPL.ExternalMethods.IsNumber(array[1].Trim())) {
-                            num4 = Math.Min(3200, Convert.ToInt32(array[1], TextScanning.ScanContext.GetCulture()));
+                        if (parameters.Length > 1 && parameters[1].Trim().Length > 0 && WELVOBEX.ZPL.ExternalMethods.IsNumber(parameters[1].Trim())) {
+                            height = Math.Min(3200, Convert.ToInt32(parameters[1], TextScanning.ScanContext.GetCulture()));
                         }
-                        if (array.Length > 2 && array[2].Trim().Length > 0) {
-                            includeLabel = (array[2] == Resources2.StringTable.Get(9192));
+                        if (parameters.Length > 2 && parameters[2].Trim().Length > 0) {
+                            includeLabel = (parameters[2] == Resources2.StringTable.Get(9192));
                         }
                     }
                     else if (barcodeType == BarcodeType.Industrial2of5) {
                         includeLabel = true;
-                        if (array.Length > 1 && array[1].Trim().Length > 0 && WELVOBEX.ZPL.ExternalMethods.IsNumber(array[1].Trim())) {
-                            num4 = Math.Min(3200, Convert.ToInt32(array[1], TextScanning.ScanContext.GetCulture()));
+                        if (parameters.Length > 1 && parameters[1].Trim().Length > 0 && WELVOBEX.ZPL.ExternalMethods.IsNumber(parameters[1].Trim())) {
+                            height = Math.Min(3200, Convert.ToInt32(parameters[1], TextScanning.ScanContext.GetCulture()));
                         }
-                        if (array.Length > 2 && array[2].Trim().Length > 0) {
-                            includeLabel = (array[2] == Resources2.StringTable.Get(9192));
+                        if (parameters.Length > 2 && parameters[2].Trim().Length > 0) {
+                            includeLabel = (parameters[2] == Resources2.StringTable.Get(9192));
                         }
                     }
                     else if (barcodeType == BarcodeType.Standard2of5) {
                         includeLabel = true;
-                        if (array.Length > 1 && array[1].Trim().Length > 0 && WELVOBEX.ZPL.ExternalMethods.IsNumber(array[1].Trim())) {
-                            num4 = Math.Min(3200, Convert.ToInt32(array[1], TextScanning.ScanContext.GetCulture()));
+                        if (parameters.Length > 1 && parameters[1].Trim().Length > 0 && WELVOBEX.ZPL.ExternalMethods.IsNumber(parameters[1].Trim())) {
+                            height = Math.Min(3200, Convert.ToInt32(parameters[1], TextScanning.ScanContext.GetCulture()));
                         }
-                        if (array.Length > 2 && array[2].Trim().Length > 0) {
-                            includeLabel = (array[2] == Resources2.StringTable.Get(9192));
+                        if (parameters.Length > 2 && parameters[2].Trim().Length > 0) {
+                            includeLabel = (parameters[2] == Resources2.StringTable.Get(9192));
                         }
                     }
                     else if (barcodeType == BarcodeType.LOGMARS) {
                         includeLabel = true;
-                        if (array.Length > 1 && array[1].Trim().Length > 0 && WELVOBEX.ZPL.ExternalMethods.IsNumber(array[1].Trim())) {
-                            num4 = Math.Min(3200, Convert.ToInt32(array[1], TextScanning.ScanContext.GetCulture()));
+                        if (parameters.Length > 1 && parameters[1].Trim().Length > 0 && WELVOBEX.ZPL.ExternalMethods.IsNumber(parameters[1].Trim())) {
+                            height = Math.Min(3200, Convert.ToInt32(parameters[1], TextScanning.ScanContext.GetCulture()));
                         }
                     }
                     else if (barcodeType == BarcodeType.MSI_2Mod10) {
                         includeLabel = true;
-                        if (array.Length > 2 && array[2].Trim().Length > 0 && WELVOBEX.ZPL.ExternalMethods.IsNumber(array[2].Trim())) {
-                            num4 = Math.Min(3200, Convert.ToInt32(array[2], TextScanning.ScanContext.GetCulture()));
+                        if (parameters.Length > 2 && parameters[2].Trim().Length > 0 && WELVOBEX.ZPL.ExternalMethods.IsNumber(parameters[2].Trim())) {
+                            height = Math.Min(3200, Convert.ToInt32(parameters[2], TextScanning.ScanContext.GetCulture()));
                         }
-                        if (array.Length > 3 && array[3].Trim().Length > 0) {
-                            includeLabel = (array[3] == Resources2.StringTable.Get(9192));
+                        if (parameters.Length > 3 && parameters[3].Trim().Length > 0) {
+                            includeLabel = (parameters[3] == Resources2.StringTable.Get(9192));
                         }
                     }
                     else if (barcodeType == BarcodeType.Modified_Plessey) {
                         includeLabel = true;
-                        if (array.Length > 2 && array[2].Trim().Length > 0 && WELVOBEX.ZPL.ExternalMethods.IsNumber(array[2].Trim())) {
-                            num4 = Math.Min(3200, Convert.ToInt32(array[2], TextScanning.ScanContext.GetCulture()));
+                        if (parameters.Length > 2 && parameters[2].Trim().Length > 0 && WELVOBEX.ZPL.ExternalMethods.IsNumber(parameters[2].Trim())) {
+                            height = Math.Min(3200, Convert.ToInt32(parameters[2], TextScanning.ScanContext.GetCulture()));
                         }
-                        if (array.Length > 3 && array[3].Trim().Length > 0) {
-                            includeLabel = (array[3] == Resources2.StringTable.Get(9192));
+                        if (parameters.Length > 3 && parameters[3].Trim().Length > 0) {
+                            includeLabel = (parameters[3] == Resources2.StringTable.Get(9192));
                         }
                     }
                     else if (barcodeType == BarcodeType.UPCE) {
                         includeLabel = true;
-                        if (array.Length > 1 && array[1].Trim().Length > 0 && WELVOBEX.ZPL.ExternalMethods.IsNumber(array[1].Trim())) {
-                            num4 = Math.Min(3200, Convert.ToInt32(array[1], TextScanning.ScanContext.GetCulture()));
+                        if (parameters.Length > 1 && parameters[1].Trim().Length > 0 && WELVOBEX.ZPL.ExternalMethods.IsNumber(parameters[1].Trim())) {
+                            height = Math.Min(3200, Convert.ToInt32(parameters[1], TextScanning.ScanContext.GetCulture()));
                         }
-                        if (array.Length > 2 && array[2].Trim().Length > 0) {
-                            includeLabel = (array[2] == Resources2.StringTable.Get(9192));
+                        if (parameters.Length > 2 && parameters[2].Trim().Length > 0) {
+                            includeLabel = (parameters[2] == Resources2.StringTable.Get(9192));
                         }
                     }
                     else if (barcodeType == BarcodeType.UPCA) {
                         includeLabel = true;
-                        if (array.Length > 1 && array[1].Trim().Length > 0 && WELVOBEX.ZPL.ExternalMethods.IsNumber(array[1].Trim())) {
-                            num4 = Math.Min(3200, Convert.ToInt32(array[1], TextScanning.ScanContext.GetCulture()));
+                        if (parameters.Length > 1 && parameters[1].Trim().Length > 0 && WELVOBEX.ZPL.ExternalMethods.IsNumber(parameters[1].Trim())) {
+                            height = Math.Min(3200, Convert.ToInt32(parameters[1], TextScanning.ScanContext.GetCulture()));
                         }
-                        if (array.Length > 2 && array[2].Trim().Length > 0) {
-                            includeLabel = (array[2] == Resources2.StringTable.Get(9192));
+                        if (parameters.Length > 2 && parameters[2].Trim().Length > 0) {
+                            includeLabel = (parameters[2] == Resources2.StringTable.Get(9192));
                         }
                     }
                     else if (barcodeType == BarcodeType.PostNet) {
                         includeLabel = true;
-                        if (array.Length > 1 && array[1].Trim().Length > 0 && WELVOBEX.ZPL.ExternalMethods.IsNumber(array[1].Trim())) {
-                            num4 = Math.Min(3200, Convert.ToInt32(array[1], TextScanning.ScanContext.GetCulture()));
+                        if (parameters.Length > 1 && parameters[1].Trim().Length > 0 && WELVOBEX.ZPL.ExternalMethods.IsNumber(parameters[1].Trim())) {
+                            height = Math.Min(3200, Convert.ToInt32(parameters[1], TextScanning.ScanContext.GetCulture()));
                         }
-                        if (array.Length > 2 && array[2].Trim().Length > 0) {
-                            includeLabel = (array[2] == Resources2.StringTable.Get(9192));
+                        if (parameters.Length > 2 && parameters[2].Trim().Length > 0) {
+                            includeLabel = (parameters[2] == Resources2.StringTable.Get(9192));
                         }
                     }
                     // Three single reads step past the field command that precedes the data. The
@@ -402,7 +401,7 @@ namespace LabelPrinting {
                     TextScanning.ScanContext.ReadUntil("");
                     TextScanning.ScanContext.ReadUntil("");
                     TextScanning.ScanContext.ReadUntil("");
-                    string text2 = TextScanning.ScanContext.ReadUntil(TextScanning.ScanContext.Separator + Resources2.StringTable.Get(26158)).Replace(Resources2.StringTable.Get(15084), "").Replace(Resources2.StringTable.Get(15078), "");
+                    string data = TextScanning.ScanContext.ReadUntil(TextScanning.ScanContext.Separator + Resources2.StringTable.Get(26158)).Replace(Resources2.StringTable.Get(15084), "").Replace(Resources2.StringTable.Get(15078), "");
                     // Subset selection from the data only runs when the scan context is not
                     // locked. When it is locked, or when the type was fixed earlier, the markers
                     // are just stripped so they never reach the encoder as data.
@@ -411,27 +410,27 @@ namespace LabelPrinting {
                         // characters detects whether the marker occurs anywhere in the data. If it
                         // does, the data is handed to plain CODE128 with every start and subset
                         // marker stripped, so the writer chooses the subsets itself.
-                        if (text2.Replace(Resources2.StringTable.Get(8160), "").Length <= text2.Length - 2) {
+                        if (data.Replace(Resources2.StringTable.Get(8160), "").Length <= data.Length - 2) {
                             barcodeType = BarcodeType.CODE128;
-                            text2 = text2.Replace(Resources2.StringTable.Get(34100), "").Replace(Resources2.StringTable.Get(34108), "").Replace(Resources2.StringTable.Get(34116), "").Replace(Resources2.StringTable.Get(34124), "").Replace(Resources2.StringTable.Get(34132), "").Replace(Resources2.StringTable.Get(34140), "");
+                            data = data.Replace(Resources2.StringTable.Get(34100), "").Replace(Resources2.StringTable.Get(34108), "").Replace(Resources2.StringTable.Get(34116), "").Replace(Resources2.StringTable.Get(34124), "").Replace(Resources2.StringTable.Get(34132), "").Replace(Resources2.StringTable.Get(34140), "");
                         }
                         else {
                             // Otherwise only a two-character prefix at the very start selects a
                             // fixed subset, and it is removed before encoding. Data shorter than
                             // two characters, or without a recognised prefix, falls back to subset
                             // B and is left untouched.
-                            string startCode = text2.Length >= 2 ? text2.Substring(0, 2) : string.Empty;
+                            string startCode = data.Length >= 2 ? data.Substring(0, 2) : string.Empty;
                             if (startCode == Resources2.StringTable.Get(34124)) {
                                 barcodeType = BarcodeType.CODE128A;
-                                text2 = text2.Substring(2);
+                                data = data.Substring(2);
                             }
                             else if (startCode == Resources2.StringTable.Get(34132)) {
                                 barcodeType = BarcodeType.CODE128B;
-                                text2 = text2.Substring(2);
+                                data = data.Substring(2);
                             }
                             else if (startCode == Resources2.StringTable.Get(34140)) {
                                 barcodeType = BarcodeType.CODE128C;
-                                text2 = text2.Substring(2);
+                                data = data.Substring(2);
                             }
                             else {
                                 barcodeType = BarcodeType.CODE128B;
@@ -439,26 +438,26 @@ namespace LabelPrinting {
                         }
                     }
                     else if (barcodeType.ToString().IndexOf(Resources2.StringTable.Get(34090)) >= 0) {
-                        text2 = text2.Replace(Resources2.StringTable.Get(34100), "").Replace(Resources2.StringTable.Get(34108), "").Replace(Resources2.StringTable.Get(34116), "").Replace(Resources2.StringTable.Get(34124), "").Replace(Resources2.StringTable.Get(34132), "").Replace(Resources2.StringTable.Get(34140), "");
+                        data = data.Replace(Resources2.StringTable.Get(34100), "").Replace(Resources2.StringTable.Get(34108), "").Replace(Resources2.StringTable.Get(34116), "").Replace(Resources2.StringTable.Get(34124), "").Replace(Resources2.StringTable.Get(34132), "").Replace(Resources2.StringTable.Get(34140), "");
                     }
-                    else if (barcodeType == BarcodeType.UPCA && text2.Length != 11) {
-                        if (text2.Length < 11) {
-                            text2 = text2.PadLeft(11, '0');
+                    else if (barcodeType == BarcodeType.UPCA && data.Length != 11) {
+                        if (data.Length < 11) {
+                            data = data.PadLeft(11, '0');
                         }
-                        else if (text2.Length > 12) {
-                            text2 = text2.Substring(text2.Length - 12);
+                        else if (data.Length > 12) {
+                            data = data.Substring(data.Length - 12);
                         }
                     }
                     this.barcodeWriter.Alignment = AlignmentMode.Center;
-                    this.barcodeWriter.SetBarHeight(num4 * TextScanning.ScanContext.GetSpacing());
-                    if (num3 == 0) {
+                    this.barcodeWriter.SetBarHeight(height * TextScanning.ScanContext.GetSpacing());
+                    if (angle == 0) {
                         this.barcodeWriter.RotateFlipType = RotateFlipType.RotateNoneFlipNone;
                     }
                     else {
-                        if (num3 == 90) {
+                        if (angle == 90) {
                             this.barcodeWriter.RotateFlipType = RotateFlipType.Rotate90FlipNone;
                         }
-                        else if (num3 == 180) {
+                        else if (angle == 180) {
                             this.barcodeWriter.RotateFlipType = RotateFlipType.Rotate180FlipNone;
                         }
                         else {
@@ -470,51 +469,50 @@ namespace LabelPrinting {
                     // GetBarWidth() still returns the unscaled one used for the table lookups
                     // below.
                     this.barcodeWriter.SetBarWidth(GetBarWidth());
-                    BarcodeWriter sc = this.barcodeWriter;
-                    sc.SetBarWidth(sc.GetBarWidth() * TextScanning.ScanContext.GetSpacing());
+                    this.barcodeWriter.SetBarWidth(this.barcodeWriter.GetBarWidth() * TextScanning.ScanContext.GetSpacing());
                     // The module spacing comes from a lookup table indexed by the bar width
                     // divided by the dot spacing, both cast to int. For example, a width of 4 at a
                     // spacing of 2 reads entry 2. The table must have an entry for every quotient
                     // the scripts can produce.
-                    this.barcodeWriter.SetModuleSpacing(SignalTuning.SignalTuner.GetValuesA()[(int)GetBarWidth() / (int)TextScanning.ScanContext.GetSpacing()]);
+                    this.barcodeWriter.SetModuleSpacing(SignalTuning.SignalTuner.GetModuleSpacings()[(int)GetBarWidth() / (int)TextScanning.ScanContext.GetSpacing()]);
                     // The label gap is the base level plus a table entry indexed by the raw bar
                     // width, before any spacing is applied. The table must therefore cover every
                     // width that SetBarWidth can store.
-                    this.barcodeWriter.SetLabelGap(SignalTuning.SignalTuner.GetLevel() + SignalTuning.SignalTuner.GetValuesB()[(int)GetBarWidth()]);
+                    this.barcodeWriter.SetLabelGap(SignalTuning.SignalTuner.GetBaseLabelGap() + SignalTuning.SignalTuner.GetLabelGaps()[(int)GetBarWidth()]);
                     this.barcodeWriter.IncludeLabel = includeLabel;
                     this.barcodeWriter.LabelPosition = labelPosition;
                     // Empty data draws nothing and leaves the cursor and page size as they were.
-                    if (text2.Length > 0) {
+                    if (data.Length > 0) {
                         using (WELVOBEX.ZPL.ResultConverted resultConverted = new WELVOBEX.ZPL.ResultConverted()) {
-                            resultConverted.Image = (Bitmap)this.barcodeWriter.Encode(barcodeType, text2);
+                            resultConverted.Image = (Bitmap)this.barcodeWriter.Encode(barcodeType, data);
                             if (this.barcodeWriter.IncludeLabel) {
-                                if (num3 == 0) {
+                                if (angle == 0) {
                                     // With text shown at 0 degrees, the image is shifted left by
                                     // the writer's left margin minus 8 dots, rounded away from
                                     // zero. For example, a margin of 20.5 moves it 13 dots left. A
                                     // label on top also moves it up by the label height, so the
                                     // bars stay at the requested position.
-                                    PointerTracking.LocationTracker.MoveBy(-(int)Math.Round((double)(this.barcodeWriter.GetLeftMargin() - 8f), 0, MidpointRounding.AwayFromZero), 0f);
+                                    PointerTracking.LocationTracker.MoveBy(-(int)Math.Round(this.barcodeWriter.GetLeftMargin() - 8f, 0, MidpointRounding.AwayFromZero), 0f);
                                     if (this.barcodeWriter.LabelPosition == LabelPosition.TOPCENTER || this.barcodeWriter.LabelPosition == LabelPosition.TOPLEFT || this.barcodeWriter.LabelPosition == LabelPosition.TOPRIGHT) {
                                         PointerTracking.LocationTracker.MoveBy(0f, -this.barcodeWriter.GetLabelHeight());
                                     }
                                 }
-                                else if (num3 == 90) {
+                                else if (angle == 90) {
                                     // At 90 degrees, the label font height moves it along X and
                                     // the margin along Y, because the axes are swapped.
-                                    PointerTracking.LocationTracker.MoveBy(-this.barcodeWriter.LabelFont.Height, -(int)Math.Round((double)this.barcodeWriter.GetLeftMargin(), 0, MidpointRounding.AwayFromZero));
+                                    PointerTracking.LocationTracker.MoveBy(-this.barcodeWriter.LabelFont.Height, -(int)Math.Round(this.barcodeWriter.GetLeftMargin(), 0, MidpointRounding.AwayFromZero));
                                 }
-                                else if (num3 != 270 && num3 == 180) {
-                                    PointerTracking.LocationTracker.MoveBy(-this.barcodeWriter.LabelFont.Height, -(int)Math.Round((double)this.barcodeWriter.GetLeftMargin(), 0, MidpointRounding.AwayFromZero));
+                                else if (angle != 270 && angle == 180) {
+                                    PointerTracking.LocationTracker.MoveBy(-this.barcodeWriter.LabelFont.Height, -(int)Math.Round(this.barcodeWriter.GetLeftMargin(), 0, MidpointRounding.AwayFromZero));
                                 }
                             }
                             // The page origin tracks the smallest X and Y drawn so far, so that
                             // shifts to the left or upward stay inside the page.
                             if (TextScanning.ScanContext.GetOrigin().X > PointerTracking.LocationTracker.Location.X) {
-                                TextScanning.ScanContext.SetOrigin(new Point((int)Math.Floor((double)PointerTracking.LocationTracker.Location.X), TextScanning.ScanContext.GetOrigin().Y));
+                                TextScanning.ScanContext.SetOrigin(new Point((int)Math.Floor(PointerTracking.LocationTracker.Location.X), TextScanning.ScanContext.GetOrigin().Y));
                             }
                             if (TextScanning.ScanContext.GetOrigin().Y > PointerTracking.LocationTracker.Location.Y) {
-                                TextScanning.ScanContext.SetOrigin(new Point(TextScanning.ScanContext.GetOrigin().X, (int)Math.Floor((double)PointerTracking.LocationTracker.Location.Y)));
+                                TextScanning.ScanContext.SetOrigin(new Point(TextScanning.ScanContext.GetOrigin().X, (int)Math.Floor(PointerTracking.LocationTracker.Location.Y)));
                             }
                             if (graphics != null) {
                                 using (ImageAttributes imageAttributes = new ImageAttributes()) {
@@ -527,7 +525,7 @@ namespace LabelPrinting {
                                     if (CursorPlacement.LabelSettingsHolder.Location != PointF.Empty) {
                                         PointerTracking.LocationTracker.MoveBy(0f, -resultConverted.Image.Height);
                                     }
-                                    Point point = new Point((int)Math.Round((double)PointerTracking.LocationTracker.Location.X, 0, MidpointRounding.AwayFromZero), (int)Math.Round((double)PointerTracking.LocationTracker.Location.Y, 0, MidpointRounding.AwayFromZero));
+                                    Point point = new Point((int)Math.Round(PointerTracking.LocationTracker.Location.X, 0, MidpointRounding.AwayFromZero), (int)Math.Round(PointerTracking.LocationTracker.Location.Y, 0, MidpointRounding.AwayFromZero));
                                     // This draws from the source pixel rectangle at its native
                                     // size; no scaling is applied.
                                     graphics.DrawImage(resultConverted.Image, new System.Drawing.Rectangle(point, resultConverted.Image.Size), 0, 0, resultConverted.Image.Width, resultConverted.Image.Height, GraphicsUnit.Pixel, imageAttributes);
@@ -539,10 +537,10 @@ namespace LabelPrinting {
                             // The page only ever grows. The new size is the cursor position plus
                             // the image extent, rounded up to whole pixels.
                             if (PointerTracking.LocationTracker.Location.X + resultConverted.Image.Width > TextScanning.ScanContext.GetFrameSize().Width) {
-                                TextScanning.ScanContext.SetFrameSize(new Size((int)Math.Ceiling((double)(PointerTracking.LocationTracker.Location.X + resultConverted.Image.Width)), TextScanning.ScanContext.GetFrameSize().Height));
+                                TextScanning.ScanContext.SetFrameSize(new Size((int)Math.Ceiling(PointerTracking.LocationTracker.Location.X + resultConverted.Image.Width), TextScanning.ScanContext.GetFrameSize().Height));
                             }
                             if (PointerTracking.LocationTracker.Location.Y + resultConverted.Image.Height > TextScanning.ScanContext.GetFrameSize().Height) {
-                                TextScanning.ScanContext.SetFrameSize(new Size(TextScanning.ScanContext.GetFrameSize().Width, (int)Math.Ceiling((double)(PointerTracking.LocationTracker.Location.Y + resultConverted.Image.Height))));
+                                TextScanning.ScanContext.SetFrameSize(new Size(TextScanning.ScanContext.GetFrameSize().Width, (int)Math.Ceiling(PointerTracking.LocationTracker.Location.Y + resultConverted.Image.Height)));
                             }
                         }
                     }
@@ -553,7 +551,7 @@ namespace LabelPrinting {
             }
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private void ProcessMatrixCode(object c) {
+        private void ProcessMatrixCode(object graphicsObject) {
             try {
                 App.Licensing.Host.FontFlagsBuilder encoder = new App.Licensing.Host.FontFlagsBuilder();
                 // Optional leading parameters are skipped only when the next character is not the
@@ -570,21 +568,21 @@ namespace LabelPrinting {
                 // The module size defaults to the dots per mm at the configured DPI: 1 at 150, 2
                 // at 200, 6 at 600, and 3 otherwise. An explicit magnification parameter replaces
                 // it. The result is then scaled by the spacing.
-                float num = 3f;
+                float moduleSize = 3f;
                 if (WELVOBEX.ZPL.ZplConverter.Information.ZplDPI == 150f) {
-                    num = 1f;
+                    moduleSize = 1f;
                 }
                 else if (WELVOBEX.ZPL.ZplConverter.Information.ZplDPI == 200f) {
-                    num = 2f;
+                    moduleSize = 2f;
                 }
                 else if (WELVOBEX.ZPL.ZplConverter.Information.ZplDPI == 600f) {
-                    num = 6f;
+                    moduleSize = 6f;
                 }
                 if (TextScanning.ScanContext.PeekChars(1) != Resources2.StringTable.Get(7500)) {
                     text = TextScanning.ScanContext.ReadUntil(TextScanning.ScanContext.Separator + Resources2.StringTable.Get(26126));
-                    num = Convert.ToSingle(text, TextScanning.ScanContext.GetCulture());
+                    moduleSize = Convert.ToSingle(text, TextScanning.ScanContext.GetCulture());
                 }
-                num *= TextScanning.ScanContext.GetSpacing();
+                moduleSize *= TextScanning.ScanContext.GetSpacing();
                 // Without a field command immediately after the parameters there is no data, and
                 // nothing is drawn.
                 if (TextScanning.ScanContext.PeekChars(3) != TextScanning.ScanContext.Separator + Resources2.StringTable.Get(26126)) {
@@ -602,7 +600,7 @@ namespace LabelPrinting {
                 if (text.Substring(0, 1) == Resources2.StringTable.Get(8382)) {
                     throw new Exception(Resources2.StringTable.Get(34148));
                 }
-                MatrixGrid o;
+                MatrixGrid grid;
                 // The first data character can select the error-correction markers. The default
                 // branch uses the primary marker and drops that character unless it is the
                 // separator. A separator at position 1 is then skipped together with the character
@@ -640,95 +638,94 @@ namespace LabelPrinting {
                     text = text.Substring(1);
                 }
                 text = text.Replace(Resources2.StringTable.Get(15084), "").Replace(Resources2.StringTable.Get(15078), "");
-                o = encoder.Encode(text);
-                if (o == null) {
+                grid = encoder.Encode(text);
+                if (grid == null) {
                     throw new Exception(Resources2.StringTable.Get(34204));
                 }
                 // The bitmap side is the grid size times the module size plus one, rounded up. For
                 // example, a 21-module grid at 3 dots per module gives 64 pixels.
-                int num2 = (int)Math.Ceiling((double)(o.GetGrid().Dimension() * num + 1f));
-                int num3 = (int)Math.Ceiling((double)(o.GetGrid().Dimension() * num + 1f));
-                using (Bitmap bitmap = new Bitmap(num2, num3)) {
+                int width = (int)Math.Ceiling(grid.GetGrid().Dimension() * moduleSize + 1f);
+                int height = (int)Math.Ceiling(grid.GetGrid().Dimension() * moduleSize + 1f);
+                using (Bitmap bitmap = new Bitmap(width, height)) {
                     using (Graphics graphics = Graphics.FromImage(bitmap)) {
-                        for (int num4 = 0; num4 < o.GetGrid().Dimension(); num4++) {
-                            for (int num5 = 0; num5 < o.GetGrid().Dimension(); num5++) {
+                        for (int y = 0; y < grid.GetGrid().Dimension(); y++) {
+                            for (int x = 0; x < grid.GetGrid().Dimension(); x++) {
                                 // Only dark modules are painted. The bitmap is not cleared first,
                                 // so unpainted pixels keep the bitmap's initial color.
-                                if (o.GetGrid()[num5, num4]) {
-                                    graphics.FillRectangle(Brushes.Black, num5 * num, num4 * num, num, num);
+                                if (grid.GetGrid()[x, y]) {
+                                    graphics.FillRectangle(Brushes.Black, x * moduleSize, y * moduleSize, moduleSize, moduleSize);
                                 }
                             }
                         }
                     }
-                    if (c != null) {
+                    if (graphicsObject != null) {
                         using (ImageAttributes imageAttributes = new ImageAttributes()) {
                             imageAttributes.SetColorKey(Color.White, Color.White);
                             if (CursorPlacement.LabelSettingsHolder.Location != PointF.Empty) {
                                 PointerTracking.LocationTracker.MoveBy(0f, -bitmap.Height);
                             }
-                            Point point = new Point((int)Math.Round((double)PointerTracking.LocationTracker.Location.X, 0, MidpointRounding.AwayFromZero), (int)Math.Round((double)PointerTracking.LocationTracker.Location.Y, 0, MidpointRounding.AwayFromZero));
-                            ((Graphics)c).DrawImage(bitmap, new System.Drawing.Rectangle(point, bitmap.Size), 0, 0, bitmap.Width, bitmap.Height, GraphicsUnit.Pixel, imageAttributes);
+                            Point point = new Point((int)Math.Round(PointerTracking.LocationTracker.Location.X, 0, MidpointRounding.AwayFromZero), (int)Math.Round(PointerTracking.LocationTracker.Location.Y, 0, MidpointRounding.AwayFromZero));
+                            ((Graphics)graphicsObject).DrawImage(bitmap, new System.Drawing.Rectangle(point, bitmap.Size), 0, 0, bitmap.Width, bitmap.Height, GraphicsUnit.Pixel, imageAttributes);
                             if (CursorPlacement.LabelSettingsHolder.Location != PointF.Empty) {
                                 PointerTracking.LocationTracker.MoveBy(0f, bitmap.Height);
                             }
                         }
                     }
                     if (PointerTracking.LocationTracker.Location.X + bitmap.Width > TextScanning.ScanContext.GetFrameSize().Width) {
-                        TextScanning.ScanContext.SetFrameSize(new Size((int)Math.Ceiling((double)(PointerTracking.LocationTracker.Location.X + bitmap.Width)), TextScanning.ScanContext.GetFrameSize().Height));
+                        TextScanning.ScanContext.SetFrameSize(new Size((int)Math.Ceiling(PointerTracking.LocationTracker.Location.X + bitmap.Width), TextScanning.ScanContext.GetFrameSize().Height));
                     }
                     if (PointerTracking.LocationTracker.Location.Y + bitmap.Height > TextScanning.ScanContext.GetFrameSize().Height) {
-                        TextScanning.ScanContext.SetFrameSize(new Size(TextScanning.ScanContext.GetFrameSize().Width, (int)Math.Ceiling((double)(PointerTracking.LocationTracker.Location.Y + bitmap.Height))));
+                        TextScanning.ScanContext.SetFrameSize(new Size(TextScanning.ScanContext.GetFrameSize().Width, (int)Math.Ceiling(PointerTracking.LocationTracker.Location.Y + bitmap.Height)));
                     }
                 }
-                encoder = null;
             }
             catch (Exception ex) {
                 throw ex;
             }
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private void ProcessExternalMatrixCode(object c) {
+        private void ProcessExternalMatrixCode(object graphicsObject) {
             try {
-                string[] array = TextScanning.ScanContext.ReadUntil(TextScanning.ScanContext.Separator + Resources2.StringTable.Get(26126)).Split(new char[] { ',' });
+                string[] parameters = TextScanning.ScanContext.ReadUntil(TextScanning.ScanContext.Separator + Resources2.StringTable.Get(26126)).Split(new char[] { ',' });
                 Rotation.RotationSource.GetRotation();
-                int num = SignalTuning.SignalTuner.GetCount();
-                if (array.Length > 1 && array[1].Trim().Length > 0) {
-                    num = Convert.ToInt32(array[1], TextScanning.ScanContext.GetCulture());
+                int height = SignalTuning.SignalTuner.GetBarHeight();
+                if (parameters.Length > 1 && parameters[1].Trim().Length > 0) {
+                    height = Convert.ToInt32(parameters[1], TextScanning.ScanContext.GetCulture());
                 }
                 // The height is scaled by the spacing truncated to an integer, so a fractional
                 // spacing loses its fraction here.
-                num *= (int)TextScanning.ScanContext.GetSpacing();
-                int num2 = 0;
-                if (array.Length > 2 && array[2].Trim().Length > 0) {
+                height *= (int)TextScanning.ScanContext.GetSpacing();
+                int mode = 0;
+                if (parameters.Length > 2 && parameters[2].Trim().Length > 0) {
                     // Trailing non-numeric characters are removed one at a time until the value
                     // parses. A value that never parses leaves the mode at 0.
-                    while (array[2].Length > 0) {
+                    while (parameters[2].Length > 0) {
                         try {
-                            num2 = Convert.ToInt32(array[2], TextScanning.ScanContext.GetCulture());
+                            mode = Convert.ToInt32(parameters[2], TextScanning.ScanContext.GetCulture());
                             break;
                         }
                         catch {
-                            array[2] = array[2].Substring(0, array[2].Length - 1);
+                            parameters[2] = parameters[2].Substring(0, parameters[2].Length - 1);
                         }
                     }
                 }
                 // Each known mode applies its own height factor, rounded away from zero. For
                 // example, a height of 100 in mode 0 becomes 80. Unknown modes keep the height
                 // unchanged.
-                if (num2 == 0) {
-                    num = (int)Math.Round(num * 0.80380577f, 0, MidpointRounding.AwayFromZero);
+                if (mode == 0) {
+                    height = (int)Math.Round(height * 0.80380577f, 0, MidpointRounding.AwayFromZero);
                 }
-                else if (num2 == 50) {
-                    num = (int)Math.Round(num * 0.9120735f, 0, MidpointRounding.AwayFromZero);
+                else if (mode == 50) {
+                    height = (int)Math.Round(height * 0.9120735f, 0, MidpointRounding.AwayFromZero);
                 }
-                else if (num2 == 80) {
-                    num = (int)Math.Round(num * 0.96456695f, 0, MidpointRounding.AwayFromZero);
+                else if (mode == 80) {
+                    height = (int)Math.Round(height * 0.96456695f, 0, MidpointRounding.AwayFromZero);
                 }
-                else if (num2 == 100) {
-                    num = (int)Math.Round(num * 1.1351706f, 0, MidpointRounding.AwayFromZero);
+                else if (mode == 100) {
+                    height = (int)Math.Round(height * 1.1351706f, 0, MidpointRounding.AwayFromZero);
                 }
-                else if (num2 == 200) {
-                    num = (int)Math.Round(num * 1.0051706f, 0, MidpointRounding.AwayFromZero);
+                else if (mode == 200) {
+                    height = (int)Math.Round(height * 1.0051706f, 0, MidpointRounding.AwayFromZero);
                 }
                 if (TextScanning.ScanContext.PeekChars(3) != TextScanning.ScanContext.Separator + Resources2.StringTable.Get(26126)) {
                     return;
@@ -736,13 +733,13 @@ namespace LabelPrinting {
                 TextScanning.ScanContext.ReadUntil("");
                 TextScanning.ScanContext.ReadUntil("");
                 TextScanning.ScanContext.ReadUntil("");
-                string text2 = TextScanning.ScanContext.ReadUntil(TextScanning.ScanContext.Separator + Resources2.StringTable.Get(26158));
-                text2 = text2.Replace(Resources2.StringTable.Get(15084), "").Replace(Resources2.StringTable.Get(15078), "");
-                if (text2.Length <= 0) {
+                string data = TextScanning.ScanContext.ReadUntil(TextScanning.ScanContext.Separator + Resources2.StringTable.Get(26158));
+                data = data.Replace(Resources2.StringTable.Get(15084), "").Replace(Resources2.StringTable.Get(15078), "");
+                if (data.Length <= 0) {
                     return;
                 }
                 // Mode 140 consumes the data field but draws nothing.
-                if (num2 == 140) {
+                if (mode == 140) {
                     return;
                 }
                 // The encoder is found by assembly name prefix among those already loaded into the
@@ -758,56 +755,54 @@ namespace LabelPrinting {
                     this.matrixEncoder = parallelQuery.ToArray<Assembly>()[0].CreateInstance(Resources2.StringTable.Get(34244));
                 }
                 if (this.matrixEncoder != null) {
-                    object obj = parallelQuery.ToArray<Assembly>()[0].CreateInstance(Resources2.StringTable.Get(34310));
-                    if (obj != null) {
+                    object options = parallelQuery.ToArray<Assembly>()[0].CreateInstance(Resources2.StringTable.Get(34310));
+                    if (options != null) {
                         // The options properties are set only if they exist, so a missing property
                         // leaves the encoder's default in place.
-                        PropertyInfo property = obj.GetType().GetProperty(Resources2.StringTable.Get(34390));
+                        PropertyInfo property = options.GetType().GetProperty(Resources2.StringTable.Get(34390));
                         if (property != null) {
-                            property.SetValue(obj, num, null);
+                            property.SetValue(options, height, null);
                         }
-                        property = obj.GetType().GetProperty(Resources2.StringTable.Get(34414));
+                        property = options.GetType().GetProperty(Resources2.StringTable.Get(34414));
                         if (property != null) {
-                            property.SetValue(obj, 0, null);
+                            property.SetValue(options, 0, null);
                         }
                         // The method is looked up by its exact signature (string, options type).
                         // If it is absent, nothing is drawn and the page does not grow.
                         MethodInfo method = this.matrixEncoder.GetType().GetMethod(Resources2.StringTable.Get(34438), new Type[]
                         {
                         typeof(string),
-                        obj.GetType()
+                        options.GetType()
                         });
                         if (method != null) {
                             // The returned bitmap is disposed after drawing, so it must not be
                             // kept anywhere else.
                             using (Bitmap bitmap = (Bitmap)method.Invoke(this.matrixEncoder, new object[]
                             {
-                            text2,
-                            obj
+                            data,
+                            options
                             })) {
-                                if (c != null) {
+                                if (graphicsObject != null) {
                                     using (ImageAttributes imageAttributes = new ImageAttributes()) {
                                         imageAttributes.SetColorKey(Color.White, Color.White);
                                         if (CursorPlacement.LabelSettingsHolder.Location != PointF.Empty) {
                                             PointerTracking.LocationTracker.MoveBy(0f, -bitmap.Height);
                                         }
-                                        Point point = new Point((int)Math.Round((double)PointerTracking.LocationTracker.Location.X, 0, MidpointRounding.AwayFromZero), (int)Math.Round((double)PointerTracking.LocationTracker.Location.Y, 0, MidpointRounding.AwayFromZero));
-                                        ((Graphics)c).DrawImage(bitmap, new System.Drawing.Rectangle(point, bitmap.Size), 0, 0, bitmap.Width, bitmap.Height, GraphicsUnit.Pixel, imageAttributes);
+                                        Point point = new Point((int)Math.Round(PointerTracking.LocationTracker.Location.X, 0, MidpointRounding.AwayFromZero), (int)Math.Round(PointerTracking.LocationTracker.Location.Y, 0, MidpointRounding.AwayFromZero));
+                                        ((Graphics)graphicsObject).DrawImage(bitmap, new System.Drawing.Rectangle(point, bitmap.Size), 0, 0, bitmap.Width, bitmap.Height, GraphicsUnit.Pixel, imageAttributes);
                                         if (CursorPlacement.LabelSettingsHolder.Location != PointF.Empty) {
                                             PointerTracking.LocationTracker.MoveBy(0f, bitmap.Height);
                                         }
                                     }
                                 }
                                 if (PointerTracking.LocationTracker.Location.X + bitmap.Width > TextScanning.ScanContext.GetFrameSize().Width) {
-                                    TextScanning.ScanContext.SetFrameSize(new Size((int)Math.Ceiling((double)(PointerTracking.LocationTracker.Location.X + bitmap.Width)), TextScanning.ScanContext.GetFrameSize().Height));
+                                    TextScanning.ScanContext.SetFrameSize(new Size((int)Math.Ceiling(PointerTracking.LocationTracker.Location.X + bitmap.Width), TextScanning.ScanContext.GetFrameSize().Height));
                                 }
                                 if (PointerTracking.LocationTracker.Location.Y + bitmap.Height > TextScanning.ScanContext.GetFrameSize().Height) {
-                                    TextScanning.ScanContext.SetFrameSize(new Size(TextScanning.ScanContext.GetFrameSize().Width, (int)Math.Ceiling((double)(PointerTracking.LocationTracker.Location.Y + bitmap.Height))));
+                                    TextScanning.ScanContext.SetFrameSize(new Size(TextScanning.ScanContext.GetFrameSize().Width, (int)Math.Ceiling(PointerTracking.LocationTracker.Location.Y + bitmap.Height)));
                                 }
                             }
-                            method = null;
                         }
-                        obj = null;
                     }
                 }
             }

@@ -7,7 +7,7 @@ namespace LicenseActivation
 	{
 		private string[] digitPatterns;
 
-		internal ActivationKeyGenerator(string c)
+		internal ActivationKeyGenerator(string data)
 		{
 			System.ComponentModel.LicenseManager.Validate(typeof(ActivationKeyGenerator));
 			LicenseSupport.Bootstrapper.Run();
@@ -25,7 +25,7 @@ namespace LicenseActivation
 				Resources2.StringTable.GetString(35016),
 				Resources2.StringTable.GetString(35048)
 			};
-			this.rawData = c;
+			this.rawData = data;
 		}
 
 		~ActivationKeyGenerator()
@@ -49,10 +49,9 @@ namespace LicenseActivation
 			// Output is a start mark, one pattern per digit in input order, then a stop mark; for
 			// "405" that is start + p4 + p0 + p5 + stop.
 			string text = Resources2.StringTable.GetString(35134);
-			string text2 = this.rawData;
-			for (int i = 0; i < text2.Length; i++)
+			for (int i = 0; i < this.rawData.Length; i++)
 			{
-				char c = text2[i];
+				char c = this.rawData[i];
 				text += this.digitPatterns[int.Parse(c.ToString())];
 			}
 			text += Resources2.StringTable.GetString(35154);

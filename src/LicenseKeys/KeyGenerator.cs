@@ -11,7 +11,7 @@ namespace LicenseKeys
 
 		private string[] parityPatterns;
 
-		public KeyGenerator(string c)
+		public KeyGenerator(string data)
 		{
 			System.ComponentModel.LicenseManager.Validate(typeof(KeyGenerator));
 			LicenseSupport.Bootstrapper.Run();
@@ -50,7 +50,7 @@ namespace LicenseKeys
 				Resources2.StringTable.GetString(34480),
 				Resources2.StringTable.GetString(34488)
 			};
-			this.rawData = c;
+			this.rawData = data;
 		}
 
 		/// <summary>
@@ -79,46 +79,44 @@ namespace LicenseKeys
 			{
 				this.Reject(Resources2.StringTable.GetString(34610));
 			}
-			string text = "";
+			string parityPattern = "";
 			try
 			{
 				// Value modulo 4 picks the parity pattern, so 0 to 99 maps onto four patterns; for
 				// "37", 37 % 4 = 3 selects the fourth.
-				text = this.parityPatterns[int.Parse(this.rawData.Trim()) % 4];
+				parityPattern = this.parityPatterns[int.Parse(this.rawData.Trim()) % 4];
 			}
 			catch
 			{
 				this.Reject(Resources2.StringTable.GetString(34674));
 			}
-			string text2 = Resources2.StringTable.GetString(26832);
-			int num = 0;
-			string text3 = text;
-			for (int i = 0; i < text3.Length; i++)
+			string result = Resources2.StringTable.GetString(26832);
+			int position = 0;
+			for (int i = 0; i < parityPattern.Length; i++)
 			{
-				char c = text3[i];
-				char c2 = c;
+				char c = parityPattern[i];
 				// Each character of the parity pattern decides which table encodes the digit at
 				// the same position: 'a' uses the odd table, 'b' the even table, and any other
 				// character adds nothing for that digit.
-				if (c2 != 'a')
+				if (c != 'a')
 				{
-					if (c2 == 'b')
+					if (c == 'b')
 					{
-						text2 += this.evenParityCodes[int.Parse(this.rawData[num].ToString())];
+						result += this.evenParityCodes[int.Parse(this.rawData[position].ToString())];
 					}
 				}
 				else
 				{
-					text2 += this.oddParityCodes[int.Parse(this.rawData[num].ToString())];
+					result += this.oddParityCodes[int.Parse(this.rawData[position].ToString())];
 				}
 				// A separator goes in only after the first digit, so it sits between the two
 				// digits and never after the second.
-				if (num++ == 0)
+				if (position++ == 0)
 				{
-					text2 += Resources2.StringTable.GetString(7010);
+					result += Resources2.StringTable.GetString(7010);
 				}
 			}
-			return text2;
+			return result;
 		}
 
 		[System.Runtime.CompilerServices.SpecialName]

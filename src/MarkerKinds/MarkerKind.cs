@@ -2,31 +2,31 @@ using System;
 
 namespace MarkerKinds {
 	sealed class MarkerKind {
-		internal static readonly MarkerKind Solid = new MarkerKind(0, 1, "Shape");
-		internal static readonly MarkerKind Hollow = new MarkerKind(1, 0, "Text");
-		internal static readonly MarkerKind Dashed = new MarkerKind(2, 3, "Animate");
-		internal static readonly MarkerKind Outline = new MarkerKind(3, 2, "NoMenuNoToolbar");
+		internal static readonly MarkerKind L = new MarkerKind(0, 1, "Shape");
+		internal static readonly MarkerKind M = new MarkerKind(1, 0, "Text");
+		internal static readonly MarkerKind Q = new MarkerKind(2, 3, "Animate");
+		internal static readonly MarkerKind H = new MarkerKind(3, 2, "NoMenuNoToolbar");
 		/// <summary>
-		/// Indexed by each kind's order value: Hollow 0, Solid 1, Outline 2, Dashed 3. It must stay
+		/// Indexed by each level's format bits: M 0, L 1, H 2, Q 3. It must stay
 		/// declared after the four fields, or it would hold nulls.
 		/// </summary>
-		private static readonly MarkerKind[] byOrder = {Hollow, Solid, Outline, Dashed};
+		private static readonly MarkerKind[] byBits = {M, L, H, Q};
 		private int code;
-		private int order;
+		private int bits;
 		private string name;
 
-		private MarkerKind(int value, int displayer, string option) {
-			this.code = value;
-			this.order = displayer;
-			this.name = option;
+		private MarkerKind(int code, int bits, string name) {
+			this.code = code;
+			this.bits = bits;
+			this.name = name;
 		}
 		
 		internal int GetCode() {
 			return code;
 		}
 		
-		internal int GetOrder() {
-			return order;
+		internal int GetBits() {
+			return bits;
 		}
 
 		public override string ToString() {
@@ -34,13 +34,13 @@ namespace MarkerKinds {
 		}
 		
 		/// <summary>
-		/// Valid indexes run from 0 to 3. Anything else throws.
+		/// Valid bits run from 0 to 3. Anything else throws.
 		/// </summary>
-		internal static MarkerKind FromIndex(int v) {
-			if (v < 0 || v >= byOrder.Length){
+		internal static MarkerKind FromBits(int bits) {
+			if (bits < 0 || bits >= byBits.Length){
 				throw new ArgumentException();
 			}
-			return byOrder[v];
+			return byBits[bits];
 		}
 		internal string Name {
 			get {return name;}

@@ -14,13 +14,13 @@ namespace Markers {
 		internal static MarkerKind FromCode(MarkerCode code) {
 			switch (code){
 			case MarkerCode.Solid:
-				return MarkerKind.Solid;
+				return MarkerKind.L;
 			case MarkerCode.Hollow:
-				return MarkerKind.Hollow;
+				return MarkerKind.M;
 			case MarkerCode.Dashed:
-				return MarkerKind.Dashed;
+				return MarkerKind.Q;
 			case MarkerCode.Outline:
-				return MarkerKind.Outline;
+				return MarkerKind.H;
 			// Any code without a matching kind throws, including undefined values cast to
 			// MarkerCode.
 			default:

@@ -44,9 +44,9 @@ namespace QrDecoding
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		private FormatInformation(int formatInfo)
 		{
-			// Bits 3 and 4 give an index of 0 to 3 for FromIndex. For example, 0x1B gives index 3
+			// Bits 3 and 4 give the level's bits, 0 to 3, for FromBits. For example, 0x1B gives bits 3
 			// and data mask 3.
-			errorCorrectionLevel = MarkerKinds.MarkerKind.FromIndex((formatInfo >> 3) & 0x03);
+			errorCorrectionLevel = MarkerKinds.MarkerKind.FromBits((formatInfo >> 3) & 0x03);
 			// The mask is always 0 to 7, so it fits in an sbyte.
 			dataMask = (sbyte)(formatInfo & 0x7);
 		}

@@ -86,7 +86,7 @@ namespace QrMasking
 				}
 			}
 			int numTotalCells = matrix.GetHeight() * matrix.GetWidth();
-			double darkRatio = (double)numDarkCells / (double)numTotalCells;
+			double darkRatio = (double)numDarkCells / numTotalCells;
 			// Each full 5-point step away from 50% dark costs 10. At 60% dark, |60 - 50| / 5 = 2,
 			// giving 20; at 52% the result is 0.
 			return (int)(Math.Abs(darkRatio * 100d - 50d) / 5d) * 10;
@@ -94,14 +94,13 @@ namespace QrMasking
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		internal static bool ShouldApplyMask(int maskPattern, int x, int y)
 		{
-			if (!DeviceControl.DeviceState.IsValidChannel(maskPattern))
+			if (!DeviceControl.DeviceState.IsValidMaskPattern(maskPattern))
 			{
 				throw new ArgumentException(Resources2.StringTable.GetString(17308));
 			}
 			int intermediate;
 			int temp;
-			int pattern = maskPattern;
-			switch (pattern)
+			switch (maskPattern)
 			{
 			case 0:
 				// & binds looser than +, so this is (y + x) & 1.

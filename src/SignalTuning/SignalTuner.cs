@@ -8,30 +8,31 @@ namespace SignalTuning
     using TextScanning;
 
     /// <summary>
-    /// Holds bar code settings read from label commands: bar depth (1 to 10), wide-to-narrow scale
-    /// (2.0 to 3.0), a count capped at 3200, and an optional fixed ratio that overrides the table.
+    /// Holds bar code settings read from label commands: module width (1 to 10), wide-to-narrow
+    /// ratio (2.0 to 3.0), a bar height capped at 3200, and an optional fixed ratio that overrides
+    /// the table.
     /// </summary>
     internal class SignalTuner : ProcessorBase
     {
-        private static float level;
-        private static float[] valuesA;
-        private static float[] valuesB;
-        private static int count;
-        private static float depth;
-        private static float[,] rateTable;
-        internal static float FixedRate;
-        private static float scale;
+        private static float baseLabelGap;
+        private static float[] moduleSpacings;
+        private static float[] labelGaps;
+        private static int barHeight;
+        private static float moduleWidth;
+        private static float[,] ratioTable;
+        internal static float FixedRatio;
+        private static float ratio;
 
         static SignalTuner()
         {
-            level = 0f;
-            valuesA = new float[11];
-            valuesB = new float[11];
-            count = 10;
-            depth = 2f;
-            // Rows follow the scale in tenths from 2.0 (row 0) to 3.0 (row 10). Columns follow the
-            // depth from 1 (column 0) to 10 (column 9). Each cell is the ratio used for that pair.
-            rateTable = new float[,]
+            baseLabelGap = 0f;
+            moduleSpacings = new float[11];
+            labelGaps = new float[11];
+            barHeight = 10;
+            moduleWidth = 2f;
+            // Rows follow the ratio in tenths from 2.0 (row 0) to 3.0 (row 10). Columns follow the
+            // module width from 1 (column 0) to 10 (column 9). Each cell is the ratio used for that pair.
+            ratioTable = new float[,]
             {
                 { 2f, 2f, 2f, 2f, 2f, 2f, 2f, 2f, 2f, 2f },
                 { 2f, 2f, 2f, 2f, 2f, 2f, 2f, 2f, 2f, 2.1f },
@@ -45,151 +46,151 @@ namespace SignalTuning
                 { 2f, 2.5f, 2.6f, 2.75f, 2.8f, 2.8f, 2.85f, 2.87f, 2.8f, 2.9f },
                 { 3f, 3f, 3f, 3f, 3f, 3f, 3f, 3f, 3f, 3f }
             };
-            // Zero means no fixed ratio, so GetRate falls back to the table.
-            FixedRate = 0f;
-            scale = 3f;
+            // Zero means no fixed ratio, so GetRatio falls back to the table.
+            FixedRatio = 0f;
+            ratio = 3f;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static float GetLevel()
+        internal static float GetBaseLabelGap()
         {
-            return level;
+            return baseLabelGap;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static void SetLevel(float c)
+        internal static void SetBaseLabelGap(float value)
         {
-            level = c;
+            baseLabelGap = value;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static float[] GetValuesA()
+        internal static float[] GetModuleSpacings()
         {
-            return valuesA;
+            return moduleSpacings;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static float[] GetValuesB()
+        internal static float[] GetLabelGaps()
         {
-            return valuesB;
+            return labelGaps;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static int GetCount()
+        internal static int GetBarHeight()
         {
-            return count;
+            return barHeight;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static void SetCount(int c)
+        internal static void SetBarHeight(int value)
         {
-            count = c;
+            barHeight = value;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static float GetDepth()
+        internal static float GetModuleWidth()
         {
-            return depth;
+            return moduleWidth;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static void SetDepth(float c)
+        internal static void SetModuleWidth(float value)
         {
-            depth = c;
+            moduleWidth = value;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static float GetRate()
+        internal static float GetRatio()
         {
             // A positive fixed ratio always wins over the table lookup.
-            if (FixedRate > 0f)
+            if (FixedRatio > 0f)
             {
-                return FixedRate;
+                return FixedRatio;
             }
-            // For example, scale 2.5 and depth 4 give row 25 - 20 = 5 and column 3, which is 2.5.
-            // Scale must stay within 2.0 to 3.0 and depth within 1 to 10, or the index falls
-            // outside the table and throws.
-            return rateTable[((int)(scale * 10f)) - 0x14, ((int)GetDepth()) - 1];
+            // For example, ratio 2.5 and module width 4 give row 25 - 20 = 5 and column 3, which is
+            // 2.5. The ratio must stay within 2.0 to 3.0 and the width within 1 to 10, or the index
+            // falls outside the table and throws.
+            return ratioTable[((int)(ratio * 10f)) - 20, ((int)GetModuleWidth()) - 1];
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static void SetScale(float c)
+        internal static void SetRatio(float value)
         {
-            scale = c;
+            ratio = value;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static void SetValuesA(params float[] pValues)
+        internal static void SetModuleSpacings(params float[] values)
         {
             // Slot 0 is never written, so at most Length - 1 values fit. That is 10 for the
             // default arrays.
-            if ((valuesA.Length - 1) < pValues.Length)
+            if ((moduleSpacings.Length - 1) < values.Length)
             {
                 throw new ArgumentException();
             }
-            for (int i = 0; i < pValues.Length; i++)
+            for (int i = 0; i < values.Length; i++)
             {
                 // Values are stored from index 1 onward, shifted by one from the argument order.
-                valuesA[i + 1] = pValues[i];
+                moduleSpacings[i + 1] = values[i];
             }
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static void SetValuesB(params float[] pValues)
+        internal static void SetLabelGaps(params float[] values)
         {
-            if ((valuesB.Length - 1) < pValues.Length)
+            if ((labelGaps.Length - 1) < values.Length)
             {
                 throw new ArgumentException();
             }
-            for (int i = 0; i < pValues.Length; i++)
+            for (int i = 0; i < values.Length; i++)
             {
-                valuesB[i + 1] = pValues[i];
+                labelGaps[i + 1] = values[i];
             }
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public void Processing(object c)
+        public void Processing(object text)
         {
             try
             {
-                string str = string.Empty;
+                string parameters = string.Empty;
                 // A null argument means the parameters are read from the shared label code up to
                 // the separator, which moves the read position.
-                if (c != null)
+                if (text != null)
                 {
-                    str = (string)c;
+                    parameters = (string)text;
                 }
                 else
                 {
-                    str = ScanContext.ReadUntil(ScanContext.Separator);
+                    parameters = ScanContext.ReadUntil(ScanContext.Separator);
                 }
-                string[] strArray = str.Split(new char[] { ',' });
+                string[] fields = parameters.Split(new char[] { ',' });
                 // Empty or blank fields leave the current setting unchanged, so a command can set
                 // the later fields alone.
-                if ((strArray.Length > 0) && (strArray[0].Trim().Length > 0))
+                if ((fields.Length > 0) && (fields[0].Trim().Length > 0))
                 {
                     // Rounds half away from zero, so 2.5 becomes 3, and keeps the result within 1
-                    // to 10, the columns GetRate reads.
-                    SetDepth((float)System.Math.Max((double)1.0, System.Math.Min((double)10.0, System.Math.Round((double)Convert.ToSingle(strArray[0], ScanContext.GetCulture()), 0, MidpointRounding.AwayFromZero))));
+                    // to 10, the columns GetRatio reads.
+                    SetModuleWidth((float)System.Math.Max(1.0, System.Math.Min(10.0, System.Math.Round(Convert.ToSingle(fields[0], ScanContext.GetCulture()), 0, MidpointRounding.AwayFromZero))));
                 }
-                if ((strArray.Length > 1) && (strArray[1].Trim().Length > 0))
+                if ((fields.Length > 1) && (fields[1].Trim().Length > 0))
                 {
                     // A field containing this marker sets a fixed ratio from the text before the
-                    // first colon. Otherwise the field is taken as the scale.
-                    if (strArray[1].IndexOf(StringTable.GetString(0x1f40)) >= 0)
+                    // first colon. Otherwise the field is taken as the ratio.
+                    if (fields[1].IndexOf(StringTable.GetString(0x1f40)) >= 0)
                     {
-                        FixedRate = Convert.ToSingle(strArray[1].Split(new char[] { ':' })[0], ScanContext.GetCulture());
+                        FixedRatio = Convert.ToSingle(fields[1].Split(new char[] { ':' })[0], ScanContext.GetCulture());
                     }
                     else
                     {
                         // Clamped to 2.0 to 3.0, the range the rate table rows cover.
-                        SetScale((float)System.Math.Min((float)3f, (float)System.Math.Max((float)2f, (float)Convert.ToSingle(strArray[1], ScanContext.GetCulture()))));
+                        SetRatio(System.Math.Min(3f, System.Math.Max(2f, Convert.ToSingle(fields[1], ScanContext.GetCulture()))));
                     }
                 }
-                if ((strArray.Length > 2) && (strArray[2].Trim().Length > 0))
+                if ((fields.Length > 2) && (fields[2].Trim().Length > 0))
                 {
                     // Capped at 3200. Negative values pass through unchanged.
-                    SetCount(System.Math.Min(0xc80, Convert.ToInt32(strArray[2], ScanContext.GetCulture())));
+                    SetBarHeight(System.Math.Min(3200, Convert.ToInt32(fields[2], ScanContext.GetCulture())));
                 }
             }
             catch (Exception exception)

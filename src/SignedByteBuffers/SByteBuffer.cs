@@ -80,8 +80,7 @@ namespace SignedByteBuffers
 			// grows to 32 and 40 grows to 80.
 			if (size == 0 || size >= bytes.Length)
 			{
-				int num = Math.Max(32, size << 1);
-				EnsureCapacity(num);
+				EnsureCapacity(Math.Max(32, size << 1));
 			}
 			bytes[size] = (sbyte)value;
 			size++;
@@ -93,12 +92,12 @@ namespace SignedByteBuffers
 			// Never shrinks. The whole old array is copied, not just the used bytes.
 			if (bytes == null || bytes.Length < capacity)
 			{
-				sbyte[] array = new sbyte[capacity];
+				sbyte[] grown = new sbyte[capacity];
 				if (bytes != null)
 				{
-					Array.Copy(bytes, 0, array, 0, bytes.Length);
+					Array.Copy(bytes, 0, grown, 0, bytes.Length);
 				}
-				bytes = array;
+				bytes = grown;
 			}
 		}
 

@@ -30,13 +30,13 @@ namespace TextCodec
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		internal TextTranslator(string c)
+		internal TextTranslator(string data)
 		{
 			// The licence is checked before any state is set. A failed check throws, and no
 			// instance is created.
 			LicenseManager.Validate(typeof(TextTranslator));
 			stopMode = ChunkMode.TextStop;
-			rawData = c;
+			rawData = data;
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
@@ -73,51 +73,49 @@ namespace TextCodec
 			// Reset on every call so that repeated Encode calls on one instance do not carry the
 			// old sum forward.
 			checksum = 0;
-			string c = "";
 			// Must run before the start symbol lookup, since it sets startMode, stopMode and
 			// splitIndex for the current rawData.
 			DetectModes();
-			c = patternTable[startMode].ToString();
+			string result = patternTable[startMode].ToString();
 			switch (startMode)
 			{
 			case ChunkMode.NumericStart:
-				AppendDigitPairs(RawData.Substring(0, splitIndex), ref c);
+				AppendDigitPairs(RawData.Substring(0, splitIndex), ref result);
 				if (splitIndex < RawData.Length)
 				{
-					AppendSwitch(ref c);
-					AppendText(RawData.Substring(splitIndex), ref c);
+					AppendSwitch(ref result);
+					AppendText(RawData.Substring(splitIndex), ref result);
 				}
 				break;
 			case ChunkMode.MixedStart:
-				AppendText(RawData.Substring(0, splitIndex), ref c);
-				AppendSwitch(ref c);
-				AppendDigitPairs(RawData.Substring(splitIndex), ref c);
+				AppendText(RawData.Substring(0, splitIndex), ref result);
+				AppendSwitch(ref result);
+				AppendDigitPairs(RawData.Substring(splitIndex), ref result);
 				break;
 			case ChunkMode.NumericStop:
 			default:
-				AppendText(RawData, ref c);
+				AppendText(RawData, ref result);
 				break;
 			}
 			// The checksum symbol always comes after all data and before the stop symbol.
-			c += patternTable[ChecksumChar(checksum)];
-			c += patternTable[stopMode];
-			return c;
+			result += patternTable[ChecksumChar(checksum)];
+			result += patternTable[stopMode];
+			return result;
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		private void AppendText(string c, ref string e)
+		private void AppendText(string text, ref string result)
 		{
 			try
 			{
-				string text = c;
-				foreach (char c2 in text)
+				foreach (char c in text)
 				{
 					// A character outside the table has no entry: ToString throws, and the catch
 					// rejects the data.
-					e += patternTable[c2].ToString();
+					result += patternTable[c].ToString();
 					// Text characters add their own character code to the checksum. Digit pairs
 					// add their mapped code instead.
-					checksum += Convert.ToInt32(c2);
+					checksum += Convert.ToInt32(c);
 				}
 			}
 			catch
@@ -127,22 +125,22 @@ namespace TextCodec
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		private void AppendDigitPairs(string c, ref string e)
+		private void AppendDigitPairs(string digits, ref string result)
 		{
 			try
 			{
 				// Reaching this with an odd length means the split in DetectModes was not kept
 				// even.
-				if (c.Length % 2 > 0)
+				if (digits.Length % 2 > 0)
 				{
 					Reject(StringTable.Get(248));
 				}
-				for (int i = 0; i < c.Length; i += 2)
+				for (int i = 0; i < digits.Length; i += 2)
 				{
 					// Each pair 00..99 maps to code 27..126 and is looked up as a char key. The
 					// checksum adds the same value, so "07" adds 34.
-					e += patternTable[Convert.ToChar(int.Parse(c.Substring(i, 2)) + 27)];
-					checksum += int.Parse(c.Substring(i, 2)) + 27;
+					result += patternTable[Convert.ToChar(int.Parse(digits.Substring(i, 2)) + 27)];
+					checksum += int.Parse(digits.Substring(i, 2)) + 27;
 				}
 			}
 			catch
@@ -152,19 +150,19 @@ namespace TextCodec
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		private void AppendSwitch(ref string c)
+		private void AppendSwitch(ref string result)
 		{
 			// The switch symbol is code 16 and counts toward the checksum like any other symbol.
 			checksum += 16;
-			c += patternTable[Convert.ToChar(16)];
+			result += patternTable[Convert.ToChar(16)];
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		private char ChecksumChar(int c)
+		private char ChecksumChar(int sum)
 		{
 			// Gives a code in 1..127, all of which have table entries. For a sum of 300: 300 % 127
 			// = 46, and 127 - 46 = 81.
-			return Convert.ToChar(127 - c % 127);
+			return Convert.ToChar(127 - sum % 127);
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
@@ -175,19 +173,18 @@ namespace TextCodec
 			// Defaults cover input with no digit run of four or more: the whole value goes out as
 			// plain characters between text start and stop symbols.
 			splitIndex = rawData.Length;
-			int num = 0;
-			string text = rawData;
+			int leadingDigits = 0;
 			// Counts the leading run of digits. An empty value counts as all digits and takes the
 			// numeric branch with splitIndex 0, so it gets only start, checksum and stop.
-			foreach (char c in text)
+			foreach (char c in rawData)
 			{
 				if (!char.IsNumber(c))
 				{
 					break;
 				}
-				num++;
+				leadingDigits++;
 			}
-			if (num == rawData.Length)
+			if (leadingDigits == rawData.Length)
 			{
 				startMode = ChunkMode.NumericStart;
 				stopMode = ChunkMode.NumericStop;
@@ -199,22 +196,22 @@ namespace TextCodec
 				}
 				return;
 			}
-			int num2 = 0;
-			for (int num3 = rawData.Length - 1; num3 >= 0 && char.IsNumber(rawData[num3]); num3--)
+			int trailingDigits = 0;
+			for (int i = rawData.Length - 1; i >= 0 && char.IsNumber(rawData[i]); i--)
 			{
-				num2++;
+				trailingDigits++;
 			}
 			// A run packs only at four digits or more. The longer run wins, and on a tie the
 			// trailing run is used because the test is strictly greater.
-			if (num >= 4 || num2 >= 4)
+			if (leadingDigits >= 4 || trailingDigits >= 4)
 			{
-				if (num > num2)
+				if (leadingDigits > trailingDigits)
 				{
 					startMode = ChunkMode.NumericStart;
 					stopMode = ChunkMode.NumericStop;
 					// An odd leading run gives up its last digit to the text part. For "12345AB",
 					// splitIndex is 4 and the text part is "5AB".
-					splitIndex = ((num % 2 != 1) ? num : (num - 1));
+					splitIndex = ((leadingDigits % 2 != 1) ? leadingDigits : (leadingDigits - 1));
 				}
 				else
 				{
@@ -223,7 +220,7 @@ namespace TextCodec
 					// An odd trailing run gives up its first digit to the text part so the packed
 					// part stays even. For "AB12345", splitIndex is 7 - 5 + 1 = 3: text "AB1",
 					// then pairs "23" and "45".
-					splitIndex = ((num2 % 2 != 1) ? (rawData.Length - num2) : (rawData.Length - num2 + 1));
+					splitIndex = ((trailingDigits % 2 != 1) ? (rawData.Length - trailingDigits) : (rawData.Length - trailingDigits + 1));
 				}
 			}
 		}

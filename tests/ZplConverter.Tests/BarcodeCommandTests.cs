@@ -17,12 +17,12 @@ namespace ZplConverter.Tests
             new SignalTuner().Processing("0,3");
             try
             {
-                Assert.Equal(1f, SignalTuner.GetDepth());
-                Assert.Equal(3f, SignalTuner.GetRate());
+                Assert.Equal(1f, SignalTuner.GetModuleWidth());
+                Assert.Equal(3f, SignalTuner.GetRatio());
             }
             finally
             {
-                SignalTuner.SetDepth(2f);
+                SignalTuner.SetModuleWidth(2f);
             }
         }
 
@@ -34,12 +34,12 @@ namespace ZplConverter.Tests
             try
             {
                 new SignalTuner().Processing(",2.5:1");
-                Assert.Equal(2.5f, SignalTuner.FixedRate);
+                Assert.Equal(2.5f, SignalTuner.FixedRatio);
             }
             finally
             {
                 Thread.CurrentThread.CurrentCulture = culture;
-                SignalTuner.FixedRate = 0f;
+                SignalTuner.FixedRatio = 0f;
             }
         }
     }

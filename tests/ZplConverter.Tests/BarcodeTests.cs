@@ -70,7 +70,7 @@ namespace ZplConverter.Tests
         public void PharmacodeTakesAnInRangeValueOfFourDigits()
         {
             Licence.Grant();
-            new Barcodes2.NumericCode("1234");
+            new Barcodes.NumericCode("1234");
         }
 
         [Fact]

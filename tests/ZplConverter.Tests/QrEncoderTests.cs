@@ -55,7 +55,7 @@ namespace ZplConverter.Tests
                 Assert.Equal(version, versionBits >> 12);
                 Assert.True(IsBchCode(versionBits, 0x1F25, 12));
             }
-            Assert.Equal(text, Read(grid, new YLXRZsHEKPjuCLLaJ4b.VersionInfo(version), level, format.DataMask()));
+            Assert.Equal(text, Read(grid, new QrVersions.VersionInfo(version), level, format.DataMask()));
         }
 
         [Fact]
@@ -81,7 +81,7 @@ namespace ZplConverter.Tests
         /// Reads the codewords in the standard's module order, unmasked, checks each block's
         /// Reed-Solomon syndromes and decodes the one segment.
         /// </summary>
-        private static string Read(Matrices.BoolMatrix grid, YLXRZsHEKPjuCLLaJ4b.VersionInfo info, MarkerKinds.MarkerKind level, int mask)
+        private static string Read(Matrices.BoolMatrix grid, QrVersions.VersionInfo info, MarkerKinds.MarkerKind level, int mask)
         {
             int size = grid.Dimension();
             int[] c = info.GetAlignmentCenters();
@@ -130,23 +130,23 @@ namespace ZplConverter.Tests
             int position = 0;
             Func<int, int> take = n => Enumerable.Range(0, n).Aggregate(0, (v, i) => v << 1 | (bits[position++] ? 1 : 0));
             ErrorCorrection.SessionHandle mode = ErrorCorrection.SessionHandle.FromBits(take(4));
-            int count = take(mode.GetCodewordCount(info));
+            int count = take(mode.GetCharacterCountBits(info));
             StringBuilder text = new StringBuilder();
             while (text.Length < count)
             {
                 int left = count - text.Length;
-                if (mode == ErrorCorrection.SessionHandle.Level1)
+                if (mode == ErrorCorrection.SessionHandle.Numeric)
                 {
                     text.Append(take(Math.Min(3, left) * 3 + 1).ToString("D" + Math.Min(3, left)));
                 }
-                else if (mode == ErrorCorrection.SessionHandle.Level2 && left >= 2)
+                else if (mode == ErrorCorrection.SessionHandle.Alphanumeric && left >= 2)
                 {
                     int pair = take(11);
                     text.Append(Alphanumeric[pair / 45]).Append(Alphanumeric[pair % 45]);
                 }
                 else
                 {
-                    text.Append(mode == ErrorCorrection.SessionHandle.Level2 ? Alphanumeric[take(6)] : (char)take(8));
+                    text.Append(mode == ErrorCorrection.SessionHandle.Alphanumeric ? Alphanumeric[take(6)] : (char)take(8));
                 }
             }
             return text.ToString();

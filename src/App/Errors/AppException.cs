@@ -41,8 +41,8 @@ namespace App.Errors {
             // Invariant culture keeps the code numbers formatted the same on every machine locale.
             return (string) FormatText(GetInvariantCulture(), ProcessMemoryTools.ProcessMemoryAccessor.DecryptString(24108), new object[] {
                 base.Message,
-                (object) SecondCode,
-                (object) FirstCode
+                SecondCode,
+                FirstCode
             });
         }}
 

@@ -70,7 +70,7 @@ namespace Barcodes.Ean8
 			{
 				Reject(Resources2.StringTable.zVA8qpptQD(5962));
 			}
-			if (!BarcodeWriter.DIELmtOYFO(rawData))
+			if (!BarcodeWriter.IsNumeric(rawData))
 			{
 				Reject(Resources2.StringTable.zVA8qpptQD(6068));
 			}
@@ -99,25 +99,25 @@ namespace Barcodes.Ean8
 			// "96385074".
 			if (rawData.Length == 7)
 			{
-				int num = 0;
-				int num2 = 0;
+				int plainSum = 0;
+				int weightedSum = 0;
 				for (int i = 0; i <= 6; i += 2)
 				{
-					num2 += int.Parse(rawData.Substring(i, 1)) * 3;
+					weightedSum += int.Parse(rawData.Substring(i, 1)) * 3;
 				}
 				for (int j = 1; j <= 5; j += 2)
 				{
-					num += int.Parse(rawData.Substring(j, 1));
+					plainSum += int.Parse(rawData.Substring(j, 1));
 				}
-				int num3 = num + num2;
-				int num4 = num3 % 10;
-				num4 = 10 - num4;
+				int total = plainSum + weightedSum;
+				int checkDigit = total % 10;
+				checkDigit = 10 - checkDigit;
 				// A sum ending in 0 gives check digit 0, not 10.
-				if (num4 == 10)
+				if (checkDigit == 10)
 				{
-					num4 = 0;
+					checkDigit = 0;
 				}
-				rawData += num4.ToString();
+				rawData += checkDigit.ToString();
 			}
 		}
 

@@ -68,13 +68,13 @@ namespace Barcodes.Matrix
 			this.height = height;
 			// rowStride is width rounded up to whole 32-bit words. Width 33 gives 2 words per row,
 			// so 33 by 10 needs 20 ints. Bits past width in a row's last word are padding.
-			int num = width >> 5;
+			int stride = width >> 5;
 			if ((width & 0x1F) != 0)
 			{
-				num++;
+				stride++;
 			}
-			rowStride = num;
-			bits = new int[num * height];
+			rowStride = stride;
+			bits = new int[stride * height];
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
@@ -82,31 +82,31 @@ namespace Barcodes.Matrix
 		{
 			// There is no bounds check, so callers must keep 0 <= x < width and 0 <= y < height.
 			// Otherwise the bit lands in padding or in another row.
-			int num = y * rowStride + (x >> 5);
+			int offset = y * rowStride + (x >> 5);
 			// The shift keeps the sign, but masking with 1 reads only the wanted bit, so bit 31
 			// reads correctly too.
-			return (Conversions.ConversionHelper.ShiftRightArithmetic(bits[num], x & 0x1F) & 1) != 0;
+			return (Conversions.ConversionHelper.ShiftRightArithmetic(bits[offset], x & 0x1F) & 1) != 0;
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		internal void Set(int x, int y)
 		{
-			int num = y * rowStride + (x >> 5);
-			bits[num] |= 1 << (x & 0x1F);
+			int offset = y * rowStride + (x >> 5);
+			bits[offset] |= 1 << (x & 0x1F);
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		internal void Flip(int x, int y)
 		{
-			int num = y * rowStride + (x >> 5);
-			bits[num] ^= 1 << (x & 0x1F);
+			int offset = y * rowStride + (x >> 5);
+			bits[offset] ^= 1 << (x & 0x1F);
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		internal void Clear()
 		{
-			int num = bits.Length;
-			for (int i = 0; i < num; i++)
+			int length = bits.Length;
+			for (int i = 0; i < length; i++)
 			{
 				bits[i] = 0;
 			}
@@ -125,18 +125,18 @@ namespace Barcodes.Matrix
 			}
 			// The right and bottom edges are exclusive, and the whole region must fit inside width
 			// and height.
-			int num = left + regionWidth;
-			int num2 = top + regionHeight;
-			if (num2 > height || num > width)
+			int right = left + regionWidth;
+			int bottom = top + regionHeight;
+			if (bottom > height || right > width)
 			{
 				throw new ArgumentException(Resources2.StringTable.zVA8qpptQD(6462));
 			}
-			for (int i = top; i < num2; i++)
+			for (int i = top; i < bottom; i++)
 			{
-				int num3 = i * rowStride;
-				for (int j = left; j < num; j++)
+				int rowOffset = i * rowStride;
+				for (int j = left; j < right; j++)
 				{
-					bits[num3 + (j >> 5)] |= 1 << (j & 0x1F);
+					bits[rowOffset + (j >> 5)] |= 1 << (j & 0x1F);
 				}
 			}
 		}
@@ -150,11 +150,11 @@ namespace Barcodes.Matrix
 			{
 				row = new FlagBitSet(width);
 			}
-			int num = y * rowStride;
+			int rowOffset = y * rowStride;
 			for (int i = 0; i < rowStride; i++)
 			{
 				// Whole words are handed over, each at its starting bit index i * 32.
-				row.SetWord(i << 5, bits[num + i]);
+				row.SetWord(i << 5, bits[rowOffset + i]);
 			}
 			return row;
 		}
@@ -163,16 +163,16 @@ namespace Barcodes.Matrix
 		public override string ToString()
 		{
 			// One extra character per row leaves room for the newline.
-			StringBuilder stringBuilder = new StringBuilder(height * (width + 1));
+			StringBuilder builder = new StringBuilder(height * (width + 1));
 			for (int i = 0; i < height; i++)
 			{
 				for (int j = 0; j < width; j++)
 				{
-					stringBuilder.Append(IsSet(j, i) ? Resources2.StringTable.zVA8qpptQD(6548) : Resources2.StringTable.zVA8qpptQD(6540));
+					builder.Append(IsSet(j, i) ? Resources2.StringTable.zVA8qpptQD(6548) : Resources2.StringTable.zVA8qpptQD(6540));
 				}
-				stringBuilder.Append('\n');
+				builder.Append('\n');
 			}
-			return stringBuilder.ToString();
+			return builder.ToString();
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]

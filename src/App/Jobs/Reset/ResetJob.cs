@@ -19,10 +19,10 @@ namespace App.Jobs.Reset
     PageLayout.PageLayoutComponent.SetPageSize(System.Drawing.Size.Empty);
     CursorClamper.SetClampedPosition(System.Drawing.Point.Empty);
     Rotation.RotationSource.SetRotation(0);
-    SignalTuning.SignalTuner.SetCount(10);
-    SignalTuning.SignalTuner.SetDepth(2);
-    SignalTuning.SignalTuner.SetScale(3);
-    SignalTuning.SignalTuner.FixedRate = 0;
+    SignalTuning.SignalTuner.SetBarHeight(10);
+    SignalTuning.SignalTuner.SetModuleWidth(2);
+    SignalTuning.SignalTuner.SetRatio(3);
+    SignalTuning.SignalTuner.FixedRatio = 0;
     RenderState.SetForceRender(false);
     App.Jobs.Status.ViewState.SetReady(false);
     Config.ConfigLoader.SetLoaded(false);

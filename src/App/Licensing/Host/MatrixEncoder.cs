@@ -8,7 +8,7 @@ using GaloisPolynomials;
 using MarkerKinds;
 using QrMasking;
 using SignedByteBuffers;
-using YLXRZsHEKPjuCLLaJ4b;
+using QrVersions;
 
 namespace App.Licensing.Host
 {
@@ -34,7 +34,7 @@ namespace App.Licensing.Host
             SessionHandle mode = ChooseMode(text);
             byte[] bytes = null;
             bool eci = false;
-            if (mode == SessionHandle.Level4)
+            if (mode == SessionHandle.Byte)
             {
                 // Byte mode reads as ISO 8859-1 unless an ECI says otherwise, so only text beyond
                 // it is written as UTF-8 behind an ECI header.
@@ -46,7 +46,7 @@ namespace App.Licensing.Host
             for (int number = 1; number <= 40 && version == null; number++)
             {
                 VersionInfo candidate = new VersionInfo(number);
-                if (payload + 4 + mode.GetCodewordCount(candidate) <= candidate.GetDataCodewords(level) * 8)
+                if (payload + 4 + mode.GetCharacterCountBits(candidate) <= candidate.GetDataCodewords(level) * 8)
                 {
                     version = candidate;
                 }
@@ -61,11 +61,11 @@ namespace App.Licensing.Host
             int position = 0;
             if (eci)
             {
-                position = Put(bits, position, SessionHandle.Level7.GetBits(), 4);
+                position = Put(bits, position, SessionHandle.Eci.GetBits(), 4);
                 position = Put(bits, position, Utf8Eci, 8);
             }
             position = Put(bits, position, mode.GetBits(), 4);
-            position = Put(bits, position, bytes == null ? text.Length : bytes.Length, mode.GetCodewordCount(version));
+            position = Put(bits, position, bytes == null ? text.Length : bytes.Length, mode.GetCharacterCountBits(version));
             position = AppendPayload(bits, position, mode, text, bytes);
             // The terminator (up to four zero bits) and the zero bits up to a byte boundary are
             // already clear; pad codewords 11101100 and 00010001 fill the rest in turn.
@@ -92,16 +92,16 @@ namespace App.Licensing.Host
             }
 
             int blocks = version.GetBlockCount(level);
-            state.SetSession(mode);
-            state.SetHandler(level);
+            state.SetMode(mode);
+            state.SetLevel(level);
             state.Version = version.GetVersionNumber();
-            state.SetStart(version.GetDimension());
-            state.SetChannel(bestMask);
-            state.SetTotal(version.GetTotalCodewords());
-            state.SetLeft(capacity / 8);
-            state.SetRight(version.GetEcCodewordsPerBlock(level) * blocks);
-            state.SetFlags(blocks);
-            state.SetCursor(best);
+            state.SetDimension(version.GetDimension());
+            state.SetMaskPattern(bestMask);
+            state.SetTotalBytes(version.GetTotalCodewords());
+            state.SetDataBytes(capacity / 8);
+            state.SetEcBytes(version.GetEcCodewordsPerBlock(level) * blocks);
+            state.SetBlockCount(blocks);
+            state.SetMatrix(best);
         }
 
         private static SessionHandle ChooseMode(string text)
@@ -113,7 +113,7 @@ namespace App.Licensing.Host
                 numeric &= c >= '0' && c <= '9';
                 alphanumeric &= Alphanumeric.IndexOf(c) >= 0;
             }
-            return numeric ? SessionHandle.Level1 : alphanumeric ? SessionHandle.Level2 : SessionHandle.Level4;
+            return numeric ? SessionHandle.Numeric : alphanumeric ? SessionHandle.Alphanumeric : SessionHandle.Byte;
         }
 
         private static bool IsLatin1(string text)
@@ -135,7 +135,7 @@ namespace App.Licensing.Host
         /// </summary>
         private static int AppendPayload(FlagBitSet bits, int position, SessionHandle mode, string text, byte[] bytes)
         {
-            if (mode == SessionHandle.Level1)
+            if (mode == SessionHandle.Numeric)
             {
                 for (int i = 0; i < text.Length; i += 3)
                 {
@@ -143,7 +143,7 @@ namespace App.Licensing.Host
                     position = Put(bits, position, int.Parse(text.Substring(i, digits), CultureInfo.InvariantCulture), digits * 3 + 1);
                 }
             }
-            else if (mode == SessionHandle.Level2)
+            else if (mode == SessionHandle.Alphanumeric)
             {
                 for (int i = 0; i < text.Length; i += 2)
                 {
@@ -270,7 +270,7 @@ namespace App.Licensing.Host
             }
             matrix.Set(8, size - 8, 1);
 
-            int format = Bch(level.GetOrder() << 3 | mask, 0x537, 10) ^ 0x5412;
+            int format = Bch(level.GetBits() << 3 | mask, 0x537, 10) ^ 0x5412;
             for (int i = 0; i < 15; i++)
             {
                 int bit = (format >> i) & 1;

@@ -2,7 +2,7 @@ using System;
 using System.ComponentModel;
 using System.Runtime.CompilerServices;
 
-namespace Barcodes2
+namespace Barcodes
 {
 	[LicenseProvider(typeof(AsnLicensing.NDOWL3O8maiowATKIT8))]
 	internal partial class NumericCode : DataParserBase, ICodeSource, IDisposable
@@ -26,14 +26,14 @@ namespace Barcodes2
 			{
 				Reject(Resources2.StringTable.zVA8qpptQD(5234));
 			}
-			int num = Convert.ToInt32(value);
+			int number = Convert.ToInt32(value);
 			// At most six characters pass, leading zeros counted, so "0000005" fails this check
 			// though its value is 5. The value must then lie from 3 to 131070.
 			if (value.Length > 6)
 			{
 				Reject(Resources2.StringTable.zVA8qpptQD(5354));
 			}
-			else if (num < 3 || num > 131070)
+			else if (number < 3 || number > 131070)
 			{
 				Reject(Resources2.StringTable.zVA8qpptQD(5462));
 			}

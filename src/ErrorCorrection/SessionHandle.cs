@@ -11,15 +11,15 @@ namespace ErrorCorrection
     [LicenseProvider(typeof(AsnLicensing.LicenseKeyProvider))]
     internal sealed class SessionHandle
     {
-        internal static readonly SessionHandle Level0;
-        internal static readonly SessionHandle Level1;
-        internal static readonly SessionHandle Level2;
-        internal static readonly SessionHandle Level3;
-        internal static readonly SessionHandle Level4;
-        internal static readonly SessionHandle Level7;
-        internal static readonly SessionHandle Level8;
-        internal static readonly SessionHandle Level5;
-        internal static readonly SessionHandle Level9;
+        internal static readonly SessionHandle Terminator;
+        internal static readonly SessionHandle Numeric;
+        internal static readonly SessionHandle Alphanumeric;
+        internal static readonly SessionHandle StructuredAppend;
+        internal static readonly SessionHandle Byte;
+        internal static readonly SessionHandle Eci;
+        internal static readonly SessionHandle Kanji;
+        internal static readonly SessionHandle Fnc1FirstPosition;
+        internal static readonly SessionHandle Fnc1SecondPosition;
 
         private int[] characterCountBits;
         private int bits;
@@ -58,35 +58,34 @@ namespace ErrorCorrection
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal static SessionHandle FromBits(int modeBits)
         {
-            int value = modeBits;
-            switch (value)
+            switch (modeBits)
             {
                 case 0:
-                    return Level0;
+                    return Terminator;
 
                 case 1:
-                    return Level1;
+                    return Numeric;
 
                 case 2:
-                    return Level2;
+                    return Alphanumeric;
 
                 case 3:
-                    return Level3;
+                    return StructuredAppend;
 
                 case 4:
-                    return Level4;
+                    return Byte;
 
                 case 5:
-                    return Level5;
+                    return Fnc1FirstPosition;
 
                 case 7:
-                    return Level7;
+                    return Eci;
 
                 case 8:
-                    return Level8;
+                    return Kanji;
 
                 case 9:
-                    return Level9;
+                    return Fnc1SecondPosition;
 
                 default:
                     throw new System.ArgumentException();
@@ -94,11 +93,11 @@ namespace ErrorCorrection
         }
 
         /// <summary>
-        /// Returns a character-count field width picked by version range, e.g. Level1 at version 10
+        /// Returns a character-count field width picked by version range, e.g. Numeric at version 10
         /// gives index 1, so 12.
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal int GetCodewordCount(YLXRZsHEKPjuCLLaJ4b.VersionInfo version)
+        internal int GetCharacterCountBits(QrVersions.VersionInfo version)
         {
             // Modes built with a null table (7, 5, 9) have no count field and throw here.
             if (characterCountBits == null)
@@ -139,20 +138,20 @@ namespace ErrorCorrection
         {
             Startup.Initializer.Initialize();
             LicenseSupport.Bootstrapper.Run();
-            // An all-zero table makes Level0 and Level3 report width 0 for every version instead
+            // An all-zero table makes Terminator and StructuredAppend report width 0 for every version instead
             // of throwing.
             int[] emptyCounts = new int[3];
 
-            Level0 = new SessionHandle(emptyCounts, 0, Resources2.StringTable.Get(29974));
+            Terminator = new SessionHandle(emptyCounts, 0, Resources2.StringTable.Get(29974));
 
-            Level1 = new SessionHandle(new int[]
+            Numeric = new SessionHandle(new int[]
             {
                 10,
                 12,
                 14
             }, 1, Resources2.StringTable.Get(29998));
 
-            Level2 = new SessionHandle(new int[]
+            Alphanumeric = new SessionHandle(new int[]
             {
                 9,
                 11,
@@ -161,27 +160,27 @@ namespace ErrorCorrection
 
             int[] otherEmptyCounts = new int[3];
 
-            Level3 = new SessionHandle(otherEmptyCounts, 3, Resources2.StringTable.Get(30044));
+            StructuredAppend = new SessionHandle(otherEmptyCounts, 3, Resources2.StringTable.Get(30044));
 
-            Level4 = new SessionHandle(new int[]
+            Byte = new SessionHandle(new int[]
             {
                 8,
                 16,
                 16
             }, 4, Resources2.StringTable.Get(30082));
 
-            Level7 = new SessionHandle(null, 7, Resources2.StringTable.Get(30094));
+            Eci = new SessionHandle(null, 7, Resources2.StringTable.Get(30094));
 
-            Level8 = new SessionHandle(new int[]
+            Kanji = new SessionHandle(new int[]
             {
                 8,
                 10,
                 12
             }, 8, Resources2.StringTable.Get(30104));
 
-            Level5 = new SessionHandle(null, 5, Resources2.StringTable.Get(30118));
+            Fnc1FirstPosition = new SessionHandle(null, 5, Resources2.StringTable.Get(30118));
 
-            Level9 = new SessionHandle(null, 9, Resources2.StringTable.Get(30160));
+            Fnc1SecondPosition = new SessionHandle(null, 9, Resources2.StringTable.Get(30160));
         }
     }
 }

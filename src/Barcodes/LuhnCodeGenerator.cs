@@ -1,17 +1,17 @@
-namespace Licensing2 {
+namespace Barcodes {
 	using System.ComponentModel;
 
 	[LicenseProvider(typeof(AsnLicensing.AsnLicenseProvider))]
 	internal class LuhnCodeGenerator : DataParserBase, ICodeSource, System.IDisposable{
 		string [] digitPatterns;
 		[System.Runtime.CompilerServices.MethodImplAttribute( System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-		internal LuhnCodeGenerator(string the_string) {
+		internal LuhnCodeGenerator(string data) {
 			System.ComponentModel.LicenseManager.Validate(((System.Type)(typeof(LuhnCodeGenerator))));
 			LicenseSupport.Bootstrapper.Initialize();
 			digitPatterns= new string[]{Resources2.StringTable.GetString
 			(33374), Resources2.StringTable.GetString(33388), Resources2.StringTable.GetString(33402), 
 			Resources2.StringTable.GetString(33416), Resources2.StringTable.GetString(33430), Resources2.StringTable.GetString(6126), Resources2.StringTable.GetString(33444), Resources2.StringTable.GetString(33458), Resources2.StringTable.GetString(33472), Resources2.StringTable.GetString(33486)};           
-        	rawData = the_string;
+        	rawData = data;
 		}
 
 		[System.Runtime.CompilerServices.MethodImplAttribute( System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
@@ -24,7 +24,7 @@ namespace Licensing2 {
         }
 
         [System.Runtime.CompilerServices.MethodImplAttribute( System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-        private string __qrcode(){  			
+        private string Encode(){  			
     		rawData = rawData.Replace(Resources2.StringTable.GetString(7540), "");
     		// Only these four lengths pass without a call to Reject; the check digit comes after
     		// this test and is not counted in the length.
@@ -70,7 +70,7 @@ namespace Licensing2 {
 
 		[System.Runtime.CompilerServices.MethodImplAttribute( System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]        
 		public string ReadCode() {
-			return __qrcode();
+			return Encode();
 		}		
 	}
 }

@@ -8,7 +8,7 @@ using System.ComponentModel;
 using Startup;
 using LicenseSupport;
 
-namespace App.Errors2
+namespace App.Errors
 {
 	[Serializable]
 	[LicenseProvider(typeof(AsnLicenseProvider))]

@@ -1,4 +1,4 @@
-namespace YLXRZsHEKPjuCLLaJ4b
+namespace QrVersions
 {
     /// <summary>
     /// One QR Code version (1 to 40) with its error-correction block structure, after ISO/IEC
