@@ -73,7 +73,7 @@ internal class RoundedBorderRenderer : ProcessorBase
 
         if (stringarr.Split(',').Length > 3)
         {
-            if (stringarr.Split(',')[3] == StringTable.zVA8qpptQD(116))
+            if (stringarr.Split(',')[3] == StringTable.Get(116))
             {
                 _color = Color.White;
             }

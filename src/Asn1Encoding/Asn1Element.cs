@@ -8,16 +8,13 @@ namespace Asn1Encoding
 
 		private System.Collections.ArrayList children;
 
-		/// <summary>
-		/// Each constructor runs InitializeObject before assigning fields.
-		/// </summary>
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-		public Asn1Element() : this((byte)0, (byte[])null)
+		public Asn1Element() : this((byte)0, null)
 		{
 		}
 
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-		public Asn1Element(byte tag) : this(tag, (byte[])null)
+		public Asn1Element(byte tag) : this(tag, null)
 		{
 		}
 
@@ -217,7 +214,7 @@ namespace Asn1Encoding
 				}
 				finally
 				{
-					System.IDisposable disposable = (object)enumerator as System.IDisposable;
+					System.IDisposable disposable = enumerator as System.IDisposable;
 					if (disposable != null)
 					{
 						DisposeObject(disposable);
@@ -423,7 +420,7 @@ namespace Asn1Encoding
 			AppendFormatPair(builder, ProcessMemoryTools.ProcessMemoryAccessor.DecryptString(26146), tag.ToString(ProcessMemoryTools.ProcessMemoryAccessor.DecryptString(26174)), GetNewLine());
 
 			// Reading Content may encode the node and fill content as a side effect.
-			AppendFormatPair(builder, ProcessMemoryTools.ProcessMemoryAccessor.DecryptString(26182), (object)Content.Length, GetNewLine());
+			AppendFormatPair(builder, ProcessMemoryTools.ProcessMemoryAccessor.DecryptString(26182), Content.Length, GetNewLine());
 
 			AppendText(builder, ProcessMemoryTools.ProcessMemoryAccessor.DecryptString(26216));
 

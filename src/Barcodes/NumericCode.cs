@@ -17,25 +17,25 @@ namespace Barcodes
 		internal NumericCode(string value)
 		{
 			LicenseManager.Validate(typeof(NumericCode));
-			LicenseSupport.Bootstrapper.lYVTNQmYdEDQr();
-			firstPattern = Resources2.StringTable.zVA8qpptQD(5210);
-			secondPattern = Resources2.StringTable.zVA8qpptQD(5216);
-			thirdPattern = Resources2.StringTable.zVA8qpptQD(5224);
+			LicenseSupport.Bootstrapper.Initialize();
+			firstPattern = Resources2.StringTable.Get(5210);
+			secondPattern = Resources2.StringTable.Get(5216);
+			thirdPattern = Resources2.StringTable.Get(5224);
 			// Digits are checked before Convert.ToInt32 parses the text.
 			if (!IsNumeric(value))
 			{
-				Reject(Resources2.StringTable.zVA8qpptQD(5234));
+				Reject(Resources2.StringTable.Get(5234));
 			}
 			int number = Convert.ToInt32(value);
 			// At most six characters pass, leading zeros counted, so "0000005" fails this check
 			// though its value is 5. The value must then lie from 3 to 131070.
 			if (value.Length > 6)
 			{
-				Reject(Resources2.StringTable.zVA8qpptQD(5354));
+				Reject(Resources2.StringTable.Get(5354));
 			}
 			else if (number < 3 || number > 131070)
 			{
-				Reject(Resources2.StringTable.zVA8qpptQD(5462));
+				Reject(Resources2.StringTable.Get(5462));
 			}
 		}
 
@@ -52,7 +52,7 @@ namespace Barcodes
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		static NumericCode()
 		{
-			Startup.Initializer.kLjw4iIsCLsZtxc4lksN0j();
+			Startup.Initializer.Initialize();
 		}
 	}
 }

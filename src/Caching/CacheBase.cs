@@ -78,7 +78,7 @@ namespace Caching {
         [MethodImpl(MethodImplOptions.NoInlining)]
         public CacheBase() {
             LicenseManager.Validate(typeof(CacheBase));
-            LicenseSupport.Bootstrapper.lYVTNQmYdEDQr();
+            LicenseSupport.Bootstrapper.Initialize();
             EnsureLicensed();
         }
 
@@ -136,11 +136,11 @@ namespace Caching {
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal static void EnsureLicensed() {
-            LicenseSupport.Bootstrapper.lYVTNQmYdEDQr();
+            LicenseSupport.Bootstrapper.Initialize();
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
         static CacheBase() {
-            Startup.Initializer.kLjw4iIsCLsZtxc4lksN0j();
+            Startup.Initializer.Initialize();
         }
     }
 }

@@ -18,7 +18,7 @@ namespace Configuration
             try
             {
                 string fontName = ScanContext.ReadUntil("");
-                ScanContext.ReadUntil(StringTable.zVA8qpptQD(8000));
+                ScanContext.ReadUntil(StringTable.Get(8000));
                 ScanContext.ReadUntil("");
 
                 string fileName = ScanContext.ReadUntil("COM4");

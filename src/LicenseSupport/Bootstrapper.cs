@@ -33,10 +33,5 @@ namespace LicenseSupport
         {
             Initialize();
         }
-
-        internal static void lYVTNQmYdEDQr()
-        {
-            Initialize();
-        }
     }
 }

@@ -17,10 +17,5 @@ namespace Startup
         {
             Initialize();
         }
-
-        internal static void kLjw4iIsCLsZtxc4lksN0j()
-        {
-            Initialize();
-        }
     }
 }

@@ -17,6 +17,7 @@ namespace Resources2
             return Get(id);
         }
 
+        // The name under which LicenseGuard reads the store.
         internal static string zVA8qpptQD(int id)
         {
             return Get(id);

@@ -91,7 +91,7 @@ namespace ZplConverter.Tests
                 Assert.Equal(Color.Black.ToArgb(), image.GetPixel(8, 8).ToArgb());
                 // The colour field that selects white draws a white border over it.
                 Run(new PointerTracking.LocationTracker(), "10,10^FS");
-                Run(new RoundedBorderRenderer(), "20,10,2," + Resources2.StringTable.zVA8qpptQD(116) + "^FS", graphics);
+                Run(new RoundedBorderRenderer(), "20,10,2," + Resources2.StringTable.Get(116) + "^FS", graphics);
                 Assert.Equal(Color.White.ToArgb(), image.GetPixel(21, 30).ToArgb());
                 Assert.Equal(Color.Black.ToArgb(), image.GetPixel(30, 30).ToArgb());
             }

@@ -9,7 +9,7 @@ namespace App.Errors {
         /// Stays null in every constructor here, so both codes read as zero and Message and saved
         /// state carry only the base values.
         /// </summary>
-        private UILbNuf680Z2EyhGcsh.ErrorInfo errorInfo = null;
+        private ErrorInfo errorInfo = null;
         private string messageText = "";
 
         /// <summary>
@@ -91,12 +91,12 @@ namespace App.Errors {
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal static int ReadFirstCode(object info) {
-            return ((UILbNuf680Z2EyhGcsh.ErrorInfo) info).hp();
+            return ((ErrorInfo) info).GetFirstCode();
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal static int ReadSecondCode(object info) {
-            return ((UILbNuf680Z2EyhGcsh.ErrorInfo) info).ho();
+            return ((ErrorInfo) info).GetSecondCode();
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]

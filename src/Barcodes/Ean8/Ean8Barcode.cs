@@ -15,32 +15,32 @@ namespace Barcodes.Ean8
 		internal Ean8Barcode(string data)
 		{
 			LicenseManager.Validate(typeof(Ean8Barcode));
-			LicenseSupport.Bootstrapper.lYVTNQmYdEDQr();
+			LicenseSupport.Bootstrapper.Initialize();
 			leftPatterns = new string[10]
 			{
-				Resources2.StringTable.zVA8qpptQD(5602),
-				Resources2.StringTable.zVA8qpptQD(5620),
-				Resources2.StringTable.zVA8qpptQD(5638),
-				Resources2.StringTable.zVA8qpptQD(5656),
-				Resources2.StringTable.zVA8qpptQD(5674),
-				Resources2.StringTable.zVA8qpptQD(5692),
-				Resources2.StringTable.zVA8qpptQD(5710),
-				Resources2.StringTable.zVA8qpptQD(5728),
-				Resources2.StringTable.zVA8qpptQD(5746),
-				Resources2.StringTable.zVA8qpptQD(5764)
+				Resources2.StringTable.Get(5602),
+				Resources2.StringTable.Get(5620),
+				Resources2.StringTable.Get(5638),
+				Resources2.StringTable.Get(5656),
+				Resources2.StringTable.Get(5674),
+				Resources2.StringTable.Get(5692),
+				Resources2.StringTable.Get(5710),
+				Resources2.StringTable.Get(5728),
+				Resources2.StringTable.Get(5746),
+				Resources2.StringTable.Get(5764)
 			};
 			rightPatterns = new string[10]
 			{
-				Resources2.StringTable.zVA8qpptQD(5782),
-				Resources2.StringTable.zVA8qpptQD(5800),
-				Resources2.StringTable.zVA8qpptQD(5818),
-				Resources2.StringTable.zVA8qpptQD(5836),
-				Resources2.StringTable.zVA8qpptQD(5854),
-				Resources2.StringTable.zVA8qpptQD(5872),
-				Resources2.StringTable.zVA8qpptQD(5890),
-				Resources2.StringTable.zVA8qpptQD(5908),
-				Resources2.StringTable.zVA8qpptQD(5926),
-				Resources2.StringTable.zVA8qpptQD(5944)
+				Resources2.StringTable.Get(5782),
+				Resources2.StringTable.Get(5800),
+				Resources2.StringTable.Get(5818),
+				Resources2.StringTable.Get(5836),
+				Resources2.StringTable.Get(5854),
+				Resources2.StringTable.Get(5872),
+				Resources2.StringTable.Get(5890),
+				Resources2.StringTable.Get(5908),
+				Resources2.StringTable.Get(5926),
+				Resources2.StringTable.Get(5944)
 			};
 			// rawData must be set before AppendCheckDigit, which reads and extends it.
 			rawData = data;
@@ -68,13 +68,13 @@ namespace Barcodes.Ean8
 			// Seven digits are accepted here as well as eight.
 			if (rawData.Length != 8 && rawData.Length != 7)
 			{
-				Reject(Resources2.StringTable.zVA8qpptQD(5962));
+				Reject(Resources2.StringTable.Get(5962));
 			}
 			if (!BarcodeWriter.IsNumeric(rawData))
 			{
-				Reject(Resources2.StringTable.zVA8qpptQD(6068));
+				Reject(Resources2.StringTable.Get(6068));
 			}
-			string text = Resources2.StringTable.zVA8qpptQD(6116);
+			string text = Resources2.StringTable.Get(6116);
 			// The first half of the digits uses leftPatterns and the second half rightPatterns.
 			// One string goes between the halves and the same string at both ends, so eight digits
 			// give four and four.
@@ -82,12 +82,12 @@ namespace Barcodes.Ean8
 			{
 				text += leftPatterns[int.Parse(rawData[i].ToString())];
 			}
-			text += Resources2.StringTable.zVA8qpptQD(6126);
+			text += Resources2.StringTable.Get(6126);
 			for (int j = rawData.Length / 2; j < rawData.Length; j++)
 			{
 				text += rightPatterns[int.Parse(rawData[j].ToString())];
 			}
-			text += Resources2.StringTable.zVA8qpptQD(6116);
+			text += Resources2.StringTable.Get(6116);
 			return text;
 		}
 
@@ -133,7 +133,7 @@ namespace Barcodes.Ean8
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		static Ean8Barcode()
 		{
-			Startup.Initializer.kLjw4iIsCLsZtxc4lksN0j();
+			Startup.Initializer.Initialize();
 		}
 	}
 }

@@ -42,7 +42,7 @@ namespace Barcodes.Matrix
 			// Only a square matrix has a single size; any other shape throws.
 			if (width != height)
 			{
-				throw new SystemException(Resources2.StringTable.zVA8qpptQD(6140));
+				throw new SystemException(Resources2.StringTable.Get(6140));
 			}
 			return width;
 		}
@@ -52,17 +52,17 @@ namespace Barcodes.Matrix
 			: this(dimension, dimension)
 		{
 			LicenseManager.Validate(typeof(BitMatrix));
-			LicenseSupport.Bootstrapper.lYVTNQmYdEDQr();
+			LicenseSupport.Bootstrapper.Initialize();
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		internal BitMatrix(int width, int height)
 		{
 			LicenseManager.Validate(typeof(BitMatrix));
-			LicenseSupport.Bootstrapper.lYVTNQmYdEDQr();
+			LicenseSupport.Bootstrapper.Initialize();
 			if (width < 1 || height < 1)
 			{
-				throw new ArgumentException(Resources2.StringTable.zVA8qpptQD(6240));
+				throw new ArgumentException(Resources2.StringTable.Get(6240));
 			}
 			this.width = width;
 			this.height = height;
@@ -117,11 +117,11 @@ namespace Barcodes.Matrix
 		{
 			if (top < 0 || left < 0)
 			{
-				throw new ArgumentException(Resources2.StringTable.zVA8qpptQD(6320));
+				throw new ArgumentException(Resources2.StringTable.Get(6320));
 			}
 			if (regionHeight < 1 || regionWidth < 1)
 			{
-				throw new ArgumentException(Resources2.StringTable.zVA8qpptQD(6388));
+				throw new ArgumentException(Resources2.StringTable.Get(6388));
 			}
 			// The right and bottom edges are exclusive, and the whole region must fit inside width
 			// and height.
@@ -129,7 +129,7 @@ namespace Barcodes.Matrix
 			int bottom = top + regionHeight;
 			if (bottom > height || right > width)
 			{
-				throw new ArgumentException(Resources2.StringTable.zVA8qpptQD(6462));
+				throw new ArgumentException(Resources2.StringTable.Get(6462));
 			}
 			for (int i = top; i < bottom; i++)
 			{
@@ -168,7 +168,7 @@ namespace Barcodes.Matrix
 			{
 				for (int j = 0; j < width; j++)
 				{
-					builder.Append(IsSet(j, i) ? Resources2.StringTable.zVA8qpptQD(6548) : Resources2.StringTable.zVA8qpptQD(6540));
+					builder.Append(IsSet(j, i) ? Resources2.StringTable.Get(6548) : Resources2.StringTable.Get(6540));
 				}
 				builder.Append('\n');
 			}
@@ -178,7 +178,7 @@ namespace Barcodes.Matrix
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		static BitMatrix()
 		{
-			Startup.Initializer.kLjw4iIsCLsZtxc4lksN0j();
+			Startup.Initializer.Initialize();
 		}
 	}
 }

@@ -27,7 +27,7 @@ namespace Caching.Policies {
         [MethodImpl(MethodImplOptions.NoInlining)]
         public CachePolicy() {
             LicenseManager.Validate(typeof(CachePolicy));
-            LicenseSupport.Bootstrapper.lYVTNQmYdEDQr();
+            LicenseSupport.Bootstrapper.Initialize();
             EnsureLicensed2();
         }
 
@@ -37,11 +37,11 @@ namespace Caching.Policies {
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal static void EnsureLicensed2() {
-            LicenseSupport.Bootstrapper.lYVTNQmYdEDQr();
+            LicenseSupport.Bootstrapper.Initialize();
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
         static CachePolicy() {
-            Startup.Initializer.kLjw4iIsCLsZtxc4lksN0j();
+            Startup.Initializer.Initialize();
         }
     }
 }

@@ -14,13 +14,13 @@ namespace Licensing.Components
             // Validation runs before any other start-up step, so a failed check throws before the
             // host is initialised.
             LicenseManager.Validate(typeof(LicenseHost));
-            LicenseSupport.Bootstrapper.lYVTNQmYdEDQr();
+            LicenseSupport.Bootstrapper.Initialize();
             ValidateHost();
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal static void ValidateHost()
         {
-            LicenseSupport.Bootstrapper.lYVTNQmYdEDQr();
+            LicenseSupport.Bootstrapper.Initialize();
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -38,7 +38,7 @@ namespace Licensing.Components
         [MethodImpl(MethodImplOptions.NoInlining)]
         static LicenseHost()
         {
-            Startup.Initializer.kLjw4iIsCLsZtxc4lksN0j();
+            Startup.Initializer.Initialize();
         }
         [LicenseProvider(typeof(NDOWL3O8maiowATKIT8))]
         public abstract partial class StringValueBase
@@ -57,7 +57,7 @@ namespace Licensing.Components
                 // License validation runs before any field is assigned, so a failed check throws
                 // before a partly set-up instance exists.
                 LicenseManager.Validate(typeof(StringValueBase));
-                LicenseSupport.Bootstrapper.lYVTNQmYdEDQr();
+                LicenseSupport.Bootstrapper.Initialize();
                 ValidateLicense();
                 this.objectId = objectId;
                 // The limit is only checked in the Value setter. The constructor sets no text, so
@@ -73,7 +73,7 @@ namespace Licensing.Components
             protected StringValueBase(string objectId,int maxLength,byte tag)
             {
                 LicenseManager.Validate(typeof(StringValueBase));
-                LicenseSupport.Bootstrapper.lYVTNQmYdEDQr();
+                LicenseSupport.Bootstrapper.Initialize();
                 ValidateLicense();
                 this.objectId = objectId;
                 this.maxLength = maxLength;
@@ -98,7 +98,7 @@ namespace Licensing.Components
                         string message = ProcessMemoryTools.ProcessMemoryAccessor.DecryptString(34782);
                         // The maximum length is passed as the single format argument of the
                         // message.
-                        throw new FormatException((string)FormatMessage(message,(object)maxLength));
+                        throw new FormatException((string)FormatMessage(message,maxLength));
                     }
                     // The field changes only after the length check passes, so a rejected value
                     // leaves the earlier text in place.
@@ -199,7 +199,7 @@ namespace Licensing.Components
             [MethodImpl(MethodImplOptions.NoInlining)]
             internal static void ValidateLicense()
             {
-                LicenseSupport.Bootstrapper.lYVTNQmYdEDQr();
+                LicenseSupport.Bootstrapper.Initialize();
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
             internal static bool IsTrue()
@@ -212,29 +212,29 @@ namespace Licensing.Components
                 return false;
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
-            internal static int GetLength(object c)
+            internal static int GetLength(object text)
             {
                 // Throws if the argument is not a string, because the cast is not checked.
-                return ((string)c).Length;
+                return ((string)text).Length;
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
-            internal static object FormatMessage(object c,object e)
+            internal static object FormatMessage(object format,object argument)
             {
-                return string.Format((string)c,e);
+                return string.Format((string)format,argument);
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
-            internal static object ConvertObjectId(object c)
+            internal static object ConvertObjectId(object objectId)
             {
                 // The dotted identifier string is turned into an element here. The format it
                 // accepts depends on that converter.
-                return new Asn1Element(Mono.Security.ASN1Convert.FromOid((string)c).GetBytes());
+                return new Asn1Element(Mono.Security.ASN1Convert.FromOid((string)objectId).GetBytes());
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
-            internal static object AppendChild(object c,object e)
+            internal static object AppendChild(object parent,object child)
             {
                 // The child is added to the given element in place, and the returned value is not
                 // used by the callers here.
-                return ((Asn1Element)c).AddChild((Asn1Element)e);
+                return ((Asn1Element)parent).AddChild((Asn1Element)child);
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
             internal static object GetAsciiEncoding()
@@ -242,10 +242,10 @@ namespace Licensing.Components
                 return System.Text.Encoding.ASCII;
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
-            internal static object GetEncodedBytes(object c,object e)
+            internal static object GetEncodedBytes(object encoding,object text)
             {
                 // Null text encodes as an empty string.
-                return ((System.Text.Encoding)c).GetBytes((string)e ?? string.Empty);
+                return ((System.Text.Encoding)encoding).GetBytes((string)text ?? string.Empty);
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
             internal static object GetUnicodeEncoding()
@@ -254,20 +254,20 @@ namespace Licensing.Components
                 return System.Text.Encoding.BigEndianUnicode;
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
-            internal static object ExtractBytes(object c)
+            internal static object ExtractBytes(object element)
             {
                 // Produces the full encoded bytes of the element and its children.
-                return ((Asn1Element)c).Encode();
+                return ((Asn1Element)element).Encode();
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
-            internal static char GetCharAt(object c,int e)
+            internal static char GetCharAt(object text,int index)
             {
-                return ((string)c)[e];
+                return ((string)text)[index];
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
             static StringValueBase()
             {
-                Startup.Initializer.kLjw4iIsCLsZtxc4lksN0j();
+                Startup.Initializer.Initialize();
             }
         }
         [LicenseProvider(typeof(NDOWL3O8maiowATKIT8))]
@@ -277,7 +277,7 @@ namespace Licensing.Components
             [MethodImpl(MethodImplOptions.NoInlining)]
             internal static void EnsureTextLicense()
             {
-                LicenseSupport.Bootstrapper.lYVTNQmYdEDQr();
+                LicenseSupport.Bootstrapper.Initialize();
             }
 
             [MethodImpl(MethodImplOptions.NoInlining)]
@@ -295,7 +295,7 @@ namespace Licensing.Components
             [MethodImpl(MethodImplOptions.NoInlining)]
             static TextValue()
             {
-                Startup.Initializer.kLjw4iIsCLsZtxc4lksN0j();
+                Startup.Initializer.Initialize();
             }
         }
         [LicenseProvider(typeof(NDOWL3O8maiowATKIT8))]
@@ -305,7 +305,7 @@ namespace Licensing.Components
             [MethodImpl(MethodImplOptions.NoInlining)]
             internal static void EnsureNumberLicense()
             {
-                LicenseSupport.Bootstrapper.lYVTNQmYdEDQr();
+                LicenseSupport.Bootstrapper.Initialize();
             }
 
             [MethodImpl(MethodImplOptions.NoInlining)]
@@ -323,7 +323,7 @@ namespace Licensing.Components
             [MethodImpl(MethodImplOptions.NoInlining)]
             static NumberValue()
             {
-                Startup.Initializer.kLjw4iIsCLsZtxc4lksN0j();
+                Startup.Initializer.Initialize();
             }
         }
         [LicenseProvider(typeof(NDOWL3O8maiowATKIT8))]
@@ -333,7 +333,7 @@ namespace Licensing.Components
             [MethodImpl(MethodImplOptions.NoInlining)]
             internal static void EnsureBinaryLicense()
             {
-                LicenseSupport.Bootstrapper.lYVTNQmYdEDQr();
+                LicenseSupport.Bootstrapper.Initialize();
             }
 
             [MethodImpl(MethodImplOptions.NoInlining)]
@@ -351,7 +351,7 @@ namespace Licensing.Components
             [MethodImpl(MethodImplOptions.NoInlining)]
             static BinaryValue()
             {
-                Startup.Initializer.kLjw4iIsCLsZtxc4lksN0j();
+                Startup.Initializer.Initialize();
             }
         }
         [LicenseProvider(typeof(NDOWL3O8maiowATKIT8))]
@@ -361,7 +361,7 @@ namespace Licensing.Components
             [MethodImpl(MethodImplOptions.NoInlining)]
             internal static void EnsureIntegerLicense()
             {
-                LicenseSupport.Bootstrapper.lYVTNQmYdEDQr();
+                LicenseSupport.Bootstrapper.Initialize();
             }
 
             [MethodImpl(MethodImplOptions.NoInlining)]
@@ -379,7 +379,7 @@ namespace Licensing.Components
             [MethodImpl(MethodImplOptions.NoInlining)]
             static IntegerValue()
             {
-                Startup.Initializer.kLjw4iIsCLsZtxc4lksN0j();
+                Startup.Initializer.Initialize();
             }
         }
         [LicenseProvider(typeof(NDOWL3O8maiowATKIT8))]
@@ -389,7 +389,7 @@ namespace Licensing.Components
             [MethodImpl(MethodImplOptions.NoInlining)]
             internal static void EnsureBooleanLicense()
             {
-                LicenseSupport.Bootstrapper.lYVTNQmYdEDQr();
+                LicenseSupport.Bootstrapper.Initialize();
             }
 
             [MethodImpl(MethodImplOptions.NoInlining)]
@@ -407,7 +407,7 @@ namespace Licensing.Components
             [MethodImpl(MethodImplOptions.NoInlining)]
             static BooleanValue()
             {
-                Startup.Initializer.kLjw4iIsCLsZtxc4lksN0j();
+                Startup.Initializer.Initialize();
             }
         }
         [LicenseProvider(typeof(NDOWL3O8maiowATKIT8))]
@@ -417,7 +417,7 @@ namespace Licensing.Components
             [MethodImpl(MethodImplOptions.NoInlining)]
             internal static void EnsureDecimalLicense()
             {
-                LicenseSupport.Bootstrapper.lYVTNQmYdEDQr();
+                LicenseSupport.Bootstrapper.Initialize();
             }
 
             [MethodImpl(MethodImplOptions.NoInlining)]
@@ -435,7 +435,7 @@ namespace Licensing.Components
             [MethodImpl(MethodImplOptions.NoInlining)]
             static DecimalValue()
             {
-                Startup.Initializer.kLjw4iIsCLsZtxc4lksN0j();
+                Startup.Initializer.Initialize();
             }
         }
         [LicenseProvider(typeof(NDOWL3O8maiowATKIT8))]
@@ -445,7 +445,7 @@ namespace Licensing.Components
             [MethodImpl(MethodImplOptions.NoInlining)]
             internal static void EnsureGuidLicense()
             {
-                LicenseSupport.Bootstrapper.lYVTNQmYdEDQr();
+                LicenseSupport.Bootstrapper.Initialize();
             }
 
             [MethodImpl(MethodImplOptions.NoInlining)]
@@ -463,7 +463,7 @@ namespace Licensing.Components
             [MethodImpl(MethodImplOptions.NoInlining)]
             static GuidValue()
             {
-                Startup.Initializer.kLjw4iIsCLsZtxc4lksN0j();
+                Startup.Initializer.Initialize();
             }
         }
         [LicenseProvider(typeof(NDOWL3O8maiowATKIT8))]
@@ -473,7 +473,7 @@ namespace Licensing.Components
             [MethodImpl(MethodImplOptions.NoInlining)]
             internal static void EnsureDateLicense()
             {
-                LicenseSupport.Bootstrapper.lYVTNQmYdEDQr();
+                LicenseSupport.Bootstrapper.Initialize();
             }
 
             [MethodImpl(MethodImplOptions.NoInlining)]
@@ -491,7 +491,7 @@ namespace Licensing.Components
             [MethodImpl(MethodImplOptions.NoInlining)]
             static DateValue()
             {
-                Startup.Initializer.kLjw4iIsCLsZtxc4lksN0j();
+                Startup.Initializer.Initialize();
             }
         }
         [LicenseProvider(typeof(NDOWL3O8maiowATKIT8))]
@@ -501,7 +501,7 @@ namespace Licensing.Components
             [MethodImpl(MethodImplOptions.NoInlining)]
             internal static void EnsureTimeLicense()
             {
-                LicenseSupport.Bootstrapper.lYVTNQmYdEDQr();
+                LicenseSupport.Bootstrapper.Initialize();
             }
 
             [MethodImpl(MethodImplOptions.NoInlining)]
@@ -519,7 +519,7 @@ namespace Licensing.Components
             [MethodImpl(MethodImplOptions.NoInlining)]
             static TimeValue()
             {
-                Startup.Initializer.kLjw4iIsCLsZtxc4lksN0j();
+                Startup.Initializer.Initialize();
             }
         }
         [LicenseProvider(typeof(NDOWL3O8maiowATKIT8))]
@@ -529,7 +529,7 @@ namespace Licensing.Components
             [MethodImpl(MethodImplOptions.NoInlining)]
             internal static void EnsureObjectIdLicense()
             {
-                LicenseSupport.Bootstrapper.lYVTNQmYdEDQr();
+                LicenseSupport.Bootstrapper.Initialize();
             }
 
             [MethodImpl(MethodImplOptions.NoInlining)]
@@ -547,7 +547,7 @@ namespace Licensing.Components
             [MethodImpl(MethodImplOptions.NoInlining)]
             static ObjectIdValue()
             {
-                Startup.Initializer.kLjw4iIsCLsZtxc4lksN0j();
+                Startup.Initializer.Initialize();
             }
         }
         /// <summary>
@@ -561,13 +561,13 @@ namespace Licensing.Components
             {
                 // The base constructor has already run its own validation before this check.
                 LicenseManager.Validate(typeof(UnboundedTextValue));
-                LicenseSupport.Bootstrapper.lYVTNQmYdEDQr();
+                LicenseSupport.Bootstrapper.Initialize();
                 ValidateUnbounded();
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
             internal static void ValidateUnbounded()
             {
-                LicenseSupport.Bootstrapper.lYVTNQmYdEDQr();
+                LicenseSupport.Bootstrapper.Initialize();
             }
 
             [MethodImpl(MethodImplOptions.NoInlining)]
@@ -585,7 +585,7 @@ namespace Licensing.Components
             [MethodImpl(MethodImplOptions.NoInlining)]
             static UnboundedTextValue()
             {
-                Startup.Initializer.kLjw4iIsCLsZtxc4lksN0j();
+                Startup.Initializer.Initialize();
             }
         }
         [LicenseProvider(typeof(NDOWL3O8maiowATKIT8))]
@@ -595,7 +595,7 @@ namespace Licensing.Components
             [MethodImpl(MethodImplOptions.NoInlining)]
             internal static void EnsureSequenceLicense()
             {
-                LicenseSupport.Bootstrapper.lYVTNQmYdEDQr();
+                LicenseSupport.Bootstrapper.Initialize();
             }
 
             [MethodImpl(MethodImplOptions.NoInlining)]
@@ -613,7 +613,7 @@ namespace Licensing.Components
             [MethodImpl(MethodImplOptions.NoInlining)]
             static SequenceValue()
             {
-                Startup.Initializer.kLjw4iIsCLsZtxc4lksN0j();
+                Startup.Initializer.Initialize();
             }
         }
         [LicenseProvider(typeof(NDOWL3O8maiowATKIT8))]
@@ -623,7 +623,7 @@ namespace Licensing.Components
             [MethodImpl(MethodImplOptions.NoInlining)]
             internal static void EnsureNullLicense()
             {
-                LicenseSupport.Bootstrapper.lYVTNQmYdEDQr();
+                LicenseSupport.Bootstrapper.Initialize();
             }
 
             [MethodImpl(MethodImplOptions.NoInlining)]
@@ -641,7 +641,7 @@ namespace Licensing.Components
             [MethodImpl(MethodImplOptions.NoInlining)]
             static NullValue()
             {
-                Startup.Initializer.kLjw4iIsCLsZtxc4lksN0j();
+                Startup.Initializer.Initialize();
             }
         }
     }

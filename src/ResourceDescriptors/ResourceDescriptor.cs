@@ -1,18 +1,18 @@
 using System.Runtime.CompilerServices;
 
-namespace XObYKjf2aApuGcUoUk4 {
-    [cMleJ8fERdfLHsTiJom.RegistrationAttribute(9223372036854775908UL)]
+namespace ResourceDescriptors {
+    [Registration.RegistrationAttribute(9223372036854775908UL)]
     internal partial class ResourceDescriptor {
         /// <summary>
         /// Defaults apply only until the constructor runs, which overwrites every field, including
         /// with null.
         /// </summary>
-        private ruyvZpf5j9vBrOLG6Qw.ResourceKind kind = ruyvZpf5j9vBrOLG6Qw.ResourceKind.Unknown;
+        private ResourceKind kind = ResourceKind.Unknown;
         private string title = "";
         private string location = "";
         private string source = null;
 
-        public ruyvZpf5j9vBrOLG6Qw.ResourceKind Kind {
+        public ResourceKind Kind {
             [MethodImpl(MethodImplOptions.NoInlining)] get {
                 return kind;
             }
@@ -56,7 +56,7 @@ namespace XObYKjf2aApuGcUoUk4 {
         /// protected internal.
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        protected internal ResourceDescriptor(string title, string location, ruyvZpf5j9vBrOLG6Qw.ResourceKind kind, string source) {
+        protected internal ResourceDescriptor(string title, string location, ResourceKind kind, string source) {
             this.title = title;
             this.location = location;
             this.kind = kind;

@@ -1,7 +1,7 @@
 using System;
 using System.Runtime.CompilerServices;
 
-namespace cMleJ8fERdfLHsTiJom {
+namespace Registration {
     internal partial class RegistrationAttribute : Attribute {
         /// <summary>
         /// The value argument is accepted but not stored, so the attribute carries no data.
