@@ -91,7 +91,7 @@ namespace Licensing3
 			if (GetStreamLength(GetBaseStream(binaryReader)) == 32L)
 			{
 				SetKeyBytes(new byte[GetStreamLength(GetBaseStream(binaryReader))]);
-				SetKeyBytes((byte[])ReadBytes3(binaryReader, (int)GetStreamLength(GetBaseStream(binaryReader))));
+				SetKeyBytes((byte[])ReadBytes(binaryReader, (int)GetStreamLength(GetBaseStream(binaryReader))));
 				loaded = true;
 				isDecimalEncoded = true;
 			}
@@ -108,12 +108,12 @@ namespace Licensing3
 			try
 			{
 				// ReadLine returns null on an empty file. Split then throws, and so does indexing
-				// array[1] when the line has no '|'. Both errors reach the caller because there is
+				// parts[1] when the line has no '|'. Both errors reach the caller because there is
 				// no catch.
-				string text = (string)ReadLine3(streamReader);
-				string[] array = (string[])SplitString(text, new char[] { '|' });
-				keyBytes = (byte[])DecodeBase64(array[0]);
-				rsaXml = array[1];
+				string line = (string)ReadLine(streamReader);
+				string[] parts = (string[])SplitString(line, new char[] { '|' });
+				keyBytes = (byte[])DecodeBase64(parts[0]);
+				rsaXml = parts[1];
 				SetRsa(new global::System.Security.Cryptography.RSACryptoServiceProvider(1024));
 				// This replaces the provider made on the line above. Only the key imported from
 				// the XML is kept.
@@ -149,7 +149,7 @@ namespace Licensing3
 			parameters.DQ = (byte[])DecodeBase64(SubstringOf(xml, IndexOfString(xml, ProcessMemoryAccessor.DecryptString(1448)) + GetStringLength(ProcessMemoryAccessor.DecryptString(1460)), LastIndexOfString(xml, ProcessMemoryAccessor.DecryptString(1472)) - IndexOfString(xml, ProcessMemoryAccessor.DecryptString(1486)) - GetStringLength(ProcessMemoryAccessor.DecryptString(1498))));
 			parameters.InverseQ = (byte[])DecodeBase64(SubstringOf(xml, IndexOfString(xml, ProcessMemoryAccessor.DecryptString(1510)) + GetStringLength(ProcessMemoryAccessor.DecryptString(1534)), LastIndexOfString(xml, ProcessMemoryAccessor.DecryptString(1558)) - IndexOfString(xml, ProcessMemoryAccessor.DecryptString(1584)) - GetStringLength(ProcessMemoryAccessor.DecryptString(1608))));
 			parameters.D = (byte[])DecodeBase64(SubstringOf(xml, IndexOfString(xml, ProcessMemoryAccessor.DecryptString(1632)) + GetStringLength(ProcessMemoryAccessor.DecryptString(1642)), LastIndexOfString(xml, ProcessMemoryAccessor.DecryptString(1652)) - IndexOfString(xml, ProcessMemoryAccessor.DecryptString(1664)) - GetStringLength(ProcessMemoryAccessor.DecryptString(1674))));
-			ImportParameters2(rSA, parameters);
+			ImportParameters(rSA, parameters);
 			return rSA;
 		}
 
@@ -161,26 +161,26 @@ namespace Licensing3
 		public static bool TryParseKey(string key)
 		{
 			bool result;
-			string text = (string)TrimString(key);
+			string trimmedKey = (string)TrimString(key);
 			try
 			{
 				// In the 32-character format, each char becomes one byte. The cast keeps only the
 				// low 8 bits of the UTF-16 code unit, so this branch accepts any 32 characters.
-				if (GetStringLength(text) == 32)
+				if (GetStringLength(trimmedKey) == 32)
 				{
-					byte[] array = new byte[32];
+					byte[] bytes = new byte[32];
 					for (int i = 0; i < 32; i++)
 					{
-						array[i] = (byte)((char[])ToCharArray2(text))[i];
+						bytes[i] = (byte)((char[])ToCharArray(trimmedKey))[i];
 					}
 					result = true;
 				}
-				else if (GetStringLength(text) == 96)
+				else if (GetStringLength(trimmedKey) == 96)
 				{
-					byte[] array2 = new byte[32];
+					byte[] bytes = new byte[32];
 					for (int j = 0; j < 32; j++)
 					{
-						array2[j] = ParseByte(SubstringOf(text, j * 3, 3));
+						bytes[j] = ParseByte(SubstringOf(trimmedKey, j * 3, 3));
 					}
 					result = true;
 				}
@@ -188,12 +188,11 @@ namespace Licensing3
 				{
 					// Any other length must be "base64 key|RSA XML". A missing '|', bad base64 or
 					// unparsable XML throws and gives false.
-					string value = text;
-					string[] array3 = (string[])SplitString(value, new char[] { '|' });
-					DecodeBase64(array3[0]);
-					string text2 = array3[1];
+					string[] parts = (string[])SplitString(trimmedKey, new char[] { '|' });
+					DecodeBase64(parts[0]);
+					string xml = parts[1];
 					new global::System.Security.Cryptography.RSACryptoServiceProvider(1024);
-					ImportRsaFromXml(text2);
+					ImportRsaFromXml(xml);
 					result = true;
 				}
 			}
@@ -227,9 +226,9 @@ namespace Licensing3
 				}
 				else if (GetStringLength(key) == 0)
 				{
-					global::System.Security.Cryptography.RNGCryptoServiceProvider rNGCryptoServiceProvider2 = new global::System.Security.Cryptography.RNGCryptoServiceProvider();
+					global::System.Security.Cryptography.RNGCryptoServiceProvider rNGCryptoServiceProvider = new global::System.Security.Cryptography.RNGCryptoServiceProvider();
 					keyBytes = new byte[32];
-					GetRandomBytes(rNGCryptoServiceProvider2, keyBytes);
+					GetRandomBytes(rNGCryptoServiceProvider, keyBytes);
 					SetRsa(new global::System.Security.Cryptography.RSACryptoServiceProvider(1024));
 					try
 					{
@@ -243,17 +242,17 @@ namespace Licensing3
 				else if (GetStringLength(key) == 32)
 				{
 					keyBytes = new byte[32];
-					for (int num = 0; num < 32; num++)
+					for (int i = 0; i < 32; i++)
 					{
-						keyBytes[num] = (byte)((char[])ToCharArray2(key))[num];
+						keyBytes[i] = (byte)((char[])ToCharArray(key))[i];
 					}
 				}
 				else if (GetStringLength(key) == 96)
 				{
 					keyBytes = new byte[32];
-					for (int num2 = 0; num2 < 32; num2++)
+					for (int i = 0; i < 32; i++)
 					{
-						keyBytes[num2] = ParseByte(SubstringOf(key, num2 * 3, 3));
+						keyBytes[i] = ParseByte(SubstringOf(key, i * 3, 3));
 					}
 					// Marks that the key came from the three-digit decimal form.
 					isDecimalEncoded = true;
@@ -261,21 +260,20 @@ namespace Licensing3
 				else
 				{
 					isDecimalEncoded = false;
-					string value = key;
-					string[] array = (string[])SplitString(value, new char[] { '|' });
+					string[] parts = (string[])SplitString(key, new char[] { '|' });
 					// A failure after this line leaves keyBytes already replaced until the catch
 					// below regenerates everything.
-					keyBytes = (byte[])DecodeBase64(array[0]);
-					rsaXml = array[1];
+					keyBytes = (byte[])DecodeBase64(parts[0]);
+					rsaXml = parts[1];
 					SetRsa(new global::System.Security.Cryptography.RSACryptoServiceProvider(1024));
 					SetRsa((global::System.Security.Cryptography.RSA)ImportRsaFromXml(rsaXml));
 				}
 			}
 			catch
 			{
-				global::System.Security.Cryptography.RNGCryptoServiceProvider rNGCryptoServiceProvider3 = new global::System.Security.Cryptography.RNGCryptoServiceProvider();
+				global::System.Security.Cryptography.RNGCryptoServiceProvider rNGCryptoServiceProvider = new global::System.Security.Cryptography.RNGCryptoServiceProvider();
 				keyBytes = new byte[32];
-				GetRandomBytes(rNGCryptoServiceProvider3, keyBytes);
+				GetRandomBytes(rNGCryptoServiceProvider, keyBytes);
 				SetRsa(new global::System.Security.Cryptography.RSACryptoServiceProvider(1024));
 				try
 				{
@@ -365,22 +363,22 @@ namespace Licensing3
 		[global::System.Runtime.CompilerServices.MethodImpl(global::System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		private static byte[] ReadFileBytes(string path)
 		{
-			byte[] array = null;
+			byte[] bytes = null;
 			// File.Open throws if the file is missing. The file must fit in one array, with a
 			// length up to int.MaxValue.
 			global::System.IO.FileStream fileStream = (global::System.IO.FileStream)OpenFile(path, global::System.IO.FileMode.Open, global::System.IO.FileAccess.Read, global::System.IO.FileShare.Read);
 			try
 			{
-				array = new byte[GetStreamLength(fileStream)];
+				bytes = new byte[GetStreamLength(fileStream)];
 				// A single Read call may return fewer bytes than requested. The return value is
 				// not checked.
-				ReadStream(fileStream, array, 0, array.Length);
+				ReadStream(fileStream, bytes, 0, bytes.Length);
 			}
 			finally
 			{
 				CloseStream(fileStream);
 			}
-			return array;
+			return bytes;
 		}
 
 		[global::System.Runtime.CompilerServices.MethodImpl(global::System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
@@ -413,10 +411,10 @@ namespace Licensing3
 		{
 			global::System.Security.Cryptography.HashAlgorithm hashAlgorithm = (global::System.Security.Cryptography.HashAlgorithm)CreateHashAlgorithm(ProcessMemoryAccessor.DecryptString(1712));
 			InitializeHash(hashAlgorithm);
-			byte[] hash = (byte[])ComputeHash2(hashAlgorithm, data);
-			global::System.Security.Cryptography.RSAPKCS1SignatureFormatter rSAPKCS1SignatureFormatter = new global::System.Security.Cryptography.RSAPKCS1SignatureFormatter((global::System.Security.Cryptography.AsymmetricAlgorithm)rsaKey);
+			byte[] hash = (byte[])ComputeHash(hashAlgorithm, data);
+			global::System.Security.Cryptography.RSAPKCS1SignatureFormatter rSAPKCS1SignatureFormatter = new global::System.Security.Cryptography.RSAPKCS1SignatureFormatter(rsaKey);
 			SetSignHashAlgorithm(rSAPKCS1SignatureFormatter, ProcessMemoryAccessor.DecryptString(1722));
-			return (byte[])CreateSignature2(rSAPKCS1SignatureFormatter, hash);
+			return (byte[])CreateSignature(rSAPKCS1SignatureFormatter, hash);
 		}
 
 		[global::System.Runtime.CompilerServices.MethodImpl(global::System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
@@ -424,10 +422,10 @@ namespace Licensing3
 		{
 			global::System.Security.Cryptography.HashAlgorithm hashAlgorithm = (global::System.Security.Cryptography.HashAlgorithm)CreateHashAlgorithm(ProcessMemoryAccessor.DecryptString(1732));
 			InitializeHash(hashAlgorithm);
-			byte[] hash = (byte[])ComputeHash2(hashAlgorithm, data);
-			global::System.Security.Cryptography.RSAPKCS1SignatureDeformatter rSAPKCS1SignatureDeformatter = new global::System.Security.Cryptography.RSAPKCS1SignatureDeformatter((global::System.Security.Cryptography.AsymmetricAlgorithm)rsaKey);
+			byte[] hash = (byte[])ComputeHash(hashAlgorithm, data);
+			global::System.Security.Cryptography.RSAPKCS1SignatureDeformatter rSAPKCS1SignatureDeformatter = new global::System.Security.Cryptography.RSAPKCS1SignatureDeformatter(rsaKey);
 			SetVerifyHashAlgorithm(rSAPKCS1SignatureDeformatter, ProcessMemoryAccessor.DecryptString(1742));
-			return VerifySignature2(rSAPKCS1SignatureDeformatter, hash, signature);
+			return VerifySignature(rSAPKCS1SignatureDeformatter, hash, signature);
 		}
 
 		[global::System.Runtime.CompilerServices.MethodImpl(global::System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
@@ -461,7 +459,7 @@ namespace Licensing3
 		}
 
 		[global::System.Runtime.CompilerServices.MethodImpl(global::System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-		internal static object ReadBytes3(object reader, int count)
+		internal static object ReadBytes(object reader, int count)
 		{
 			return ((global::System.IO.BinaryReader)reader).ReadBytes(count);
 		}
@@ -479,7 +477,7 @@ namespace Licensing3
 		}
 
 		[global::System.Runtime.CompilerServices.MethodImpl(global::System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-		internal static object ReadLine3(object reader)
+		internal static object ReadLine(object reader)
 		{
 			return ((global::System.IO.TextReader)reader).ReadLine();
 		}
@@ -533,7 +531,7 @@ namespace Licensing3
 		}
 
 		[global::System.Runtime.CompilerServices.MethodImpl(global::System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-		internal static void ImportParameters2(object rsaKey, global::System.Security.Cryptography.RSAParameters parameters)
+		internal static void ImportParameters(object rsaKey, global::System.Security.Cryptography.RSAParameters parameters)
 		{
 			((global::System.Security.Cryptography.RSA)rsaKey).ImportParameters(parameters);
 		}
@@ -545,7 +543,7 @@ namespace Licensing3
 		}
 
 		[global::System.Runtime.CompilerServices.MethodImpl(global::System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-		internal static object ToCharArray2(object text)
+		internal static object ToCharArray(object text)
 		{
 			return ((string)text).ToCharArray();
 		}
@@ -614,7 +612,7 @@ namespace Licensing3
 		}
 
 		[global::System.Runtime.CompilerServices.MethodImpl(global::System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-		internal static object ComputeHash2(object hashAlgorithm, object data)
+		internal static object ComputeHash(object hashAlgorithm, object data)
 		{
 			return ((global::System.Security.Cryptography.HashAlgorithm)hashAlgorithm).ComputeHash((byte[])data);
 		}
@@ -626,7 +624,7 @@ namespace Licensing3
 		}
 
 		[global::System.Runtime.CompilerServices.MethodImpl(global::System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-		internal static object CreateSignature2(object formatter, object hash)
+		internal static object CreateSignature(object formatter, object hash)
 		{
 			return ((global::System.Security.Cryptography.AsymmetricSignatureFormatter)formatter).CreateSignature((byte[])hash);
 		}
@@ -638,7 +636,7 @@ namespace Licensing3
 		}
 
 		[global::System.Runtime.CompilerServices.MethodImpl(global::System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-		internal static bool VerifySignature2(object deformatter, object hash, object signature)
+		internal static bool VerifySignature(object deformatter, object hash, object signature)
 		{
 			return ((global::System.Security.Cryptography.AsymmetricSignatureDeformatter)deformatter).VerifySignature((byte[])hash, (byte[])signature);
 		}
