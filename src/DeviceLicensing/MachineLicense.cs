@@ -15,11 +15,11 @@ namespace DeviceLicensing
     {
         #region Encryption Code
 
-        private string AK1;
-        private string IV1;
+        private string firstKey;
+        private string firstIV;
 
-        private string AK2;
-        private string IV2;
+        private string secondKey;
+        private string secondIV;
 
         private static string boardSerial;
         private static bool boardSerialRead;
@@ -35,47 +35,47 @@ namespace DeviceLicensing
             LicenseManager.Validate(typeof(MachineLicense));
             LicenseSupport.Bootstrapper.Initialize();
             VerifyEnvironment();
-            this.AK1 = "";
-            this.AK2 = "";
-            this.IV1 = "";
-            this.IV2 = "";
-            this.AK1 = ProcessMemoryAccessor.DecryptString(1752);
-            this.IV1 = ProcessMemoryAccessor.DecryptString(1820);
-            this.AK2 = ProcessMemoryAccessor.DecryptString(1856);
-            this.IV2 = ProcessMemoryAccessor.DecryptString(1924);
+            this.firstKey = "";
+            this.secondKey = "";
+            this.firstIV = "";
+            this.secondIV = "";
+            this.firstKey = ProcessMemoryAccessor.DecryptString(1752);
+            this.firstIV = ProcessMemoryAccessor.DecryptString(1820);
+            this.secondKey = ProcessMemoryAccessor.DecryptString(1856);
+            this.secondIV = ProcessMemoryAccessor.DecryptString(1924);
         }
 
-        public byte[] EncryptFile(string strInFN, bool strKeysSwitch)
+        public byte[] EncryptFile(string inputPath, bool useSecondKeyPair)
         {
-            FileStream fin = new FileStream(strInFN, FileMode.Open, FileAccess.Read, FileShare.Read);
-            byte[] bytesIn = new byte[fin.Length];
-            fin.Read(bytesIn, 0, bytesIn.Length);
-            fin.Close();
-            MemoryStream mtmp = new MemoryStream();
-            mtmp.Write(bytesIn, 0, bytesIn.Length);
-            return EncryptStream(mtmp, strKeysSwitch);
+            FileStream fileStream = new FileStream(inputPath, FileMode.Open, FileAccess.Read, FileShare.Read);
+            byte[] bytesIn = new byte[fileStream.Length];
+            fileStream.Read(bytesIn, 0, bytesIn.Length);
+            fileStream.Close();
+            MemoryStream memoryStream = new MemoryStream();
+            memoryStream.Write(bytesIn, 0, bytesIn.Length);
+            return EncryptStream(memoryStream, useSecondKeyPair);
         }
 
-        public byte[] EncryptFileWithKey(string strInFN, byte[] fKey)
+        public byte[] EncryptFileWithKey(string inputPath, byte[] key)
         {
-            FileStream fin = new FileStream(strInFN, FileMode.Open, FileAccess.Read, FileShare.Read);
-            byte[] bytesIn = new byte[fin.Length];
-            fin.Read(bytesIn, 0, bytesIn.Length);
-            fin.Close();
-            return EncryptBytesWithKey(bytesIn, fKey);
+            FileStream fileStream = new FileStream(inputPath, FileMode.Open, FileAccess.Read, FileShare.Read);
+            byte[] bytesIn = new byte[fileStream.Length];
+            fileStream.Read(bytesIn, 0, bytesIn.Length);
+            fileStream.Close();
+            return EncryptBytesWithKey(bytesIn, key);
         }
 
-        public byte[] EncryptStream(MemoryStream bytesIn, bool strKeysSwitch)
+        public byte[] EncryptStream(MemoryStream bytesIn, bool useSecondKeyPair)
         {
             int stage = 0;
             try
             {
-                string strXKey = this.AK1;
-                string strXIV = this.IV1;
-                if (strKeysSwitch)
+                string strXKey = this.firstKey;
+                string strXIV = this.firstIV;
+                if (useSecondKeyPair)
                 {
-                    strXKey = this.AK2;
-                    strXIV = this.IV2;
+                    strXKey = this.secondKey;
+                    strXIV = this.secondIV;
                 }
 
                 byte[] bk = new byte[strXKey.Length];
@@ -117,17 +117,17 @@ namespace DeviceLicensing
             return new byte[1];
         }
 
-        public byte[] EncryptBytes(byte[] bytesIn, bool strKeysSwitch)
+        public byte[] EncryptBytes(byte[] bytesIn, bool useSecondKeyPair)
         {
             int stage = 0;
             try
             {
-                string strXKey = this.AK1;
-                string strXIV = this.IV1;
-                if (strKeysSwitch)
+                string strXKey = this.firstKey;
+                string strXIV = this.firstIV;
+                if (useSecondKeyPair)
                 {
-                    strXKey = this.AK2;
-                    strXIV = this.IV2;
+                    strXKey = this.secondKey;
+                    strXIV = this.secondIV;
                 }
 
                 byte[] bk = new byte[strXKey.Length];
@@ -168,15 +168,15 @@ namespace DeviceLicensing
             return new byte[1];
         }
 
-        public byte[] EncryptStreamWithKey(MemoryStream bytesIn, byte[] KeyIn, bool strKeysSwitch)
+        public byte[] EncryptStreamWithKey(MemoryStream bytesIn, byte[] KeyIn, bool useSecondKeyPair)
         {
             int stage = 0;
             try
             {
-                string strXIV = this.IV1;
-                if (strKeysSwitch)
+                string strXIV = this.firstIV;
+                if (useSecondKeyPair)
                 {
-                    strXIV = this.IV2;
+                    strXIV = this.secondIV;
                 }
 
                 byte[] bk = KeyIn;
@@ -214,16 +214,16 @@ namespace DeviceLicensing
             return new byte[1];
         }
 
-        public byte[] DecryptBytes(byte[] bytesIn, bool strKeysSwitch)
+        public byte[] DecryptBytes(byte[] bytesIn, bool useSecondKeyPair)
         {
             try
             {
-                string strXKey = this.AK1;
-                string strXIV = this.IV1;
-                if (strKeysSwitch)
+                string strXKey = this.firstKey;
+                string strXIV = this.firstIV;
+                if (useSecondKeyPair)
                 {
-                    strXKey = this.AK2;
-                    strXIV = this.IV2;
+                    strXKey = this.secondKey;
+                    strXIV = this.secondIV;
                 }
 
                 byte[] bk = new byte[strXKey.Length];
@@ -257,27 +257,27 @@ namespace DeviceLicensing
             return new byte[1];
         }
 
-        public byte[] DecryptFile(string strInFN, bool strKeysSwitch)
+        public byte[] DecryptFile(string inputPath, bool useSecondKeyPair)
         {
-            FileStream fin = new FileStream(strInFN, FileMode.Open, FileAccess.Read, FileShare.Read);
-            byte[] bytesIn = new byte[fin.Length];
-            fin.Read(bytesIn, 0, bytesIn.Length);
-            fin.Close();
-            MemoryStream mtmp = new MemoryStream();
-            mtmp.Write(bytesIn, 0, bytesIn.Length);
-            return DecryptStream(mtmp, strKeysSwitch);
+            FileStream fileStream = new FileStream(inputPath, FileMode.Open, FileAccess.Read, FileShare.Read);
+            byte[] bytesIn = new byte[fileStream.Length];
+            fileStream.Read(bytesIn, 0, bytesIn.Length);
+            fileStream.Close();
+            MemoryStream memoryStream = new MemoryStream();
+            memoryStream.Write(bytesIn, 0, bytesIn.Length);
+            return DecryptStream(memoryStream, useSecondKeyPair);
         }
 
-        public byte[] DecryptStream(MemoryStream bytesIn, bool strKeysSwitch)
+        public byte[] DecryptStream(MemoryStream bytesIn, bool useSecondKeyPair)
         {
             try
             {
-                string strXKey = this.AK1;
-                string strXIV = this.IV1;
-                if (strKeysSwitch)
+                string strXKey = this.firstKey;
+                string strXIV = this.firstIV;
+                if (useSecondKeyPair)
                 {
-                    strXKey = this.AK2;
-                    strXIV = this.IV2;
+                    strXKey = this.secondKey;
+                    strXIV = this.secondIV;
                 }
 
                 byte[] bk = new byte[strXKey.Length];
@@ -317,7 +317,7 @@ namespace DeviceLicensing
         {
             try
             {
-                string strXIV = this.IV1;
+                string strXIV = this.firstIV;
                 byte[] biv = new byte[strXIV.Length];
                 for (int i = 0; i < strXIV.Length; i++)
                 {
@@ -348,7 +348,7 @@ namespace DeviceLicensing
         {
             try
             {
-                string strXIV = this.IV1;
+                string strXIV = this.firstIV;
                 byte[] biv = new byte[strXIV.Length];
                 for (int i = 0; i < strXIV.Length; i++)
                 {
@@ -376,16 +376,16 @@ namespace DeviceLicensing
             return new byte[1];
         }
 
-        public MemoryStream DecryptStreamToMemory(MemoryStream bytesIn, bool strKeysSwitch)
+        public MemoryStream DecryptStreamToMemory(MemoryStream bytesIn, bool useSecondKeyPair)
         {
             try
             {
-                string strXKey = this.AK1;
-                string strXIV = this.IV1;
-                if (strKeysSwitch)
+                string strXKey = this.firstKey;
+                string strXIV = this.firstIV;
+                if (useSecondKeyPair)
                 {
-                    strXKey = this.AK2;
-                    strXIV = this.IV2;
+                    strXKey = this.secondKey;
+                    strXIV = this.secondIV;
                 }
 
                 byte[] bk = new byte[strXKey.Length];
@@ -536,13 +536,13 @@ namespace DeviceLicensing
             return Convert.ToBase64String(hwHashValue); // encoded by Base64 alg
         }
 
-        public static void SaveToFile(string strOutFN)
+        public static void SaveToFile(string outputPath)
         {
             ArchiveReader profile = CreateSystemProfile();
             byte[] bytesOut = (byte[])SerializeProfile(profile);
-            FileStream fout = new FileStream(strOutFN, FileMode.Create, FileAccess.ReadWrite);
-            fout.Write(bytesOut, 0, bytesOut.Length);
-            fout.Close();
+            FileStream fileStream = new FileStream(outputPath, FileMode.Create, FileAccess.ReadWrite);
+            fileStream.Write(bytesOut, 0, bytesOut.Length);
+            fileStream.Close();
         }
 
         public static string EncryptToBase64(string strIn, byte[] Key)
