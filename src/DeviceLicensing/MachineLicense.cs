@@ -78,30 +78,30 @@ namespace DeviceLicensing
                     strXIV = this.secondIV;
                 }
 
-                byte[] bk = new byte[strXKey.Length];
+                byte[] keyBytes = new byte[strXKey.Length];
                 for (int i = 0; i < strXKey.Length; i++)
                 {
-                    bk[i] = Convert.ToByte(strXKey[i]);
+                    keyBytes[i] = Convert.ToByte(strXKey[i]);
                 }
-                byte[] biv = new byte[strXIV.Length];
+                byte[] ivBytes = new byte[strXIV.Length];
                 for (int i = 0; i < strXIV.Length; i++)
                 {
-                    biv[i] = Convert.ToByte(strXIV[i]);
+                    ivBytes[i] = Convert.ToByte(strXIV[i]);
                 }
 
                 RijndaelManaged RMCrypto = new RijndaelManaged();
                 RMCrypto.Mode = CipherMode.CBC;
 
-                ICryptoTransform cd = RMCrypto.CreateEncryptor(bk, biv);
-                MemoryStream mo = new MemoryStream();
-                CryptoStream cs = new CryptoStream(mo, cd, CryptoStreamMode.Write);
-                Object vbytes = bytesIn.ToArray();
-                cs.Write((byte[])vbytes, 0, ((byte[])vbytes).Length);
+                ICryptoTransform encryptor = RMCrypto.CreateEncryptor(keyBytes, ivBytes);
+                MemoryStream outputStream = new MemoryStream();
+                CryptoStream cs = new CryptoStream(outputStream, encryptor, CryptoStreamMode.Write);
+                byte[] inputBytes = bytesIn.ToArray();
+                cs.Write(inputBytes, 0, inputBytes.Length);
                 cs.FlushFinalBlock();
-                Object vvbytes = mo.ToArray();
-                mo.Close();
+                byte[] outputBytes = outputStream.ToArray();
+                outputStream.Close();
                 cs.Close();
-                return (byte[])vvbytes;
+                return outputBytes;
             }
             catch (Exception e)
             {
@@ -130,29 +130,29 @@ namespace DeviceLicensing
                     strXIV = this.secondIV;
                 }
 
-                byte[] bk = new byte[strXKey.Length];
+                byte[] keyBytes = new byte[strXKey.Length];
                 for (int i = 0; i < strXKey.Length; i++)
                 {
-                    bk[i] = Convert.ToByte(strXKey[i]);
+                    keyBytes[i] = Convert.ToByte(strXKey[i]);
                 }
-                byte[] biv = new byte[strXIV.Length];
+                byte[] ivBytes = new byte[strXIV.Length];
                 for (int i = 0; i < strXIV.Length; i++)
                 {
-                    biv[i] = Convert.ToByte(strXIV[i]);
+                    ivBytes[i] = Convert.ToByte(strXIV[i]);
                 }
 
                 RijndaelManaged RMCrypto = new RijndaelManaged();
                 RMCrypto.Mode = CipherMode.CBC;
 
-                ICryptoTransform cd = RMCrypto.CreateEncryptor(bk, biv);
-                MemoryStream mo = new MemoryStream();
-                CryptoStream cs = new CryptoStream(mo, cd, CryptoStreamMode.Write);
+                ICryptoTransform encryptor = RMCrypto.CreateEncryptor(keyBytes, ivBytes);
+                MemoryStream outputStream = new MemoryStream();
+                CryptoStream cs = new CryptoStream(outputStream, encryptor, CryptoStreamMode.Write);
                 cs.Write(bytesIn, 0, bytesIn.Length);
                 cs.FlushFinalBlock();
-                byte[] vbytes = mo.ToArray();
-                mo.Close();
+                byte[] outputBytes = outputStream.ToArray();
+                outputStream.Close();
                 cs.Close();
-                return vbytes;
+                return outputBytes;
             }
             catch (Exception e)
             {
@@ -179,26 +179,25 @@ namespace DeviceLicensing
                     strXIV = this.secondIV;
                 }
 
-                byte[] bk = KeyIn;
-                byte[] biv = new byte[strXIV.Length];
+                byte[] ivBytes = new byte[strXIV.Length];
                 for (int i = 0; i < strXIV.Length; i++)
                 {
-                    biv[i] = Convert.ToByte(strXIV[i]);
+                    ivBytes[i] = Convert.ToByte(strXIV[i]);
                 }
 
                 RijndaelManaged RMCrypto = new RijndaelManaged();
                 RMCrypto.Mode = CipherMode.CBC;
 
-                ICryptoTransform cd = RMCrypto.CreateEncryptor(bk, biv);
-                MemoryStream mo = new MemoryStream();
-                CryptoStream cs = new CryptoStream(mo, cd, CryptoStreamMode.Write);
-                byte[] vbytes = bytesIn.ToArray();
-                cs.Write(vbytes, 0, vbytes.Length);
+                ICryptoTransform encryptor = RMCrypto.CreateEncryptor(KeyIn, ivBytes);
+                MemoryStream outputStream = new MemoryStream();
+                CryptoStream cs = new CryptoStream(outputStream, encryptor, CryptoStreamMode.Write);
+                byte[] inputBytes = bytesIn.ToArray();
+                cs.Write(inputBytes, 0, inputBytes.Length);
                 cs.FlushFinalBlock();
-                byte[] vvbytes = mo.ToArray();
-                mo.Close();
+                byte[] outputBytes = outputStream.ToArray();
+                outputStream.Close();
                 cs.Close();
-                return vvbytes;
+                return outputBytes;
             }
             catch (Exception e)
             {
@@ -226,29 +225,29 @@ namespace DeviceLicensing
                     strXIV = this.secondIV;
                 }
 
-                byte[] bk = new byte[strXKey.Length];
+                byte[] keyBytes = new byte[strXKey.Length];
                 for (int i = 0; i < strXKey.Length; i++)
                 {
-                    bk[i] = Convert.ToByte(strXKey[i]);
+                    keyBytes[i] = Convert.ToByte(strXKey[i]);
                 }
-                byte[] biv = new byte[strXIV.Length];
+                byte[] ivBytes = new byte[strXIV.Length];
                 for (int i = 0; i < strXIV.Length; i++)
                 {
-                    biv[i] = Convert.ToByte(strXIV[i]);
+                    ivBytes[i] = Convert.ToByte(strXIV[i]);
                 }
 
                 RijndaelManaged RMCrypto = new RijndaelManaged();
                 RMCrypto.Mode = CipherMode.CBC;
 
-                ICryptoTransform cd = RMCrypto.CreateDecryptor(bk, biv);
-                MemoryStream mo = new MemoryStream();
-                CryptoStream cs = new CryptoStream(mo, cd, CryptoStreamMode.Write);
+                ICryptoTransform decryptor = RMCrypto.CreateDecryptor(keyBytes, ivBytes);
+                MemoryStream outputStream = new MemoryStream();
+                CryptoStream cs = new CryptoStream(outputStream, decryptor, CryptoStreamMode.Write);
                 cs.Write(bytesIn, 0, bytesIn.Length);
                 cs.FlushFinalBlock();
-                byte[] vbytes = mo.ToArray();
-                mo.Close();
+                byte[] outputBytes = outputStream.ToArray();
+                outputStream.Close();
                 cs.Close();
-                return vbytes;
+                return outputBytes;
             }
             catch (Exception e)
             {
@@ -280,31 +279,31 @@ namespace DeviceLicensing
                     strXIV = this.secondIV;
                 }
 
-                byte[] bk = new byte[strXKey.Length];
+                byte[] keyBytes = new byte[strXKey.Length];
                 for (int i = 0; i < strXKey.Length; i++)
                 {
-                    bk[i] = Convert.ToByte(strXKey[i]);
+                    keyBytes[i] = Convert.ToByte(strXKey[i]);
                 }
-                byte[] biv = new byte[strXIV.Length];
+                byte[] ivBytes = new byte[strXIV.Length];
                 for (int i = 0; i < strXIV.Length; i++)
                 {
-                    biv[i] = Convert.ToByte(strXIV[i]);
+                    ivBytes[i] = Convert.ToByte(strXIV[i]);
                 }
 
                 RijndaelManaged RMCrypto = new RijndaelManaged();
                 RMCrypto.Mode = CipherMode.CBC;
 
-                ICryptoTransform cd = RMCrypto.CreateDecryptor(bk, biv);
-                MemoryStream mo = new MemoryStream();
-                CryptoStream cs = new CryptoStream(mo, cd, CryptoStreamMode.Write);
+                ICryptoTransform decryptor = RMCrypto.CreateDecryptor(keyBytes, ivBytes);
+                MemoryStream outputStream = new MemoryStream();
+                CryptoStream cs = new CryptoStream(outputStream, decryptor, CryptoStreamMode.Write);
 
-                Object vbytes = bytesIn.ToArray();
-                cs.Write((byte[])vbytes, 0, ((byte[])vbytes).Length);
+                byte[] inputBytes = bytesIn.ToArray();
+                cs.Write(inputBytes, 0, inputBytes.Length);
                 cs.FlushFinalBlock();
-                Object vvbytes = mo.ToArray();
-                mo.Close();
+                byte[] outputBytes = outputStream.ToArray();
+                outputStream.Close();
                 cs.Close();
-                return (byte[])vvbytes;
+                return outputBytes;
             }
             catch
             {
@@ -318,24 +317,24 @@ namespace DeviceLicensing
             try
             {
                 string strXIV = this.firstIV;
-                byte[] biv = new byte[strXIV.Length];
+                byte[] ivBytes = new byte[strXIV.Length];
                 for (int i = 0; i < strXIV.Length; i++)
                 {
-                    biv[i] = Convert.ToByte(strXIV[i]);
+                    ivBytes[i] = Convert.ToByte(strXIV[i]);
                 }
 
                 RijndaelManaged RMCrypto = new RijndaelManaged();
                 RMCrypto.Mode = CipherMode.CBC;
 
-                ICryptoTransform cd = RMCrypto.CreateEncryptor(KeyIn, biv);
-                MemoryStream mo = new MemoryStream();
-                CryptoStream cs = new CryptoStream(mo, cd, CryptoStreamMode.Write);
+                ICryptoTransform encryptor = RMCrypto.CreateEncryptor(KeyIn, ivBytes);
+                MemoryStream outputStream = new MemoryStream();
+                CryptoStream cs = new CryptoStream(outputStream, encryptor, CryptoStreamMode.Write);
                 cs.Write(bytesIn, 0, bytesIn.Length);
                 cs.FlushFinalBlock();
-                byte[] vbytes = mo.ToArray();
-                mo.Close();
+                byte[] outputBytes = outputStream.ToArray();
+                outputStream.Close();
                 cs.Close();
-                return vbytes;
+                return outputBytes;
             }
             catch (Exception e)
             {
@@ -349,25 +348,25 @@ namespace DeviceLicensing
             try
             {
                 string strXIV = this.firstIV;
-                byte[] biv = new byte[strXIV.Length];
+                byte[] ivBytes = new byte[strXIV.Length];
                 for (int i = 0; i < strXIV.Length; i++)
                 {
-                    biv[i] = Convert.ToByte(strXIV[i]);
+                    ivBytes[i] = Convert.ToByte(strXIV[i]);
                 }
 
                 RijndaelManaged RMCrypto = new RijndaelManaged();
                 RMCrypto.Mode = CipherMode.CBC;
 
-                ICryptoTransform cd = RMCrypto.CreateDecryptor(KeyIn, biv);
-                MemoryStream mo = new MemoryStream();
-                CryptoStream cs = new CryptoStream(mo, cd, CryptoStreamMode.Write);
-                byte[] vbytes = bytesIn.ToArray();
-                cs.Write(vbytes, 0, vbytes.Length);
+                ICryptoTransform decryptor = RMCrypto.CreateDecryptor(KeyIn, ivBytes);
+                MemoryStream outputStream = new MemoryStream();
+                CryptoStream cs = new CryptoStream(outputStream, decryptor, CryptoStreamMode.Write);
+                byte[] inputBytes = bytesIn.ToArray();
+                cs.Write(inputBytes, 0, inputBytes.Length);
                 cs.FlushFinalBlock();
-                byte[] vvbytes = mo.ToArray();
-                mo.Close();
+                byte[] outputBytes = outputStream.ToArray();
+                outputStream.Close();
                 cs.Close();
-                return vvbytes;
+                return outputBytes;
             }
             catch (Exception e)
             {
@@ -388,29 +387,29 @@ namespace DeviceLicensing
                     strXIV = this.secondIV;
                 }
 
-                byte[] bk = new byte[strXKey.Length];
+                byte[] keyBytes = new byte[strXKey.Length];
                 for (int i = 0; i < strXKey.Length; i++)
                 {
-                    bk[i] = Convert.ToByte(strXKey[i]);
+                    keyBytes[i] = Convert.ToByte(strXKey[i]);
                 }
-                byte[] biv = new byte[strXIV.Length];
+                byte[] ivBytes = new byte[strXIV.Length];
                 for (int i = 0; i < strXIV.Length; i++)
                 {
-                    biv[i] = Convert.ToByte(strXIV[i]);
+                    ivBytes[i] = Convert.ToByte(strXIV[i]);
                 }
 
                 RijndaelManaged RMCrypto = new RijndaelManaged();
                 RMCrypto.Mode = CipherMode.CBC;
 
-                ICryptoTransform cd = RMCrypto.CreateDecryptor(bk, biv);
-                MemoryStream mo = new MemoryStream();
-                CryptoStream cs = new CryptoStream(mo, cd, CryptoStreamMode.Write);
-                byte[] vbytes = bytesIn.ToArray();
-                cs.Write(vbytes, 0, vbytes.Length);
+                ICryptoTransform decryptor = RMCrypto.CreateDecryptor(keyBytes, ivBytes);
+                MemoryStream outputStream = new MemoryStream();
+                CryptoStream cs = new CryptoStream(outputStream, decryptor, CryptoStreamMode.Write);
+                byte[] inputBytes = bytesIn.ToArray();
+                cs.Write(inputBytes, 0, inputBytes.Length);
                 cs.FlushFinalBlock();
-                mo.Close();
+                outputStream.Close();
                 cs.Close();
-                return mo;
+                return outputStream;
             }
             catch
             {
