@@ -488,11 +488,11 @@ namespace DeviceLicensing
 
         public string ToHexString()
         {
-            byte[] s1 = CollectHardwareInfo();
+            byte[] hardwareInfo = CollectHardwareInfo();
             string strHW = "";
-            for (int i = 0; i < s1.Length; i++)
+            for (int i = 0; i < hardwareInfo.Length; i++)
             {
-                strHW += s1[i].ToString(ProcessMemoryAccessor.DecryptString(4324));
+                strHW += hardwareInfo[i].ToString(ProcessMemoryAccessor.DecryptString(4324));
             }
 
             return strHW;
@@ -504,7 +504,7 @@ namespace DeviceLicensing
         {
             byte[] skeyB = Encoding.Unicode.GetBytes(skey);
             HashAlgorithm algorithm = SHA256.Create();
-            byte[] hwHashValue = (byte[])algorithm.ComputeHash(skeyB);
+            byte[] hwHashValue = algorithm.ComputeHash(skeyB);
 
             return EncryptBytesToHex(hwHashValue);
         }
@@ -514,7 +514,7 @@ namespace DeviceLicensing
             byte[] skeyB = Encoding.Unicode.GetBytes(skey);
             HashAlgorithm algorithm = SHA256.Create();
     
-            return (byte[])algorithm.ComputeHash(skeyB);
+            return algorithm.ComputeHash(skeyB);
         }
 
         public static byte[] ComputeReversedHash(string skey)
@@ -523,14 +523,14 @@ namespace DeviceLicensing
             Array.Reverse(skeyB);
             HashAlgorithm algorithm = SHA256.Create();
 
-            return (byte[])algorithm.ComputeHash(skeyB);
+            return algorithm.ComputeHash(skeyB);
         }
 
         public static string ComputeHashBase64(string skey)
         {
             byte[] skeyB = Encoding.Unicode.GetBytes(skey);
             HashAlgorithm algorithm = SHA256.Create();
-            byte[] hwHashValue = (byte[])algorithm.ComputeHash(skeyB);
+            byte[] hwHashValue = algorithm.ComputeHash(skeyB);
 
             return Convert.ToBase64String(hwHashValue); // encoded by Base64 alg
         }
@@ -556,9 +556,9 @@ namespace DeviceLicensing
             ms.Write(myBytes, 0, myBytes.Length);
             ms.Position = 0;
 
-            MachineLicense x = new MachineLicense();
-            byte[] bd = x.EncryptStreamWithKey(ms, Key, true);
-            string res = Convert.ToBase64String(bd); // encoded by Base64 alg
+            MachineLicense license = new MachineLicense();
+            byte[] encrypted = license.EncryptStreamWithKey(ms, Key, true);
+            string res = Convert.ToBase64String(encrypted); // encoded by Base64 alg
 
             return res;
         }
@@ -867,22 +867,22 @@ namespace DeviceLicensing
             msin.Write(myBytes, 0, myBytes.Length);
             msin.Position = 0;
 
-            MachineLicense x = new MachineLicense();
-            byte[] b1 = (byte[])x.DecryptStream(msin, true);
-            DateTime dt = new DateTime(Convert.ToInt32(b1[0].ToString(ProcessMemoryAccessor.DecryptString(4348)) + b1[1].ToString(ProcessMemoryAccessor.DecryptString(4356))), (int)b1[2], (int)b1[3]);
+            MachineLicense license = new MachineLicense();
+            byte[] dateBytes = license.DecryptStream(msin, true);
+            DateTime dt = new DateTime(Convert.ToInt32(dateBytes[0].ToString(ProcessMemoryAccessor.DecryptString(4348)) + dateBytes[1].ToString(ProcessMemoryAccessor.DecryptString(4356))), dateBytes[2], dateBytes[3]);
    
             return dt;
         }
 
         public static string BytesToHexString(byte[] bytesIn)
         {
-            string s = "";
+            string hex = "";
             for (int i = 0; i < bytesIn.Length; i++)
             {
-                s += bytesIn[i].ToString(ProcessMemoryAccessor.DecryptString(4364));
+                hex += bytesIn[i].ToString(ProcessMemoryAccessor.DecryptString(4364));
             }
 
-            return s;
+            return hex;
         }
 
         public static string EncryptBytesToHex(byte[] bytesIn)
@@ -891,10 +891,10 @@ namespace DeviceLicensing
             ms.Write(bytesIn, 0, bytesIn.Length);
             ms.Position = 0;
 
-            MachineLicense x = new MachineLicense();
-            byte[] bd = (byte[])x.EncryptStream(ms, true);
+            MachineLicense license = new MachineLicense();
+            byte[] encrypted = license.EncryptStream(ms, true);
     
-            return BytesToHexString(bd);
+            return BytesToHexString(encrypted);
         }
 
         public static string EncryptAndHash(string strIn, byte[] Key)
@@ -909,10 +909,10 @@ namespace DeviceLicensing
             ms.Write(myBytes, 0, myBytes.Length);
             ms.Position = 0;
 
-            MachineLicense x = new MachineLicense();
-            byte[] bd = x.EncryptStreamWithKey(ms, Key, true);
+            MachineLicense license = new MachineLicense();
+            byte[] encrypted = license.EncryptStreamWithKey(ms, Key, true);
 
-            return ComputeHashBase64(Convert.ToBase64String(bd));
+            return ComputeHashBase64(Convert.ToBase64String(encrypted));
         }
 
         public static string StringToHexString(string strIn)
@@ -938,15 +938,15 @@ namespace DeviceLicensing
             msin.Write(myBytes, 0, myBytes.Length);
             msin.Position = 0;
 
-            MachineLicense x = new MachineLicense();
-            byte[] b1 = x.DecryptStream(msin, true);
-            string sr = "";
-            for (int i = 0; i < b1.Length; i++)
+            MachineLicense license = new MachineLicense();
+            byte[] decryptedBytes = license.DecryptStream(msin, true);
+            string decryptedText = "";
+            for (int i = 0; i < decryptedBytes.Length; i++)
             {
-                sr += Convert.ToChar(b1[i]);
+                decryptedText += Convert.ToChar(decryptedBytes[i]);
             }
 
-            return sr;
+            return decryptedText;
         }
 
         static MachineLicense()
