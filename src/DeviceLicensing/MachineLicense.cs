@@ -440,7 +440,7 @@ namespace DeviceLicensing
                     item.AddField(ProcessMemoryAccessor.DecryptString(2350), props[ProcessMemoryAccessor.DecryptString(2388)].Value.ToString(), "");
                 else
                     item.AddField(ProcessMemoryAccessor.DecryptString(2426), "", "");
-                AddRecordItem(GetRecordBytes(profile), item);
+                AddRecordItem(GetProfileEntries(profile), item);
                 break;
             }
 
@@ -454,7 +454,7 @@ namespace DeviceLicensing
                     item.AddField(ProcessMemoryAccessor.DecryptString(2540), props[ProcessMemoryAccessor.DecryptString(2568)].Value.ToString(), "");
                 else
                     item.AddField(ProcessMemoryAccessor.DecryptString(2596), "", "");
-                AddRecordItem(GetRecordBytes(profile), item);
+                AddRecordItem(GetProfileEntries(profile), item);
                 break;
             }
 
@@ -476,7 +476,7 @@ namespace DeviceLicensing
                     item.AddField(ProcessMemoryAccessor.DecryptString(2866), props[ProcessMemoryAccessor.DecryptString(2892)].Value.ToString(), "");
                 else
                     item.AddField(ProcessMemoryAccessor.DecryptString(2918), "", "");
-                AddRecordItem(GetRecordBytes(profile), item);
+                AddRecordItem(GetProfileEntries(profile), item);
                 break;
             }
 
@@ -801,7 +801,7 @@ namespace DeviceLicensing
                     item.AddField(ProcessMemoryAccessor.DecryptString(3730), props[ProcessMemoryAccessor.DecryptString(3768)].Value.ToString(), "");
                 else
                     item.AddField(ProcessMemoryAccessor.DecryptString(3806), "", "");
-                AddRecordItem(GetRecordBytes(profile), item);
+                AddRecordItem(GetProfileEntries(profile), item);
                 break;
             }
 
@@ -815,7 +815,7 @@ namespace DeviceLicensing
                     item.AddField(ProcessMemoryAccessor.DecryptString(3920), props[ProcessMemoryAccessor.DecryptString(3948)].Value.ToString(), "");
                 else
                     item.AddField(ProcessMemoryAccessor.DecryptString(3976), "", "");
-                AddRecordItem(GetRecordBytes(profile), item);
+                AddRecordItem(GetProfileEntries(profile), item);
                 break;
             }
 
@@ -837,7 +837,7 @@ namespace DeviceLicensing
                     item.AddField(ProcessMemoryAccessor.DecryptString(4246), props[ProcessMemoryAccessor.DecryptString(4272)].Value.ToString(), "");
                 else
                     item.AddField(ProcessMemoryAccessor.DecryptString(4298), "", "");
-                AddRecordItem(GetRecordBytes(profile), item);
+                AddRecordItem(GetProfileEntries(profile), item);
                 break;
             }
 
@@ -984,34 +984,34 @@ namespace DeviceLicensing
             return false;
         }
 
-        internal static long GetStreamLength(Object o)
+        internal static long GetStreamLength(Object stream)
         {
-            return ((Stream)o).Length;
+            return ((Stream)stream).Length;
         }
 
-        internal static int ReadStream(Object o1, Object o2, int i1, int i2)
+        internal static int ReadStream(Object stream, Object buffer, int offset, int count)
         {
-            return ((Stream)o1).Read((byte[])o2, i1, i2);
+            return ((Stream)stream).Read((byte[])buffer, offset, count);
         }
 
-        internal static void WriteStream(Object o1, Object o2, int i1, int i2)
+        internal static void WriteStream(Object stream, Object buffer, int offset, int count)
         {
-            ((Stream)o1).Write((byte[])o2, i1, i2);
+            ((Stream)stream).Write((byte[])buffer, offset, count);
         }
 
-        internal static void CloseStream(Object o)
+        internal static void CloseStream(Object stream)
         {
-            ((Stream)o).Close();
+            ((Stream)stream).Close();
         }
 
-        internal static int GetStringLength(Object o)
+        internal static int GetStringLength(Object text)
         {
-            return ((string)o).Length;
+            return ((string)text).Length;
         }
 
-        internal static char GetCharAt(Object o, int i)
+        internal static char GetCharAt(Object text, int i)
         {
-            return ((string)o)[i];
+            return ((string)text)[i];
         }
 
         internal static byte CharToByte(char c)
@@ -1019,104 +1019,104 @@ namespace DeviceLicensing
             return System.Convert.ToByte(c);
         }
 
-        internal static void SetCipherMode(Object o, CipherMode c)
+        internal static void SetCipherMode(Object algorithm, CipherMode mode)
         {
-            ((SymmetricAlgorithm)o).Mode = c;
+            ((SymmetricAlgorithm)algorithm).Mode = mode;
         }
 
-        internal static object CreateEncryptor3(Object o1, Object o2, Object o3)
+        internal static object CreateEncryptor(Object algorithm, Object key, Object iv)
         {
-            return ((SymmetricAlgorithm)o1).CreateEncryptor((byte[])o2, (byte[])o3);
+            return ((SymmetricAlgorithm)algorithm).CreateEncryptor((byte[])key, (byte[])iv);
         }
 
-        internal static object StreamToArray(Object o)
+        internal static object StreamToArray(Object stream)
         {
-            return ((MemoryStream)o).ToArray();
+            return ((MemoryStream)stream).ToArray();
         }
 
-        internal static void FlushCryptoStream(Object o)
+        internal static void FlushCryptoStream(Object cryptoStream)
         {
-            ((CryptoStream)o).FlushFinalBlock();
+            ((CryptoStream)cryptoStream).FlushFinalBlock();
         }
 
-        internal static object ExceptionToString(Object o)
+        internal static object ExceptionToString(Object exception)
         {
-            return ((Exception)o).ToString();
+            return ((Exception)exception).ToString();
         }
 
-        internal static object JoinFourStrings(Object o1, Object o2, Object o3, Object o4)
+        internal static object JoinFourStrings(Object first, Object second, Object third, Object fourth)
         {
-            return (string)o1 + (string)o2 + (string)o3 + (string)o4;
+            return (string)first + (string)second + (string)third + (string)fourth;
         }
 
-        internal static DialogResult ShowMessage(Object o)
+        internal static DialogResult ShowMessage(Object message)
         {
-            return MessageBox.Show((string)o);
+            return MessageBox.Show((string)message);
         }
 
-        internal static object CreateDecryptor3(Object o1, Object o2, Object o3)
+        internal static object CreateDecryptor(Object algorithm, Object key, Object iv)
         {
-            return ((SymmetricAlgorithm)o1).CreateDecryptor((byte[])o2, (byte[])o3);
+            return ((SymmetricAlgorithm)algorithm).CreateDecryptor((byte[])key, (byte[])iv);
         }
 
-        internal static object GetInstances2(Object o)
+        internal static object GetInstances(Object managementClass)
         {
-            return ((System.Management.ManagementClass)o).GetInstances();
+            return ((System.Management.ManagementClass)managementClass).GetInstances();
         }
 
-        internal static object GetEnumerator2(Object o)
+        internal static object GetEnumerator(Object collection)
         {
-            return ((System.Management.ManagementObjectCollection)o).GetEnumerator();
+            return ((System.Management.ManagementObjectCollection)collection).GetEnumerator();
         }
 
-        internal static object GetCurrentObject(Object o)
+        internal static object GetCurrentObject(Object enumerator)
         {
-            return ((System.Management.ManagementObjectCollection.ManagementObjectEnumerator)o).Current;
+            return ((System.Management.ManagementObjectCollection.ManagementObjectEnumerator)enumerator).Current;
         }
 
-        internal static object GetProperties(Object o)
+        internal static object GetProperties(Object managementObject)
         {
-            return ((System.Management.ManagementBaseObject)o).Properties;
+            return ((System.Management.ManagementBaseObject)managementObject).Properties;
         }
 
-        internal static object GetPropertyData(Object o1, Object o2)
+        internal static object GetPropertyData(Object properties, Object name)
         {
-            return ((System.Management.PropertyDataCollection)o1)[(string)o2];
+            return ((System.Management.PropertyDataCollection)properties)[(string)name];
         }
 
-        internal static object GetPropertyValue(Object o)
+        internal static object GetPropertyValue(Object property)
         {
-            return ((System.Management.PropertyData)o).Value;
+            return ((System.Management.PropertyData)property).Value;
         }
 
-        internal static void AppendRecordField(Object o1, Object o2, Object o3, Object o4)
+        internal static void AppendRecordField(Object item, Object name, Object value, Object unit)
         {
-            ((ItemSequence)o1).AddField((string)o2, (string)o3, (string)o4);
+            ((ItemSequence)item).AddField((string)name, (string)value, (string)unit);
         }
 
-        internal static object GetRecordBytes(Object o)
+        internal static object GetProfileEntries(Object profile)
         {
-            return ((ArchiveReader)o).Entries();
+            return ((ArchiveReader)profile).Entries();
         }
 
-        internal static void AddRecordItem(Object o1, Object o2)
+        internal static void AddRecordItem(Object entries, Object item)
         {
-            ((EntryList)o1).Add((ItemSequence)o2);
+            ((EntryList)entries).Add((ItemSequence)item);
         }
 
-        internal static bool MoveNextItem(Object o)
+        internal static bool MoveNextItem(Object enumerator)
         {
-            return ((System.Management.ManagementObjectCollection.ManagementObjectEnumerator)o).MoveNext();
+            return ((System.Management.ManagementObjectCollection.ManagementObjectEnumerator)enumerator).MoveNext();
         }
 
-        internal static void DisposeObject(Object o)
+        internal static void DisposeObject(Object disposable)
         {
-            ((System.IDisposable)o).Dispose();
+            ((System.IDisposable)disposable).Dispose();
         }
 
-        internal static void WriteProfile(Object o1, Object o2)
+        internal static void WriteProfile(Object profile, Object writer)
         {
-            ((ArchiveReader)o1).Save((System.IO.TextWriter)o2);
+            ((ArchiveReader)profile).Save((System.IO.TextWriter)writer);
         }
 
         internal static object GetUnicodeEncoding()
@@ -1124,9 +1124,9 @@ namespace DeviceLicensing
             return System.Text.Encoding.Unicode;
         }
 
-        internal static object GetBytesFromEncoding(Object o1, Object o2)
+        internal static object GetBytesFromEncoding(Object encoding, Object text)
         {
-            return ((System.Text.Encoding)o1).GetBytes((string)o2);
+            return ((System.Text.Encoding)encoding).GetBytes((string)text);
         }
 
         internal static object CreateSha256()
@@ -1134,24 +1134,24 @@ namespace DeviceLicensing
             return System.Security.Cryptography.SHA256.Create();
         }
 
-        internal static object ComputeHashOf(Object o1, Object o2)
+        internal static object ComputeHashOf(Object algorithm, Object data)
         {
-            return ((System.Security.Cryptography.HashAlgorithm)o1).ComputeHash((byte[])o2);
+            return ((System.Security.Cryptography.HashAlgorithm)algorithm).ComputeHash((byte[])data);
         }
 
-        internal static object BytesToHexObject(Object o)
+        internal static object EncryptBytesToHexObject(Object bytes)
         {
-            return EncryptBytesToHex((byte[])o);
+            return EncryptBytesToHex((byte[])bytes);
         }
 
-        internal static void ReverseBytes(Object o)
+        internal static void ReverseBytes(Object bytes)
         {
-            System.Array.Reverse((Array)o);
+            System.Array.Reverse((Array)bytes);
         }
 
-        internal static object ToBase64(Object o)
+        internal static object ToBase64(Object bytes)
         {
-            return System.Convert.ToBase64String((byte[])o);
+            return System.Convert.ToBase64String((byte[])bytes);
         }
 
         internal static object CreateSystemProfileObject()
@@ -1159,19 +1159,19 @@ namespace DeviceLicensing
             return CreateSystemProfile();
         }
 
-        internal static object SerializeProfile(Object o)
+        internal static object SerializeProfile(Object profile)
         {
-            return ProfileSerializer.Serialize((ArchiveReader)o);
+            return ProfileSerializer.Serialize((ArchiveReader)profile);
         }
 
-        internal static void SetStreamPosition(Object o, long l)
+        internal static void SetStreamPosition(Object stream, long position)
         {
-            ((Stream)o).Position = l;
+            ((Stream)stream).Position = position;
         }
 
-        internal static object EncryptStreamWithKeyObject(Object o1, Object o2, Object o3, bool b)
+        internal static object EncryptStreamWithKeyObject(Object license, Object stream, Object key, bool useSecondKeyPair)
         {
-            return ((MachineLicense)o1).EncryptStreamWithKey((MemoryStream)o2, (byte[])o3, b);
+            return ((MachineLicense)license).EncryptStreamWithKey((MemoryStream)stream, (byte[])key, useSecondKeyPair);
         }
 
         internal static object ReadBoardSerialObject()
@@ -1179,9 +1179,9 @@ namespace DeviceLicensing
             return GetBoardSerial();
         }
 
-        internal static object ConcatStrings(Object o1, Object o2)
+        internal static object ConcatStrings(Object first, Object second)
         {
-            return (string)o1 + (string)o2;
+            return (string)first + (string)second;
         }
 
         internal static object ReadCpuIdObject()
@@ -1199,19 +1199,19 @@ namespace DeviceLicensing
             return GetDriveSerial();
         }
 
-        internal static bool StringEquals(Object o1, Object o2)
+        internal static bool StringEquals(Object left, Object right)
         {
-            return (string)o1 == (string)o2;
+            return (string)left == (string)right;
         }
 
-        internal static object GetManagementProperty(Object o1, Object o2)
+        internal static object GetManagementProperty(Object managementObject, Object name)
         {
-            return ((System.Management.ManagementBaseObject)o1)[(string)o2];
+            return ((System.Management.ManagementBaseObject)managementObject)[(string)name];
         }
 
-        internal static object ReplaceText(Object o1, Object o2, Object o3)
+        internal static object ReplaceText(Object text, Object oldValue, Object newValue)
         {
-            return ((String)o1).Replace((string)o2, (string)o3);
+            return ((String)text).Replace((string)oldValue, (string)newValue);
         }
 
         internal static object ReadPrimaryAdapterIdObject()
@@ -1224,59 +1224,59 @@ namespace DeviceLicensing
             return GetSecondaryAdapterId();
         }
 
-        internal static object ConcatThreeStrings(Object o1, Object o2, Object o3)
+        internal static object ConcatThreeStrings(Object first, Object second, Object third)
         {
-            return (string)o1 + (string)o2 + (string)o3;
+            return (string)first + (string)second + (string)third;
         }
 
-        internal static Object GetSubstring(Object o, int i1, int i2)
+        internal static Object GetSubstring(Object text, int startIndex, int length)
         {
-            return ((String)o).Substring(i1, i2);
+            return ((String)text).Substring(startIndex, length);
         }
 
-        internal static byte ParseByte(Object o)
+        internal static byte ParseByte(Object text)
         {
-            return System.Convert.ToByte((string)o);
+            return System.Convert.ToByte((string)text);
         }
 
         internal static byte IntToByte(int i)
         {
-            return System.Convert.ToByte((int)i);
+            return System.Convert.ToByte(i);
         }
 
-        internal static object DecryptStreamObject(Object o1, Object o2, bool b)
+        internal static object DecryptStreamObject(Object license, Object stream, bool useSecondKeyPair)
         {
-            return ((MachineLicense)o1).DecryptStream((MemoryStream)o2, b);
+            return ((MachineLicense)license).DecryptStream((MemoryStream)stream, useSecondKeyPair);
         }
 
-        internal static int ParseInt(Object o)
+        internal static int ParseInt(Object text)
         {
-            return System.Convert.ToInt32((string)o);
+            return System.Convert.ToInt32((string)text);
         }
 
-        internal static object EncryptStreamObject(Object o1, Object o2, bool b)
+        internal static object EncryptStreamObject(Object license, Object stream, bool useSecondKeyPair)
         {
-            return ((MachineLicense)o1).EncryptStream((MemoryStream)o2, b);
+            return ((MachineLicense)license).EncryptStream((MemoryStream)stream, useSecondKeyPair);
         }
 
-        internal static object BytesToHexStringObject(Object o)
+        internal static object BytesToHexStringObject(Object bytes)
         {
-            return BytesToHexString((byte[])o);
+            return BytesToHexString((byte[])bytes);
         }
 
-        internal static object ComputeHashBase64Object(Object o)
+        internal static object ComputeHashBase64Object(Object key)
         {
-            return ComputeHashBase64((string)o);
+            return ComputeHashBase64((string)key);
         }
 
         internal static char ByteToChar(byte b)
         {
-            return System.Convert.ToChar((byte)b);
+            return System.Convert.ToChar(b);
         }
 
-        internal static object ConcatObjects(Object o1, Object o2)
+        internal static object ConcatObjects(Object first, Object second)
         {
-            return string.Concat(o1, o2);
+            return string.Concat(first, second);
         }
     }
 }
