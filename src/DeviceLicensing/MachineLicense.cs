@@ -15,11 +15,11 @@ namespace DeviceLicensing
     {
         #region Encryption Code
 
-        private string AK1;
-        private string IV1;
+        private string firstKey;
+        private string firstIV;
 
-        private string AK2;
-        private string IV2;
+        private string secondKey;
+        private string secondIV;
 
         private static string boardSerial;
         private static bool boardSerialRead;
@@ -35,73 +35,73 @@ namespace DeviceLicensing
             LicenseManager.Validate(typeof(MachineLicense));
             LicenseSupport.Bootstrapper.Initialize();
             VerifyEnvironment();
-            this.AK1 = "";
-            this.AK2 = "";
-            this.IV1 = "";
-            this.IV2 = "";
-            this.AK1 = ProcessMemoryAccessor.DecryptString(1752);
-            this.IV1 = ProcessMemoryAccessor.DecryptString(1820);
-            this.AK2 = ProcessMemoryAccessor.DecryptString(1856);
-            this.IV2 = ProcessMemoryAccessor.DecryptString(1924);
+            this.firstKey = "";
+            this.secondKey = "";
+            this.firstIV = "";
+            this.secondIV = "";
+            this.firstKey = ProcessMemoryAccessor.DecryptString(1752);
+            this.firstIV = ProcessMemoryAccessor.DecryptString(1820);
+            this.secondKey = ProcessMemoryAccessor.DecryptString(1856);
+            this.secondIV = ProcessMemoryAccessor.DecryptString(1924);
         }
 
-        public byte[] EncryptFile(string strInFN, bool strKeysSwitch)
+        public byte[] EncryptFile(string inputPath, bool useSecondKeyPair)
         {
-            FileStream fin = new FileStream(strInFN, FileMode.Open, FileAccess.Read, FileShare.Read);
-            byte[] bytesIn = new byte[fin.Length];
-            fin.Read(bytesIn, 0, bytesIn.Length);
-            fin.Close();
-            MemoryStream mtmp = new MemoryStream();
-            mtmp.Write(bytesIn, 0, bytesIn.Length);
-            return EncryptStream(mtmp, strKeysSwitch);
+            FileStream fileStream = new FileStream(inputPath, FileMode.Open, FileAccess.Read, FileShare.Read);
+            byte[] bytesIn = new byte[fileStream.Length];
+            fileStream.Read(bytesIn, 0, bytesIn.Length);
+            fileStream.Close();
+            MemoryStream memoryStream = new MemoryStream();
+            memoryStream.Write(bytesIn, 0, bytesIn.Length);
+            return EncryptStream(memoryStream, useSecondKeyPair);
         }
 
-        public byte[] EncryptFileWithKey(string strInFN, byte[] fKey)
+        public byte[] EncryptFileWithKey(string inputPath, byte[] key)
         {
-            FileStream fin = new FileStream(strInFN, FileMode.Open, FileAccess.Read, FileShare.Read);
-            byte[] bytesIn = new byte[fin.Length];
-            fin.Read(bytesIn, 0, bytesIn.Length);
-            fin.Close();
-            return EncryptBytesWithKey(bytesIn, fKey);
+            FileStream fileStream = new FileStream(inputPath, FileMode.Open, FileAccess.Read, FileShare.Read);
+            byte[] bytesIn = new byte[fileStream.Length];
+            fileStream.Read(bytesIn, 0, bytesIn.Length);
+            fileStream.Close();
+            return EncryptBytesWithKey(bytesIn, key);
         }
 
-        public byte[] EncryptStream(MemoryStream bytesIn, bool strKeysSwitch)
+        public byte[] EncryptStream(MemoryStream bytesIn, bool useSecondKeyPair)
         {
             int stage = 0;
             try
             {
-                string strXKey = this.AK1;
-                string strXIV = this.IV1;
-                if (strKeysSwitch)
+                string strXKey = this.firstKey;
+                string strXIV = this.firstIV;
+                if (useSecondKeyPair)
                 {
-                    strXKey = this.AK2;
-                    strXIV = this.IV2;
+                    strXKey = this.secondKey;
+                    strXIV = this.secondIV;
                 }
 
-                byte[] bk = new byte[strXKey.Length];
+                byte[] keyBytes = new byte[strXKey.Length];
                 for (int i = 0; i < strXKey.Length; i++)
                 {
-                    bk[i] = Convert.ToByte(strXKey[i]);
+                    keyBytes[i] = Convert.ToByte(strXKey[i]);
                 }
-                byte[] biv = new byte[strXIV.Length];
+                byte[] ivBytes = new byte[strXIV.Length];
                 for (int i = 0; i < strXIV.Length; i++)
                 {
-                    biv[i] = Convert.ToByte(strXIV[i]);
+                    ivBytes[i] = Convert.ToByte(strXIV[i]);
                 }
 
                 RijndaelManaged RMCrypto = new RijndaelManaged();
                 RMCrypto.Mode = CipherMode.CBC;
 
-                ICryptoTransform cd = RMCrypto.CreateEncryptor(bk, biv);
-                MemoryStream mo = new MemoryStream();
-                CryptoStream cs = new CryptoStream(mo, cd, CryptoStreamMode.Write);
-                Object vbytes = bytesIn.ToArray();
-                cs.Write((byte[])vbytes, 0, ((byte[])vbytes).Length);
+                ICryptoTransform encryptor = RMCrypto.CreateEncryptor(keyBytes, ivBytes);
+                MemoryStream outputStream = new MemoryStream();
+                CryptoStream cs = new CryptoStream(outputStream, encryptor, CryptoStreamMode.Write);
+                byte[] inputBytes = bytesIn.ToArray();
+                cs.Write(inputBytes, 0, inputBytes.Length);
                 cs.FlushFinalBlock();
-                Object vvbytes = mo.ToArray();
-                mo.Close();
+                byte[] outputBytes = outputStream.ToArray();
+                outputStream.Close();
                 cs.Close();
-                return (byte[])vvbytes;
+                return outputBytes;
             }
             catch (Exception e)
             {
@@ -117,42 +117,42 @@ namespace DeviceLicensing
             return new byte[1];
         }
 
-        public byte[] EncryptBytes(byte[] bytesIn, bool strKeysSwitch)
+        public byte[] EncryptBytes(byte[] bytesIn, bool useSecondKeyPair)
         {
             int stage = 0;
             try
             {
-                string strXKey = this.AK1;
-                string strXIV = this.IV1;
-                if (strKeysSwitch)
+                string strXKey = this.firstKey;
+                string strXIV = this.firstIV;
+                if (useSecondKeyPair)
                 {
-                    strXKey = this.AK2;
-                    strXIV = this.IV2;
+                    strXKey = this.secondKey;
+                    strXIV = this.secondIV;
                 }
 
-                byte[] bk = new byte[strXKey.Length];
+                byte[] keyBytes = new byte[strXKey.Length];
                 for (int i = 0; i < strXKey.Length; i++)
                 {
-                    bk[i] = Convert.ToByte(strXKey[i]);
+                    keyBytes[i] = Convert.ToByte(strXKey[i]);
                 }
-                byte[] biv = new byte[strXIV.Length];
+                byte[] ivBytes = new byte[strXIV.Length];
                 for (int i = 0; i < strXIV.Length; i++)
                 {
-                    biv[i] = Convert.ToByte(strXIV[i]);
+                    ivBytes[i] = Convert.ToByte(strXIV[i]);
                 }
 
                 RijndaelManaged RMCrypto = new RijndaelManaged();
                 RMCrypto.Mode = CipherMode.CBC;
 
-                ICryptoTransform cd = RMCrypto.CreateEncryptor(bk, biv);
-                MemoryStream mo = new MemoryStream();
-                CryptoStream cs = new CryptoStream(mo, cd, CryptoStreamMode.Write);
+                ICryptoTransform encryptor = RMCrypto.CreateEncryptor(keyBytes, ivBytes);
+                MemoryStream outputStream = new MemoryStream();
+                CryptoStream cs = new CryptoStream(outputStream, encryptor, CryptoStreamMode.Write);
                 cs.Write(bytesIn, 0, bytesIn.Length);
                 cs.FlushFinalBlock();
-                byte[] vbytes = mo.ToArray();
-                mo.Close();
+                byte[] outputBytes = outputStream.ToArray();
+                outputStream.Close();
                 cs.Close();
-                return vbytes;
+                return outputBytes;
             }
             catch (Exception e)
             {
@@ -168,37 +168,36 @@ namespace DeviceLicensing
             return new byte[1];
         }
 
-        public byte[] EncryptStreamWithKey(MemoryStream bytesIn, byte[] KeyIn, bool strKeysSwitch)
+        public byte[] EncryptStreamWithKey(MemoryStream bytesIn, byte[] KeyIn, bool useSecondKeyPair)
         {
             int stage = 0;
             try
             {
-                string strXIV = this.IV1;
-                if (strKeysSwitch)
+                string strXIV = this.firstIV;
+                if (useSecondKeyPair)
                 {
-                    strXIV = this.IV2;
+                    strXIV = this.secondIV;
                 }
 
-                byte[] bk = KeyIn;
-                byte[] biv = new byte[strXIV.Length];
+                byte[] ivBytes = new byte[strXIV.Length];
                 for (int i = 0; i < strXIV.Length; i++)
                 {
-                    biv[i] = Convert.ToByte(strXIV[i]);
+                    ivBytes[i] = Convert.ToByte(strXIV[i]);
                 }
 
                 RijndaelManaged RMCrypto = new RijndaelManaged();
                 RMCrypto.Mode = CipherMode.CBC;
 
-                ICryptoTransform cd = RMCrypto.CreateEncryptor(bk, biv);
-                MemoryStream mo = new MemoryStream();
-                CryptoStream cs = new CryptoStream(mo, cd, CryptoStreamMode.Write);
-                byte[] vbytes = bytesIn.ToArray();
-                cs.Write(vbytes, 0, vbytes.Length);
+                ICryptoTransform encryptor = RMCrypto.CreateEncryptor(KeyIn, ivBytes);
+                MemoryStream outputStream = new MemoryStream();
+                CryptoStream cs = new CryptoStream(outputStream, encryptor, CryptoStreamMode.Write);
+                byte[] inputBytes = bytesIn.ToArray();
+                cs.Write(inputBytes, 0, inputBytes.Length);
                 cs.FlushFinalBlock();
-                byte[] vvbytes = mo.ToArray();
-                mo.Close();
+                byte[] outputBytes = outputStream.ToArray();
+                outputStream.Close();
                 cs.Close();
-                return vvbytes;
+                return outputBytes;
             }
             catch (Exception e)
             {
@@ -214,41 +213,41 @@ namespace DeviceLicensing
             return new byte[1];
         }
 
-        public byte[] DecryptBytes(byte[] bytesIn, bool strKeysSwitch)
+        public byte[] DecryptBytes(byte[] bytesIn, bool useSecondKeyPair)
         {
             try
             {
-                string strXKey = this.AK1;
-                string strXIV = this.IV1;
-                if (strKeysSwitch)
+                string strXKey = this.firstKey;
+                string strXIV = this.firstIV;
+                if (useSecondKeyPair)
                 {
-                    strXKey = this.AK2;
-                    strXIV = this.IV2;
+                    strXKey = this.secondKey;
+                    strXIV = this.secondIV;
                 }
 
-                byte[] bk = new byte[strXKey.Length];
+                byte[] keyBytes = new byte[strXKey.Length];
                 for (int i = 0; i < strXKey.Length; i++)
                 {
-                    bk[i] = Convert.ToByte(strXKey[i]);
+                    keyBytes[i] = Convert.ToByte(strXKey[i]);
                 }
-                byte[] biv = new byte[strXIV.Length];
+                byte[] ivBytes = new byte[strXIV.Length];
                 for (int i = 0; i < strXIV.Length; i++)
                 {
-                    biv[i] = Convert.ToByte(strXIV[i]);
+                    ivBytes[i] = Convert.ToByte(strXIV[i]);
                 }
 
                 RijndaelManaged RMCrypto = new RijndaelManaged();
                 RMCrypto.Mode = CipherMode.CBC;
 
-                ICryptoTransform cd = RMCrypto.CreateDecryptor(bk, biv);
-                MemoryStream mo = new MemoryStream();
-                CryptoStream cs = new CryptoStream(mo, cd, CryptoStreamMode.Write);
+                ICryptoTransform decryptor = RMCrypto.CreateDecryptor(keyBytes, ivBytes);
+                MemoryStream outputStream = new MemoryStream();
+                CryptoStream cs = new CryptoStream(outputStream, decryptor, CryptoStreamMode.Write);
                 cs.Write(bytesIn, 0, bytesIn.Length);
                 cs.FlushFinalBlock();
-                byte[] vbytes = mo.ToArray();
-                mo.Close();
+                byte[] outputBytes = outputStream.ToArray();
+                outputStream.Close();
                 cs.Close();
-                return vbytes;
+                return outputBytes;
             }
             catch (Exception e)
             {
@@ -257,54 +256,54 @@ namespace DeviceLicensing
             return new byte[1];
         }
 
-        public byte[] DecryptFile(string strInFN, bool strKeysSwitch)
+        public byte[] DecryptFile(string inputPath, bool useSecondKeyPair)
         {
-            FileStream fin = new FileStream(strInFN, FileMode.Open, FileAccess.Read, FileShare.Read);
-            byte[] bytesIn = new byte[fin.Length];
-            fin.Read(bytesIn, 0, bytesIn.Length);
-            fin.Close();
-            MemoryStream mtmp = new MemoryStream();
-            mtmp.Write(bytesIn, 0, bytesIn.Length);
-            return DecryptStream(mtmp, strKeysSwitch);
+            FileStream fileStream = new FileStream(inputPath, FileMode.Open, FileAccess.Read, FileShare.Read);
+            byte[] bytesIn = new byte[fileStream.Length];
+            fileStream.Read(bytesIn, 0, bytesIn.Length);
+            fileStream.Close();
+            MemoryStream memoryStream = new MemoryStream();
+            memoryStream.Write(bytesIn, 0, bytesIn.Length);
+            return DecryptStream(memoryStream, useSecondKeyPair);
         }
 
-        public byte[] DecryptStream(MemoryStream bytesIn, bool strKeysSwitch)
+        public byte[] DecryptStream(MemoryStream bytesIn, bool useSecondKeyPair)
         {
             try
             {
-                string strXKey = this.AK1;
-                string strXIV = this.IV1;
-                if (strKeysSwitch)
+                string strXKey = this.firstKey;
+                string strXIV = this.firstIV;
+                if (useSecondKeyPair)
                 {
-                    strXKey = this.AK2;
-                    strXIV = this.IV2;
+                    strXKey = this.secondKey;
+                    strXIV = this.secondIV;
                 }
 
-                byte[] bk = new byte[strXKey.Length];
+                byte[] keyBytes = new byte[strXKey.Length];
                 for (int i = 0; i < strXKey.Length; i++)
                 {
-                    bk[i] = Convert.ToByte(strXKey[i]);
+                    keyBytes[i] = Convert.ToByte(strXKey[i]);
                 }
-                byte[] biv = new byte[strXIV.Length];
+                byte[] ivBytes = new byte[strXIV.Length];
                 for (int i = 0; i < strXIV.Length; i++)
                 {
-                    biv[i] = Convert.ToByte(strXIV[i]);
+                    ivBytes[i] = Convert.ToByte(strXIV[i]);
                 }
 
                 RijndaelManaged RMCrypto = new RijndaelManaged();
                 RMCrypto.Mode = CipherMode.CBC;
 
-                ICryptoTransform cd = RMCrypto.CreateDecryptor(bk, biv);
-                MemoryStream mo = new MemoryStream();
-                CryptoStream cs = new CryptoStream(mo, cd, CryptoStreamMode.Write);
+                ICryptoTransform decryptor = RMCrypto.CreateDecryptor(keyBytes, ivBytes);
+                MemoryStream outputStream = new MemoryStream();
+                CryptoStream cs = new CryptoStream(outputStream, decryptor, CryptoStreamMode.Write);
 
-                Object vbytes = bytesIn.ToArray();
-                cs.Write((byte[])vbytes, 0, ((byte[])vbytes).Length);
+                byte[] inputBytes = bytesIn.ToArray();
+                cs.Write(inputBytes, 0, inputBytes.Length);
                 cs.FlushFinalBlock();
-                Object vvbytes = mo.ToArray();
-                mo.Close();
+                byte[] outputBytes = outputStream.ToArray();
+                outputStream.Close();
                 cs.Close();
-                return (byte[])vvbytes;
+                return outputBytes;
             }
             catch
             {
@@ -317,25 +316,25 @@ namespace DeviceLicensing
         {
             try
             {
-                string strXIV = this.IV1;
-                byte[] biv = new byte[strXIV.Length];
+                string strXIV = this.firstIV;
+                byte[] ivBytes = new byte[strXIV.Length];
                 for (int i = 0; i < strXIV.Length; i++)
                 {
-                    biv[i] = Convert.ToByte(strXIV[i]);
+                    ivBytes[i] = Convert.ToByte(strXIV[i]);
                 }
 
                 RijndaelManaged RMCrypto = new RijndaelManaged();
                 RMCrypto.Mode = CipherMode.CBC;
 
-                ICryptoTransform cd = RMCrypto.CreateEncryptor(KeyIn, biv);
-                MemoryStream mo = new MemoryStream();
-                CryptoStream cs = new CryptoStream(mo, cd, CryptoStreamMode.Write);
+                ICryptoTransform encryptor = RMCrypto.CreateEncryptor(KeyIn, ivBytes);
+                MemoryStream outputStream = new MemoryStream();
+                CryptoStream cs = new CryptoStream(outputStream, encryptor, CryptoStreamMode.Write);
                 cs.Write(bytesIn, 0, bytesIn.Length);
                 cs.FlushFinalBlock();
-                byte[] vbytes = mo.ToArray();
-                mo.Close();
+                byte[] outputBytes = outputStream.ToArray();
+                outputStream.Close();
                 cs.Close();
-                return vbytes;
+                return outputBytes;
             }
             catch (Exception e)
             {
@@ -348,26 +347,26 @@ namespace DeviceLicensing
         {
             try
             {
-                string strXIV = this.IV1;
-                byte[] biv = new byte[strXIV.Length];
+                string strXIV = this.firstIV;
+                byte[] ivBytes = new byte[strXIV.Length];
                 for (int i = 0; i < strXIV.Length; i++)
                 {
-                    biv[i] = Convert.ToByte(strXIV[i]);
+                    ivBytes[i] = Convert.ToByte(strXIV[i]);
                 }
 
                 RijndaelManaged RMCrypto = new RijndaelManaged();
                 RMCrypto.Mode = CipherMode.CBC;
 
-                ICryptoTransform cd = RMCrypto.CreateDecryptor(KeyIn, biv);
-                MemoryStream mo = new MemoryStream();
-                CryptoStream cs = new CryptoStream(mo, cd, CryptoStreamMode.Write);
-                byte[] vbytes = bytesIn.ToArray();
-                cs.Write(vbytes, 0, vbytes.Length);
+                ICryptoTransform decryptor = RMCrypto.CreateDecryptor(KeyIn, ivBytes);
+                MemoryStream outputStream = new MemoryStream();
+                CryptoStream cs = new CryptoStream(outputStream, decryptor, CryptoStreamMode.Write);
+                byte[] inputBytes = bytesIn.ToArray();
+                cs.Write(inputBytes, 0, inputBytes.Length);
                 cs.FlushFinalBlock();
-                byte[] vvbytes = mo.ToArray();
-                mo.Close();
+                byte[] outputBytes = outputStream.ToArray();
+                outputStream.Close();
                 cs.Close();
-                return vvbytes;
+                return outputBytes;
             }
             catch (Exception e)
             {
@@ -376,41 +375,41 @@ namespace DeviceLicensing
             return new byte[1];
         }
 
-        public MemoryStream DecryptStreamToMemory(MemoryStream bytesIn, bool strKeysSwitch)
+        public MemoryStream DecryptStreamToMemory(MemoryStream bytesIn, bool useSecondKeyPair)
         {
             try
             {
-                string strXKey = this.AK1;
-                string strXIV = this.IV1;
-                if (strKeysSwitch)
+                string strXKey = this.firstKey;
+                string strXIV = this.firstIV;
+                if (useSecondKeyPair)
                 {
-                    strXKey = this.AK2;
-                    strXIV = this.IV2;
+                    strXKey = this.secondKey;
+                    strXIV = this.secondIV;
                 }
 
-                byte[] bk = new byte[strXKey.Length];
+                byte[] keyBytes = new byte[strXKey.Length];
                 for (int i = 0; i < strXKey.Length; i++)
                 {
-                    bk[i] = Convert.ToByte(strXKey[i]);
+                    keyBytes[i] = Convert.ToByte(strXKey[i]);
                 }
-                byte[] biv = new byte[strXIV.Length];
+                byte[] ivBytes = new byte[strXIV.Length];
                 for (int i = 0; i < strXIV.Length; i++)
                 {
-                    biv[i] = Convert.ToByte(strXIV[i]);
+                    ivBytes[i] = Convert.ToByte(strXIV[i]);
                 }
 
                 RijndaelManaged RMCrypto = new RijndaelManaged();
                 RMCrypto.Mode = CipherMode.CBC;
 
-                ICryptoTransform cd = RMCrypto.CreateDecryptor(bk, biv);
-                MemoryStream mo = new MemoryStream();
-                CryptoStream cs = new CryptoStream(mo, cd, CryptoStreamMode.Write);
-                byte[] vbytes = bytesIn.ToArray();
-                cs.Write(vbytes, 0, vbytes.Length);
+                ICryptoTransform decryptor = RMCrypto.CreateDecryptor(keyBytes, ivBytes);
+                MemoryStream outputStream = new MemoryStream();
+                CryptoStream cs = new CryptoStream(outputStream, decryptor, CryptoStreamMode.Write);
+                byte[] inputBytes = bytesIn.ToArray();
+                cs.Write(inputBytes, 0, inputBytes.Length);
                 cs.FlushFinalBlock();
-                mo.Close();
+                outputStream.Close();
                 cs.Close();
-                return mo;
+                return outputStream;
             }
             catch
             {
@@ -441,7 +440,7 @@ namespace DeviceLicensing
                     item.AddField(ProcessMemoryAccessor.DecryptString(2350), props[ProcessMemoryAccessor.DecryptString(2388)].Value.ToString(), "");
                 else
                     item.AddField(ProcessMemoryAccessor.DecryptString(2426), "", "");
-                AddRecordItem(GetRecordBytes(profile), item);
+                AddRecordItem(GetProfileEntries(profile), item);
                 break;
             }
 
@@ -455,7 +454,7 @@ namespace DeviceLicensing
                     item.AddField(ProcessMemoryAccessor.DecryptString(2540), props[ProcessMemoryAccessor.DecryptString(2568)].Value.ToString(), "");
                 else
                     item.AddField(ProcessMemoryAccessor.DecryptString(2596), "", "");
-                AddRecordItem(GetRecordBytes(profile), item);
+                AddRecordItem(GetProfileEntries(profile), item);
                 break;
             }
 
@@ -477,7 +476,7 @@ namespace DeviceLicensing
                     item.AddField(ProcessMemoryAccessor.DecryptString(2866), props[ProcessMemoryAccessor.DecryptString(2892)].Value.ToString(), "");
                 else
                     item.AddField(ProcessMemoryAccessor.DecryptString(2918), "", "");
-                AddRecordItem(GetRecordBytes(profile), item);
+                AddRecordItem(GetProfileEntries(profile), item);
                 break;
             }
 
@@ -489,11 +488,11 @@ namespace DeviceLicensing
 
         public string ToHexString()
         {
-            byte[] s1 = CollectHardwareInfo();
+            byte[] hardwareInfo = CollectHardwareInfo();
             string strHW = "";
-            for (int i = 0; i < s1.Length; i++)
+            for (int i = 0; i < hardwareInfo.Length; i++)
             {
-                strHW += s1[i].ToString(ProcessMemoryAccessor.DecryptString(4324));
+                strHW += hardwareInfo[i].ToString(ProcessMemoryAccessor.DecryptString(4324));
             }
 
             return strHW;
@@ -505,7 +504,7 @@ namespace DeviceLicensing
         {
             byte[] skeyB = Encoding.Unicode.GetBytes(skey);
             HashAlgorithm algorithm = SHA256.Create();
-            byte[] hwHashValue = (byte[])algorithm.ComputeHash(skeyB);
+            byte[] hwHashValue = algorithm.ComputeHash(skeyB);
 
             return EncryptBytesToHex(hwHashValue);
         }
@@ -515,7 +514,7 @@ namespace DeviceLicensing
             byte[] skeyB = Encoding.Unicode.GetBytes(skey);
             HashAlgorithm algorithm = SHA256.Create();
     
-            return (byte[])algorithm.ComputeHash(skeyB);
+            return algorithm.ComputeHash(skeyB);
         }
 
         public static byte[] ComputeReversedHash(string skey)
@@ -524,25 +523,25 @@ namespace DeviceLicensing
             Array.Reverse(skeyB);
             HashAlgorithm algorithm = SHA256.Create();
 
-            return (byte[])algorithm.ComputeHash(skeyB);
+            return algorithm.ComputeHash(skeyB);
         }
 
         public static string ComputeHashBase64(string skey)
         {
             byte[] skeyB = Encoding.Unicode.GetBytes(skey);
             HashAlgorithm algorithm = SHA256.Create();
-            byte[] hwHashValue = (byte[])algorithm.ComputeHash(skeyB);
+            byte[] hwHashValue = algorithm.ComputeHash(skeyB);
 
             return Convert.ToBase64String(hwHashValue); // encoded by Base64 alg
         }
 
-        public static void SaveToFile(string strOutFN)
+        public static void SaveToFile(string outputPath)
         {
             ArchiveReader profile = CreateSystemProfile();
             byte[] bytesOut = (byte[])SerializeProfile(profile);
-            FileStream fout = new FileStream(strOutFN, FileMode.Create, FileAccess.ReadWrite);
-            fout.Write(bytesOut, 0, bytesOut.Length);
-            fout.Close();
+            FileStream fileStream = new FileStream(outputPath, FileMode.Create, FileAccess.ReadWrite);
+            fileStream.Write(bytesOut, 0, bytesOut.Length);
+            fileStream.Close();
         }
 
         public static string EncryptToBase64(string strIn, byte[] Key)
@@ -557,9 +556,9 @@ namespace DeviceLicensing
             ms.Write(myBytes, 0, myBytes.Length);
             ms.Position = 0;
 
-            MachineLicense x = new MachineLicense();
-            byte[] bd = x.EncryptStreamWithKey(ms, Key, true);
-            string res = Convert.ToBase64String(bd); // encoded by Base64 alg
+            MachineLicense license = new MachineLicense();
+            byte[] encrypted = license.EncryptStreamWithKey(ms, Key, true);
+            string res = Convert.ToBase64String(encrypted); // encoded by Base64 alg
 
             return res;
         }
@@ -802,7 +801,7 @@ namespace DeviceLicensing
                     item.AddField(ProcessMemoryAccessor.DecryptString(3730), props[ProcessMemoryAccessor.DecryptString(3768)].Value.ToString(), "");
                 else
                     item.AddField(ProcessMemoryAccessor.DecryptString(3806), "", "");
-                AddRecordItem(GetRecordBytes(profile), item);
+                AddRecordItem(GetProfileEntries(profile), item);
                 break;
             }
 
@@ -816,7 +815,7 @@ namespace DeviceLicensing
                     item.AddField(ProcessMemoryAccessor.DecryptString(3920), props[ProcessMemoryAccessor.DecryptString(3948)].Value.ToString(), "");
                 else
                     item.AddField(ProcessMemoryAccessor.DecryptString(3976), "", "");
-                AddRecordItem(GetRecordBytes(profile), item);
+                AddRecordItem(GetProfileEntries(profile), item);
                 break;
             }
 
@@ -838,7 +837,7 @@ namespace DeviceLicensing
                     item.AddField(ProcessMemoryAccessor.DecryptString(4246), props[ProcessMemoryAccessor.DecryptString(4272)].Value.ToString(), "");
                 else
                     item.AddField(ProcessMemoryAccessor.DecryptString(4298), "", "");
-                AddRecordItem(GetRecordBytes(profile), item);
+                AddRecordItem(GetProfileEntries(profile), item);
                 break;
             }
 
@@ -868,22 +867,22 @@ namespace DeviceLicensing
             msin.Write(myBytes, 0, myBytes.Length);
             msin.Position = 0;
 
-            MachineLicense x = new MachineLicense();
-            byte[] b1 = (byte[])x.DecryptStream(msin, true);
-            DateTime dt = new DateTime(Convert.ToInt32(b1[0].ToString(ProcessMemoryAccessor.DecryptString(4348)) + b1[1].ToString(ProcessMemoryAccessor.DecryptString(4356))), (int)b1[2], (int)b1[3]);
+            MachineLicense license = new MachineLicense();
+            byte[] dateBytes = license.DecryptStream(msin, true);
+            DateTime dt = new DateTime(Convert.ToInt32(dateBytes[0].ToString(ProcessMemoryAccessor.DecryptString(4348)) + dateBytes[1].ToString(ProcessMemoryAccessor.DecryptString(4356))), dateBytes[2], dateBytes[3]);
    
             return dt;
         }
 
         public static string BytesToHexString(byte[] bytesIn)
         {
-            string s = "";
+            string hex = "";
             for (int i = 0; i < bytesIn.Length; i++)
             {
-                s += bytesIn[i].ToString(ProcessMemoryAccessor.DecryptString(4364));
+                hex += bytesIn[i].ToString(ProcessMemoryAccessor.DecryptString(4364));
             }
 
-            return s;
+            return hex;
         }
 
         public static string EncryptBytesToHex(byte[] bytesIn)
@@ -892,10 +891,10 @@ namespace DeviceLicensing
             ms.Write(bytesIn, 0, bytesIn.Length);
             ms.Position = 0;
 
-            MachineLicense x = new MachineLicense();
-            byte[] bd = (byte[])x.EncryptStream(ms, true);
+            MachineLicense license = new MachineLicense();
+            byte[] encrypted = license.EncryptStream(ms, true);
     
-            return BytesToHexString(bd);
+            return BytesToHexString(encrypted);
         }
 
         public static string EncryptAndHash(string strIn, byte[] Key)
@@ -910,10 +909,10 @@ namespace DeviceLicensing
             ms.Write(myBytes, 0, myBytes.Length);
             ms.Position = 0;
 
-            MachineLicense x = new MachineLicense();
-            byte[] bd = x.EncryptStreamWithKey(ms, Key, true);
+            MachineLicense license = new MachineLicense();
+            byte[] encrypted = license.EncryptStreamWithKey(ms, Key, true);
 
-            return ComputeHashBase64(Convert.ToBase64String(bd));
+            return ComputeHashBase64(Convert.ToBase64String(encrypted));
         }
 
         public static string StringToHexString(string strIn)
@@ -939,15 +938,15 @@ namespace DeviceLicensing
             msin.Write(myBytes, 0, myBytes.Length);
             msin.Position = 0;
 
-            MachineLicense x = new MachineLicense();
-            byte[] b1 = x.DecryptStream(msin, true);
-            string sr = "";
-            for (int i = 0; i < b1.Length; i++)
+            MachineLicense license = new MachineLicense();
+            byte[] decryptedBytes = license.DecryptStream(msin, true);
+            string decryptedText = "";
+            for (int i = 0; i < decryptedBytes.Length; i++)
             {
-                sr += Convert.ToChar(b1[i]);
+                decryptedText += Convert.ToChar(decryptedBytes[i]);
             }
 
-            return sr;
+            return decryptedText;
         }
 
         static MachineLicense()
@@ -985,34 +984,34 @@ namespace DeviceLicensing
             return false;
         }
 
-        internal static long GetStreamLength(Object o)
+        internal static long GetStreamLength(Object stream)
         {
-            return ((Stream)o).Length;
+            return ((Stream)stream).Length;
         }
 
-        internal static int ReadStream(Object o1, Object o2, int i1, int i2)
+        internal static int ReadStream(Object stream, Object buffer, int offset, int count)
         {
-            return ((Stream)o1).Read((byte[])o2, i1, i2);
+            return ((Stream)stream).Read((byte[])buffer, offset, count);
         }
 
-        internal static void WriteStream(Object o1, Object o2, int i1, int i2)
+        internal static void WriteStream(Object stream, Object buffer, int offset, int count)
         {
-            ((Stream)o1).Write((byte[])o2, i1, i2);
+            ((Stream)stream).Write((byte[])buffer, offset, count);
         }
 
-        internal static void CloseStream(Object o)
+        internal static void CloseStream(Object stream)
         {
-            ((Stream)o).Close();
+            ((Stream)stream).Close();
         }
 
-        internal static int GetStringLength(Object o)
+        internal static int GetStringLength(Object text)
         {
-            return ((string)o).Length;
+            return ((string)text).Length;
         }
 
-        internal static char GetCharAt(Object o, int i)
+        internal static char GetCharAt(Object text, int i)
         {
-            return ((string)o)[i];
+            return ((string)text)[i];
         }
 
         internal static byte CharToByte(char c)
@@ -1020,104 +1019,104 @@ namespace DeviceLicensing
             return System.Convert.ToByte(c);
         }
 
-        internal static void SetCipherMode(Object o, CipherMode c)
+        internal static void SetCipherMode(Object algorithm, CipherMode mode)
         {
-            ((SymmetricAlgorithm)o).Mode = c;
+            ((SymmetricAlgorithm)algorithm).Mode = mode;
         }
 
-        internal static object CreateEncryptor3(Object o1, Object o2, Object o3)
+        internal static object CreateEncryptor(Object algorithm, Object key, Object iv)
         {
-            return ((SymmetricAlgorithm)o1).CreateEncryptor((byte[])o2, (byte[])o3);
+            return ((SymmetricAlgorithm)algorithm).CreateEncryptor((byte[])key, (byte[])iv);
         }
 
-        internal static object StreamToArray(Object o)
+        internal static object StreamToArray(Object stream)
         {
-            return ((MemoryStream)o).ToArray();
+            return ((MemoryStream)stream).ToArray();
         }
 
-        internal static void FlushCryptoStream(Object o)
+        internal static void FlushCryptoStream(Object cryptoStream)
         {
-            ((CryptoStream)o).FlushFinalBlock();
+            ((CryptoStream)cryptoStream).FlushFinalBlock();
         }
 
-        internal static object ExceptionToString(Object o)
+        internal static object ExceptionToString(Object exception)
         {
-            return ((Exception)o).ToString();
+            return ((Exception)exception).ToString();
         }
 
-        internal static object JoinFourStrings(Object o1, Object o2, Object o3, Object o4)
+        internal static object JoinFourStrings(Object first, Object second, Object third, Object fourth)
         {
-            return (string)o1 + (string)o2 + (string)o3 + (string)o4;
+            return (string)first + (string)second + (string)third + (string)fourth;
         }
 
-        internal static DialogResult ShowMessage(Object o)
+        internal static DialogResult ShowMessage(Object message)
         {
-            return MessageBox.Show((string)o);
+            return MessageBox.Show((string)message);
         }
 
-        internal static object CreateDecryptor3(Object o1, Object o2, Object o3)
+        internal static object CreateDecryptor(Object algorithm, Object key, Object iv)
         {
-            return ((SymmetricAlgorithm)o1).CreateDecryptor((byte[])o2, (byte[])o3);
+            return ((SymmetricAlgorithm)algorithm).CreateDecryptor((byte[])key, (byte[])iv);
         }
 
-        internal static object GetInstances2(Object o)
+        internal static object GetInstances(Object managementClass)
         {
-            return ((System.Management.ManagementClass)o).GetInstances();
+            return ((System.Management.ManagementClass)managementClass).GetInstances();
         }
 
-        internal static object GetEnumerator2(Object o)
+        internal static object GetEnumerator(Object collection)
         {
-            return ((System.Management.ManagementObjectCollection)o).GetEnumerator();
+            return ((System.Management.ManagementObjectCollection)collection).GetEnumerator();
         }
 
-        internal static object GetCurrentObject(Object o)
+        internal static object GetCurrentObject(Object enumerator)
         {
-            return ((System.Management.ManagementObjectCollection.ManagementObjectEnumerator)o).Current;
+            return ((System.Management.ManagementObjectCollection.ManagementObjectEnumerator)enumerator).Current;
         }
 
-        internal static object GetProperties(Object o)
+        internal static object GetProperties(Object managementObject)
         {
-            return ((System.Management.ManagementBaseObject)o).Properties;
+            return ((System.Management.ManagementBaseObject)managementObject).Properties;
         }
 
-        internal static object GetPropertyData(Object o1, Object o2)
+        internal static object GetPropertyData(Object properties, Object name)
         {
-            return ((System.Management.PropertyDataCollection)o1)[(string)o2];
+            return ((System.Management.PropertyDataCollection)properties)[(string)name];
         }
 
-        internal static object GetPropertyValue(Object o)
+        internal static object GetPropertyValue(Object property)
         {
-            return ((System.Management.PropertyData)o).Value;
+            return ((System.Management.PropertyData)property).Value;
         }
 
-        internal static void AppendRecordField(Object o1, Object o2, Object o3, Object o4)
+        internal static void AppendRecordField(Object item, Object name, Object value, Object unit)
         {
-            ((ItemSequence)o1).AddField((string)o2, (string)o3, (string)o4);
+            ((ItemSequence)item).AddField((string)name, (string)value, (string)unit);
         }
 
-        internal static object GetRecordBytes(Object o)
+        internal static object GetProfileEntries(Object profile)
         {
-            return ((ArchiveReader)o).Entries();
+            return ((ArchiveReader)profile).Entries();
         }
 
-        internal static void AddRecordItem(Object o1, Object o2)
+        internal static void AddRecordItem(Object entries, Object item)
         {
-            ((EntryList)o1).Add((ItemSequence)o2);
+            ((EntryList)entries).Add((ItemSequence)item);
         }
 
-        internal static bool MoveNextItem(Object o)
+        internal static bool MoveNextItem(Object enumerator)
         {
-            return ((System.Management.ManagementObjectCollection.ManagementObjectEnumerator)o).MoveNext();
+            return ((System.Management.ManagementObjectCollection.ManagementObjectEnumerator)enumerator).MoveNext();
         }
 
-        internal static void DisposeObject(Object o)
+        internal static void DisposeObject(Object disposable)
         {
-            ((System.IDisposable)o).Dispose();
+            ((System.IDisposable)disposable).Dispose();
         }
 
-        internal static void WriteProfile(Object o1, Object o2)
+        internal static void WriteProfile(Object profile, Object writer)
         {
-            ((ArchiveReader)o1).Save((System.IO.TextWriter)o2);
+            ((ArchiveReader)profile).Save((System.IO.TextWriter)writer);
         }
 
         internal static object GetUnicodeEncoding()
@@ -1125,9 +1124,9 @@ namespace DeviceLicensing
             return System.Text.Encoding.Unicode;
         }
 
-        internal static object GetBytesFromEncoding(Object o1, Object o2)
+        internal static object GetBytesFromEncoding(Object encoding, Object text)
         {
-            return ((System.Text.Encoding)o1).GetBytes((string)o2);
+            return ((System.Text.Encoding)encoding).GetBytes((string)text);
         }
 
         internal static object CreateSha256()
@@ -1135,24 +1134,24 @@ namespace DeviceLicensing
             return System.Security.Cryptography.SHA256.Create();
         }
 
-        internal static object ComputeHashOf(Object o1, Object o2)
+        internal static object ComputeHashOf(Object algorithm, Object data)
         {
-            return ((System.Security.Cryptography.HashAlgorithm)o1).ComputeHash((byte[])o2);
+            return ((System.Security.Cryptography.HashAlgorithm)algorithm).ComputeHash((byte[])data);
         }
 
-        internal static object BytesToHexObject(Object o)
+        internal static object EncryptBytesToHexObject(Object bytes)
         {
-            return EncryptBytesToHex((byte[])o);
+            return EncryptBytesToHex((byte[])bytes);
         }
 
-        internal static void ReverseBytes(Object o)
+        internal static void ReverseBytes(Object bytes)
         {
-            System.Array.Reverse((Array)o);
+            System.Array.Reverse((Array)bytes);
         }
 
-        internal static object ToBase64(Object o)
+        internal static object ToBase64(Object bytes)
         {
-            return System.Convert.ToBase64String((byte[])o);
+            return System.Convert.ToBase64String((byte[])bytes);
         }
 
         internal static object CreateSystemProfileObject()
@@ -1160,19 +1159,19 @@ namespace DeviceLicensing
             return CreateSystemProfile();
         }
 
-        internal static object SerializeProfile(Object o)
+        internal static object SerializeProfile(Object profile)
         {
-            return ProfileSerializer.Serialize((ArchiveReader)o);
+            return ProfileSerializer.Serialize((ArchiveReader)profile);
         }
 
-        internal static void SetStreamPosition(Object o, long l)
+        internal static void SetStreamPosition(Object stream, long position)
         {
-            ((Stream)o).Position = l;
+            ((Stream)stream).Position = position;
         }
 
-        internal static object EncryptStreamWithKeyObject(Object o1, Object o2, Object o3, bool b)
+        internal static object EncryptStreamWithKeyObject(Object license, Object stream, Object key, bool useSecondKeyPair)
         {
-            return ((MachineLicense)o1).EncryptStreamWithKey((MemoryStream)o2, (byte[])o3, b);
+            return ((MachineLicense)license).EncryptStreamWithKey((MemoryStream)stream, (byte[])key, useSecondKeyPair);
         }
 
         internal static object ReadBoardSerialObject()
@@ -1180,9 +1179,9 @@ namespace DeviceLicensing
             return GetBoardSerial();
         }
 
-        internal static object ConcatStrings(Object o1, Object o2)
+        internal static object ConcatStrings(Object first, Object second)
         {
-            return (string)o1 + (string)o2;
+            return (string)first + (string)second;
         }
 
         internal static object ReadCpuIdObject()
@@ -1200,19 +1199,19 @@ namespace DeviceLicensing
             return GetDriveSerial();
         }
 
-        internal static bool StringEquals(Object o1, Object o2)
+        internal static bool StringEquals(Object left, Object right)
         {
-            return (string)o1 == (string)o2;
+            return (string)left == (string)right;
         }
 
-        internal static object GetManagementProperty(Object o1, Object o2)
+        internal static object GetManagementProperty(Object managementObject, Object name)
         {
-            return ((System.Management.ManagementBaseObject)o1)[(string)o2];
+            return ((System.Management.ManagementBaseObject)managementObject)[(string)name];
         }
 
-        internal static object ReplaceText(Object o1, Object o2, Object o3)
+        internal static object ReplaceText(Object text, Object oldValue, Object newValue)
         {
-            return ((String)o1).Replace((string)o2, (string)o3);
+            return ((String)text).Replace((string)oldValue, (string)newValue);
         }
 
         internal static object ReadPrimaryAdapterIdObject()
@@ -1225,59 +1224,59 @@ namespace DeviceLicensing
             return GetSecondaryAdapterId();
         }
 
-        internal static object ConcatThreeStrings(Object o1, Object o2, Object o3)
+        internal static object ConcatThreeStrings(Object first, Object second, Object third)
         {
-            return (string)o1 + (string)o2 + (string)o3;
+            return (string)first + (string)second + (string)third;
         }
 
-        internal static Object GetSubstring(Object o, int i1, int i2)
+        internal static Object GetSubstring(Object text, int startIndex, int length)
         {
-            return ((String)o).Substring(i1, i2);
+            return ((String)text).Substring(startIndex, length);
         }
 
-        internal static byte ParseByte(Object o)
+        internal static byte ParseByte(Object text)
         {
-            return System.Convert.ToByte((string)o);
+            return System.Convert.ToByte((string)text);
         }
 
         internal static byte IntToByte(int i)
         {
-            return System.Convert.ToByte((int)i);
+            return System.Convert.ToByte(i);
         }
 
-        internal static object DecryptStreamObject(Object o1, Object o2, bool b)
+        internal static object DecryptStreamObject(Object license, Object stream, bool useSecondKeyPair)
         {
-            return ((MachineLicense)o1).DecryptStream((MemoryStream)o2, b);
+            return ((MachineLicense)license).DecryptStream((MemoryStream)stream, useSecondKeyPair);
         }
 
-        internal static int ParseInt(Object o)
+        internal static int ParseInt(Object text)
         {
-            return System.Convert.ToInt32((string)o);
+            return System.Convert.ToInt32((string)text);
         }
 
-        internal static object EncryptStreamObject(Object o1, Object o2, bool b)
+        internal static object EncryptStreamObject(Object license, Object stream, bool useSecondKeyPair)
         {
-            return ((MachineLicense)o1).EncryptStream((MemoryStream)o2, b);
+            return ((MachineLicense)license).EncryptStream((MemoryStream)stream, useSecondKeyPair);
         }
 
-        internal static object BytesToHexStringObject(Object o)
+        internal static object BytesToHexStringObject(Object bytes)
         {
-            return BytesToHexString((byte[])o);
+            return BytesToHexString((byte[])bytes);
         }
 
-        internal static object ComputeHashBase64Object(Object o)
+        internal static object ComputeHashBase64Object(Object key)
         {
-            return ComputeHashBase64((string)o);
+            return ComputeHashBase64((string)key);
         }
 
         internal static char ByteToChar(byte b)
         {
-            return System.Convert.ToChar((byte)b);
+            return System.Convert.ToChar(b);
         }
 
-        internal static object ConcatObjects(Object o1, Object o2)
+        internal static object ConcatObjects(Object first, Object second)
         {
-            return string.Concat(o1, o2);
+            return string.Concat(first, second);
         }
     }
 }
