@@ -5,7 +5,6 @@ using System.Security.Cryptography;
 using System.Security.Cryptography.X509Certificates;
 using System.Security.Permissions;
 using System.Text;
-using AsymmetricKeyInfo = Mono.Security.X509.X509Certificate;
 
 namespace Crypto.KeyStorage
 {
@@ -142,7 +141,7 @@ namespace Crypto.KeyStorage
 		/// EncodePrivateKey.
 		/// </summary>
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		private Asn1Encoding.Asn1Element EncodeKeyInfo(AsymmetricKeyInfo keyInfo, System.Collections.IDictionary attributes)
+		private Asn1Encoding.Asn1Element EncodeKeyInfo(Mono.Security.X509.X509Certificate keyInfo, System.Collections.IDictionary attributes)
 		{
 			Asn1Encoding.Asn1Element keyData = new Asn1Encoding.Asn1Element((byte)4, (byte[])GetRawData(keyInfo));
 			Mono.Security.PKCS7.ContentInfo encryptedInfo = new Mono.Security.PKCS7.ContentInfo();

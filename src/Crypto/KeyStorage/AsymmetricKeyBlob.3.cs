@@ -4,16 +4,15 @@ using System.Runtime.CompilerServices;
 using Asn1Encoding;
 using ProcessMemoryTools;
 using rr3eyrh348bFQ0osDCv;
-using AsymmetricKeyInfo = Mono.Security.X509.X509Certificate;
-using EntryList = Mono.Security.X509.X509CertificateCollection;
-using ObjectIdentifiers = Mono.Security.PKCS7;
+using Mono.Security.X509;
+using Mono.Security;
 
 namespace Crypto.KeyStorage
 {
     internal partial class AsymmetricKeyBlob : ICloneable
     {
         /// <summary>
-        /// Serializes all entries into one DER blob. Stored AsymmetricKeyInfo entries are first
+        /// Serializes all entries into one DER blob. Stored X509Certificate entries are first
         /// synced with BuildResultSet, so the output reflects the current set rather than what was
         /// loaded. Random salts make each call's output differ even for unchanged input.
         /// </summary>
@@ -28,7 +27,7 @@ namespace Crypto.KeyStorage
                 while (MoveNextEnumerator(enumerator))
                 {
                     KeyEntry entry = (KeyEntry)GetEnumeratorCurrent(enumerator);
-                    // Only entries of this type are decoded back into AsymmetricKeyInfo. Any other
+                    // Only entries of this type are decoded back into X509Certificate. Any other
                     // type is left out of the comparison and is never removed by the sync below.
                     if (!StringEquals(ReadChunk(entry), ProcessMemoryAccessor.DecryptString(30170)))
                     {
@@ -36,8 +35,8 @@ namespace Crypto.KeyStorage
                     }
                     Asn1Element bag = (Asn1Element)ReadBlock(entry);
                     Asn1Element bagValue = (Asn1Element)GetAt(bag, 1);
-                    ObjectIdentifiers.ContentInfo content = new ObjectIdentifiers.ContentInfo((byte[])ResolveCachedItem(bagValue));
-                    AddToArrayList(storedKeys, new AsymmetricKeyInfo((byte[])ResolveCachedItem(GetAt(ReadNextValue(content), 0))));
+                    PKCS7.ContentInfo content = new PKCS7.ContentInfo((byte[])ResolveCachedItem(bagValue));
+                    AddToArrayList(storedKeys, new X509Certificate((byte[])ResolveCachedItem(GetAt(ReadNextValue(content), 0))));
                 }
             }
             finally
@@ -53,19 +52,19 @@ namespace Crypto.KeyStorage
             // comparisons see the same snapshot of stored and current keys.
             ArrayList keysToAdd = new ArrayList();
             ArrayList keysToRemove = new ArrayList();
-            EntryList.X509CertificateEnumerator keyEnumerator = (EntryList.X509CertificateEnumerator)GetNextEntry(BuildResultSet());
+            X509CertificateCollection.X509CertificateEnumerator keyEnumerator = (X509CertificateCollection.X509CertificateEnumerator)GetNextEntry(BuildResultSet());
             try
             {
                 while (HasMoreEntries(keyEnumerator))
                 {
-                    AsymmetricKeyInfo key = (AsymmetricKeyInfo)ReadNestedEntry(keyEnumerator);
+                    X509Certificate key = (X509Certificate)ReadNestedEntry(keyEnumerator);
                     bool found = false;
                     enumerator = (IEnumerator)GetArrayListEnumerator(storedKeys);
                     try
                     {
                         while (MoveNextEnumerator(enumerator))
                         {
-                            AsymmetricKeyInfo stored = (AsymmetricKeyInfo)GetEnumeratorCurrent(enumerator);
+                            X509Certificate stored = (X509Certificate)GetEnumeratorCurrent(enumerator);
                             // Keys match by byte-for-byte equality of their raw data. The loop
                             // does not stop at the first hit, so duplicates are harmless but every
                             // pair is compared.
@@ -103,16 +102,16 @@ namespace Crypto.KeyStorage
             {
                 while (MoveNextEnumerator(enumerator))
                 {
-                    AsymmetricKeyInfo stored = (AsymmetricKeyInfo)GetEnumeratorCurrent(enumerator);
+                    X509Certificate stored = (X509Certificate)GetEnumeratorCurrent(enumerator);
                     bool found = false;
                     // A fresh enumerator is needed for each stored key, because the previous one
                     // is consumed and disposed.
-                    keyEnumerator = (EntryList.X509CertificateEnumerator)GetNextEntry(BuildResultSet());
+                    keyEnumerator = (X509CertificateCollection.X509CertificateEnumerator)GetNextEntry(BuildResultSet());
                     try
                     {
                         while (HasMoreEntries(keyEnumerator))
                         {
-                            AsymmetricKeyInfo key = (AsymmetricKeyInfo)ReadNestedEntry(keyEnumerator);
+                            X509Certificate key = (X509Certificate)ReadNestedEntry(keyEnumerator);
                             if (ArraysEqual((byte[])GetRawData(stored), (byte[])GetRawData(key)))
                             {
                                 found = true;
@@ -148,7 +147,7 @@ namespace Crypto.KeyStorage
             {
                 while (MoveNextEnumerator(enumerator))
                 {
-                    AsymmetricKeyInfo key = (AsymmetricKeyInfo)GetEnumeratorCurrent(enumerator);
+                    X509Certificate key = (X509Certificate)GetEnumeratorCurrent(enumerator);
                     ParseEntries(key);
                 }
             }
@@ -166,7 +165,7 @@ namespace Crypto.KeyStorage
             {
                 while (MoveNextEnumerator(enumerator))
                 {
-                    AsymmetricKeyInfo key = (AsymmetricKeyInfo)GetEnumeratorCurrent(enumerator);
+                    X509Certificate key = (X509Certificate)GetEnumeratorCurrent(enumerator);
                     ResetEntry(key);
                 }
             }
@@ -234,7 +233,7 @@ namespace Crypto.KeyStorage
                     // Tag 0xA0 is the constructed [0] explicit wrapper around the content.
                     Asn1Element encryptedWrapper = new Asn1Element((byte)160);
                     CombineChunks(encryptedWrapper, encryptedData);
-                    ObjectIdentifiers.ContentInfo encryptedContentInfo = new ObjectIdentifiers.ContentInfo(ProcessMemoryAccessor.DecryptString(30426));
+                    PKCS7.ContentInfo encryptedContentInfo = new PKCS7.ContentInfo(ProcessMemoryAccessor.DecryptString(30426));
                     SetStreamSource(encryptedContentInfo, encryptedWrapper);
                     CombineChunks(authenticatedSafe, GetStreamName(encryptedContentInfo));
                 }
@@ -269,7 +268,7 @@ namespace Crypto.KeyStorage
                 {
                     Asn1Element plainWrapper = new Asn1Element((byte)160);
                     CombineChunks(plainWrapper, new Asn1Element((byte)4, (byte[])GetSourceHandle(plainBags)));
-                    ObjectIdentifiers.ContentInfo plainContentInfo = new ObjectIdentifiers.ContentInfo(ProcessMemoryAccessor.DecryptString(30582));
+                    PKCS7.ContentInfo plainContentInfo = new PKCS7.ContentInfo(ProcessMemoryAccessor.DecryptString(30582));
                     SetStreamSource(plainContentInfo, plainWrapper);
                     CombineChunks(authenticatedSafe, GetStreamName(plainContentInfo));
                 }
@@ -280,7 +279,7 @@ namespace Crypto.KeyStorage
             Asn1Element safeContents = new Asn1Element((byte)4, (byte[])GetSourceHandle(authenticatedSafe));
             Asn1Element contentWrapper = new Asn1Element((byte)160);
             CombineChunks(contentWrapper, safeContents);
-            ObjectIdentifiers.ContentInfo authSafeInfo = new ObjectIdentifiers.ContentInfo(ProcessMemoryAccessor.DecryptString(30626));
+            PKCS7.ContentInfo authSafeInfo = new PKCS7.ContentInfo(ProcessMemoryAccessor.DecryptString(30626));
             SetStreamSource(authSafeInfo, contentWrapper);
             Asn1Element macData = new Asn1Element((byte)48);
             // The integrity code is computed only when keyData is set. Without it, macData stays
@@ -325,7 +324,7 @@ namespace Crypto.KeyStorage
         /// BuildBlob uses this to add each current key that is missing from the stored entries.
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public void ResetEntry(AsymmetricKeyInfo c)
+        public void ResetEntry(X509Certificate c)
         {
             ParseKeyEntries(c, null);
         }

@@ -1,5 +1,4 @@
 using rr3eyrh348bFQ0osDCv;
-using AsymmetricKeyInfo = Mono.Security.X509.X509Certificate;
 namespace Crypto.KeyStorage {
 internal partial class AsymmetricKeyBlob : System.ICloneable {
  [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
@@ -183,7 +182,7 @@ internal partial class AsymmetricKeyBlob : System.ICloneable {
   return null;
  }
  [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
- public AsymmetricKeyInfo LoadKeyBlob(System.Collections.IDictionary attributes) {
+ public Mono.Security.X509.X509Certificate LoadKeyBlob(System.Collections.IDictionary attributes) {
   System.Collections.IEnumerator enumerator = (System.Collections.IEnumerator)GetArrayListEnumerator(entries);
   try {
    while (MoveNextEnumerator(enumerator)) {
@@ -230,7 +229,7 @@ internal partial class AsymmetricKeyBlob : System.ICloneable {
     Mono.Security.PKCS7.ContentInfo container = new Mono.Security.PKCS7.ContentInfo((byte[])ResolveCachedItem(keyElement));
     // Returns only the first element of the stored container, wrapped as key info, without
     // decoding the key.
-    return new AsymmetricKeyInfo((byte[])ResolveCachedItem(GetAt(ReadNextValue(container), 0)));
+    return new Mono.Security.X509.X509Certificate((byte[])ResolveCachedItem(GetAt(ReadNextValue(container), 0)));
    }
   } finally {
    System.IDisposable disposable = enumerator as System.IDisposable;

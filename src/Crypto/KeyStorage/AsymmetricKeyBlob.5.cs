@@ -6,10 +6,9 @@ using System.Security.Cryptography;
 using Asn1Encoding;
 using ProcessMemoryTools;
 using rr3eyrh348bFQ0osDCv;
-using AsymmetricKeyInfo = Mono.Security.X509.X509Certificate;
-using ByteSegment = Mono.Security.Cryptography.PKCS8.PrivateKeyInfo;
-using DecodedBlob = Mono.Security.Cryptography.PKCS8.EncryptedPrivateKeyInfo;
-using CertificateData = Mono.Security.PKCS7.ContentInfo;
+using Mono.Security.X509;
+using Mono.Security.Cryptography;
+using Mono.Security;
 
 namespace Crypto.KeyStorage
 {
@@ -41,7 +40,7 @@ namespace Crypto.KeyStorage
 					AsymmetricAlgorithm asymmetricAlgorithm = null;
 					if (StringsAreEqual(ReadChunk(entry), ProcessMemoryAccessor.DecryptString(31820)))
 					{
-						ByteSegment segment = new ByteSegment((byte[])ResolveCachedItem(keyElement));
+						PKCS8.PrivateKeyInfo segment = new PKCS8.PrivateKeyInfo((byte[])ResolveCachedItem(keyElement));
 						byte[] keyBytes = (byte[])GetHashAlgorithm(segment);
 						asymmetricAlgorithm = LoadKey(keyBytes);
 						// Key bytes are wiped as soon as the key object exists, so plaintext key
@@ -50,12 +49,12 @@ namespace Crypto.KeyStorage
 					}
 					else if (StringsAreEqual(ReadChunk(entry), ProcessMemoryAccessor.DecryptString(31876)))
 					{
-						DecodedBlob blob = new DecodedBlob((byte[])ResolveCachedItem(keyElement));
+						PKCS8.EncryptedPrivateKeyInfo blob = new PKCS8.EncryptedPrivateKeyInfo((byte[])ResolveCachedItem(keyElement));
 						// The protected form carries its own algorithm name, salt and iteration
 						// count, so each entry is decrypted with the parameters stored alongside
 						// it.
 						byte[] decrypted = DecryptWithKey((string)GetHashState(blob), (byte[])GetHashResult(blob), GetHashSize(blob), (byte[])GetHashBytes(blob));
-						ByteSegment segment = new ByteSegment(decrypted);
+						PKCS8.PrivateKeyInfo segment = new PKCS8.PrivateKeyInfo(decrypted);
 						byte[] keyBytes = (byte[])GetHashAlgorithm(segment);
 						asymmetricAlgorithm = LoadKey(keyBytes);
 						ClearArrayRange(keyBytes, 0, keyBytes.Length);
@@ -118,7 +117,7 @@ namespace Crypto.KeyStorage
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		public IDictionary ExportRsaMap(AsymmetricKeyInfo c)
+		public IDictionary ExportRsaMap(X509Certificate c)
 		{
 			IDictionary dictionary = new Hashtable();
 			IEnumerator enumerator = (IEnumerator)GetArrayListEnumerator(entries);
@@ -133,10 +132,10 @@ namespace Crypto.KeyStorage
 					}
 					Asn1Element root = (Asn1Element)ReadBlock(entry);
 					Asn1Element certificateElement = (Asn1Element)GetAt(root, 1);
-					CertificateData certificate = new CertificateData((byte[])ResolveCachedItem(certificateElement));
+					PKCS7.ContentInfo certificate = new PKCS7.ContentInfo((byte[])ResolveCachedItem(certificateElement));
 					// The public key is read from the certificate stored in the entry, so matching
 					// compares public key bytes alone and needs no decryption.
-					AsymmetricKeyInfo keyInfo = new AsymmetricKeyInfo((byte[])ResolveCachedItem(GetAt(ReadNextValue(certificate), 0)));
+					X509Certificate keyInfo = new X509Certificate((byte[])ResolveCachedItem(GetAt(ReadNextValue(certificate), 0)));
 					if (!ArraysEqual((byte[])GetPublicKeyBytes(c), (byte[])GetPublicKeyBytes(keyInfo)))
 					{
 						continue;
@@ -298,7 +297,7 @@ namespace Crypto.KeyStorage
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		internal static object UnwrapValue(object certificate)
 		{
-			return ((CertificateData)certificate).ContentType;
+			return ((PKCS7.ContentInfo)certificate).ContentType;
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]

@@ -7,13 +7,11 @@ using System.Runtime.CompilerServices;
 using System.Security.Cryptography;
 using System.Text;
 using rr3eyrh348bFQ0osDCv;
-using AsymmetricKeyInfo = Mono.Security.X509.X509Certificate;
-using KeyDataFormats = Mono.Security.Cryptography.PKCS8;
+using Mono.Security.X509;
+using Mono.Security.Cryptography;
 using LicenseSupport;
-using EntryList = Mono.Security.X509.X509CertificateCollection;
 using AsnLicensing;
 using Asn1Encoding;
-using ObjectIdentifiers = Mono.Security.PKCS7;
 using Mono.Security;
 
 namespace Crypto.KeyStorage
@@ -34,7 +32,7 @@ namespace Crypto.KeyStorage
         static int CountEntries(object c) { return ASN1Convert.ToInt32(new ASN1(((Asn1Element)c).Encode())); }
         
         [MethodImpl(MethodImplOptions.NoInlining)]
-        static object ReadNextValue(object c) { return new Asn1Element(((ObjectIdentifiers.ContentInfo)c).Content.GetBytes()); }
+        static object ReadNextValue(object c) { return new Asn1Element(((PKCS7.ContentInfo)c).Content.GetBytes()); }
         
         /// <summary>
         /// Returns the interned reference, or null when the string is not in the intern pool.
@@ -106,28 +104,28 @@ namespace Crypto.KeyStorage
         static object ReadBlock(object c) { return ((KeyEntry)c).GetBlock(); }
         
         [MethodImpl(MethodImplOptions.NoInlining)]
-        static object CreateCipherInstance(object c) { return ((KeyDataFormats.PrivateKeyInfo)c).GetBytes(); }
+        static object CreateCipherInstance(object c) { return ((PKCS8.PrivateKeyInfo)c).GetBytes(); }
         
         [MethodImpl(MethodImplOptions.NoInlining)]
-        static object ImportDsaKeyBlob(object c, DSAParameters e) { return KeyDataFormats.PrivateKeyInfo.DecodeDSA(((byte[])(c)), e); }
+        static object ImportDsaKeyBlob(object c, DSAParameters e) { return PKCS8.PrivateKeyInfo.DecodeDSA(((byte[])(c)), e); }
         
         [MethodImpl(MethodImplOptions.NoInlining)]
         static int AddToArrayList(object c, object e) { return ((ArrayList)c).Add(e); }
         
         [MethodImpl(MethodImplOptions.NoInlining)]
-        static object DecodeKeyBlob(object c) { return KeyDataFormats.PrivateKeyInfo.DecodeRSA(((byte[])(c))); }
+        static object DecodeKeyBlob(object c) { return PKCS8.PrivateKeyInfo.DecodeRSA(((byte[])(c))); }
         
         [MethodImpl(MethodImplOptions.NoInlining)]
-        static object GetHashState(object c) { return ((KeyDataFormats.EncryptedPrivateKeyInfo)c).Algorithm; }
+        static object GetHashState(object c) { return ((PKCS8.EncryptedPrivateKeyInfo)c).Algorithm; }
         
         [MethodImpl(MethodImplOptions.NoInlining)]
-        static object GetHashResult(object c) { return ((KeyDataFormats.EncryptedPrivateKeyInfo)c).Salt; }
+        static object GetHashResult(object c) { return ((PKCS8.EncryptedPrivateKeyInfo)c).Salt; }
         
         [MethodImpl(MethodImplOptions.NoInlining)]
-        static int GetHashSize(object c) { return ((KeyDataFormats.EncryptedPrivateKeyInfo)c).IterationCount; }
+        static int GetHashSize(object c) { return ((PKCS8.EncryptedPrivateKeyInfo)c).IterationCount; }
         
         [MethodImpl(MethodImplOptions.NoInlining)]
-        static object GetHashBytes(object c) { return ((KeyDataFormats.EncryptedPrivateKeyInfo)c).EncryptedData; }
+        static object GetHashBytes(object c) { return ((PKCS8.EncryptedPrivateKeyInfo)c).EncryptedData; }
         
         [MethodImpl(MethodImplOptions.NoInlining)]
         static bool MoveNextEnumerator(object c) { return ((IEnumerator)c).MoveNext(); }
@@ -146,7 +144,7 @@ namespace Crypto.KeyStorage
         static void ClearCollection(object c) { ((CollectionBase)c).Clear(); }
         
         [MethodImpl(MethodImplOptions.NoInlining)]
-        static int CompareEncodedData(object c, object e) { return ((EntryList)c).IndexOf(((AsymmetricKeyInfo)e)); }
+        static int CompareEncodedData(object c, object e) { return ((X509CertificateCollection)c).IndexOf(((X509Certificate)e)); }
         
         [MethodImpl(MethodImplOptions.NoInlining)]
         static object CreateRandomGenerator() { return RandomNumberGenerator.Create(); }
@@ -218,37 +216,37 @@ namespace Crypto.KeyStorage
         static void ClearAlgorithm(object c) { ((SymmetricAlgorithm)c).Clear(); }
         
         [MethodImpl(MethodImplOptions.NoInlining)]
-        static object ReadSignature(object c) { return ((ObjectIdentifiers.EncryptedData)c).EncryptionAlgorithm; }
+        static object ReadSignature(object c) { return ((PKCS7.EncryptedData)c).EncryptionAlgorithm; }
         
         [MethodImpl(MethodImplOptions.NoInlining)]
-        static object ReadDigest(object c) { return ((ObjectIdentifiers.EncryptedData)c).EncryptedContent; }
+        static object ReadDigest(object c) { return ((PKCS7.EncryptedData)c).EncryptedContent; }
         
         [MethodImpl(MethodImplOptions.NoInlining)]
         static object CreateEncryptor4(object c) { return ((SymmetricAlgorithm)c).CreateEncryptor(); }
         
         [MethodImpl(MethodImplOptions.NoInlining)]
-        static void SetCertificateName(object c, object e) { ((KeyDataFormats.PrivateKeyInfo)c).Algorithm = ((String)(e)); }
+        static void SetCertificateName(object c, object e) { ((PKCS8.PrivateKeyInfo)c).Algorithm = ((String)(e)); }
         
         [MethodImpl(MethodImplOptions.NoInlining)]
-        static object ExportRsaKey(object c) { return KeyDataFormats.PrivateKeyInfo.Encode(((RSA)c)); }
+        static object ExportRsaKey(object c) { return PKCS8.PrivateKeyInfo.Encode(((RSA)c)); }
         
         [MethodImpl(MethodImplOptions.NoInlining)]
-        static void WriteKeyBytes(object c, object e) { ((KeyDataFormats.PrivateKeyInfo)c).PrivateKey = ((byte[])(e)); }
+        static void WriteKeyBytes(object c, object e) { ((PKCS8.PrivateKeyInfo)c).PrivateKey = ((byte[])(e)); }
         
         [MethodImpl(MethodImplOptions.NoInlining)]
-        static object ExportDsaKey(object c) { return KeyDataFormats.PrivateKeyInfo.Encode(((DSA)c)); }
+        static object ExportDsaKey(object c) { return PKCS8.PrivateKeyInfo.Encode(((DSA)c)); }
         
         [MethodImpl(MethodImplOptions.NoInlining)]
-        static void SetHashName(object c, object e) { ((KeyDataFormats.EncryptedPrivateKeyInfo)c).Algorithm = ((String)(e)); }
+        static void SetHashName(object c, object e) { ((PKCS8.EncryptedPrivateKeyInfo)c).Algorithm = ((String)(e)); }
         
         [MethodImpl(MethodImplOptions.NoInlining)]
-        static void SetHashSize(object c, int e) { ((KeyDataFormats.EncryptedPrivateKeyInfo)c).IterationCount = e; }
+        static void SetHashSize(object c, int e) { ((PKCS8.EncryptedPrivateKeyInfo)c).IterationCount = e; }
         
         [MethodImpl(MethodImplOptions.NoInlining)]
-        static object GetHashAlgorithm(object c) { return ((KeyDataFormats.PrivateKeyInfo)c).PrivateKey; }
+        static object GetHashAlgorithm(object c) { return ((PKCS8.PrivateKeyInfo)c).PrivateKey; }
         
         [MethodImpl(MethodImplOptions.NoInlining)]
-        static void SetHashKey(object c, object e) { ((KeyDataFormats.EncryptedPrivateKeyInfo)c).EncryptedData = ((byte[])(e)); }
+        static void SetHashKey(object c, object e) { ((PKCS8.EncryptedPrivateKeyInfo)c).EncryptedData = ((byte[])(e)); }
         
         [MethodImpl(MethodImplOptions.NoInlining)]
         static object DecodeHexString(object c) { return new Asn1Element(ASN1Convert.FromOid(((String)(c))).GetBytes()); }
@@ -257,7 +255,7 @@ namespace Crypto.KeyStorage
         static object CombineChunks(object c, object e) { return ((Asn1Element)c).AddChild(((Asn1Element)e)); }
         
         [MethodImpl(MethodImplOptions.NoInlining)]
-        static object GetSecretHandle(object c) { return ((KeyDataFormats.EncryptedPrivateKeyInfo)c).GetBytes(); }
+        static object GetSecretHandle(object c) { return ((PKCS8.EncryptedPrivateKeyInfo)c).GetBytes(); }
         
         [MethodImpl(MethodImplOptions.NoInlining)]
         static object GetDictionaryEnumerator(object c) { return ((IDictionary)c).GetEnumerator(); }
@@ -275,13 +273,13 @@ namespace Crypto.KeyStorage
         static void SetContent(object c, object e) { ((Asn1Element)c).Content = ((byte[])(e)); }
         
         [MethodImpl(MethodImplOptions.NoInlining)]
-        static object GetRawData(object c) { return ((AsymmetricKeyInfo)c).RawData; }
+        static object GetRawData(object c) { return ((X509Certificate)c).RawData; }
         
         [MethodImpl(MethodImplOptions.NoInlining)]
-        static void SetStreamName(object c, object e) { ((ObjectIdentifiers.ContentInfo)c).ContentType = ((String)(e)); }
+        static void SetStreamName(object c, object e) { ((PKCS7.ContentInfo)c).ContentType = ((String)(e)); }
         
         [MethodImpl(MethodImplOptions.NoInlining)]
-        static object GetStreamName(object c) { return new Asn1Element(((ObjectIdentifiers.ContentInfo)c).GetBytes()); }
+        static object GetStreamName(object c) { return new Asn1Element(((PKCS7.ContentInfo)c).GetBytes()); }
         
         /// <summary>
         /// The parameterless Create returns the framework's default keyed hash, which is HMACSHA1
@@ -300,13 +298,13 @@ namespace Crypto.KeyStorage
         static object ComputeHashBytes(object c, object e, int g, int h) { return ((HashAlgorithm)c).ComputeHash(((byte[])(e)), g, h); }
         
         [MethodImpl(MethodImplOptions.NoInlining)]
-        static object GetNextEntry(object c) { return ((EntryList)c).GetEnumerator(); }
+        static object GetNextEntry(object c) { return ((X509CertificateCollection)c).GetEnumerator(); }
         
         [MethodImpl(MethodImplOptions.NoInlining)]
-        static object ReadNestedEntry(object c) { return ((EntryList.X509CertificateEnumerator)c).Current; }
+        static object ReadNestedEntry(object c) { return ((X509CertificateCollection.X509CertificateEnumerator)c).Current; }
         
         [MethodImpl(MethodImplOptions.NoInlining)]
-        static bool HasMoreEntries(object c) { return ((EntryList.X509CertificateEnumerator)c).MoveNext(); }
+        static bool HasMoreEntries(object c) { return ((X509CertificateCollection.X509CertificateEnumerator)c).MoveNext(); }
         
         /// <summary>
         /// Fills the whole array with random bytes, whatever its length.
@@ -321,7 +319,7 @@ namespace Crypto.KeyStorage
         static object GetSourceHandle(object c) { return ((Asn1Element)c).Encode(); }
         
         [MethodImpl(MethodImplOptions.NoInlining)]
-        static void SetStreamSource(object c, object e) { ((ObjectIdentifiers.ContentInfo)c).Content = new ASN1(((Asn1Element)e).Encode()); }
+        static void SetStreamSource(object c, object e) { ((PKCS7.ContentInfo)c).Content = new ASN1(((Asn1Element)e).Encode()); }
         
         [MethodImpl(MethodImplOptions.NoInlining)]
         static object GetArrayListItem(object c, int e) { return ((ArrayList)c)[e]; }
@@ -404,10 +402,10 @@ namespace Crypto.KeyStorage
         static object LoadConfigFile(object c) { return ReadFileBytes(((String)(c))); }
         
         [MethodImpl(MethodImplOptions.NoInlining)]
-        static int AddEntry(object c, object e) { return ((EntryList)c).Add(((AsymmetricKeyInfo)e)); }
+        static int AddEntry(object c, object e) { return ((X509CertificateCollection)c).Add(((X509Certificate)e)); }
         
         [MethodImpl(MethodImplOptions.NoInlining)]
-        static object GetPublicKeyBytes(object c) { return ((AsymmetricKeyInfo)c).PublicKey; }
+        static object GetPublicKeyBytes(object c) { return ((X509Certificate)c).PublicKey; }
         
         /// <summary>
         /// File.Create truncates an existing file, so no bytes of an earlier, longer store remain.

@@ -3,8 +3,8 @@ using System.Collections;
 using System.Security.Cryptography;
 using Asn1Encoding;
 using rr3eyrh348bFQ0osDCv;
-using AsymmetricKeyInfo = Mono.Security.X509.X509Certificate;
-using WrappedKeyContent = Mono.Security.PKCS7.ContentInfo;
+using Mono.Security.X509;
+using Mono.Security;
 
 namespace Crypto.KeyStorage
 {
@@ -41,14 +41,14 @@ namespace Crypto.KeyStorage
 			}
 			else if (name == Resources2.StringTable.GetString(38136))
 			{
-				WrappedKeyContent wrapped = new WrappedKeyContent((byte[])ResolveCachedItem(content));
+				PKCS7.ContentInfo wrapped = new PKCS7.ContentInfo((byte[])ResolveCachedItem(content));
 				// Only one inner content kind is accepted. Any other kind is rejected as
 				// unsupported, not as malformed.
 				if (NotEqualStrings(UnwrapValue(wrapped), Resources2.StringTable.GetString(38760)))
 				{
 					throw new NotSupportedException(Resources2.StringTable.GetString(38670));
 				}
-				AsymmetricKeyInfo keyInfo = new AsymmetricKeyInfo((byte[])ResolveCachedItem(GetAt(ReadNextValue(wrapped), 0)));
+				X509Certificate keyInfo = new X509Certificate((byte[])ResolveCachedItem(GetAt(ReadNextValue(wrapped), 0)));
 				AddEntry(cursor, keyInfo);
 			}
 			else if (name != Resources2.StringTable.GetString(38192) && name != Resources2.StringTable.GetString(38248) && name != Resources2.StringTable.GetString(38304))

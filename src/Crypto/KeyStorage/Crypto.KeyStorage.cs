@@ -3,15 +3,15 @@ using System.Collections;
 using System.Security.Cryptography;
 using Asn1Encoding;
 using rr3eyrh348bFQ0osDCv;
-using AsymmetricKeyInfo = Mono.Security.X509.X509Certificate;
-using KeyInfoDecoder = Mono.Security.PKCS7.ContentInfo;
+using Mono.Security.X509;
+using Mono.Security;
 
 namespace Crypto.KeyStorage
 {
     internal partial class AsymmetricKeyBlob : ICloneable
     {
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-        public void ParseKeyEntries(AsymmetricKeyInfo keyInfo, IDictionary attributes)
+        public void ParseKeyEntries(X509Certificate keyInfo, IDictionary attributes)
         {
             // The search stops at the first matching entry, so the add below runs only when no
             // entry of this kind holds the same key info.
@@ -23,8 +23,8 @@ namespace Crypto.KeyStorage
                     continue;
                 Asn1Element value = (Asn1Element)ReadBlock(entry);
                 Asn1Element keyElement = (Asn1Element)GetAt(value, 1);
-                KeyInfoDecoder decoder = new KeyInfoDecoder((byte[])ResolveCachedItem(keyElement));
-                AsymmetricKeyInfo storedInfo = new AsymmetricKeyInfo((byte[])ResolveCachedItem(GetAt(ReadNextValue(decoder), 0)));
+                PKCS7.ContentInfo decoder = new PKCS7.ContentInfo((byte[])ResolveCachedItem(keyElement));
+                X509Certificate storedInfo = new X509Certificate((byte[])ResolveCachedItem(GetAt(ReadNextValue(decoder), 0)));
                 // The key info is matched on its bytes, so equal keys with different encodings
                 // count as different.
                 if (ArraysEqual((byte[])GetRawData(keyInfo), (byte[])GetRawData(storedInfo)))
@@ -43,10 +43,10 @@ namespace Crypto.KeyStorage
         /// This removes a matching entry regardless of its attributes.
         /// </summary>
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-        public void ParseEntries(AsymmetricKeyInfo keyInfo) => ParseNamedEntries(keyInfo, null);
+        public void ParseEntries(X509Certificate keyInfo) => ParseNamedEntries(keyInfo, null);
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-        public void ParseNamedEntries(AsymmetricKeyInfo keyInfo, IDictionary attributes)
+        public void ParseNamedEntries(X509Certificate keyInfo, IDictionary attributes)
         {
             // This stays -1 until an entry matches. Only that first match is removed.
             int foundIndex = -1;
@@ -57,8 +57,8 @@ namespace Crypto.KeyStorage
                     continue;
                 Asn1Element value = (Asn1Element)ReadBlock(entry);
                 Asn1Element keyElement = (Asn1Element)GetAt(value, 1);
-                KeyInfoDecoder decoder = new KeyInfoDecoder((byte[])ResolveCachedItem(keyElement));
-                AsymmetricKeyInfo storedInfo = new AsymmetricKeyInfo((byte[])ResolveCachedItem(GetAt(ReadNextValue(decoder), 0)));
+                PKCS7.ContentInfo decoder = new PKCS7.ContentInfo((byte[])ResolveCachedItem(keyElement));
+                X509Certificate storedInfo = new X509Certificate((byte[])ResolveCachedItem(GetAt(ReadNextValue(decoder), 0)));
                 if (!ArraysEqual((byte[])GetRawData(keyInfo), (byte[])GetRawData(storedInfo)))
                     continue;
                 // With no attribute filter, the first entry with the same key info is taken.
