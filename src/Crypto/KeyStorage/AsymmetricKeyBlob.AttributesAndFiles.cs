@@ -5,7 +5,6 @@ using System.Runtime.CompilerServices;
 using System.Security.Cryptography;
 using Asn1Encoding;
 using ProcessMemoryTools;
-using rr3eyrh348bFQ0osDCv;
 using Mono.Security.X509;
 using Mono.Security.Cryptography;
 using Mono.Security;

@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Security.Cryptography;
 using Asn1Encoding;
-using rr3eyrh348bFQ0osDCv;
 using Mono.Security.X509;
 using Mono.Security;
 

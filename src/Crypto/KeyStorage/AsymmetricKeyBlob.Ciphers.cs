@@ -25,7 +25,7 @@ namespace Crypto.KeyStorage
                 {
                     while (enumerator.MoveNext())
                     {
-                        rr3eyrh348bFQ0osDCv.KeyEntry entry = (rr3eyrh348bFQ0osDCv.KeyEntry) enumerator.Current;
+                        KeyEntry entry = (KeyEntry) enumerator.Current;
                         // Skips every entry whose name does not match the expected one;
                         // non-matching entries add nothing.
                         if (!StringsAreEqual(ReadChunk(entry), ProcessMemoryAccessor.DecryptString(29170)))

@@ -1,4 +1,3 @@
-using rr3eyrh348bFQ0osDCv;
 namespace Crypto.KeyStorage {
 internal partial class AsymmetricKeyBlob : System.ICloneable {
  [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]

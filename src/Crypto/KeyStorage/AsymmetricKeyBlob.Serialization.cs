@@ -3,7 +3,6 @@ using System.Collections;
 using System.Runtime.CompilerServices;
 using Asn1Encoding;
 using ProcessMemoryTools;
-using rr3eyrh348bFQ0osDCv;
 using Mono.Security.X509;
 using Mono.Security;
 

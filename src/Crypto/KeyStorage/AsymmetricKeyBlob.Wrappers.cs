@@ -6,7 +6,6 @@ using System.Reflection;
 using System.Runtime.CompilerServices;
 using System.Security.Cryptography;
 using System.Text;
-using rr3eyrh348bFQ0osDCv;
 using Mono.Security.X509;
 using Mono.Security.Cryptography;
 using LicenseSupport;

@@ -259,7 +259,7 @@ namespace Crypto.KeyStorage
                 {
                     while (MoveNextEnumerator(enumerator))
                     {
-                        rr3eyrh348bFQ0osDCv.KeyEntry entry = (rr3eyrh348bFQ0osDCv.KeyEntry)GetEnumeratorCurrent(enumerator);
+                        KeyEntry entry = (KeyEntry)GetEnumeratorCurrent(enumerator);
                         if (StringsAreEqual(ReadChunk(entry), ProcessMemoryTools.ProcessMemoryAccessor.DecryptString(29058)))
                         {
                             Asn1Element element = (Asn1Element)ReadBlock(entry);

@@ -1,7 +1,7 @@
 // Stand-in for the outside safe-bag type of the PKCS#12 store (Crypto.KeyStorage.AsymmetricKeyBlob):
 // one bag of the store, its bag type identifier and its ASN.1 element. Mono.Security has the same
 // type (Mono.Security.X509.SafeBag) but keeps it internal, so this replacement holds the two values.
-namespace rr3eyrh348bFQ0osDCv
+namespace Crypto.KeyStorage
 {
     internal class KeyEntry
     {
