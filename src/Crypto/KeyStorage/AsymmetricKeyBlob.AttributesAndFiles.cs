@@ -14,7 +14,7 @@ namespace Crypto.KeyStorage
 	internal partial class AsymmetricKeyBlob : ICloneable
 	{
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		public IDictionary ExportDsaMap(AsymmetricAlgorithm c)
+		public IDictionary ExportDsaMap(AsymmetricAlgorithm key)
 		{
 			IDictionary dictionary = new Hashtable();
 			// Entries are matched against the given key one by one; every matching entry's name
@@ -28,33 +28,33 @@ namespace Crypto.KeyStorage
 					KeyEntry entry = (KeyEntry)GetEnumeratorCurrent(enumerator);
 					// Only two entry kinds can hold a private key here; the inner branches below
 					// pick between them, so other kinds are skipped before any parsing.
-					if (!StringsAreEqual(ReadChunk(entry), ProcessMemoryAccessor.DecryptString(31708)) && !StringsAreEqual(ReadChunk(entry), ProcessMemoryAccessor.DecryptString(31764)))
+					if (!StringsAreEqual(GetEntryType(entry), ProcessMemoryAccessor.DecryptString(31708)) && !StringsAreEqual(GetEntryType(entry), ProcessMemoryAccessor.DecryptString(31764)))
 					{
 						continue;
 					}
-					Asn1Element root = (Asn1Element)ReadBlock(entry);
+					Asn1Element root = (Asn1Element)GetEntryElement(entry);
 					// Child 1 of the entry holds the key material, either plain or protected;
 					// child 2, when present, holds the named value lists.
 					Asn1Element keyElement = (Asn1Element)GetAt(root, 1);
 					AsymmetricAlgorithm asymmetricAlgorithm = null;
-					if (StringsAreEqual(ReadChunk(entry), ProcessMemoryAccessor.DecryptString(31820)))
+					if (StringsAreEqual(GetEntryType(entry), ProcessMemoryAccessor.DecryptString(31820)))
 					{
-						PKCS8.PrivateKeyInfo segment = new PKCS8.PrivateKeyInfo((byte[])ResolveCachedItem(keyElement));
-						byte[] keyBytes = (byte[])GetHashAlgorithm(segment);
+						PKCS8.PrivateKeyInfo keyInfo = new PKCS8.PrivateKeyInfo((byte[])GetContent(keyElement));
+						byte[] keyBytes = (byte[])GetPrivateKeyBytes(keyInfo);
 						asymmetricAlgorithm = LoadKey(keyBytes);
 						// Key bytes are wiped as soon as the key object exists, so plaintext key
 						// material does not outlive this iteration.
 						ClearArrayRange(keyBytes, 0, keyBytes.Length);
 					}
-					else if (StringsAreEqual(ReadChunk(entry), ProcessMemoryAccessor.DecryptString(31876)))
+					else if (StringsAreEqual(GetEntryType(entry), ProcessMemoryAccessor.DecryptString(31876)))
 					{
-						PKCS8.EncryptedPrivateKeyInfo blob = new PKCS8.EncryptedPrivateKeyInfo((byte[])ResolveCachedItem(keyElement));
+						PKCS8.EncryptedPrivateKeyInfo encryptedKeyInfo = new PKCS8.EncryptedPrivateKeyInfo((byte[])GetContent(keyElement));
 						// The protected form carries its own algorithm name, salt and iteration
 						// count, so each entry is decrypted with the parameters stored alongside
 						// it.
-						byte[] decrypted = DecryptWithKey((string)GetHashState(blob), (byte[])GetHashResult(blob), GetHashSize(blob), (byte[])GetHashBytes(blob));
-						PKCS8.PrivateKeyInfo segment = new PKCS8.PrivateKeyInfo(decrypted);
-						byte[] keyBytes = (byte[])GetHashAlgorithm(segment);
+						byte[] decrypted = DecryptWithKey((string)GetEncryptedKeyAlgorithm(encryptedKeyInfo), (byte[])GetEncryptedKeySalt(encryptedKeyInfo), GetEncryptedKeyIterationCount(encryptedKeyInfo), (byte[])GetEncryptedKeyData(encryptedKeyInfo));
+						PKCS8.PrivateKeyInfo keyInfo = new PKCS8.PrivateKeyInfo(decrypted);
+						byte[] keyBytes = (byte[])GetPrivateKeyBytes(keyInfo);
 						asymmetricAlgorithm = LoadKey(keyBytes);
 						ClearArrayRange(keyBytes, 0, keyBytes.Length);
 						// Both the decrypted buffer and the extracted key bytes are wiped.
@@ -62,7 +62,7 @@ namespace Crypto.KeyStorage
 					}
 					// An entry whose key fails to load, belongs to a different key, or lacks the
 					// third child contributes nothing.
-					if (asymmetricAlgorithm == null || !KeysMatch(asymmetricAlgorithm, c) || GetCount(root) != 3)
+					if (asymmetricAlgorithm == null || !KeysMatch(asymmetricAlgorithm, key) || GetCount(root) != 3)
 					{
 						continue;
 					}
@@ -71,13 +71,13 @@ namespace Crypto.KeyStorage
 					{
 						Asn1Element item = (Asn1Element)GetAt(items, i);
 						Asn1Element nameElement = (Asn1Element)GetAt(item, 0);
-						string name = (string)ResolveName(nameElement);
+						string name = (string)DecodeOid(nameElement);
 						ArrayList values = new ArrayList();
 						Asn1Element valueList = (Asn1Element)GetAt(item, 1);
 						for (int j = 0; j < GetCount(valueList); j++)
 						{
 							Asn1Element value = (Asn1Element)GetAt(valueList, j);
-							AddToArrayList(values, ResolveCachedItem(value));
+							AddToArrayList(values, GetContent(value));
 						}
 						AddToDictionary(dictionary, name, values);
 					}
@@ -106,17 +106,17 @@ namespace Crypto.KeyStorage
 			byte tag = keyBytes[0];
 			if (tag == 2)
 			{
-				return (AsymmetricAlgorithm)ImportDsaKeyBlob(keyBytes, default(DSAParameters));
+				return (AsymmetricAlgorithm)DecodeDsa(keyBytes, default(DSAParameters));
 			}
 			if (tag == 48)
 			{
-				return (AsymmetricAlgorithm)DecodeKeyBlob(keyBytes);
+				return (AsymmetricAlgorithm)DecodeRsa(keyBytes);
 			}
 			return null;
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		public IDictionary ExportRsaMap(X509Certificate c)
+		public IDictionary ExportRsaMap(X509Certificate certificate)
 		{
 			IDictionary dictionary = new Hashtable();
 			IEnumerator enumerator = (IEnumerator)GetArrayListEnumerator(entries);
@@ -125,17 +125,17 @@ namespace Crypto.KeyStorage
 				while (MoveNextEnumerator(enumerator))
 				{
 					KeyEntry entry = (KeyEntry)GetEnumeratorCurrent(enumerator);
-					if (!StringsAreEqual(ReadChunk(entry), ProcessMemoryAccessor.DecryptString(31932)))
+					if (!StringsAreEqual(GetEntryType(entry), ProcessMemoryAccessor.DecryptString(31932)))
 					{
 						continue;
 					}
-					Asn1Element root = (Asn1Element)ReadBlock(entry);
+					Asn1Element root = (Asn1Element)GetEntryElement(entry);
 					Asn1Element certificateElement = (Asn1Element)GetAt(root, 1);
-					PKCS7.ContentInfo certificate = new PKCS7.ContentInfo((byte[])ResolveCachedItem(certificateElement));
+					PKCS7.ContentInfo contentInfo = new PKCS7.ContentInfo((byte[])GetContent(certificateElement));
 					// The public key is read from the certificate stored in the entry, so matching
 					// compares public key bytes alone and needs no decryption.
-					X509Certificate keyInfo = new X509Certificate((byte[])ResolveCachedItem(GetAt(ReadNextValue(certificate), 0)));
-					if (!ArraysEqual((byte[])GetPublicKeyBytes(c), (byte[])GetPublicKeyBytes(keyInfo)))
+					X509Certificate storedCertificate = new X509Certificate((byte[])GetContent(GetAt(GetContentInfoContent(contentInfo), 0)));
+					if (!ArraysEqual((byte[])GetPublicKeyBytes(certificate), (byte[])GetPublicKeyBytes(storedCertificate)))
 					{
 						continue;
 					}
@@ -150,13 +150,13 @@ namespace Crypto.KeyStorage
 					{
 						Asn1Element item = (Asn1Element)GetAt(items, i);
 						Asn1Element nameElement = (Asn1Element)GetAt(item, 0);
-						string name = (string)ResolveName(nameElement);
+						string name = (string)DecodeOid(nameElement);
 						ArrayList values = new ArrayList();
 						Asn1Element valueList = (Asn1Element)GetAt(item, 1);
 						for (int j = 0; j < GetCount(valueList); j++)
 						{
 							Asn1Element value = (Asn1Element)GetAt(valueList, j);
-							AddToArrayList(values, ResolveCachedItem(value));
+							AddToArrayList(values, GetContent(value));
 						}
 						AddToDictionary(dictionary, name, values);
 					}
@@ -185,8 +185,8 @@ namespace Crypto.KeyStorage
 			{
 				// The whole store is serialised before writing, so an encoding failure leaves the
 				// created file empty.
-				byte[] array = BuildBlob();
-				WriteStreamBytes(fileStream, array, 0, array.Length);
+				byte[] bytes = BuildBlob();
+				WriteStreamBytes(fileStream, bytes, 0, bytes.Length);
 				FlushStream(fileStream);
 				CloseStream(fileStream);
 			}
@@ -215,7 +215,7 @@ namespace Crypto.KeyStorage
 			}
 			// The offset is copied after construction because the constructor does not carry it
 			// over.
-			SetMaxSize(clone, GetOffset());
+			SetBlobIterationCount(clone, GetOffset());
 			return clone;
 		}
 
@@ -238,17 +238,17 @@ namespace Crypto.KeyStorage
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		private static byte[] ReadFileBytes(string text)
+		private static byte[] ReadFileBytes(string path)
 		{
-			FileStream fileStream = (FileStream)OpenReadFile(text);
-			byte[] array;
+			FileStream fileStream = (FileStream)OpenReadFile(path);
+			byte[] bytes;
 			try
 			{
 				// The buffer is sized from the stream length, so files larger than an int can hold
 				// cannot be loaded.
-				array = new byte[GetStreamLength(fileStream)];
+				bytes = new byte[GetStreamLength(fileStream)];
 				// A single read is issued, and its returned count is not checked.
-				ReadStreamBytes(fileStream, array, 0, array.Length);
+				ReadStreamBytes(fileStream, bytes, 0, bytes.Length);
 				CloseStream(fileStream);
 			}
 			finally
@@ -258,31 +258,31 @@ namespace Crypto.KeyStorage
 					DisposeObject(fileStream);
 				}
 			}
-			return array;
+			return bytes;
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		public static AsymmetricKeyBlob FromEncoded(string text)
+		public static AsymmetricKeyBlob FromEncoded(string path)
 		{
-			if (text == null)
+			if (path == null)
 			{
 				throw new ArgumentNullException(ProcessMemoryAccessor.DecryptString(32104));
 			}
-			return new AsymmetricKeyBlob(AsymmetricKeyBlob.ReadFileBytes(text));
+			return new AsymmetricKeyBlob(AsymmetricKeyBlob.ReadFileBytes(path));
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		public static AsymmetricKeyBlob FromEncodedWithName(string text, string text2)
+		public static AsymmetricKeyBlob FromEncodedWithName(string path, string password)
 		{
-			if (text == null)
+			if (path == null)
 			{
 				throw new ArgumentNullException(ProcessMemoryAccessor.DecryptString(32124));
 			}
-			return new AsymmetricKeyBlob(AsymmetricKeyBlob.ReadFileBytes(text), text2);
+			return new AsymmetricKeyBlob(AsymmetricKeyBlob.ReadFileBytes(path), password);
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		internal static byte ToByte(object element)
+		internal static byte GetTag(object element)
 		{
 			return ((Asn1Element)element).Tag;
 		}
@@ -294,9 +294,9 @@ namespace Crypto.KeyStorage
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		internal static object UnwrapValue(object certificate)
+		internal static object GetContentType(object contentInfo)
 		{
-			return ((PKCS7.ContentInfo)certificate).ContentType;
+			return ((PKCS7.ContentInfo)contentInfo).ContentType;
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
@@ -312,7 +312,7 @@ namespace Crypto.KeyStorage
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		internal static object ResolveName(object element)
+		internal static object DecodeOid(object element)
 		{
 			return Mono.Security.ASN1Convert.ToOid(new Mono.Security.ASN1(((Asn1Element)element).Encode()));
 		}

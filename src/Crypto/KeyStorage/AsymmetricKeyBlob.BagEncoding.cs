@@ -21,13 +21,13 @@ namespace Crypto.KeyStorage
 			Mono.Security.Cryptography.PKCS8.PrivateKeyInfo keyData = new Mono.Security.Cryptography.PKCS8.PrivateKeyInfo();
 			if (algorithm is System.Security.Cryptography.RSA)
 			{
-				SetCertificateName(keyData, Resources2.StringTable.GetString(39014));
+				SetPrivateKeyAlgorithm(keyData, Resources2.StringTable.GetString(39014));
 				WriteKeyBytes(keyData, ExportRsaKey((System.Security.Cryptography.RSA)algorithm));
 			}
 			else if (algorithm is System.Security.Cryptography.DSA)
 			{
 				// DSA keys are stored with no algorithm name, unlike RSA.
-				SetCertificateName(keyData, null);
+				SetPrivateKeyAlgorithm(keyData, null);
 				WriteKeyBytes(keyData, ExportDsaKey((System.Security.Cryptography.DSA)algorithm));
 			}
 			else
@@ -38,10 +38,10 @@ namespace Crypto.KeyStorage
 			}
 
 			Asn1Encoding.Asn1Element result = new Asn1Encoding.Asn1Element((byte)48);
-			CombineChunks(result, DecodeHexString(Resources2.StringTable.GetString(38024)));
+			AddChild(result, EncodeOid(Resources2.StringTable.GetString(38024)));
 			Asn1Encoding.Asn1Element content = new Asn1Encoding.Asn1Element((byte)160);
-			CombineChunks(content, new Asn1Encoding.Asn1Element((byte[])CreateCipherInstance(keyData)));
-			CombineChunks(result, content);
+			AddChild(content, new Asn1Encoding.Asn1Element((byte[])GetPrivateKeyInfoBytes(keyData)));
+			AddChild(result, content);
 
 			// A null dictionary yields the element without any attribute set.
 			if (attributes == null)
@@ -70,7 +70,7 @@ namespace Crypto.KeyStorage
 						continue;
 
 					Asn1Encoding.Asn1Element attribute = new Asn1Encoding.Asn1Element((byte)48);
-					CombineChunks(attribute, DecodeHexString(Resources2.StringTable.GetString(38578)));
+					AddChild(attribute, EncodeOid(Resources2.StringTable.GetString(38578)));
 					Asn1Encoding.Asn1Element valueSet = new Asn1Encoding.Asn1Element((byte)49);
 					System.Collections.IEnumerator items = (System.Collections.IEnumerator)GetArrayListEnumerator(values);
 					try
@@ -82,7 +82,7 @@ namespace Crypto.KeyStorage
 							// as-is, so callers must already supply the encoded text bytes.
 							Asn1Encoding.Asn1Element item = new Asn1Encoding.Asn1Element((byte)30);
 							SetContent(item, value);
-							CombineChunks(valueSet, item);
+							AddChild(valueSet, item);
 						}
 					}
 					finally
@@ -93,8 +93,8 @@ namespace Crypto.KeyStorage
 						if (disposable != null)
 							DisposeObject(disposable);
 					}
-					CombineChunks(attribute, valueSet);
-					CombineChunks(attributeSet, attribute);
+					AddChild(attribute, valueSet);
+					AddChild(attributeSet, attribute);
 				}
 				else if ((object)key == (object)Resources2.StringTable.GetString(38624))
 				{
@@ -103,7 +103,7 @@ namespace Crypto.KeyStorage
 						continue;
 
 					Asn1Encoding.Asn1Element attribute = new Asn1Encoding.Asn1Element((byte)48);
-					CombineChunks(attribute, DecodeHexString(Resources2.StringTable.GetString(38624)));
+					AddChild(attribute, EncodeOid(Resources2.StringTable.GetString(38624)));
 					Asn1Encoding.Asn1Element valueSet = new Asn1Encoding.Asn1Element((byte)49);
 					System.Collections.IEnumerator items = (System.Collections.IEnumerator)GetArrayListEnumerator(values);
 					try
@@ -114,7 +114,7 @@ namespace Crypto.KeyStorage
 							// Tag 4 is OCTET STRING; values are raw bytes.
 							Asn1Encoding.Asn1Element item = new Asn1Encoding.Asn1Element((byte)4);
 							SetContent(item, value);
-							CombineChunks(valueSet, item);
+							AddChild(valueSet, item);
 						}
 					}
 					finally
@@ -123,39 +123,39 @@ namespace Crypto.KeyStorage
 						if (disposable != null)
 							DisposeObject(disposable);
 					}
-					CombineChunks(attribute, valueSet);
-					CombineChunks(attributeSet, attribute);
+					AddChild(attribute, valueSet);
+					AddChild(attributeSet, attribute);
 				}
 			}
 
 			// The attribute set is appended only when at least one attribute was written, so an
 			// all-empty dictionary produces the same output as a null one.
 			if (GetCount(attributeSet) > 0)
-				CombineChunks(result, attributeSet);
+				AddChild(result, attributeSet);
 			return result;
 		}
 
 		/// <summary>
-		/// Wraps already prepared key data as an octet string inside an encrypted-key-info
+		/// Wraps the certificate's raw data as an octet string inside a certificate content-info
 		/// structure, then builds the same identifier, [0] content, optional attributes layout as
 		/// EncodePrivateKey.
 		/// </summary>
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		private Asn1Encoding.Asn1Element EncodeKeyInfo(Mono.Security.X509.X509Certificate keyInfo, System.Collections.IDictionary attributes)
+		private Asn1Encoding.Asn1Element EncodeKeyInfo(Mono.Security.X509.X509Certificate certificate, System.Collections.IDictionary attributes)
 		{
-			Asn1Encoding.Asn1Element keyData = new Asn1Encoding.Asn1Element((byte)4, (byte[])GetRawData(keyInfo));
-			Mono.Security.PKCS7.ContentInfo encryptedInfo = new Mono.Security.PKCS7.ContentInfo();
-			SetStreamName(encryptedInfo, Resources2.StringTable.GetString(38760));
-			Asn1Encoding.Asn1Element certificateContent = (Asn1Encoding.Asn1Element)ReadNextValue(encryptedInfo);
-			CombineChunks(certificateContent, keyData);
-			SetStreamSource(encryptedInfo, certificateContent);
+			Asn1Encoding.Asn1Element certificateData = new Asn1Encoding.Asn1Element((byte)4, (byte[])GetRawData(certificate));
+			Mono.Security.PKCS7.ContentInfo certificateInfo = new Mono.Security.PKCS7.ContentInfo();
+			SetContentType(certificateInfo, Resources2.StringTable.GetString(38760));
+			Asn1Encoding.Asn1Element certificateContent = (Asn1Encoding.Asn1Element)GetContentInfoContent(certificateInfo);
+			AddChild(certificateContent, certificateData);
+			SetContentInfoContent(certificateInfo, certificateContent);
 
 			Asn1Encoding.Asn1Element content = new Asn1Encoding.Asn1Element((byte)160);
-			CombineChunks(content, GetStreamName(encryptedInfo));
+			AddChild(content, EncodeContentInfo(certificateInfo));
 
 			Asn1Encoding.Asn1Element result = new Asn1Encoding.Asn1Element((byte)48);
-			CombineChunks(result, DecodeHexString(Resources2.StringTable.GetString(38136)));
-			CombineChunks(result, content);
+			AddChild(result, EncodeOid(Resources2.StringTable.GetString(38136)));
+			AddChild(result, content);
 
 			// Attribute handling below follows the same rules as in EncodePrivateKey, so changes
 			// to one should be made to both.
@@ -178,7 +178,7 @@ namespace Crypto.KeyStorage
 						continue;
 
 					Asn1Encoding.Asn1Element attribute = new Asn1Encoding.Asn1Element((byte)48);
-					CombineChunks(attribute, DecodeHexString(Resources2.StringTable.GetString(38578)));
+					AddChild(attribute, EncodeOid(Resources2.StringTable.GetString(38578)));
 					Asn1Encoding.Asn1Element valueSet = new Asn1Encoding.Asn1Element((byte)49);
 					System.Collections.IEnumerator items = (System.Collections.IEnumerator)GetArrayListEnumerator(values);
 					try
@@ -188,7 +188,7 @@ namespace Crypto.KeyStorage
 							byte[] value = (byte[])GetEnumeratorCurrent(items);
 							Asn1Encoding.Asn1Element item = new Asn1Encoding.Asn1Element((byte)30);
 							SetContent(item, value);
-							CombineChunks(valueSet, item);
+							AddChild(valueSet, item);
 						}
 					}
 					finally
@@ -197,8 +197,8 @@ namespace Crypto.KeyStorage
 						if (disposable != null)
 							DisposeObject(disposable);
 					}
-					CombineChunks(attribute, valueSet);
-					CombineChunks(attributeSet, attribute);
+					AddChild(attribute, valueSet);
+					AddChild(attributeSet, attribute);
 				}
 				else if ((object)key == (object)Resources2.StringTable.GetString(38624))
 				{
@@ -207,7 +207,7 @@ namespace Crypto.KeyStorage
 						continue;
 
 					Asn1Encoding.Asn1Element attribute = new Asn1Encoding.Asn1Element((byte)48);
-					CombineChunks(attribute, DecodeHexString(Resources2.StringTable.GetString(38624)));
+					AddChild(attribute, EncodeOid(Resources2.StringTable.GetString(38624)));
 					Asn1Encoding.Asn1Element valueSet = new Asn1Encoding.Asn1Element((byte)49);
 					System.Collections.IEnumerator items = (System.Collections.IEnumerator)GetArrayListEnumerator(values);
 					try
@@ -217,7 +217,7 @@ namespace Crypto.KeyStorage
 							byte[] value = (byte[])GetEnumeratorCurrent(items);
 							Asn1Encoding.Asn1Element item = new Asn1Encoding.Asn1Element((byte)4);
 							SetContent(item, value);
-							CombineChunks(valueSet, item);
+							AddChild(valueSet, item);
 						}
 					}
 					finally
@@ -226,13 +226,13 @@ namespace Crypto.KeyStorage
 						if (disposable != null)
 							DisposeObject(disposable);
 					}
-					CombineChunks(attribute, valueSet);
-					CombineChunks(attributeSet, attribute);
+					AddChild(attribute, valueSet);
+					AddChild(attributeSet, attribute);
 				}
 			}
 
 			if (GetCount(attributeSet) > 0)
-				CombineChunks(result, attributeSet);
+				AddChild(result, attributeSet);
 			return result;
 		}
 
@@ -244,14 +244,14 @@ namespace Crypto.KeyStorage
 		private byte[] ComputeKeyedHash(byte[] password, byte[] salt, int iterations, byte[] data)
 		{
 			AsymmetricKeyBlob.CipherContext context = new AsymmetricKeyBlob.CipherContext();
-			SetProtectedLabel(context, ProcessMemoryTools.ProcessMemoryAccessor.DecryptString(30158));
-			WriteBytesToBuffer(context, password);
-			AppendBytes(context, salt);
-			SetBufferOffset(context, iterations);
+			SetContextHashName(context, ProcessMemoryTools.ProcessMemoryAccessor.DecryptString(30158));
+			SetContextPassword(context, password);
+			SetContextSalt(context, salt);
+			SetContextIterationCount(context, iterations);
 
 			System.Security.Cryptography.HMACSHA1 hmac = (System.Security.Cryptography.HMACSHA1)CreateKeyedHash();
 			// 20 bytes matches the SHA-1 output length, the natural key size for HMAC-SHA1.
-			SetKeyedHashKey(hmac, ReadKeyedSlice(context, 20));
+			SetKeyedHashKey(hmac, DeriveContextMac(context, 20));
 			// The result is always 20 bytes; a null data array throws on reading its Length.
 			return (byte[])ComputeHashBytes(hmac, data, 0, data.Length);
 		}

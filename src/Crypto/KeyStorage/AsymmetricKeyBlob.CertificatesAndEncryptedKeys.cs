@@ -10,7 +10,7 @@ namespace Crypto.KeyStorage
     internal partial class AsymmetricKeyBlob : ICloneable
     {
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-        public void ParseKeyEntries(X509Certificate keyInfo, IDictionary attributes)
+        public void ParseKeyEntries(X509Certificate certificate, IDictionary attributes)
         {
             // The search stops at the first matching entry, so the add below runs only when no
             // entry of this kind holds the same key info.
@@ -18,15 +18,15 @@ namespace Crypto.KeyStorage
             for (int index = 0; !found && index < GetArrayListCount(entries); index++)
             {
                 KeyEntry entry = (KeyEntry)GetArrayListItem(entries, index);
-                if (!StringsAreEqual(ReadChunk(entry), ProcessMemoryTools.ProcessMemoryAccessor.DecryptString(30700)))
+                if (!StringsAreEqual(GetEntryType(entry), ProcessMemoryTools.ProcessMemoryAccessor.DecryptString(30700)))
                     continue;
-                Asn1Element value = (Asn1Element)ReadBlock(entry);
+                Asn1Element value = (Asn1Element)GetEntryElement(entry);
                 Asn1Element keyElement = (Asn1Element)GetAt(value, 1);
-                PKCS7.ContentInfo decoder = new PKCS7.ContentInfo((byte[])ResolveCachedItem(keyElement));
-                X509Certificate storedInfo = new X509Certificate((byte[])ResolveCachedItem(GetAt(ReadNextValue(decoder), 0)));
+                PKCS7.ContentInfo contentInfo = new PKCS7.ContentInfo((byte[])GetContent(keyElement));
+                X509Certificate storedCertificate = new X509Certificate((byte[])GetContent(GetAt(GetContentInfoContent(contentInfo), 0)));
                 // The key info is matched on its bytes, so equal keys with different encodings
                 // count as different.
-                if (ArraysEqual((byte[])GetRawData(keyInfo), (byte[])GetRawData(storedInfo)))
+                if (ArraysEqual((byte[])GetRawData(certificate), (byte[])GetRawData(storedCertificate)))
                     found = true;
             }
 
@@ -34,7 +34,7 @@ namespace Crypto.KeyStorage
                 return;
             // When a key is added again, its attributes are not merged into the existing entry;
             // the call does nothing.
-            AddToArrayList(entries, new KeyEntry(ProcessMemoryTools.ProcessMemoryAccessor.DecryptString(30756), EncodeKeyInfo(keyInfo, attributes)));
+            AddToArrayList(entries, new KeyEntry(ProcessMemoryTools.ProcessMemoryAccessor.DecryptString(30756), EncodeKeyInfo(certificate, attributes)));
             hasMore = true;
         }
 
@@ -42,23 +42,23 @@ namespace Crypto.KeyStorage
         /// This removes a matching entry regardless of its attributes.
         /// </summary>
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-        public void ParseEntries(X509Certificate keyInfo) => ParseNamedEntries(keyInfo, null);
+        public void ParseEntries(X509Certificate certificate) => ParseNamedEntries(certificate, null);
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-        public void ParseNamedEntries(X509Certificate keyInfo, IDictionary attributes)
+        public void ParseNamedEntries(X509Certificate certificate, IDictionary attributes)
         {
             // This stays -1 until an entry matches. Only that first match is removed.
             int foundIndex = -1;
             for (int index = 0; foundIndex == -1 && index < GetArrayListCount(entries); index++)
             {
                 KeyEntry entry = (KeyEntry)GetArrayListItem(entries, index);
-                if (!StringsAreEqual(ReadChunk(entry), ProcessMemoryTools.ProcessMemoryAccessor.DecryptString(30812)))
+                if (!StringsAreEqual(GetEntryType(entry), ProcessMemoryTools.ProcessMemoryAccessor.DecryptString(30812)))
                     continue;
-                Asn1Element value = (Asn1Element)ReadBlock(entry);
+                Asn1Element value = (Asn1Element)GetEntryElement(entry);
                 Asn1Element keyElement = (Asn1Element)GetAt(value, 1);
-                PKCS7.ContentInfo decoder = new PKCS7.ContentInfo((byte[])ResolveCachedItem(keyElement));
-                X509Certificate storedInfo = new X509Certificate((byte[])ResolveCachedItem(GetAt(ReadNextValue(decoder), 0)));
-                if (!ArraysEqual((byte[])GetRawData(keyInfo), (byte[])GetRawData(storedInfo)))
+                PKCS7.ContentInfo contentInfo = new PKCS7.ContentInfo((byte[])GetContent(keyElement));
+                X509Certificate storedCertificate = new X509Certificate((byte[])GetContent(GetAt(GetContentInfoContent(contentInfo), 0)));
+                if (!ArraysEqual((byte[])GetRawData(certificate), (byte[])GetRawData(storedCertificate)))
                     continue;
                 // With no attribute filter, the first entry with the same key info is taken.
                 if (attributes == null)
@@ -77,7 +77,7 @@ namespace Crypto.KeyStorage
                 {
                     Asn1Element attribute = (Asn1Element)GetAt(storedAttributes, attributeIndex);
                     Asn1Element nameElement = (Asn1Element)GetAt(attribute, 0);
-                    string name = (string)ResolveName(nameElement);
+                    string name = (string)DecodeOid(nameElement);
                     // A stored attribute whose name has no dictionary entry stays unmatched, which
                     // makes the whole entry fail at the check after the loop.
                     ArrayList expectedValues = (ArrayList)GetDictionaryItem(attributes, name);
@@ -94,7 +94,7 @@ namespace Crypto.KeyStorage
                     {
                         Asn1Element storedValue = (Asn1Element)GetAt(storedValues, valueIndex);
                         byte[] expectedValue = (byte[])GetArrayListItem(expectedValues, valueIndex);
-                        if (ArraysEqual(expectedValue, (byte[])ResolveCachedItem(storedValue)))
+                        if (ArraysEqual(expectedValue, (byte[])GetContent(storedValue)))
                             equalValues++;
                     }
 
@@ -142,13 +142,13 @@ namespace Crypto.KeyStorage
             for (int index = 0; !found && index < GetArrayListCount(entries); index++)
             {
                 KeyEntry entry = (KeyEntry)GetArrayListItem(entries, index);
-                if (!StringsAreEqual(ReadChunk(entry), ProcessMemoryTools.ProcessMemoryAccessor.DecryptString(30868)))
+                if (!StringsAreEqual(GetEntryType(entry), ProcessMemoryTools.ProcessMemoryAccessor.DecryptString(30868)))
                     continue;
-                Asn1Element encryptedElement = (Asn1Element)GetAt(ReadBlock(entry), 1);
-                Mono.Security.Cryptography.PKCS8.EncryptedPrivateKeyInfo blob = new Mono.Security.Cryptography.PKCS8.EncryptedPrivateKeyInfo((byte[])ResolveCachedItem(encryptedElement));
-                byte[] decrypted = DecryptWithKey((string)GetHashState(blob), (byte[])GetHashResult(blob), GetHashSize(blob), (byte[])GetHashBytes(blob));
-                Mono.Security.Cryptography.PKCS8.PrivateKeyInfo segment = new Mono.Security.Cryptography.PKCS8.PrivateKeyInfo(decrypted);
-                byte[] keyData = (byte[])GetHashAlgorithm(segment);
+                Asn1Element encryptedElement = (Asn1Element)GetAt(GetEntryElement(entry), 1);
+                Mono.Security.Cryptography.PKCS8.EncryptedPrivateKeyInfo encryptedKeyInfo = new Mono.Security.Cryptography.PKCS8.EncryptedPrivateKeyInfo((byte[])GetContent(encryptedElement));
+                byte[] decrypted = DecryptWithKey((string)GetEncryptedKeyAlgorithm(encryptedKeyInfo), (byte[])GetEncryptedKeySalt(encryptedKeyInfo), GetEncryptedKeyIterationCount(encryptedKeyInfo), (byte[])GetEncryptedKeyData(encryptedKeyInfo));
+                Mono.Security.Cryptography.PKCS8.PrivateKeyInfo keyInfo = new Mono.Security.Cryptography.PKCS8.PrivateKeyInfo(decrypted);
+                byte[] keyData = (byte[])GetPrivateKeyBytes(keyInfo);
                 AsymmetricAlgorithm storedKey = null;
                 // The first byte of the decrypted key data picks the builder. Any other value
                 // clears both buffers and throws, which aborts the whole search.
@@ -156,11 +156,11 @@ namespace Crypto.KeyStorage
                 if (tag == 2)
                 {
                     DSAParameters parameters = default(DSAParameters);
-                    storedKey = (AsymmetricAlgorithm)ImportDsaKeyBlob(keyData, parameters);
+                    storedKey = (AsymmetricAlgorithm)DecodeDsa(keyData, parameters);
                 }
                 else if (tag == 48)
                 {
-                    storedKey = (AsymmetricAlgorithm)DecodeKeyBlob(keyData);
+                    storedKey = (AsymmetricAlgorithm)DecodeRsa(keyData);
                 }
                 else
                 {
@@ -194,23 +194,23 @@ namespace Crypto.KeyStorage
             for (int index = 0; foundIndex == -1 && index < GetArrayListCount(entries); index++)
             {
                 KeyEntry entry = (KeyEntry)GetArrayListItem(entries, index);
-                if (!StringsAreEqual(ReadChunk(entry), ProcessMemoryTools.ProcessMemoryAccessor.DecryptString(31036)))
+                if (!StringsAreEqual(GetEntryType(entry), ProcessMemoryTools.ProcessMemoryAccessor.DecryptString(31036)))
                     continue;
-                Asn1Element encryptedElement = (Asn1Element)GetAt(ReadBlock(entry), 1);
-                Mono.Security.Cryptography.PKCS8.EncryptedPrivateKeyInfo blob = new Mono.Security.Cryptography.PKCS8.EncryptedPrivateKeyInfo((byte[])ResolveCachedItem(encryptedElement));
-                byte[] decrypted = DecryptWithKey((string)GetHashState(blob), (byte[])GetHashResult(blob), GetHashSize(blob), (byte[])GetHashBytes(blob));
-                Mono.Security.Cryptography.PKCS8.PrivateKeyInfo segment = new Mono.Security.Cryptography.PKCS8.PrivateKeyInfo(decrypted);
-                byte[] keyData = (byte[])GetHashAlgorithm(segment);
+                Asn1Element encryptedElement = (Asn1Element)GetAt(GetEntryElement(entry), 1);
+                Mono.Security.Cryptography.PKCS8.EncryptedPrivateKeyInfo encryptedKeyInfo = new Mono.Security.Cryptography.PKCS8.EncryptedPrivateKeyInfo((byte[])GetContent(encryptedElement));
+                byte[] decrypted = DecryptWithKey((string)GetEncryptedKeyAlgorithm(encryptedKeyInfo), (byte[])GetEncryptedKeySalt(encryptedKeyInfo), GetEncryptedKeyIterationCount(encryptedKeyInfo), (byte[])GetEncryptedKeyData(encryptedKeyInfo));
+                Mono.Security.Cryptography.PKCS8.PrivateKeyInfo keyInfo = new Mono.Security.Cryptography.PKCS8.PrivateKeyInfo(decrypted);
+                byte[] keyData = (byte[])GetPrivateKeyBytes(keyInfo);
                 AsymmetricAlgorithm storedKey = null;
                 byte tag = keyData[0];
                 if (tag == 2)
                 {
                     DSAParameters parameters = default(DSAParameters);
-                    storedKey = (AsymmetricAlgorithm)ImportDsaKeyBlob(keyData, parameters);
+                    storedKey = (AsymmetricAlgorithm)DecodeDsa(keyData, parameters);
                 }
                 else if (tag == 48)
                 {
-                    storedKey = (AsymmetricAlgorithm)DecodeKeyBlob(keyData);
+                    storedKey = (AsymmetricAlgorithm)DecodeRsa(keyData);
                 }
                 else
                 {

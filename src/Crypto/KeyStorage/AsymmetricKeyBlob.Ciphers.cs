@@ -28,16 +28,16 @@ namespace Crypto.KeyStorage
                         KeyEntry entry = (KeyEntry) enumerator.Current;
                         // Skips every entry whose name does not match the expected one;
                         // non-matching entries add nothing.
-                        if (!StringsAreEqual(ReadChunk(entry), ProcessMemoryAccessor.DecryptString(29170)))
+                        if (!StringsAreEqual(GetEntryType(entry), ProcessMemoryAccessor.DecryptString(29170)))
                         {
                             continue;
                         }
-                        Asn1Element element = (Asn1Element) ReadBlock(entry);
+                        Asn1Element element = (Asn1Element) GetEntryElement(entry);
                         // The element at index 1 holds the encoded key bytes; they are parsed as a
                         // sequence, and that sequence's first element becomes the key record.
                         Asn1Element keyElement = (Asn1Element) GetAt(element, 1);
-                        Mono.Security.PKCS7.ContentInfo sequence = new Mono.Security.PKCS7.ContentInfo((byte[]) ResolveCachedItem(keyElement));
-                        AddEntry(this.cursor, new Mono.Security.X509.X509Certificate((byte[]) ResolveCachedItem(GetAt(ReadNextValue(sequence), 0))));
+                        Mono.Security.PKCS7.ContentInfo sequence = new Mono.Security.PKCS7.ContentInfo((byte[]) GetContent(keyElement));
+                        AddCertificateToCollection(this.cursor, new Mono.Security.X509.X509Certificate((byte[]) GetContent(GetAt(GetContentInfoContent(sequence), 0))));
                     }
                 }
                 finally
@@ -73,16 +73,16 @@ namespace Crypto.KeyStorage
         /// argument throws.
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private bool ArraysEqual(byte[] c, byte[] e)
+        private bool ArraysEqual(byte[] first, byte[] second)
         {
             bool flag = false;
-            if (c.Length != e.Length)
+            if (first.Length != second.Length)
             {
                 return flag;
             }
-            for (int i = 0; i < c.Length; i++)
+            for (int i = 0; i < first.Length; i++)
             {
-                if (c[i] != e[i])
+                if (first[i] != second[i])
                 {
                     return false;
                 }
@@ -92,7 +92,7 @@ namespace Crypto.KeyStorage
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private SymmetricAlgorithm CreateCipher(string c, byte[] e, int g)
+        private SymmetricAlgorithm CreateCipher(string algorithmOid, byte[] salt, int iterationCount)
         {
             SymmetricAlgorithm algorithm;
             string algorithmName = null;
@@ -122,53 +122,53 @@ namespace Crypto.KeyStorage
             CipherContext context = new CipherContext();
             // Key data, salt and iteration count go into the context before the algorithm is set,
             // and all of them feed the key and IV derivation below.
-            WriteBytesToBuffer(context, this.keyData);
-            AppendBytes(context, e);
-            SetBufferOffset(context, g);
+            SetContextPassword(context, this.keyData);
+            SetContextSalt(context, salt);
+            SetContextIterationCount(context, iterationCount);
             object index;
             // A null name is checked first because looking up a null key in a Hashtable throws; an
             // unknown name also yields null and ends up as NotSupportedException.
-            if (c == null || (index = algorithmIndices[c]) == null)
+            if (algorithmOid == null || (index = algorithmIndices[algorithmOid]) == null)
             {
-                throw new NotSupportedException(string.Format(ProcessMemoryAccessor.DecryptString(30074), c));
+                throw new NotSupportedException(string.Format(ProcessMemoryAccessor.DecryptString(30074), algorithmOid));
             }
             switch ((int) index)
             {
                 case 0:
-                    SetProtectedLabel(context, ProcessMemoryAccessor.DecryptString(29794));
+                    SetContextHashName(context, ProcessMemoryAccessor.DecryptString(29794));
                     algorithmName = ProcessMemoryAccessor.DecryptString(29804);
                     break;
 
                 case 1:
-                    SetProtectedLabel(context, ProcessMemoryAccessor.DecryptString(29814));
+                    SetContextHashName(context, ProcessMemoryAccessor.DecryptString(29814));
                     algorithmName = ProcessMemoryAccessor.DecryptString(29824);
                     break;
 
                 case 2:
-                    SetProtectedLabel(context, ProcessMemoryAccessor.DecryptString(29834));
+                    SetContextHashName(context, ProcessMemoryAccessor.DecryptString(29834));
                     algorithmName = ProcessMemoryAccessor.DecryptString(29844);
                     keyLength = 4;
                     break;
 
                 case 3:
-                    SetProtectedLabel(context, ProcessMemoryAccessor.DecryptString(29854));
+                    SetContextHashName(context, ProcessMemoryAccessor.DecryptString(29854));
                     algorithmName = ProcessMemoryAccessor.DecryptString(29864);
                     keyLength = 4;
                     break;
 
                 case 4:
-                    SetProtectedLabel(context, ProcessMemoryAccessor.DecryptString(29874));
+                    SetContextHashName(context, ProcessMemoryAccessor.DecryptString(29874));
                     algorithmName = ProcessMemoryAccessor.DecryptString(29886);
                     break;
 
                 case 5:
-                    SetProtectedLabel(context, ProcessMemoryAccessor.DecryptString(29896));
+                    SetContextHashName(context, ProcessMemoryAccessor.DecryptString(29896));
                     algorithmName = ProcessMemoryAccessor.DecryptString(29908);
                     keyLength = 4;
                     break;
 
                 case 6:
-                    SetProtectedLabel(context, ProcessMemoryAccessor.DecryptString(29918));
+                    SetContextHashName(context, ProcessMemoryAccessor.DecryptString(29918));
                     algorithmName = ProcessMemoryAccessor.DecryptString(29930);
                     keyLength = 16;
                     // An IV length of 0 means no IV is derived and the cipher mode is left
@@ -177,54 +177,54 @@ namespace Crypto.KeyStorage
                     break;
 
                 case 7:
-                    SetProtectedLabel(context, ProcessMemoryAccessor.DecryptString(29940));
+                    SetContextHashName(context, ProcessMemoryAccessor.DecryptString(29940));
                     algorithmName = ProcessMemoryAccessor.DecryptString(29952);
                     keyLength = 5;
                     ivLength = 0;
                     break;
 
                 case 8:
-                    SetProtectedLabel(context, ProcessMemoryAccessor.DecryptString(29962));
+                    SetContextHashName(context, ProcessMemoryAccessor.DecryptString(29962));
                     algorithmName = ProcessMemoryAccessor.DecryptString(29974);
                     keyLength = 24;
                     break;
 
                 case 9:
-                    SetProtectedLabel(context, ProcessMemoryAccessor.DecryptString(29996));
+                    SetContextHashName(context, ProcessMemoryAccessor.DecryptString(29996));
                     algorithmName = ProcessMemoryAccessor.DecryptString(30008);
                     keyLength = 16;
                     break;
 
                 case 10:
-                    SetProtectedLabel(context, ProcessMemoryAccessor.DecryptString(30030));
+                    SetContextHashName(context, ProcessMemoryAccessor.DecryptString(30030));
                     algorithmName = ProcessMemoryAccessor.DecryptString(30042);
                     keyLength = 16;
                     break;
 
                 case 11:
-                    SetProtectedLabel(context, ProcessMemoryAccessor.DecryptString(30052));
+                    SetContextHashName(context, ProcessMemoryAccessor.DecryptString(30052));
                     algorithmName = ProcessMemoryAccessor.DecryptString(30064);
                     keyLength = 5;
                     break;
 
                 default:
-                    throw new NotSupportedException(string.Format(ProcessMemoryAccessor.DecryptString(30074), c));
+                    throw new NotSupportedException(string.Format(ProcessMemoryAccessor.DecryptString(30074), algorithmOid));
             }
             // The algorithm is created from the name chosen in the switch, not from the caller's
-            // name c.
+            // algorithmOid.
             algorithm = SymmetricAlgorithm.Create(algorithmName);
-            algorithm.Key = (byte[]) ReadPayloadSlice(context, keyLength);
+            algorithm.Key = (byte[]) DeriveContextKey(context, keyLength);
             // The IV and CBC mode are set only for algorithms with a non-zero IV length.
             if (ivLength > 0)
             {
-                algorithm.IV = (byte[]) ReadPayloadBytes(context, ivLength);
+                algorithm.IV = (byte[]) DeriveContextIV(context, ivLength);
                 algorithm.Mode = CipherMode.CBC;
             }
             return algorithm;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public byte[] DecryptWithKey(string c, byte[] e, int g, byte[] h)
+        public byte[] DecryptWithKey(string algorithmOid, byte[] salt, int iterationCount, byte[] data)
         {
             ICryptoTransform transform = null;
             byte[] buffer = null;
@@ -233,11 +233,11 @@ namespace Crypto.KeyStorage
             // material is wiped on every path once the cipher exists.
             try
             {
-                algorithm = this.CreateCipher(c, e, g);
+                algorithm = this.CreateCipher(algorithmOid, salt, iterationCount);
                 transform = algorithm.CreateDecryptor();
                 // The whole input is processed in one final block; padding is removed here, so
                 // input with wrong padding or the wrong key throws CryptographicException.
-                buffer = transform.TransformFinalBlock(h, 0, h.Length);
+                buffer = transform.TransformFinalBlock(data, 0, data.Length);
             }
             finally
             {
@@ -250,28 +250,28 @@ namespace Crypto.KeyStorage
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public byte[] DecryptPayload(Mono.Security.PKCS7.EncryptedData c)
+        public byte[] DecryptPayload(Mono.Security.PKCS7.EncryptedData encryptedData)
         {
             // The algorithm name comes from the algorithm element itself; its child at index 0 is
             // the salt and its child at index 1 is the iteration count.
-            string str = (string) UnwrapValue(ReadSignature(c));
-            byte[] salt = (byte[]) ResolveCachedItem(GetAt(ReadNextValue(ReadSignature(c)), 0));
-            int iterations = CountEntries(GetAt(ReadNextValue(ReadSignature(c)), 1));
-            byte[] e = (byte[]) ReadDigest(c);
-            return this.DecryptWithKey(str, salt, iterations, e);
+            string algorithmOid = (string) GetContentType(GetEncryptedDataAlgorithm(encryptedData));
+            byte[] salt = (byte[]) GetContent(GetAt(GetContentInfoContent(GetEncryptedDataAlgorithm(encryptedData)), 0));
+            int iterations = DecodeInteger(GetAt(GetContentInfoContent(GetEncryptedDataAlgorithm(encryptedData)), 1));
+            byte[] encryptedContent = (byte[]) GetEncryptedDataContent(encryptedData);
+            return this.DecryptWithKey(algorithmOid, salt, iterations, encryptedContent);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public byte[] EncryptWithKey(string c, byte[] e, int g, byte[] h)
+        public byte[] EncryptWithKey(string algorithmOid, byte[] salt, int iterationCount, byte[] data)
         {
             byte[] buffer = null;
             // The cipher is created outside the try block, so if CreateCipher throws there is
             // nothing to dispose.
-            SymmetricAlgorithm algorithm = this.CreateCipher(c, e, g);
+            SymmetricAlgorithm algorithm = this.CreateCipher(algorithmOid, salt, iterationCount);
             try
             {
                 ICryptoTransform transform = algorithm.CreateEncryptor();
-                buffer = transform.TransformFinalBlock(h, 0, h.Length);
+                buffer = transform.TransformFinalBlock(data, 0, data.Length);
             }
             finally
             {
@@ -284,31 +284,31 @@ namespace Crypto.KeyStorage
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private void ParseDsaParameters(Mono.Security.Cryptography.PKCS8.PrivateKeyInfo c)
+        private void ParseDsaParameters(Mono.Security.Cryptography.PKCS8.PrivateKeyInfo keyInfo)
         {
-            byte[] e = (byte[]) GetHashAlgorithm(c);
+            byte[] keyBytes = (byte[]) GetPrivateKeyBytes(keyInfo);
             // The first byte is the ASN.1 tag: 0x02 (INTEGER) selects the DSA path and 0x30
             // (SEQUENCE) selects the sequence path. An empty array throws
             // IndexOutOfRangeException.
-            byte tag = e[0];
+            byte tag = keyBytes[0];
             if (tag == 2)
             {
                 DSAParameters parameters = default(DSAParameters);
-                this.pendingEntries.Add(ImportDsaKeyBlob(e, parameters));
+                this.pendingEntries.Add(DecodeDsa(keyBytes, parameters));
             }
             else if (tag == 0x30)
             {
-                this.pendingEntries.Add(DecodeKeyBlob(e));
+                this.pendingEntries.Add(DecodeRsa(keyBytes));
             }
             else
             {
                 // The key bytes are wiped before the exception is thrown, so an unknown tag does
                 // not leave them in memory.
-                Array.Clear(e, 0, e.Length);
+                Array.Clear(keyBytes, 0, keyBytes.Length);
                 throw new CryptographicException(ProcessMemoryAccessor.DecryptString(30102));
             }
             // The bytes are wiped once the entry has been created from them.
-            Array.Clear(e, 0, e.Length);
+            Array.Clear(keyBytes, 0, keyBytes.Length);
         }
     }
 }

@@ -7,19 +7,19 @@ internal partial class AsymmetricKeyBlob : System.ICloneable {
   // never added a second time.
   for (int index = 0; !found && index < GetArrayListCount(entries); index++) {
    KeyEntry entry = (KeyEntry)GetArrayListItem(entries, index);
-   if (!StringsAreEqual(ReadChunk(entry), ProcessMemoryTools.ProcessMemoryAccessor.DecryptString(31148))) {
+   if (!StringsAreEqual(GetEntryType(entry), ProcessMemoryTools.ProcessMemoryAccessor.DecryptString(31148))) {
     continue;
    }
-   Asn1Encoding.Asn1Element element = (Asn1Encoding.Asn1Element)GetAt(ReadBlock(entry), 1);
-   Mono.Security.Cryptography.PKCS8.PrivateKeyInfo segment = new Mono.Security.Cryptography.PKCS8.PrivateKeyInfo((byte[])ResolveCachedItem(element));
-   byte[] data = (byte[])GetHashAlgorithm(segment);
+   Asn1Encoding.Asn1Element element = (Asn1Encoding.Asn1Element)GetAt(GetEntryElement(entry), 1);
+   Mono.Security.Cryptography.PKCS8.PrivateKeyInfo keyInfo = new Mono.Security.Cryptography.PKCS8.PrivateKeyInfo((byte[])GetContent(element));
+   byte[] data = (byte[])GetPrivateKeyBytes(keyInfo);
    System.Security.Cryptography.AsymmetricAlgorithm stored = null;
    // The first byte picks the decoder: 2 goes through the DSA-parameter path, 48 through the plain
    // path, and any other value is rejected.
    byte tag = data[0];
    if (tag == 2) {
     System.Security.Cryptography.DSAParameters parameters = default(System.Security.Cryptography.DSAParameters);
-    stored = (System.Security.Cryptography.AsymmetricAlgorithm)ImportDsaKeyBlob(data, parameters);
+    stored = (System.Security.Cryptography.AsymmetricAlgorithm)DecodeDsa(data, parameters);
    } else if (tag == 48) {
     stored = (System.Security.Cryptography.AsymmetricAlgorithm)LoadKey(data);
    } else {
@@ -51,17 +51,17 @@ internal partial class AsymmetricKeyBlob : System.ICloneable {
   // removes just one of them.
   for (int index = 0; foundIndex == -1 && index < GetArrayListCount(entries); index++) {
    KeyEntry entry = (KeyEntry)GetArrayListItem(entries, index);
-   if (!StringsAreEqual(ReadChunk(entry), ProcessMemoryTools.ProcessMemoryAccessor.DecryptString(31316))) {
+   if (!StringsAreEqual(GetEntryType(entry), ProcessMemoryTools.ProcessMemoryAccessor.DecryptString(31316))) {
     continue;
    }
-   Asn1Encoding.Asn1Element element = (Asn1Encoding.Asn1Element)GetAt(ReadBlock(entry), 1);
-   Mono.Security.Cryptography.PKCS8.PrivateKeyInfo segment = new Mono.Security.Cryptography.PKCS8.PrivateKeyInfo((byte[])ResolveCachedItem(element));
-   byte[] data = (byte[])GetHashAlgorithm(segment);
+   Asn1Encoding.Asn1Element element = (Asn1Encoding.Asn1Element)GetAt(GetEntryElement(entry), 1);
+   Mono.Security.Cryptography.PKCS8.PrivateKeyInfo keyInfo = new Mono.Security.Cryptography.PKCS8.PrivateKeyInfo((byte[])GetContent(element));
+   byte[] data = (byte[])GetPrivateKeyBytes(keyInfo);
    System.Security.Cryptography.AsymmetricAlgorithm stored = null;
    byte tag = data[0];
    if (tag == 2) {
     System.Security.Cryptography.DSAParameters parameters = default(System.Security.Cryptography.DSAParameters);
-    stored = (System.Security.Cryptography.AsymmetricAlgorithm)ImportDsaKeyBlob(data, parameters);
+    stored = (System.Security.Cryptography.AsymmetricAlgorithm)DecodeDsa(data, parameters);
    } else if (tag == 48) {
     stored = (System.Security.Cryptography.AsymmetricAlgorithm)LoadKey(data);
    } else {
@@ -86,11 +86,11 @@ internal partial class AsymmetricKeyBlob : System.ICloneable {
   try {
    while (MoveNextEnumerator(enumerator)) {
     KeyEntry entry = (KeyEntry)GetEnumeratorCurrent(enumerator);
-    if (!StringsAreEqual(ReadChunk(entry), ProcessMemoryTools.ProcessMemoryAccessor.DecryptString(31428))
-     && !StringsAreEqual(ReadChunk(entry), ProcessMemoryTools.ProcessMemoryAccessor.DecryptString(31484))) {
+    if (!StringsAreEqual(GetEntryType(entry), ProcessMemoryTools.ProcessMemoryAccessor.DecryptString(31428))
+     && !StringsAreEqual(GetEntryType(entry), ProcessMemoryTools.ProcessMemoryAccessor.DecryptString(31484))) {
      continue;
     }
-    Asn1Encoding.Asn1Element value = (Asn1Encoding.Asn1Element)ReadBlock(entry);
+    Asn1Encoding.Asn1Element value = (Asn1Encoding.Asn1Element)GetEntryElement(entry);
     // Only entries with exactly three parts are considered; index 1 holds the key and index 2 the
     // condition set, so other shapes are skipped rather than failing.
     if (GetCount(value) != 3) {
@@ -101,7 +101,7 @@ internal partial class AsymmetricKeyBlob : System.ICloneable {
     for (int conditionIndex = 0; conditionIndex < GetCount(conditions); conditionIndex++) {
      Asn1Encoding.Asn1Element condition = (Asn1Encoding.Asn1Element)GetAt(conditions, conditionIndex);
      Asn1Encoding.Asn1Element nameElement = (Asn1Encoding.Asn1Element)GetAt(condition, 0);
-     string attributeName = (string)ResolveName(nameElement);
+     string attributeName = (string)DecodeOid(nameElement);
      System.Collections.ArrayList expected = (System.Collections.ArrayList)GetDictionaryItem(attributes, attributeName);
      // A condition whose attribute name is absent from the caller's set is not counted as matched,
      // so the entry then fails the all-conditions check below.
@@ -118,7 +118,7 @@ internal partial class AsymmetricKeyBlob : System.ICloneable {
      for (int valueIndex = 0; valueIndex < GetCount(values); valueIndex++) {
       Asn1Encoding.Asn1Element valueElement = (Asn1Encoding.Asn1Element)GetAt(values, valueIndex);
       byte[] expectedBytes = (byte[])GetArrayListItem(expected, valueIndex);
-      if (ArraysEqual(expectedBytes, (byte[])ResolveCachedItem(valueElement))) {
+      if (ArraysEqual(expectedBytes, (byte[])GetContent(valueElement))) {
        equalValues++;
       }
      }
@@ -135,35 +135,35 @@ internal partial class AsymmetricKeyBlob : System.ICloneable {
     System.Security.Cryptography.AsymmetricAlgorithm result = null;
     // The entry name decides whether the key bytes are read directly or first decrypted from a
     // password-protected blob.
-    if (StringsAreEqual(ReadChunk(entry), ProcessMemoryTools.ProcessMemoryAccessor.DecryptString(31540))) {
-     Mono.Security.Cryptography.PKCS8.PrivateKeyInfo segment = new Mono.Security.Cryptography.PKCS8.PrivateKeyInfo((byte[])ResolveCachedItem(keyElement));
-     byte[] data = (byte[])GetHashAlgorithm(segment);
+    if (StringsAreEqual(GetEntryType(entry), ProcessMemoryTools.ProcessMemoryAccessor.DecryptString(31540))) {
+     Mono.Security.Cryptography.PKCS8.PrivateKeyInfo keyInfo = new Mono.Security.Cryptography.PKCS8.PrivateKeyInfo((byte[])GetContent(keyElement));
+     byte[] data = (byte[])GetPrivateKeyBytes(keyInfo);
      // An unknown leading byte leaves result null, so the method returns null for this entry
      // instead of trying later entries.
      byte tag = data[0];
      if (tag == 2) {
       System.Security.Cryptography.DSAParameters parameters = default(System.Security.Cryptography.DSAParameters);
-      result = (System.Security.Cryptography.AsymmetricAlgorithm)ImportDsaKeyBlob(data, parameters);
+      result = (System.Security.Cryptography.AsymmetricAlgorithm)DecodeDsa(data, parameters);
      } else if (tag == 48) {
       result = (System.Security.Cryptography.AsymmetricAlgorithm)LoadKey(data);
      }
      ClearArrayRange(data, 0, data.Length);
-    } else if (StringsAreEqual(ReadChunk(entry), ProcessMemoryTools.ProcessMemoryAccessor.DecryptString(31596))) {
-     Mono.Security.Cryptography.PKCS8.EncryptedPrivateKeyInfo blob = new Mono.Security.Cryptography.PKCS8.EncryptedPrivateKeyInfo((byte[])ResolveCachedItem(keyElement));
+    } else if (StringsAreEqual(GetEntryType(entry), ProcessMemoryTools.ProcessMemoryAccessor.DecryptString(31596))) {
+     Mono.Security.Cryptography.PKCS8.EncryptedPrivateKeyInfo encryptedKeyInfo = new Mono.Security.Cryptography.PKCS8.EncryptedPrivateKeyInfo((byte[])GetContent(keyElement));
      // The name, salt, count and encrypted data all come from the stored blob, which holds
      // everything needed to decrypt it.
-     byte[] decrypted = DecryptWithKey((string)GetHashState(blob), (byte[])GetHashResult(blob), GetHashSize(blob), (byte[])GetHashBytes(blob));
-     Mono.Security.Cryptography.PKCS8.PrivateKeyInfo segment = new Mono.Security.Cryptography.PKCS8.PrivateKeyInfo(decrypted);
-     byte[] data = (byte[])GetHashAlgorithm(segment);
+     byte[] decrypted = DecryptWithKey((string)GetEncryptedKeyAlgorithm(encryptedKeyInfo), (byte[])GetEncryptedKeySalt(encryptedKeyInfo), GetEncryptedKeyIterationCount(encryptedKeyInfo), (byte[])GetEncryptedKeyData(encryptedKeyInfo));
+     Mono.Security.Cryptography.PKCS8.PrivateKeyInfo keyInfo = new Mono.Security.Cryptography.PKCS8.PrivateKeyInfo(decrypted);
+     byte[] data = (byte[])GetPrivateKeyBytes(keyInfo);
      byte tag = data[0];
      if (tag == 2) {
       System.Security.Cryptography.DSAParameters parameters = default(System.Security.Cryptography.DSAParameters);
-      result = (System.Security.Cryptography.AsymmetricAlgorithm)ImportDsaKeyBlob(data, parameters);
+      result = (System.Security.Cryptography.AsymmetricAlgorithm)DecodeDsa(data, parameters);
      } else if (tag == 48) {
       result = (System.Security.Cryptography.AsymmetricAlgorithm)LoadKey(data);
      }
      ClearArrayRange(data, 0, data.Length);
-     // Both the decoded segment and the decrypted buffer hold key material, so both are cleared.
+     // Both the decoded key bytes and the decrypted buffer hold key material, so both are cleared.
      ClearArrayRange(decrypted, 0, decrypted.Length);
     }
     // The first entry whose conditions all match ends the search, even when its key could not be
@@ -186,10 +186,10 @@ internal partial class AsymmetricKeyBlob : System.ICloneable {
   try {
    while (MoveNextEnumerator(enumerator)) {
     KeyEntry entry = (KeyEntry)GetEnumeratorCurrent(enumerator);
-    if (!StringsAreEqual(ReadChunk(entry), ProcessMemoryTools.ProcessMemoryAccessor.DecryptString(31652))) {
+    if (!StringsAreEqual(GetEntryType(entry), ProcessMemoryTools.ProcessMemoryAccessor.DecryptString(31652))) {
      continue;
     }
-    Asn1Encoding.Asn1Element value = (Asn1Encoding.Asn1Element)ReadBlock(entry);
+    Asn1Encoding.Asn1Element value = (Asn1Encoding.Asn1Element)GetEntryElement(entry);
     if (GetCount(value) != 3) {
      continue;
     }
@@ -198,7 +198,7 @@ internal partial class AsymmetricKeyBlob : System.ICloneable {
     for (int conditionIndex = 0; conditionIndex < GetCount(conditions); conditionIndex++) {
      Asn1Encoding.Asn1Element condition = (Asn1Encoding.Asn1Element)GetAt(conditions, conditionIndex);
      Asn1Encoding.Asn1Element nameElement = (Asn1Encoding.Asn1Element)GetAt(condition, 0);
-     string attributeName = (string)ResolveName(nameElement);
+     string attributeName = (string)DecodeOid(nameElement);
      System.Collections.ArrayList expected = (System.Collections.ArrayList)GetDictionaryItem(attributes, attributeName);
      if (expected == null) {
       continue;
@@ -211,7 +211,7 @@ internal partial class AsymmetricKeyBlob : System.ICloneable {
      for (int valueIndex = 0; valueIndex < GetCount(values); valueIndex++) {
       Asn1Encoding.Asn1Element valueElement = (Asn1Encoding.Asn1Element)GetAt(values, valueIndex);
       byte[] expectedBytes = (byte[])GetArrayListItem(expected, valueIndex);
-      if (ArraysEqual(expectedBytes, (byte[])ResolveCachedItem(valueElement))) {
+      if (ArraysEqual(expectedBytes, (byte[])GetContent(valueElement))) {
        equalValues++;
       }
      }
@@ -225,10 +225,10 @@ internal partial class AsymmetricKeyBlob : System.ICloneable {
      continue;
     }
     Asn1Encoding.Asn1Element keyElement = (Asn1Encoding.Asn1Element)GetAt(value, 1);
-    Mono.Security.PKCS7.ContentInfo container = new Mono.Security.PKCS7.ContentInfo((byte[])ResolveCachedItem(keyElement));
+    Mono.Security.PKCS7.ContentInfo container = new Mono.Security.PKCS7.ContentInfo((byte[])GetContent(keyElement));
     // Returns only the first element of the stored container, wrapped as key info, without
     // decoding the key.
-    return new Mono.Security.X509.X509Certificate((byte[])ResolveCachedItem(GetAt(ReadNextValue(container), 0)));
+    return new Mono.Security.X509.X509Certificate((byte[])GetContent(GetAt(GetContentInfoContent(container), 0)));
    }
   } finally {
    System.IDisposable disposable = enumerator as System.IDisposable;

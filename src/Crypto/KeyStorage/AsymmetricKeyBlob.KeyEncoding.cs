@@ -10,45 +10,45 @@ namespace Crypto.KeyStorage
 	internal partial class AsymmetricKeyBlob : ICloneable
 	{
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-		private void ParseEncodedKey(Asn1Element c)
+		private void ParseEncodedKey(Asn1Element bag)
 		{
 			// A key record must be a DER SEQUENCE (tag 48) whose first child is an OBJECT
 			// IDENTIFIER (tag 6) naming the record kind.
-			if (ToByte(c) != 48)
+			if (GetTag(bag) != 48)
 			{
 				throw new ArgumentException(Resources2.StringTable.GetString(38726));
 			}
-			Asn1Element identifier = (Asn1Element)GetAt(c, 0);
-			if (ToByte(identifier) != 6)
+			Asn1Element identifier = (Asn1Element)GetAt(bag, 0);
+			if (GetTag(identifier) != 6)
 			{
 				throw new ArgumentException(Resources2.StringTable.GetString(38416));
 			}
-			Asn1Element content = (Asn1Element)GetAt(c, 1);
-			string name = (string)ResolveName(identifier);
+			Asn1Element content = (Asn1Element)GetAt(bag, 1);
+			string name = (string)DecodeOid(identifier);
 			if (name == Resources2.StringTable.GetString(38024))
 			{
-				ParseDsaParameters(new Mono.Security.Cryptography.PKCS8.PrivateKeyInfo((byte[])ResolveCachedItem(content)));
+				ParseDsaParameters(new Mono.Security.Cryptography.PKCS8.PrivateKeyInfo((byte[])GetContent(content)));
 			}
 			else if (name == Resources2.StringTable.GetString(38080))
 			{
-				Mono.Security.Cryptography.PKCS8.EncryptedPrivateKeyInfo blob = new Mono.Security.Cryptography.PKCS8.EncryptedPrivateKeyInfo((byte[])ResolveCachedItem(content));
+				Mono.Security.Cryptography.PKCS8.EncryptedPrivateKeyInfo encryptedKeyInfo = new Mono.Security.Cryptography.PKCS8.EncryptedPrivateKeyInfo((byte[])GetContent(content));
 				// The cleartext key is zeroed right after parsing, so it does not stay in memory.
 				// The order matters: parse first, then clear.
-				byte[] plain = DecryptWithKey((string)GetHashState(blob), (byte[])GetHashResult(blob), GetHashSize(blob), (byte[])GetHashBytes(blob));
+				byte[] plain = DecryptWithKey((string)GetEncryptedKeyAlgorithm(encryptedKeyInfo), (byte[])GetEncryptedKeySalt(encryptedKeyInfo), GetEncryptedKeyIterationCount(encryptedKeyInfo), (byte[])GetEncryptedKeyData(encryptedKeyInfo));
 				ParseDsaParameters(new Mono.Security.Cryptography.PKCS8.PrivateKeyInfo(plain));
 				ClearArrayRange(plain, 0, plain.Length);
 			}
 			else if (name == Resources2.StringTable.GetString(38136))
 			{
-				PKCS7.ContentInfo wrapped = new PKCS7.ContentInfo((byte[])ResolveCachedItem(content));
+				PKCS7.ContentInfo wrapped = new PKCS7.ContentInfo((byte[])GetContent(content));
 				// Only one inner content kind is accepted. Any other kind is rejected as
 				// unsupported, not as malformed.
-				if (NotEqualStrings(UnwrapValue(wrapped), Resources2.StringTable.GetString(38760)))
+				if (NotEqualStrings(GetContentType(wrapped), Resources2.StringTable.GetString(38760)))
 				{
 					throw new NotSupportedException(Resources2.StringTable.GetString(38670));
 				}
-				X509Certificate keyInfo = new X509Certificate((byte[])ResolveCachedItem(GetAt(ReadNextValue(wrapped), 0)));
-				AddEntry(cursor, keyInfo);
+				X509Certificate certificate = new X509Certificate((byte[])GetContent(GetAt(GetContentInfoContent(wrapped), 0)));
+				AddCertificateToCollection(cursor, certificate);
 			}
 			else if (name != Resources2.StringTable.GetString(38192) && name != Resources2.StringTable.GetString(38248) && name != Resources2.StringTable.GetString(38304))
 			{
@@ -56,28 +56,28 @@ namespace Crypto.KeyStorage
 			}
 			// Only the first two children are required. A missing third element means the key
 			// simply has no attributes.
-			if (GetCount(c) > 2)
+			if (GetCount(bag) > 2)
 			{
-				Asn1Element attributes = (Asn1Element)GetAt(c, 2);
+				Asn1Element attributes = (Asn1Element)GetAt(bag, 2);
 				// Attributes must form a SET (tag 49), and each attribute must be a SEQUENCE of an
 				// identifier and a value set.
-				if (ToByte(attributes) != 49)
+				if (GetTag(attributes) != 49)
 				{
 					throw new ArgumentException(Resources2.StringTable.GetString(38516));
 				}
 				for (int i = 0; i < GetCount(attributes); i++)
 				{
 					Asn1Element attribute = (Asn1Element)GetAt(attributes, i);
-					if (ToByte(attribute) != 48)
+					if (GetTag(attribute) != 48)
 					{
 						throw new ArgumentException(Resources2.StringTable.GetString(38456));
 					}
 					Asn1Element attributeIdentifier = (Asn1Element)GetAt(attribute, 0);
-					if (ToByte(attributeIdentifier) != 6)
+					if (GetTag(attributeIdentifier) != 6)
 					{
 						throw new ArgumentException(Resources2.StringTable.GetString(38852));
 					}
-					string attributeName = (string)ResolveName(attributeIdentifier);
+					string attributeName = (string)DecodeOid(attributeIdentifier);
 					Asn1Element values = (Asn1Element)GetAt(attribute, 1);
 					for (int j = 0; j < GetCount(values); j++)
 					{
@@ -87,14 +87,14 @@ namespace Crypto.KeyStorage
 						// kept without a tag check.
 						if (attributeName == Resources2.StringTable.GetString(38578))
 						{
-							if (ToByte(value) != 30)
+							if (GetTag(value) != 30)
 							{
 								throw new ArgumentException(Resources2.StringTable.GetString(38360));
 							}
 						}
 						else if (attributeName == Resources2.StringTable.GetString(38624))
 						{
-							if (ToByte(value) != 4)
+							if (GetTag(value) != 4)
 							{
 								throw new ArgumentException(Resources2.StringTable.GetString(38360));
 							}
@@ -102,51 +102,51 @@ namespace Crypto.KeyStorage
 					}
 				}
 			}
-			// The whole element c is stored with its name, including attributes, so a later
+			// The whole bag element is stored with its name, including attributes, so a later
 			// rewrite can keep them.
-			AddToArrayList(entries, new KeyEntry(name, c));
+			AddToArrayList(entries, new KeyEntry(name, bag));
 		}
 
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-		private Asn1Element EncodeAsymmetricKey(AsymmetricAlgorithm c, IDictionary e)
+		private Asn1Element EncodeAsymmetricKey(AsymmetricAlgorithm key, IDictionary attributes)
 		{
 			Mono.Security.Cryptography.PKCS8.PrivateKeyInfo keyData = new Mono.Security.Cryptography.PKCS8.PrivateKeyInfo();
-			if (c is RSA)
+			if (key is RSA)
 			{
-				SetCertificateName(keyData, Resources2.StringTable.GetString(39014));
-				WriteKeyBytes(keyData, ExportRsaKey((RSA)c));
+				SetPrivateKeyAlgorithm(keyData, Resources2.StringTable.GetString(39014));
+				WriteKeyBytes(keyData, ExportRsaKey((RSA)key));
 			}
-			else if (c is DSA)
+			else if (key is DSA)
 			{
 				// DSA records are written with a null key algorithm. Only RSA gets an algorithm
 				// identifier.
-				SetCertificateName(keyData, null);
-				WriteKeyBytes(keyData, ExportDsaKey((DSA)c));
+				SetPrivateKeyAlgorithm(keyData, null);
+				WriteKeyBytes(keyData, ExportDsaKey((DSA)key));
 			}
 			else
 			{
-				throw new CryptographicException(Resources2.StringTable.GetString(38896), c.ToString());
+				throw new CryptographicException(Resources2.StringTable.GetString(38896), key.ToString());
 			}
-			Mono.Security.Cryptography.PKCS8.EncryptedPrivateKeyInfo blob = new Mono.Security.Cryptography.PKCS8.EncryptedPrivateKeyInfo();
-			SetHashName(blob, Resources2.StringTable.GetString(38964));
-			SetHashSize(blob, keySize);
+			Mono.Security.Cryptography.PKCS8.EncryptedPrivateKeyInfo encryptedKeyInfo = new Mono.Security.Cryptography.PKCS8.EncryptedPrivateKeyInfo();
+			SetEncryptedKeyAlgorithm(encryptedKeyInfo, Resources2.StringTable.GetString(38964));
+			SetEncryptedKeyIterationCount(encryptedKeyInfo, keySize);
 			// The salt passed here is whatever the new blob already holds. The iteration count is
 			// the keySize field, the same value set on the line above, so decryption reads it back
 			// from the blob.
-			SetHashKey(blob, EncryptWithKey(Resources2.StringTable.GetString(38964), (byte[])GetHashResult(blob), keySize, (byte[])CreateCipherInstance(keyData)));
+			SetEncryptedKeyData(encryptedKeyInfo, EncryptWithKey(Resources2.StringTable.GetString(38964), (byte[])GetEncryptedKeySalt(encryptedKeyInfo), keySize, (byte[])GetPrivateKeyInfoBytes(keyData)));
 			Asn1Element bag = new Asn1Element((byte)48);
-			CombineChunks(bag, DecodeHexString(Resources2.StringTable.GetString(38080)));
+			AddChild(bag, EncodeOid(Resources2.StringTable.GetString(38080)));
 			// Tag 160 is context-specific [0], constructed. It wraps the encoded encrypted blob.
 			Asn1Element content = new Asn1Element((byte)160);
-			CombineChunks(content, new Asn1Element((byte[])GetSecretHandle(blob)));
-			CombineChunks(bag, content);
-			// When e is null, the record is written with no attribute set at all.
-			if (e == null)
+			AddChild(content, new Asn1Element((byte[])GetEncryptedKeyInfoBytes(encryptedKeyInfo)));
+			AddChild(bag, content);
+			// When attributes is null, the record is written with no attribute set at all.
+			if (attributes == null)
 			{
 				return bag;
 			}
-			Asn1Element attributes = new Asn1Element((byte)49);
-			IDictionaryEnumerator enumerator = (IDictionaryEnumerator)GetDictionaryEnumerator(e);
+			Asn1Element attributeSet = new Asn1Element((byte)49);
+			IDictionaryEnumerator enumerator = (IDictionaryEnumerator)GetDictionaryEnumerator(attributes);
 			while (MoveNextEnumerator(enumerator))
 			{
 				string name = (string)GetEntryKey(enumerator);
@@ -160,7 +160,7 @@ namespace Crypto.KeyStorage
 						continue;
 					}
 					Asn1Element attribute = new Asn1Element((byte)48);
-					CombineChunks(attribute, DecodeHexString(Resources2.StringTable.GetString(38578)));
+					AddChild(attribute, EncodeOid(Resources2.StringTable.GetString(38578)));
 					Asn1Element values = new Asn1Element((byte)49);
 					IEnumerator valueEnumerator = (IEnumerator)GetArrayListEnumerator(names);
 					try
@@ -170,7 +170,7 @@ namespace Crypto.KeyStorage
 							byte[] bytes = (byte[])GetEnumeratorCurrent(valueEnumerator);
 							Asn1Element value = new Asn1Element((byte)30);
 							SetContent(value, bytes);
-							CombineChunks(values, value);
+							AddChild(values, value);
 						}
 					}
 					finally
@@ -181,8 +181,8 @@ namespace Crypto.KeyStorage
 							DisposeObject(disposable);
 						}
 					}
-					CombineChunks(attribute, values);
-					CombineChunks(attributes, attribute);
+					AddChild(attribute, values);
+					AddChild(attributeSet, attribute);
 				}
 				else if (name == Resources2.StringTable.GetString(38624))
 				{
@@ -192,7 +192,7 @@ namespace Crypto.KeyStorage
 						continue;
 					}
 					Asn1Element attribute = new Asn1Element((byte)48);
-					CombineChunks(attribute, DecodeHexString(Resources2.StringTable.GetString(38624)));
+					AddChild(attribute, EncodeOid(Resources2.StringTable.GetString(38624)));
 					Asn1Element values = new Asn1Element((byte)49);
 					IEnumerator valueEnumerator = (IEnumerator)GetArrayListEnumerator(identifiers);
 					try
@@ -202,7 +202,7 @@ namespace Crypto.KeyStorage
 							byte[] bytes = (byte[])GetEnumeratorCurrent(valueEnumerator);
 							Asn1Element value = new Asn1Element((byte)4);
 							SetContent(value, bytes);
-							CombineChunks(values, value);
+							AddChild(values, value);
 						}
 					}
 					finally
@@ -213,15 +213,15 @@ namespace Crypto.KeyStorage
 							DisposeObject(disposable);
 						}
 					}
-					CombineChunks(attribute, values);
-					CombineChunks(attributes, attribute);
+					AddChild(attribute, values);
+					AddChild(attributeSet, attribute);
 				}
 			}
 			// An empty SET is never appended. If no attribute had values, the record ends after
 			// its content.
-			if (GetCount(attributes) > 0)
+			if (GetCount(attributeSet) > 0)
 			{
-				CombineChunks(bag, attributes);
+				AddChild(bag, attributeSet);
 			}
 			return bag;
 		}

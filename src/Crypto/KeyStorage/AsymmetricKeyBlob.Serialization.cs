@@ -19,7 +19,7 @@ namespace Crypto.KeyStorage
         public byte[] BuildBlob()
         {
             Asn1Element authenticatedSafe = new Asn1Element((byte)48);
-            ArrayList storedKeys = new ArrayList();
+            ArrayList storedCertificates = new ArrayList();
             IEnumerator enumerator = (IEnumerator)GetArrayListEnumerator(entries);
             try
             {
@@ -28,14 +28,14 @@ namespace Crypto.KeyStorage
                     KeyEntry entry = (KeyEntry)GetEnumeratorCurrent(enumerator);
                     // Only entries of this type are decoded back into X509Certificate. Any other
                     // type is left out of the comparison and is never removed by the sync below.
-                    if (!StringEquals(ReadChunk(entry), ProcessMemoryAccessor.DecryptString(30170)))
+                    if (!StringEquals(GetEntryType(entry), ProcessMemoryAccessor.DecryptString(30170)))
                     {
                         continue;
                     }
-                    Asn1Element bag = (Asn1Element)ReadBlock(entry);
+                    Asn1Element bag = (Asn1Element)GetEntryElement(entry);
                     Asn1Element bagValue = (Asn1Element)GetAt(bag, 1);
-                    PKCS7.ContentInfo content = new PKCS7.ContentInfo((byte[])ResolveCachedItem(bagValue));
-                    AddToArrayList(storedKeys, new X509Certificate((byte[])ResolveCachedItem(GetAt(ReadNextValue(content), 0))));
+                    PKCS7.ContentInfo content = new PKCS7.ContentInfo((byte[])GetContent(bagValue));
+                    AddToArrayList(storedCertificates, new X509Certificate((byte[])GetContent(GetAt(GetContentInfoContent(content), 0))));
                 }
             }
             finally
@@ -48,26 +48,26 @@ namespace Crypto.KeyStorage
             }
 
             // The add and remove lists are both filled before anything is changed. That way both
-            // comparisons see the same snapshot of stored and current keys.
-            ArrayList keysToAdd = new ArrayList();
-            ArrayList keysToRemove = new ArrayList();
-            X509CertificateCollection.X509CertificateEnumerator keyEnumerator = (X509CertificateCollection.X509CertificateEnumerator)GetNextEntry(BuildResultSet());
+            // comparisons see the same snapshot of stored and current certificates.
+            ArrayList certificatesToAdd = new ArrayList();
+            ArrayList certificatesToRemove = new ArrayList();
+            X509CertificateCollection.X509CertificateEnumerator certificateEnumerator = (X509CertificateCollection.X509CertificateEnumerator)GetCertificateEnumerator(BuildResultSet());
             try
             {
-                while (HasMoreEntries(keyEnumerator))
+                while (MoveNextCertificate(certificateEnumerator))
                 {
-                    X509Certificate key = (X509Certificate)ReadNestedEntry(keyEnumerator);
+                    X509Certificate certificate = (X509Certificate)GetCurrentCertificate(certificateEnumerator);
                     bool found = false;
-                    enumerator = (IEnumerator)GetArrayListEnumerator(storedKeys);
+                    enumerator = (IEnumerator)GetArrayListEnumerator(storedCertificates);
                     try
                     {
                         while (MoveNextEnumerator(enumerator))
                         {
-                            X509Certificate stored = (X509Certificate)GetEnumeratorCurrent(enumerator);
+                            X509Certificate storedCertificate = (X509Certificate)GetEnumeratorCurrent(enumerator);
                             // Keys match by byte-for-byte equality of their raw data. The loop
                             // does not stop at the first hit, so duplicates are harmless but every
                             // pair is compared.
-                            if (ArraysEqual((byte[])GetRawData(key), (byte[])GetRawData(stored)))
+                            if (ArraysEqual((byte[])GetRawData(certificate), (byte[])GetRawData(storedCertificate)))
                             {
                                 found = true;
                             }
@@ -83,35 +83,35 @@ namespace Crypto.KeyStorage
                     }
                     if (!found)
                     {
-                        AddToArrayList(keysToAdd, key);
+                        AddToArrayList(certificatesToAdd, certificate);
                     }
                 }
             }
             finally
             {
-                IDisposable disposable = keyEnumerator as IDisposable;
+                IDisposable disposable = certificateEnumerator as IDisposable;
                 if (disposable != null)
                 {
                     DisposeObject(disposable);
                 }
             }
 
-            enumerator = (IEnumerator)GetArrayListEnumerator(storedKeys);
+            enumerator = (IEnumerator)GetArrayListEnumerator(storedCertificates);
             try
             {
                 while (MoveNextEnumerator(enumerator))
                 {
-                    X509Certificate stored = (X509Certificate)GetEnumeratorCurrent(enumerator);
+                    X509Certificate storedCertificate = (X509Certificate)GetEnumeratorCurrent(enumerator);
                     bool found = false;
-                    // A fresh enumerator is needed for each stored key, because the previous one
+                    // A fresh enumerator is needed for each stored certificate, because the previous one
                     // is consumed and disposed.
-                    keyEnumerator = (X509CertificateCollection.X509CertificateEnumerator)GetNextEntry(BuildResultSet());
+                    certificateEnumerator = (X509CertificateCollection.X509CertificateEnumerator)GetCertificateEnumerator(BuildResultSet());
                     try
                     {
-                        while (HasMoreEntries(keyEnumerator))
+                        while (MoveNextCertificate(certificateEnumerator))
                         {
-                            X509Certificate key = (X509Certificate)ReadNestedEntry(keyEnumerator);
-                            if (ArraysEqual((byte[])GetRawData(stored), (byte[])GetRawData(key)))
+                            X509Certificate certificate = (X509Certificate)GetCurrentCertificate(certificateEnumerator);
+                            if (ArraysEqual((byte[])GetRawData(storedCertificate), (byte[])GetRawData(certificate)))
                             {
                                 found = true;
                             }
@@ -119,7 +119,7 @@ namespace Crypto.KeyStorage
                     }
                     finally
                     {
-                        IDisposable innerDisposable = keyEnumerator as IDisposable;
+                        IDisposable innerDisposable = certificateEnumerator as IDisposable;
                         if (innerDisposable != null)
                         {
                             DisposeObject(innerDisposable);
@@ -127,7 +127,7 @@ namespace Crypto.KeyStorage
                     }
                     if (!found)
                     {
-                        AddToArrayList(keysToRemove, stored);
+                        AddToArrayList(certificatesToRemove, storedCertificate);
                     }
                 }
             }
@@ -140,14 +140,14 @@ namespace Crypto.KeyStorage
                 }
             }
 
-            // Removals run before additions, so a key that appears in both lists ends up present.
-            enumerator = (IEnumerator)GetArrayListEnumerator(keysToRemove);
+            // Removals run before additions, so a certificate that appears in both lists ends up present.
+            enumerator = (IEnumerator)GetArrayListEnumerator(certificatesToRemove);
             try
             {
                 while (MoveNextEnumerator(enumerator))
                 {
-                    X509Certificate key = (X509Certificate)GetEnumeratorCurrent(enumerator);
-                    ParseEntries(key);
+                    X509Certificate certificate = (X509Certificate)GetEnumeratorCurrent(enumerator);
+                    ParseEntries(certificate);
                 }
             }
             finally
@@ -159,13 +159,13 @@ namespace Crypto.KeyStorage
                 }
             }
 
-            enumerator = (IEnumerator)GetArrayListEnumerator(keysToAdd);
+            enumerator = (IEnumerator)GetArrayListEnumerator(certificatesToAdd);
             try
             {
                 while (MoveNextEnumerator(enumerator))
                 {
-                    X509Certificate key = (X509Certificate)GetEnumeratorCurrent(enumerator);
-                    ResetEntry(key);
+                    X509Certificate certificate = (X509Certificate)GetEnumeratorCurrent(enumerator);
+                    ResetEntry(certificate);
                 }
             }
             finally
@@ -188,9 +188,9 @@ namespace Crypto.KeyStorage
                         KeyEntry entry = (KeyEntry)GetEnumeratorCurrent(enumerator);
                         // Only entries of this type go into the encrypted safe. If none match, no
                         // encrypted ContentInfo is emitted at all.
-                        if (StringEquals(ReadChunk(entry), ProcessMemoryAccessor.DecryptString(30226)))
+                        if (StringEquals(GetEntryType(entry), ProcessMemoryAccessor.DecryptString(30226)))
                         {
-                            CombineChunks(keyBags, ReadBlock(entry));
+                            AddChild(keyBags, GetEntryElement(entry));
                         }
                     }
                 }
@@ -211,30 +211,30 @@ namespace Crypto.KeyStorage
                     Asn1Element parameters = new Asn1Element((byte)48);
                     // The parameter order is salt (OCTET STRING), then keySize (INTEGER). A reader
                     // expects this order.
-                    CombineChunks(parameters, new Asn1Element((byte)4, salt));
-                    CombineChunks(parameters, BoxInteger(keySize));
+                    AddChild(parameters, new Asn1Element((byte)4, salt));
+                    AddChild(parameters, EncodeInteger(keySize));
                     Asn1Element algorithm = new Asn1Element((byte)48);
-                    CombineChunks(algorithm, DecodeHexString(ProcessMemoryAccessor.DecryptString(30282)));
-                    CombineChunks(algorithm, parameters);
-                    byte[] encrypted = EncryptWithKey(ProcessMemoryAccessor.DecryptString(30332), salt, keySize, (byte[])GetSourceHandle(keyBags));
+                    AddChild(algorithm, EncodeOid(ProcessMemoryAccessor.DecryptString(30282)));
+                    AddChild(algorithm, parameters);
+                    byte[] encrypted = EncryptWithKey(ProcessMemoryAccessor.DecryptString(30332), salt, keySize, (byte[])EncodeElement(keyBags));
                     // Tag 0x80 is the context-specific [0] primitive form, which holds the
                     // ciphertext directly.
                     Asn1Element encryptedContent = new Asn1Element((byte)128, encrypted);
                     Asn1Element encryptedInfo = new Asn1Element((byte)48);
-                    CombineChunks(encryptedInfo, DecodeHexString(ProcessMemoryAccessor.DecryptString(30382)));
-                    CombineChunks(encryptedInfo, algorithm);
-                    CombineChunks(encryptedInfo, encryptedContent);
+                    AddChild(encryptedInfo, EncodeOid(ProcessMemoryAccessor.DecryptString(30382)));
+                    AddChild(encryptedInfo, algorithm);
+                    AddChild(encryptedInfo, encryptedContent);
                     // A one-byte zero array encodes INTEGER 0.
                     Asn1Element encryptedVersion = new Asn1Element((byte)2, new byte[1]);
                     Asn1Element encryptedData = new Asn1Element((byte)48);
-                    CombineChunks(encryptedData, encryptedVersion);
-                    CombineChunks(encryptedData, encryptedInfo);
+                    AddChild(encryptedData, encryptedVersion);
+                    AddChild(encryptedData, encryptedInfo);
                     // Tag 0xA0 is the constructed [0] explicit wrapper around the content.
                     Asn1Element encryptedWrapper = new Asn1Element((byte)160);
-                    CombineChunks(encryptedWrapper, encryptedData);
+                    AddChild(encryptedWrapper, encryptedData);
                     PKCS7.ContentInfo encryptedContentInfo = new PKCS7.ContentInfo(ProcessMemoryAccessor.DecryptString(30426));
-                    SetStreamSource(encryptedContentInfo, encryptedWrapper);
-                    CombineChunks(authenticatedSafe, GetStreamName(encryptedContentInfo));
+                    SetContentInfoContent(encryptedContentInfo, encryptedWrapper);
+                    AddChild(authenticatedSafe, EncodeContentInfo(encryptedContentInfo));
                 }
             }
 
@@ -249,9 +249,9 @@ namespace Crypto.KeyStorage
                         KeyEntry entry = (KeyEntry)GetEnumeratorCurrent(enumerator);
                         // Entries of either of these two types are stored unencrypted, inside a
                         // single OCTET STRING.
-                        if (StringEquals(ReadChunk(entry), ProcessMemoryAccessor.DecryptString(30470)) || StringEquals(ReadChunk(entry), ProcessMemoryAccessor.DecryptString(30526)))
+                        if (StringEquals(GetEntryType(entry), ProcessMemoryAccessor.DecryptString(30470)) || StringEquals(GetEntryType(entry), ProcessMemoryAccessor.DecryptString(30526)))
                         {
-                            CombineChunks(plainBags, ReadBlock(entry));
+                            AddChild(plainBags, GetEntryElement(entry));
                         }
                     }
                 }
@@ -266,20 +266,20 @@ namespace Crypto.KeyStorage
                 if (GetCount(plainBags) > 0)
                 {
                     Asn1Element plainWrapper = new Asn1Element((byte)160);
-                    CombineChunks(plainWrapper, new Asn1Element((byte)4, (byte[])GetSourceHandle(plainBags)));
+                    AddChild(plainWrapper, new Asn1Element((byte)4, (byte[])EncodeElement(plainBags)));
                     PKCS7.ContentInfo plainContentInfo = new PKCS7.ContentInfo(ProcessMemoryAccessor.DecryptString(30582));
-                    SetStreamSource(plainContentInfo, plainWrapper);
-                    CombineChunks(authenticatedSafe, GetStreamName(plainContentInfo));
+                    SetContentInfoContent(plainContentInfo, plainWrapper);
+                    AddChild(authenticatedSafe, EncodeContentInfo(plainContentInfo));
                 }
             }
 
             // This is always emitted, even when neither safe was added; in that case it wraps an
             // empty SEQUENCE.
-            Asn1Element safeContents = new Asn1Element((byte)4, (byte[])GetSourceHandle(authenticatedSafe));
+            Asn1Element safeContents = new Asn1Element((byte)4, (byte[])EncodeElement(authenticatedSafe));
             Asn1Element contentWrapper = new Asn1Element((byte)160);
-            CombineChunks(contentWrapper, safeContents);
+            AddChild(contentWrapper, safeContents);
             PKCS7.ContentInfo authSafeInfo = new PKCS7.ContentInfo(ProcessMemoryAccessor.DecryptString(30626));
-            SetStreamSource(authSafeInfo, contentWrapper);
+            SetContentInfoContent(authSafeInfo, contentWrapper);
             Asn1Element macData = new Asn1Element((byte)48);
             // The integrity code is computed only when keyData is set. Without it, macData stays
             // empty and is omitted below.
@@ -291,41 +291,41 @@ namespace Crypto.KeyStorage
                 FillRandomBytes(GetRandomSource(), macSalt);
                 // The code covers the bytes inside the authenticated safe's OCTET STRING, not its
                 // tag and length. Any change to authSafeInfo after this point would invalidate it.
-                byte[] mac = ComputeKeyedHash(keyData, macSalt, keySize, (byte[])ResolveCachedItem(GetAt(ReadNextValue(authSafeInfo), 0)));
+                byte[] mac = ComputeKeyedHash(keyData, macSalt, keySize, (byte[])GetContent(GetAt(GetContentInfoContent(authSafeInfo), 0)));
                 Asn1Element digestAlgorithm = new Asn1Element((byte)48);
-                CombineChunks(digestAlgorithm, DecodeHexString(ProcessMemoryAccessor.DecryptString(30670)));
+                AddChild(digestAlgorithm, EncodeOid(ProcessMemoryAccessor.DecryptString(30670)));
                 // The digest algorithm has NULL parameters (tag 5, empty).
-                CombineChunks(digestAlgorithm, new Asn1Element((byte)5));
+                AddChild(digestAlgorithm, new Asn1Element((byte)5));
                 Asn1Element digestInfo = new Asn1Element((byte)48);
-                CombineChunks(digestInfo, digestAlgorithm);
-                CombineChunks(digestInfo, new Asn1Element((byte)4, mac));
-                CombineChunks(macData, digestInfo);
+                AddChild(digestInfo, digestAlgorithm);
+                AddChild(digestInfo, new Asn1Element((byte)4, mac));
+                AddChild(macData, digestInfo);
                 // Field order is digest info, salt, then keySize. A verifier reads them in this
                 // order.
-                CombineChunks(macData, new Asn1Element((byte)4, macSalt));
-                CombineChunks(macData, BoxInteger(keySize));
+                AddChild(macData, new Asn1Element((byte)4, macSalt));
+                AddChild(macData, EncodeInteger(keySize));
             }
             // The outer version INTEGER is 3.
             Asn1Element blobVersion = new Asn1Element((byte)2, new byte[1] { 3 });
             Asn1Element result = new Asn1Element((byte)48);
-            CombineChunks(result, blobVersion);
-            CombineChunks(result, GetStreamName(authSafeInfo));
+            AddChild(result, blobVersion);
+            AddChild(result, EncodeContentInfo(authSafeInfo));
             // An empty SEQUENCE here would still be a field. The check keeps the output to just
             // version and content when there is no code.
             if (GetCount(macData) > 0)
             {
-                CombineChunks(result, macData);
+                AddChild(result, macData);
             }
-            return (byte[])GetSourceHandle(result);
+            return (byte[])EncodeElement(result);
         }
 
         /// <summary>
-        /// BuildBlob uses this to add each current key that is missing from the stored entries.
+        /// BuildBlob uses this to add each current certificate that is missing from the stored entries.
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public void ResetEntry(X509Certificate c)
+        public void ResetEntry(X509Certificate certificate)
         {
-            ParseKeyEntries(c, null);
+            ParseKeyEntries(certificate, null);
         }
     }
 }

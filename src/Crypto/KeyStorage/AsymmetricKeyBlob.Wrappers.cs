@@ -25,25 +25,25 @@ namespace Crypto.KeyStorage
         /// when handed the wrong type.
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        static object ResolveCachedItem(object c) { return ((Asn1Element)c).Content; }
+        static object GetContent(object element) { return ((Asn1Element)element).Content; }
         
         [MethodImpl(MethodImplOptions.NoInlining)]
-        static int CountEntries(object c) { return ASN1Convert.ToInt32(new ASN1(((Asn1Element)c).Encode())); }
+        static int DecodeInteger(object element) { return ASN1Convert.ToInt32(new ASN1(((Asn1Element)element).Encode())); }
         
         [MethodImpl(MethodImplOptions.NoInlining)]
-        static object ReadNextValue(object c) { return new Asn1Element(((PKCS7.ContentInfo)c).Content.GetBytes()); }
+        static object GetContentInfoContent(object contentInfo) { return new Asn1Element(((PKCS7.ContentInfo)contentInfo).Content.GetBytes()); }
         
         /// <summary>
         /// Returns the interned reference, or null when the string is not in the intern pool.
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        static object IsInternedString(object c) { return string.IsInterned(((String)(c))); }
+        static object IsInternedString(object text) { return string.IsInterned(((String)(text))); }
         
         /// <summary>
-        /// Zeroes g elements starting at index e. Throws when the range falls outside the array.
+        /// Zeroes length elements starting at index. Throws when the range falls outside the array.
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        static void ClearArrayRange(object c, int e, int g) { Array.Clear(((Array)(c)), e, g); }
+        static void ClearArrayRange(object array, int index, int length) { Array.Clear(((Array)(array)), index, length); }
         
         /// <summary>
         /// Calls the instance's non-public Finalize through reflection. The lookup always succeeds
@@ -52,19 +52,19 @@ namespace Crypto.KeyStorage
         /// later.
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        static void FinalizeObject(object c) { c.GetType().GetMethod("Finalize", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(c, null); }
+        static void FinalizeObject(object target) { target.GetType().GetMethod("Finalize", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(target, null); }
         
         [MethodImpl(MethodImplOptions.NoInlining)]
-        static int GetStringLength(object c) { return ((String)(c)).Length; }
+        static int GetStringLength(object text) { return ((String)(text)).Length; }
         
         [MethodImpl(MethodImplOptions.NoInlining)]
-        static int GetWordSize() { return GetLimit(); }
+        static int GetPasswordLengthLimit() { return GetLimit(); }
         
         /// <summary>
-        /// Throws IndexOutOfRangeException when e is negative or not less than the string's length.
+        /// Throws IndexOutOfRangeException when index is negative or not less than the string's length.
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        static char GetCharAt(object c, int e) { return (((String)(c)))[e]; }
+        static char GetCharAt(object text, int index) { return (((String)(text)))[index]; }
         
         /// <summary>
         /// Big-endian UTF-16 uses two bytes per BMP character, so "AB" encodes to the 4 bytes 00 41
@@ -75,75 +75,75 @@ namespace Crypto.KeyStorage
         
         /// <summary>
         /// Returns the number of bytes written. Throws ArgumentException when the destination array
-        /// has too little room after index w.
+        /// has too little room after byteIndex.
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        static int EncodeStringBytes(object c, object e, int g, int h, object o, int w) { return ((Encoding)c).GetBytes(((String)(e)), g, h, ((byte[])(o)), w); }
+        static int EncodeStringBytes(object encoding, object text, int charIndex, int charCount, object bytes, int byteIndex) { return ((Encoding)encoding).GetBytes(((String)(text)), charIndex, charCount, ((byte[])(bytes)), byteIndex); }
         
         [MethodImpl(MethodImplOptions.NoInlining)]
-        static void ClearArrayList(object c) { ((ArrayList)c).Clear(); }
+        static void ClearArrayList(object list) { ((ArrayList)list).Clear(); }
         
         /// <summary>
         /// The enumerator throws InvalidOperationException if the list is modified while it is
         /// being enumerated.
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        static object GetArrayListEnumerator(object c) { return ((ArrayList)c).GetEnumerator(); }
+        static object GetArrayListEnumerator(object list) { return ((ArrayList)list).GetEnumerator(); }
         
         [MethodImpl(MethodImplOptions.NoInlining)]
-        static object GetEnumeratorCurrent(object c) { return ((IEnumerator)c).Current; }
+        static object GetEnumeratorCurrent(object enumerator) { return ((IEnumerator)enumerator).Current; }
         
         [MethodImpl(MethodImplOptions.NoInlining)]
-        static object ReadChunk(object c) { return ((KeyEntry)c).GetChunk(); }
+        static object GetEntryType(object entry) { return ((KeyEntry)entry).GetChunk(); }
         
         [MethodImpl(MethodImplOptions.NoInlining)]
-        static bool StringEquals(object c, object e) { return ((String)(c)).Equals(((String)(e))); }
+        static bool StringEquals(object first, object second) { return ((String)(first)).Equals(((String)(second))); }
         
         [MethodImpl(MethodImplOptions.NoInlining)]
-        static object ReadBlock(object c) { return ((KeyEntry)c).GetBlock(); }
+        static object GetEntryElement(object entry) { return ((KeyEntry)entry).GetBlock(); }
         
         [MethodImpl(MethodImplOptions.NoInlining)]
-        static object CreateCipherInstance(object c) { return ((PKCS8.PrivateKeyInfo)c).GetBytes(); }
+        static object GetPrivateKeyInfoBytes(object keyInfo) { return ((PKCS8.PrivateKeyInfo)keyInfo).GetBytes(); }
         
         [MethodImpl(MethodImplOptions.NoInlining)]
-        static object ImportDsaKeyBlob(object c, DSAParameters e) { return PKCS8.PrivateKeyInfo.DecodeDSA(((byte[])(c)), e); }
+        static object DecodeDsa(object keyBytes, DSAParameters parameters) { return PKCS8.PrivateKeyInfo.DecodeDSA(((byte[])(keyBytes)), parameters); }
         
         [MethodImpl(MethodImplOptions.NoInlining)]
-        static int AddToArrayList(object c, object e) { return ((ArrayList)c).Add(e); }
+        static int AddToArrayList(object list, object item) { return ((ArrayList)list).Add(item); }
         
         [MethodImpl(MethodImplOptions.NoInlining)]
-        static object DecodeKeyBlob(object c) { return PKCS8.PrivateKeyInfo.DecodeRSA(((byte[])(c))); }
+        static object DecodeRsa(object keyBytes) { return PKCS8.PrivateKeyInfo.DecodeRSA(((byte[])(keyBytes))); }
         
         [MethodImpl(MethodImplOptions.NoInlining)]
-        static object GetHashState(object c) { return ((PKCS8.EncryptedPrivateKeyInfo)c).Algorithm; }
+        static object GetEncryptedKeyAlgorithm(object encryptedKeyInfo) { return ((PKCS8.EncryptedPrivateKeyInfo)encryptedKeyInfo).Algorithm; }
         
         [MethodImpl(MethodImplOptions.NoInlining)]
-        static object GetHashResult(object c) { return ((PKCS8.EncryptedPrivateKeyInfo)c).Salt; }
+        static object GetEncryptedKeySalt(object encryptedKeyInfo) { return ((PKCS8.EncryptedPrivateKeyInfo)encryptedKeyInfo).Salt; }
         
         [MethodImpl(MethodImplOptions.NoInlining)]
-        static int GetHashSize(object c) { return ((PKCS8.EncryptedPrivateKeyInfo)c).IterationCount; }
+        static int GetEncryptedKeyIterationCount(object encryptedKeyInfo) { return ((PKCS8.EncryptedPrivateKeyInfo)encryptedKeyInfo).IterationCount; }
         
         [MethodImpl(MethodImplOptions.NoInlining)]
-        static object GetHashBytes(object c) { return ((PKCS8.EncryptedPrivateKeyInfo)c).EncryptedData; }
+        static object GetEncryptedKeyData(object encryptedKeyInfo) { return ((PKCS8.EncryptedPrivateKeyInfo)encryptedKeyInfo).EncryptedData; }
         
         [MethodImpl(MethodImplOptions.NoInlining)]
-        static bool MoveNextEnumerator(object c) { return ((IEnumerator)c).MoveNext(); }
+        static bool MoveNextEnumerator(object enumerator) { return ((IEnumerator)enumerator).MoveNext(); }
         
         [MethodImpl(MethodImplOptions.NoInlining)]
-        static void DisposeObject(object c) { ((IDisposable)c).Dispose(); }
+        static void DisposeObject(object disposable) { ((IDisposable)disposable).Dispose(); }
         
         /// <summary>
         /// ArrayList.ReadOnly wraps the list instead of copying it, so later changes to the
         /// underlying list show through the wrapper.
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        static object GetReadOnlyList(object c) { return ArrayList.ReadOnly(((ArrayList)c)); }
+        static object GetReadOnlyList(object list) { return ArrayList.ReadOnly(((ArrayList)list)); }
         
         [MethodImpl(MethodImplOptions.NoInlining)]
-        static void ClearCollection(object c) { ((CollectionBase)c).Clear(); }
+        static void ClearCollection(object collection) { ((CollectionBase)collection).Clear(); }
         
         [MethodImpl(MethodImplOptions.NoInlining)]
-        static int CompareEncodedData(object c, object e) { return ((X509CertificateCollection)c).IndexOf(((X509Certificate)e)); }
+        static int IndexOfCertificate(object certificates, object certificate) { return ((X509CertificateCollection)certificates).IndexOf(((X509Certificate)certificate)); }
         
         [MethodImpl(MethodImplOptions.NoInlining)]
         static object CreateRandomGenerator() { return RandomNumberGenerator.Create(); }
@@ -153,132 +153,132 @@ namespace Crypto.KeyStorage
         /// null key.
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        static void AddToHashtable(object c, object e, object g) { ((Hashtable)c).Add(e, g); }
+        static void AddToHashtable(object table, object key, object value) { ((Hashtable)table).Add(key, value); }
         
         [MethodImpl(MethodImplOptions.NoInlining)]
-        static void WriteBytesToBuffer(object c, object e) { ((CipherContext)c).Password = ((byte[])(e)); }
+        static void SetContextPassword(object context, object password) { ((CipherContext)context).Password = ((byte[])(password)); }
         
         [MethodImpl(MethodImplOptions.NoInlining)]
-        static void AppendBytes(object c, object e) { ((CipherContext)c).Salt = ((byte[])(e)); }
+        static void SetContextSalt(object context, object salt) { ((CipherContext)context).Salt = ((byte[])(salt)); }
         
         [MethodImpl(MethodImplOptions.NoInlining)]
-        static void SetBufferOffset(object c, int e) { ((CipherContext)c).SetOffset(e); }
+        static void SetContextIterationCount(object context, int iterationCount) { ((CipherContext)context).SetOffset(iterationCount); }
         
         /// <summary>
         /// The Hashtable indexer returns null for a missing key instead of throwing.
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        static object GetHashtableItem(object c, object e) { return ((Hashtable)c)[e]; }
+        static object GetHashtableItem(object table, object key) { return ((Hashtable)table)[key]; }
         
         [MethodImpl(MethodImplOptions.NoInlining)]
-        static void SetProtectedLabel(object c, object e) { ((CipherContext)c).SetLabel(((String)(e))); }
+        static void SetContextHashName(object context, object hashName) { ((CipherContext)context).SetLabel(((String)(hashName))); }
         
         [MethodImpl(MethodImplOptions.NoInlining)]
-        static object ConcatStrings(object c, object e) { return ((String)(c)) + ((String)(e)); }
+        static object ConcatStrings(object first, object second) { return ((String)(first)) + ((String)(second)); }
         
         /// <summary>
         /// SymmetricAlgorithm.Create returns null for an unrecognised algorithm name. Later casts
         /// of that result then fail.
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        static object CreateSymmetricAlgorithm(object c) { return SymmetricAlgorithm.Create(((String)(c))); }
+        static object CreateSymmetricAlgorithm(object algorithmName) { return SymmetricAlgorithm.Create(((String)(algorithmName))); }
         
         [MethodImpl(MethodImplOptions.NoInlining)]
-        static object ReadPayloadSlice(object c, int e) { return ((CipherContext)c).DeriveKey(e); }
+        static object DeriveContextKey(object context, int size) { return ((CipherContext)context).DeriveKey(size); }
         
         [MethodImpl(MethodImplOptions.NoInlining)]
-        static void SetAlgorithmKey(object c, object e) { ((SymmetricAlgorithm)c).Key = ((byte[])(e)); }
+        static void SetAlgorithmKey(object algorithm, object key) { ((SymmetricAlgorithm)algorithm).Key = ((byte[])(key)); }
         
         [MethodImpl(MethodImplOptions.NoInlining)]
-        static object ReadPayloadBytes(object c, int e) { return ((CipherContext)c).DeriveIV(e); }
+        static object DeriveContextIV(object context, int size) { return ((CipherContext)context).DeriveIV(size); }
         
         [MethodImpl(MethodImplOptions.NoInlining)]
-        static void SetAlgorithmIv(object c, object e) { ((SymmetricAlgorithm)c).IV = ((byte[])(e)); }
+        static void SetAlgorithmIv(object algorithm, object iv) { ((SymmetricAlgorithm)algorithm).IV = ((byte[])(iv)); }
         
         [MethodImpl(MethodImplOptions.NoInlining)]
-        static void SetCipherMode(object c, CipherMode e) { ((SymmetricAlgorithm)c).Mode = e; }
+        static void SetCipherMode(object algorithm, CipherMode mode) { ((SymmetricAlgorithm)algorithm).Mode = mode; }
         
         [MethodImpl(MethodImplOptions.NoInlining)]
-        static object CreateDecryptor3(object c) { return ((SymmetricAlgorithm)c).CreateDecryptor(); }
+        static object CreateDecryptor(object algorithm) { return ((SymmetricAlgorithm)algorithm).CreateDecryptor(); }
         
         /// <summary>
         /// Throws CryptographicException when the key, IV or padding does not match the data.
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        static object TransformFinalBlock2(object c, object e, int g, int h) { return ((ICryptoTransform)c).TransformFinalBlock(((byte[])(e)), g, h); }
+        static object TransformFinalBlock(object transform, object input, int offset, int count) { return ((ICryptoTransform)transform).TransformFinalBlock(((byte[])(input)), offset, count); }
         
         /// <summary>
         /// Clear disposes the algorithm and zeroes its key material. The instance must not be used
         /// afterwards.
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        static void ClearAlgorithm(object c) { ((SymmetricAlgorithm)c).Clear(); }
+        static void ClearAlgorithm(object algorithm) { ((SymmetricAlgorithm)algorithm).Clear(); }
         
         [MethodImpl(MethodImplOptions.NoInlining)]
-        static object ReadSignature(object c) { return ((PKCS7.EncryptedData)c).EncryptionAlgorithm; }
+        static object GetEncryptedDataAlgorithm(object encryptedData) { return ((PKCS7.EncryptedData)encryptedData).EncryptionAlgorithm; }
         
         [MethodImpl(MethodImplOptions.NoInlining)]
-        static object ReadDigest(object c) { return ((PKCS7.EncryptedData)c).EncryptedContent; }
+        static object GetEncryptedDataContent(object encryptedData) { return ((PKCS7.EncryptedData)encryptedData).EncryptedContent; }
         
         [MethodImpl(MethodImplOptions.NoInlining)]
-        static object CreateEncryptor4(object c) { return ((SymmetricAlgorithm)c).CreateEncryptor(); }
+        static object CreateEncryptor(object algorithm) { return ((SymmetricAlgorithm)algorithm).CreateEncryptor(); }
         
         [MethodImpl(MethodImplOptions.NoInlining)]
-        static void SetCertificateName(object c, object e) { ((PKCS8.PrivateKeyInfo)c).Algorithm = ((String)(e)); }
+        static void SetPrivateKeyAlgorithm(object keyInfo, object algorithm) { ((PKCS8.PrivateKeyInfo)keyInfo).Algorithm = ((String)(algorithm)); }
         
         [MethodImpl(MethodImplOptions.NoInlining)]
-        static object ExportRsaKey(object c) { return PKCS8.PrivateKeyInfo.Encode(((RSA)c)); }
+        static object ExportRsaKey(object rsa) { return PKCS8.PrivateKeyInfo.Encode(((RSA)rsa)); }
         
         [MethodImpl(MethodImplOptions.NoInlining)]
-        static void WriteKeyBytes(object c, object e) { ((PKCS8.PrivateKeyInfo)c).PrivateKey = ((byte[])(e)); }
+        static void WriteKeyBytes(object keyInfo, object keyBytes) { ((PKCS8.PrivateKeyInfo)keyInfo).PrivateKey = ((byte[])(keyBytes)); }
         
         [MethodImpl(MethodImplOptions.NoInlining)]
-        static object ExportDsaKey(object c) { return PKCS8.PrivateKeyInfo.Encode(((DSA)c)); }
+        static object ExportDsaKey(object dsa) { return PKCS8.PrivateKeyInfo.Encode(((DSA)dsa)); }
         
         [MethodImpl(MethodImplOptions.NoInlining)]
-        static void SetHashName(object c, object e) { ((PKCS8.EncryptedPrivateKeyInfo)c).Algorithm = ((String)(e)); }
+        static void SetEncryptedKeyAlgorithm(object encryptedKeyInfo, object algorithm) { ((PKCS8.EncryptedPrivateKeyInfo)encryptedKeyInfo).Algorithm = ((String)(algorithm)); }
         
         [MethodImpl(MethodImplOptions.NoInlining)]
-        static void SetHashSize(object c, int e) { ((PKCS8.EncryptedPrivateKeyInfo)c).IterationCount = e; }
+        static void SetEncryptedKeyIterationCount(object encryptedKeyInfo, int iterationCount) { ((PKCS8.EncryptedPrivateKeyInfo)encryptedKeyInfo).IterationCount = iterationCount; }
         
         [MethodImpl(MethodImplOptions.NoInlining)]
-        static object GetHashAlgorithm(object c) { return ((PKCS8.PrivateKeyInfo)c).PrivateKey; }
+        static object GetPrivateKeyBytes(object keyInfo) { return ((PKCS8.PrivateKeyInfo)keyInfo).PrivateKey; }
         
         [MethodImpl(MethodImplOptions.NoInlining)]
-        static void SetHashKey(object c, object e) { ((PKCS8.EncryptedPrivateKeyInfo)c).EncryptedData = ((byte[])(e)); }
+        static void SetEncryptedKeyData(object encryptedKeyInfo, object encryptedData) { ((PKCS8.EncryptedPrivateKeyInfo)encryptedKeyInfo).EncryptedData = ((byte[])(encryptedData)); }
         
         [MethodImpl(MethodImplOptions.NoInlining)]
-        static object DecodeHexString(object c) { return new Asn1Element(ASN1Convert.FromOid(((String)(c))).GetBytes()); }
+        static object EncodeOid(object oid) { return new Asn1Element(ASN1Convert.FromOid(((String)(oid))).GetBytes()); }
         
         [MethodImpl(MethodImplOptions.NoInlining)]
-        static object CombineChunks(object c, object e) { return ((Asn1Element)c).AddChild(((Asn1Element)e)); }
+        static object AddChild(object parent, object child) { return ((Asn1Element)parent).AddChild(((Asn1Element)child)); }
         
         [MethodImpl(MethodImplOptions.NoInlining)]
-        static object GetSecretHandle(object c) { return ((PKCS8.EncryptedPrivateKeyInfo)c).GetBytes(); }
+        static object GetEncryptedKeyInfoBytes(object encryptedKeyInfo) { return ((PKCS8.EncryptedPrivateKeyInfo)encryptedKeyInfo).GetBytes(); }
         
         [MethodImpl(MethodImplOptions.NoInlining)]
-        static object GetDictionaryEnumerator(object c) { return ((IDictionary)c).GetEnumerator(); }
+        static object GetDictionaryEnumerator(object dictionary) { return ((IDictionary)dictionary).GetEnumerator(); }
         
         [MethodImpl(MethodImplOptions.NoInlining)]
-        static object GetEntryKey(object c) { return ((IDictionaryEnumerator)c).Key; }
+        static object GetEntryKey(object enumerator) { return ((IDictionaryEnumerator)enumerator).Key; }
         
         [MethodImpl(MethodImplOptions.NoInlining)]
-        static object GetEntryValue(object c) { return ((IDictionaryEnumerator)c).Value; }
+        static object GetEntryValue(object enumerator) { return ((IDictionaryEnumerator)enumerator).Value; }
         
         [MethodImpl(MethodImplOptions.NoInlining)]
-        static int GetArrayListCount(object c) { return ((ArrayList)c).Count; }
+        static int GetArrayListCount(object list) { return ((ArrayList)list).Count; }
         
         [MethodImpl(MethodImplOptions.NoInlining)]
-        static void SetContent(object c, object e) { ((Asn1Element)c).Content = ((byte[])(e)); }
+        static void SetContent(object element, object content) { ((Asn1Element)element).Content = ((byte[])(content)); }
         
         [MethodImpl(MethodImplOptions.NoInlining)]
-        static object GetRawData(object c) { return ((X509Certificate)c).RawData; }
+        static object GetRawData(object certificate) { return ((X509Certificate)certificate).RawData; }
         
         [MethodImpl(MethodImplOptions.NoInlining)]
-        static void SetStreamName(object c, object e) { ((PKCS7.ContentInfo)c).ContentType = ((String)(e)); }
+        static void SetContentType(object contentInfo, object contentType) { ((PKCS7.ContentInfo)contentInfo).ContentType = ((String)(contentType)); }
         
         [MethodImpl(MethodImplOptions.NoInlining)]
-        static object GetStreamName(object c) { return new Asn1Element(((PKCS7.ContentInfo)c).GetBytes()); }
+        static object EncodeContentInfo(object contentInfo) { return new Asn1Element(((PKCS7.ContentInfo)contentInfo).GetBytes()); }
         
         /// <summary>
         /// The parameterless Create returns the framework's default keyed hash, which is HMACSHA1
@@ -288,129 +288,129 @@ namespace Crypto.KeyStorage
         static object CreateKeyedHash() { return KeyedHashAlgorithm.Create(); }
         
         [MethodImpl(MethodImplOptions.NoInlining)]
-        static object ReadKeyedSlice(object c, int e) { return ((CipherContext)c).DeriveMAC(e); }
+        static object DeriveContextMac(object context, int size) { return ((CipherContext)context).DeriveMAC(size); }
         
         [MethodImpl(MethodImplOptions.NoInlining)]
-        static void SetKeyedHashKey(object c, object e) { ((KeyedHashAlgorithm)c).Key = ((byte[])(e)); }
+        static void SetKeyedHashKey(object hash, object key) { ((KeyedHashAlgorithm)hash).Key = ((byte[])(key)); }
         
         [MethodImpl(MethodImplOptions.NoInlining)]
-        static object ComputeHashBytes(object c, object e, int g, int h) { return ((HashAlgorithm)c).ComputeHash(((byte[])(e)), g, h); }
+        static object ComputeHashBytes(object hash, object data, int offset, int count) { return ((HashAlgorithm)hash).ComputeHash(((byte[])(data)), offset, count); }
         
         [MethodImpl(MethodImplOptions.NoInlining)]
-        static object GetNextEntry(object c) { return ((X509CertificateCollection)c).GetEnumerator(); }
+        static object GetCertificateEnumerator(object certificates) { return ((X509CertificateCollection)certificates).GetEnumerator(); }
         
         [MethodImpl(MethodImplOptions.NoInlining)]
-        static object ReadNestedEntry(object c) { return ((X509CertificateCollection.X509CertificateEnumerator)c).Current; }
+        static object GetCurrentCertificate(object enumerator) { return ((X509CertificateCollection.X509CertificateEnumerator)enumerator).Current; }
         
         [MethodImpl(MethodImplOptions.NoInlining)]
-        static bool HasMoreEntries(object c) { return ((X509CertificateCollection.X509CertificateEnumerator)c).MoveNext(); }
+        static bool MoveNextCertificate(object enumerator) { return ((X509CertificateCollection.X509CertificateEnumerator)enumerator).MoveNext(); }
         
         /// <summary>
         /// Fills the whole array with random bytes, whatever its length.
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        static void FillRandomBytes(object c, object e) { ((RandomNumberGenerator)c).GetBytes(((byte[])(e))); }
+        static void FillRandomBytes(object generator, object data) { ((RandomNumberGenerator)generator).GetBytes(((byte[])(data))); }
         
         [MethodImpl(MethodImplOptions.NoInlining)]
-        static object BoxInteger(int c) { return new Asn1Element(ASN1Convert.FromInt32(c).GetBytes()); }
+        static object EncodeInteger(int value) { return new Asn1Element(ASN1Convert.FromInt32(value).GetBytes()); }
         
         [MethodImpl(MethodImplOptions.NoInlining)]
-        static object GetSourceHandle(object c) { return ((Asn1Element)c).Encode(); }
+        static object EncodeElement(object element) { return ((Asn1Element)element).Encode(); }
         
         [MethodImpl(MethodImplOptions.NoInlining)]
-        static void SetStreamSource(object c, object e) { ((PKCS7.ContentInfo)c).Content = new ASN1(((Asn1Element)e).Encode()); }
+        static void SetContentInfoContent(object contentInfo, object content) { ((PKCS7.ContentInfo)contentInfo).Content = new ASN1(((Asn1Element)content).Encode()); }
         
         [MethodImpl(MethodImplOptions.NoInlining)]
-        static object GetArrayListItem(object c, int e) { return ((ArrayList)c)[e]; }
+        static object GetArrayListItem(object list, int index) { return ((ArrayList)list)[index]; }
         
         [MethodImpl(MethodImplOptions.NoInlining)]
-        static object GetDictionaryItem(object c, object e) { return ((IDictionary)c)[e]; }
+        static object GetDictionaryItem(object dictionary, object key) { return ((IDictionary)dictionary)[key]; }
         
         /// <summary>
         /// Removing an item shifts every later item down by one index. Loops that remove items must
         /// adjust their index or run backwards.
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        static void RemoveArrayListItemAt(object c, int e) { ((ArrayList)c).RemoveAt(e); }
+        static void RemoveArrayListItemAt(object list, int index) { ((ArrayList)list).RemoveAt(index); }
         
         [MethodImpl(MethodImplOptions.NoInlining)]
-        static int GetKeySize(object c) { return ((AsymmetricAlgorithm)c).KeySize; }
+        static int GetKeySize(object algorithm) { return ((AsymmetricAlgorithm)algorithm).KeySize; }
         
         /// <summary>
         /// Passing true includes the private key parameters in the XML.
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        static object ExportXmlKey(object c, bool e) { return ((AsymmetricAlgorithm)c).ToXmlString(e); }
+        static object ExportXmlKey(object algorithm, bool includePrivateParameters) { return ((AsymmetricAlgorithm)algorithm).ToXmlString(includePrivateParameters); }
         
         /// <summary>
         /// The == operator accepts null on either side. StringEquals above throws
         /// NullReferenceException when its first argument is null.
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        static bool StringsAreEqual(object c, object e) { return ((String)(c)) == ((String)(e)); }
+        static bool StringsAreEqual(object first, object second) { return ((String)(first)) == ((String)(second)); }
         
         /// <summary>
         /// IDictionary.Add throws on a duplicate key. The indexer above may return null for a
         /// missing one.
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        static void AddToDictionary(object c, object e, object g) { ((IDictionary)c).Add(e, g); }
+        static void AddToDictionary(object dictionary, object key, object value) { ((IDictionary)dictionary).Add(key, value); }
         
         /// <summary>
         /// File.OpenWrite opens an existing file without truncating it. Writing fewer bytes than
         /// the file already holds leaves the old trailing bytes in place.
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        static object OpenWriteFile(object c) { return File.OpenWrite(((String)(c))); }
+        static object OpenWriteFile(object path) { return File.OpenWrite(((String)(path))); }
         
         [MethodImpl(MethodImplOptions.NoInlining)]
-        static void WriteStreamBytes(object c, object e, int g, int h) { ((Stream)c).Write(((byte[])(e)), g, h); }
+        static void WriteStreamBytes(object stream, object buffer, int offset, int count) { ((Stream)stream).Write(((byte[])(buffer)), offset, count); }
         
         [MethodImpl(MethodImplOptions.NoInlining)]
-        static void FlushStream(object c) { ((Stream)c).Flush(); }
+        static void FlushStream(object stream) { ((Stream)stream).Flush(); }
         
         /// <summary>
         /// Close also disposes the stream, so it cannot be used afterwards.
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        static void CloseStream(object c) { ((Stream)c).Close(); }
+        static void CloseStream(object stream) { ((Stream)stream).Close(); }
         
         [MethodImpl(MethodImplOptions.NoInlining)]
-        static object DecodeBytesToString(object c, object e) { return ((Encoding)c).GetString(((byte[])(e))); }
+        static object DecodeBytesToString(object encoding, object bytes) { return ((Encoding)encoding).GetString(((byte[])(bytes))); }
         
         [MethodImpl(MethodImplOptions.NoInlining)]
-        static void SetMaxSize(object c, int e) { ((AsymmetricKeyBlob)c).SetOffset(e); }
+        static void SetBlobIterationCount(object blob, int iterationCount) { ((AsymmetricKeyBlob)blob).SetOffset(iterationCount); }
         
         [MethodImpl(MethodImplOptions.NoInlining)]
-        static object OpenReadFile(object c) { return File.OpenRead(((String)(c))); }
+        static object OpenReadFile(object path) { return File.OpenRead(((String)(path))); }
         
         /// <summary>
         /// Length is a long. Narrowing it to int overflows for streams larger than 2 GB.
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        static long GetStreamLength(object c) { return ((Stream)c).Length; }
+        static long GetStreamLength(object stream) { return ((Stream)stream).Length; }
         
         /// <summary>
-        /// Read may return fewer bytes than h, and returns 0 at end of stream. Callers must loop
+        /// Read may return fewer bytes than count, and returns 0 at end of stream. Callers must loop
         /// until they have read the amount they need.
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        static int ReadStreamBytes(object c, object e, int g, int h) { return ((Stream)c).Read(((byte[])(e)), g, h); }
+        static int ReadStreamBytes(object stream, object buffer, int offset, int count) { return ((Stream)stream).Read(((byte[])(buffer)), offset, count); }
         
         [MethodImpl(MethodImplOptions.NoInlining)]
-        static object LoadConfigFile(object c) { return ReadFileBytes(((String)(c))); }
+        static object ReadFileContents(object path) { return ReadFileBytes(((String)(path))); }
         
         [MethodImpl(MethodImplOptions.NoInlining)]
-        static int AddEntry(object c, object e) { return ((X509CertificateCollection)c).Add(((X509Certificate)e)); }
+        static int AddCertificateToCollection(object certificates, object certificate) { return ((X509CertificateCollection)certificates).Add(((X509Certificate)certificate)); }
         
         [MethodImpl(MethodImplOptions.NoInlining)]
-        static object GetPublicKeyBytes(object c) { return ((X509Certificate)c).PublicKey; }
+        static object GetPublicKeyBytes(object certificate) { return ((X509Certificate)certificate).PublicKey; }
         
         /// <summary>
         /// File.Create truncates an existing file, so no bytes of an earlier, longer store remain.
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        static object CreateFile(object c) { return File.Create(((String)(c))); }
+        static object CreateFile(object path) { return File.Create(((String)(path))); }
         
         [LicenseProviderAttribute(typeof(AsnLicenseProvider))]
         public partial class CipherContext : Mono.Security.X509.PKCS12.DeriveBytes
@@ -430,14 +430,14 @@ namespace Crypto.KeyStorage
             [MethodImpl(MethodImplOptions.NoInlining)]
             public string Label() { return HashName; }
             [MethodImpl(MethodImplOptions.NoInlining)]
-            public void SetLabel(string c) { HashName = c; }
+            public void SetLabel(string hashName) { HashName = hashName; }
             [MethodImpl(MethodImplOptions.NoInlining)]
             public int Offset() { return IterationCount; }
             /// <summary>
             /// No range check is made, so any int, including a negative one, is stored as given.
             /// </summary>
             [MethodImpl(MethodImplOptions.NoInlining)]
-            public void SetOffset(int c) { IterationCount = c; }
+            public void SetOffset(int iterationCount) { IterationCount = iterationCount; }
             /// <summary>
             /// Returns a copy rather than the stored array, so callers cannot alter the held
             /// payload through the result.

@@ -67,20 +67,20 @@ namespace Crypto.KeyStorage
             Asn1Element root = new Asn1Element(encoded);
             // Tag 48 is a DER SEQUENCE and tag 2 is an INTEGER; the outer element must be a
             // sequence whose first child is the version.
-            if (ToByte(root) != 48)
+            if (GetTag(root) != 48)
             {
                 throw new System.ArgumentException(Resources2.StringTable.GetString(37842));
             }
 
             Asn1Element version = (Asn1Element)GetAt(root, 0);
-            if (ToByte(version) != 2)
+            if (GetTag(version) != 2)
             {
                 throw new System.ArgumentException(Resources2.StringTable.GetString(37550));
             }
 
             Mono.Security.PKCS7.ContentInfo content =
-                new Mono.Security.PKCS7.ContentInfo((byte[])GetSourceHandle(GetAt(root, 1)));
-            if (NotEqualStrings(UnwrapValue(content), Resources2.StringTable.GetString(37592)))
+                new Mono.Security.PKCS7.ContentInfo((byte[])EncodeElement(GetAt(root, 1)));
+            if (NotEqualStrings(GetContentType(content), Resources2.StringTable.GetString(37592)))
             {
                 throw new System.ArgumentException(Resources2.StringTable.GetString(37968));
             }
@@ -90,29 +90,29 @@ namespace Crypto.KeyStorage
             if (GetCount(root) > 2)
             {
                 Asn1Element macData = (Asn1Element)GetAt(root, 2);
-                if (ToByte(macData) != 48)
+                if (GetTag(macData) != 48)
                 {
                     throw new System.ArgumentException(Resources2.StringTable.GetString(37436));
                 }
 
                 Asn1Element digestInfo = (Asn1Element)GetAt(macData, 0);
-                if (ToByte(digestInfo) != 48)
+                if (GetTag(digestInfo) != 48)
                 {
                     throw new System.ArgumentException(Resources2.StringTable.GetString(37436));
                 }
 
                 Asn1Element digestAlgorithm = (Asn1Element)GetAt(digestInfo, 0);
-                string algorithm = (string)ResolveName(GetAt(digestAlgorithm, 0));
+                string algorithm = (string)DecodeOid(GetAt(digestAlgorithm, 0));
                 if (NotEqualStrings(algorithm, Resources2.StringTable.GetString(37154)))
                 {
                     throw new System.ArgumentException(Resources2.StringTable.GetString(37716));
                 }
 
-                byte[] expectedDigest = (byte[])ResolveCachedItem(GetAt(digestInfo, 1));
+                byte[] expectedDigest = (byte[])GetContent(GetAt(digestInfo, 1));
 
                 Asn1Element salt = (Asn1Element)GetAt(macData, 1);
                 // The salt must be an OCTET STRING (tag 4).
-                if (ToByte(salt) != 4)
+                if (GetTag(salt) != 4)
                 {
                     throw new System.ArgumentException(Resources2.StringTable.GetString(37680));
                 }
@@ -123,19 +123,19 @@ namespace Crypto.KeyStorage
                 if (GetCount(macData) > 2)
                 {
                     Asn1Element iterations = (Asn1Element)GetAt(macData, 2);
-                    if (ToByte(iterations) != 2)
+                    if (GetTag(iterations) != 2)
                     {
                         throw new System.ArgumentException(Resources2.StringTable.GetString(37796));
                     }
 
-                    keySize = CountEntries(iterations);
+                    keySize = DecodeInteger(iterations);
                 }
 
                 // The digest is computed over the raw bytes of the outer content, before those
                 // bytes are parsed into safes, so a mismatch stops parsing before any key bag is
                 // read.
-                byte[] data = (byte[])ResolveCachedItem(GetAt(ReadNextValue(content), 0));
-                byte[] actualDigest = ComputeKeyedHash(keyData, (byte[])ResolveCachedItem(salt), keySize, data);
+                byte[] data = (byte[])GetContent(GetAt(GetContentInfoContent(content), 0));
+                byte[] actualDigest = ComputeKeyedHash(keyData, (byte[])GetContent(salt), keySize, data);
                 // A digest mismatch throws a CryptographicException rather than an
                 // ArgumentException, so callers can tell a failed integrity check from a malformed
                 // structure.
@@ -145,19 +145,19 @@ namespace Crypto.KeyStorage
                 }
             }
 
-            Asn1Element safes = new Asn1Element((byte[])ResolveCachedItem(GetAt(ReadNextValue(content), 0)));
+            Asn1Element safes = new Asn1Element((byte[])GetContent(GetAt(GetContentInfoContent(content), 0)));
             for (int index = 0; index < GetCount(safes); index++)
             {
                 Mono.Security.PKCS7.ContentInfo safe =
-                    new Mono.Security.PKCS7.ContentInfo((byte[])GetSourceHandle(GetAt(safes, index)));
-                string contentType = (string)UnwrapValue(safe);
+                    new Mono.Security.PKCS7.ContentInfo((byte[])EncodeElement(GetAt(safes, index)));
+                string contentType = (string)GetContentType(safe);
 
                 // Each safe is either plain, so its bags are read directly, or encrypted, so it is
                 // decrypted first. Any other content type stops the whole parse with an exception,
                 // even if earlier safes were already read.
                 if (contentType == Resources2.StringTable.GetString(37592))
                 {
-                    Asn1Element bags = new Asn1Element((byte[])ResolveCachedItem(GetAt(ReadNextValue(safe), 0)));
+                    Asn1Element bags = new Asn1Element((byte[])GetContent(GetAt(GetContentInfoContent(safe), 0)));
                     for (int bagIndex = 0; bagIndex < GetCount(bags); bagIndex++)
                     {
                         Asn1Element bag = (Asn1Element)GetAt(bags, bagIndex);
@@ -169,7 +169,7 @@ namespace Crypto.KeyStorage
                 else if (contentType == Resources2.StringTable.GetString(37636))
                 {
                     Mono.Security.PKCS7.EncryptedData payload =
-                        new Mono.Security.PKCS7.EncryptedData((byte[])GetSourceHandle(GetAt(ReadNextValue(safe), 0)));
+                        new Mono.Security.PKCS7.EncryptedData((byte[])EncodeElement(GetAt(GetContentInfoContent(safe), 0)));
                     Asn1Element bags = new Asn1Element(DecryptPayload(payload));
                     for (int bagIndex = 0; bagIndex < GetCount(bags); bagIndex++)
                     {
@@ -214,9 +214,9 @@ namespace Crypto.KeyStorage
             terminator = 0;
             // Input longer than the maximum key length is cut to that length and gets no added
             // terminator. A shorter value gets one only if its last character is not already zero.
-            if (length >= GetWordSize())
+            if (length >= GetPasswordLengthLimit())
             {
-                length = GetWordSize();
+                length = GetPasswordLengthLimit();
             }
             else if (GetCharAt(value, length - 1) != 0)
             {
@@ -260,13 +260,13 @@ namespace Crypto.KeyStorage
                     while (MoveNextEnumerator(enumerator))
                     {
                         KeyEntry entry = (KeyEntry)GetEnumeratorCurrent(enumerator);
-                        if (StringsAreEqual(ReadChunk(entry), ProcessMemoryTools.ProcessMemoryAccessor.DecryptString(29058)))
+                        if (StringsAreEqual(GetEntryType(entry), ProcessMemoryTools.ProcessMemoryAccessor.DecryptString(29058)))
                         {
-                            Asn1Element element = (Asn1Element)ReadBlock(entry);
+                            Asn1Element element = (Asn1Element)GetEntryElement(entry);
                             Asn1Element value = (Asn1Element)GetAt(element, 1);
-                            Mono.Security.Cryptography.PKCS8.PrivateKeyInfo segment =
-                                new Mono.Security.Cryptography.PKCS8.PrivateKeyInfo((byte[])ResolveCachedItem(value));
-                            byte[] keyBytes = (byte[])GetHashAlgorithm(segment);
+                            Mono.Security.Cryptography.PKCS8.PrivateKeyInfo keyInfo =
+                                new Mono.Security.Cryptography.PKCS8.PrivateKeyInfo((byte[])GetContent(value));
+                            byte[] keyBytes = (byte[])GetPrivateKeyBytes(keyInfo);
                             // The first byte selects how the key is built: an INTEGER (2) goes
                             // through the parameter path, and a SEQUENCE (48) is built directly.
                             // Any other tag is skipped without error, but its bytes are still
@@ -275,40 +275,40 @@ namespace Crypto.KeyStorage
                             if (tag == 2)
                             {
                                 System.Security.Cryptography.DSAParameters parameters = default(System.Security.Cryptography.DSAParameters);
-                                AddToArrayList(pendingEntries, ImportDsaKeyBlob(keyBytes, parameters));
+                                AddToArrayList(pendingEntries, DecodeDsa(keyBytes, parameters));
                             }
                             else if (tag == 48)
                             {
-                                AddToArrayList(pendingEntries, DecodeKeyBlob(keyBytes));
+                                AddToArrayList(pendingEntries, DecodeRsa(keyBytes));
                             }
 
                             // The temporary key bytes are zeroed once the key object is built, so
                             // the plain key does not stay in this buffer.
                             ClearArrayRange(keyBytes, 0, keyBytes.Length);
                         }
-                        else if (StringsAreEqual(ReadChunk(entry), ProcessMemoryTools.ProcessMemoryAccessor.DecryptString(29114)))
+                        else if (StringsAreEqual(GetEntryType(entry), ProcessMemoryTools.ProcessMemoryAccessor.DecryptString(29114)))
                         {
-                            Asn1Element element = (Asn1Element)ReadBlock(entry);
+                            Asn1Element element = (Asn1Element)GetEntryElement(entry);
                             Asn1Element value = (Asn1Element)GetAt(element, 1);
-                            Mono.Security.Cryptography.PKCS8.EncryptedPrivateKeyInfo blob =
-                                new Mono.Security.Cryptography.PKCS8.EncryptedPrivateKeyInfo((byte[])ResolveCachedItem(value));
-                            byte[] decrypted = DecryptWithKey((string)GetHashState(blob), (byte[])GetHashResult(blob),
-                                GetHashSize(blob), (byte[])GetHashBytes(blob));
-                            Mono.Security.Cryptography.PKCS8.PrivateKeyInfo segment = new Mono.Security.Cryptography.PKCS8.PrivateKeyInfo(decrypted);
-                            byte[] keyBytes = (byte[])GetHashAlgorithm(segment);
+                            Mono.Security.Cryptography.PKCS8.EncryptedPrivateKeyInfo encryptedKeyInfo =
+                                new Mono.Security.Cryptography.PKCS8.EncryptedPrivateKeyInfo((byte[])GetContent(value));
+                            byte[] decrypted = DecryptWithKey((string)GetEncryptedKeyAlgorithm(encryptedKeyInfo), (byte[])GetEncryptedKeySalt(encryptedKeyInfo),
+                                GetEncryptedKeyIterationCount(encryptedKeyInfo), (byte[])GetEncryptedKeyData(encryptedKeyInfo));
+                            Mono.Security.Cryptography.PKCS8.PrivateKeyInfo keyInfo = new Mono.Security.Cryptography.PKCS8.PrivateKeyInfo(decrypted);
+                            byte[] keyBytes = (byte[])GetPrivateKeyBytes(keyInfo);
                             byte tag = keyBytes[0];
                             if (tag == 2)
                             {
                                 System.Security.Cryptography.DSAParameters parameters = default(System.Security.Cryptography.DSAParameters);
-                                AddToArrayList(pendingEntries, ImportDsaKeyBlob(keyBytes, parameters));
+                                AddToArrayList(pendingEntries, DecodeDsa(keyBytes, parameters));
                             }
                             else if (tag == 48)
                             {
-                                AddToArrayList(pendingEntries, DecodeKeyBlob(keyBytes));
+                                AddToArrayList(pendingEntries, DecodeRsa(keyBytes));
                             }
 
                             ClearArrayRange(keyBytes, 0, keyBytes.Length);
-                            // Both the decrypted buffer and the extracted segment are wiped, since
+                            // Both the decrypted buffer and the extracted key bytes are wiped, since
                             // either may hold the plain key.
                             ClearArrayRange(decrypted, 0, decrypted.Length);
                         }
