@@ -14,7 +14,7 @@ namespace Crypto.KeyStorage
 	internal partial class AsymmetricKeyBlob : ICloneable
 	{
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		public IDictionary ExportDsaMap(AsymmetricAlgorithm key)
+		public IDictionary GetKeyAttributes(AsymmetricAlgorithm key)
 		{
 			IDictionary dictionary = new Hashtable();
 			// Entries are matched against the given key one by one; every matching entry's name
@@ -116,7 +116,7 @@ namespace Crypto.KeyStorage
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		public IDictionary ExportRsaMap(X509Certificate certificate)
+		public IDictionary GetCertificateAttributes(X509Certificate certificate)
 		{
 			IDictionary dictionary = new Hashtable();
 			IEnumerator enumerator = (IEnumerator)GetArrayListEnumerator(entries);
@@ -203,26 +203,26 @@ namespace Crypto.KeyStorage
 		public object Clone()
 		{
 			AsymmetricKeyBlob clone;
-			if (keyData == null)
+			if (password == null)
 			{
 				clone = new AsymmetricKeyBlob(BuildBlob());
 			}
 			else
 			{
-				// When keyData is set, the clone is built with that text, decoded with the store's
+				// When password is set, the clone is built with that text, decoded with the store's
 				// text encoding, so it can be opened the same way.
-				clone = new AsymmetricKeyBlob(BuildBlob(), (string)DecodeBytesToString(GetBigEndianUnicode(), keyData));
+				clone = new AsymmetricKeyBlob(BuildBlob(), (string)DecodeBytesToString(GetBigEndianUnicode(), password));
 			}
-			// The offset is copied after construction because the constructor does not carry it
+			// The iteration count is copied after construction because the constructor does not carry it
 			// over.
-			SetBlobIterationCount(clone, GetOffset());
+			SetBlobIterationCount(clone, GetIterationCount());
 			return clone;
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public static int GetLimit()
 		{
-			return createdCount;
+			return maximumPasswordLength;
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
@@ -234,7 +234,7 @@ namespace Crypto.KeyStorage
 			{
 				throw new ArgumentOutOfRangeException(ProcessMemoryAccessor.DecryptString(32008));
 			}
-			createdCount = value;
+			maximumPasswordLength = value;
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
@@ -262,7 +262,7 @@ namespace Crypto.KeyStorage
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		public static AsymmetricKeyBlob FromEncoded(string path)
+		public static AsymmetricKeyBlob LoadFromFile(string path)
 		{
 			if (path == null)
 			{
@@ -272,7 +272,7 @@ namespace Crypto.KeyStorage
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		public static AsymmetricKeyBlob FromEncodedWithName(string path, string password)
+		public static AsymmetricKeyBlob LoadFromFile(string path, string password)
 		{
 			if (path == null)
 			{
@@ -319,8 +319,8 @@ namespace Crypto.KeyStorage
 
 		static AsymmetricKeyBlob()
 		{
-			cacheTimeout = 2000;
-			createdCount = int.MaxValue;
+			defaultIterationCount = 2000;
+			maximumPasswordLength = int.MaxValue;
 		}
 	}
 }

@@ -16,7 +16,7 @@ namespace Crypto.KeyStorage
 		/// throws.
 		/// </summary>
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		private Asn1Encoding.Asn1Element EncodePrivateKey(System.Security.Cryptography.AsymmetricAlgorithm algorithm, System.Collections.IDictionary attributes)
+		private Asn1Encoding.Asn1Element EncodeKeyBag(System.Security.Cryptography.AsymmetricAlgorithm algorithm, System.Collections.IDictionary attributes)
 		{
 			Mono.Security.Cryptography.PKCS8.PrivateKeyInfo keyData = new Mono.Security.Cryptography.PKCS8.PrivateKeyInfo();
 			if (algorithm is System.Security.Cryptography.RSA)
@@ -138,10 +138,10 @@ namespace Crypto.KeyStorage
 		/// <summary>
 		/// Wraps the certificate's raw data as an octet string inside a certificate content-info
 		/// structure, then builds the same identifier, [0] content, optional attributes layout as
-		/// EncodePrivateKey.
+		/// EncodeKeyBag.
 		/// </summary>
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		private Asn1Encoding.Asn1Element EncodeKeyInfo(Mono.Security.X509.X509Certificate certificate, System.Collections.IDictionary attributes)
+		private Asn1Encoding.Asn1Element EncodeCertificateBag(Mono.Security.X509.X509Certificate certificate, System.Collections.IDictionary attributes)
 		{
 			Asn1Encoding.Asn1Element certificateData = new Asn1Encoding.Asn1Element((byte)4, (byte[])GetRawData(certificate));
 			Mono.Security.PKCS7.ContentInfo certificateInfo = new Mono.Security.PKCS7.ContentInfo();
@@ -157,7 +157,7 @@ namespace Crypto.KeyStorage
 			AddChild(result, EncodeOid(Resources2.StringTable.GetString(38136)));
 			AddChild(result, content);
 
-			// Attribute handling below follows the same rules as in EncodePrivateKey, so changes
+			// Attribute handling below follows the same rules as in EncodeKeyBag, so changes
 			// to one should be made to both.
 			if (attributes == null)
 				return result;

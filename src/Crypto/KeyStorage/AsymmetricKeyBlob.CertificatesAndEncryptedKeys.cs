@@ -10,7 +10,7 @@ namespace Crypto.KeyStorage
     internal partial class AsymmetricKeyBlob : ICloneable
     {
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-        public void ParseKeyEntries(X509Certificate certificate, IDictionary attributes)
+        public void AddCertificate(X509Certificate certificate, IDictionary attributes)
         {
             // The search stops at the first matching entry, so the add below runs only when no
             // entry of this kind holds the same key info.
@@ -34,18 +34,18 @@ namespace Crypto.KeyStorage
                 return;
             // When a key is added again, its attributes are not merged into the existing entry;
             // the call does nothing.
-            AddToArrayList(entries, new KeyEntry(ProcessMemoryTools.ProcessMemoryAccessor.DecryptString(30756), EncodeKeyInfo(certificate, attributes)));
-            hasMore = true;
+            AddToArrayList(entries, new KeyEntry(ProcessMemoryTools.ProcessMemoryAccessor.DecryptString(30756), EncodeCertificateBag(certificate, attributes)));
+            certificatesDirty = true;
         }
 
         /// <summary>
         /// This removes a matching entry regardless of its attributes.
         /// </summary>
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-        public void ParseEntries(X509Certificate certificate) => ParseNamedEntries(certificate, null);
+        public void RemoveCertificate(X509Certificate certificate) => RemoveCertificate(certificate, null);
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-        public void ParseNamedEntries(X509Certificate certificate, IDictionary attributes)
+        public void RemoveCertificate(X509Certificate certificate, IDictionary attributes)
         {
             // This stays -1 until an entry matches. Only that first match is removed.
             int foundIndex = -1;
@@ -112,7 +112,7 @@ namespace Crypto.KeyStorage
             if (foundIndex == -1)
                 return;
             RemoveArrayListItemAt(entries, foundIndex);
-            hasMore = true;
+            certificatesDirty = true;
         }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
@@ -130,10 +130,10 @@ namespace Crypto.KeyStorage
         /// This stores the key without attributes.
         /// </summary>
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-        public void WriteKey(AsymmetricAlgorithm key) => WriteKeyEntries(key, null);
+        public void AddEncryptedKey(AsymmetricAlgorithm key) => AddEncryptedKey(key, null);
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-        public void WriteKeyEntries(AsymmetricAlgorithm key, IDictionary attributes)
+        public void AddEncryptedKey(AsymmetricAlgorithm key, IDictionary attributes)
         {
             // Each entry of the matching kind is decrypted in turn until one holds the same key.
             // This costs one decryption per entry, and a corrupt entry throws before later entries
@@ -181,12 +181,12 @@ namespace Crypto.KeyStorage
             // are idempotent.
             if (found)
                 return;
-            AddToArrayList(entries, new KeyEntry(ProcessMemoryTools.ProcessMemoryAccessor.DecryptString(30980), EncodeAsymmetricKey(key, attributes)));
-            isDirty = true;
+            AddToArrayList(entries, new KeyEntry(ProcessMemoryTools.ProcessMemoryAccessor.DecryptString(30980), EncodeEncryptedKeyBag(key, attributes)));
+            keysDirty = true;
         }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-        public void ReadKey(AsymmetricAlgorithm key)
+        public void RemoveEncryptedKey(AsymmetricAlgorithm key)
         {
             // As in the write path, every candidate is decrypted. Only the first entry whose key
             // matches is removed, and later duplicates stay.
@@ -229,10 +229,10 @@ namespace Crypto.KeyStorage
             if (foundIndex == -1)
                 return;
             RemoveArrayListItemAt(entries, foundIndex);
-            isDirty = true;
+            keysDirty = true;
         }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-        public void ImportKey(AsymmetricAlgorithm key) => AddEntry(key, null);
+        public void AddKey(AsymmetricAlgorithm key) => AddKey(key, null);
     }
 }

@@ -12,14 +12,14 @@ namespace Crypto.KeyStorage
         private static Hashtable algorithmIndices;
 
         [MethodImpl(MethodImplOptions.NoInlining), SpecialName]
-        public Mono.Security.X509.X509CertificateCollection BuildResultSet()
+        public Mono.Security.X509.X509CertificateCollection GetCertificates()
         {
-            // Entries are built only while hasMore is set, so later calls return the same cursor
+            // Entries are built only while certificatesDirty is set, so later calls return the same collection
             // without re-reading the entries.
-            if (this.hasMore)
+            if (this.certificatesDirty)
             {
-                // Empties the cursor first so a rebuild never adds records twice.
-                ClearCollection(this.cursor);
+                // Empties the collection first so a rebuild never adds records twice.
+                ClearCollection(this.certificates);
                 IEnumerator enumerator = this.entries.GetEnumerator();
                 try
                 {
@@ -37,7 +37,7 @@ namespace Crypto.KeyStorage
                         // sequence, and that sequence's first element becomes the key record.
                         Asn1Element keyElement = (Asn1Element) GetAt(element, 1);
                         Mono.Security.PKCS7.ContentInfo sequence = new Mono.Security.PKCS7.ContentInfo((byte[]) GetContent(keyElement));
-                        AddCertificateToCollection(this.cursor, new Mono.Security.X509.X509Certificate((byte[]) GetContent(GetAt(GetContentInfoContent(sequence), 0))));
+                        AddCertificateToCollection(this.certificates, new Mono.Security.X509.X509Certificate((byte[]) GetContent(GetAt(GetContentInfoContent(sequence), 0))));
                     }
                 }
                 finally
@@ -50,11 +50,11 @@ namespace Crypto.KeyStorage
                         disposable.Dispose();
                     }
                 }
-                // Cleared after a full pass, so a throw partway leaves hasMore set and the next
+                // Cleared after a full pass, so a throw partway leaves certificatesDirty set and the next
                 // call rebuilds from scratch.
-                this.hasMore = false;
+                this.certificatesDirty = false;
             }
-            return this.cursor;
+            return this.certificates;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining), SpecialName]
@@ -122,7 +122,7 @@ namespace Crypto.KeyStorage
             CipherContext context = new CipherContext();
             // Key data, salt and iteration count go into the context before the algorithm is set,
             // and all of them feed the key and IV derivation below.
-            SetContextPassword(context, this.keyData);
+            SetContextPassword(context, this.password);
             SetContextSalt(context, salt);
             SetContextIterationCount(context, iterationCount);
             object index;
@@ -284,7 +284,7 @@ namespace Crypto.KeyStorage
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private void ParseDsaParameters(Mono.Security.Cryptography.PKCS8.PrivateKeyInfo keyInfo)
+        private void AddDecodedKey(Mono.Security.Cryptography.PKCS8.PrivateKeyInfo keyInfo)
         {
             byte[] keyBytes = (byte[]) GetPrivateKeyBytes(keyInfo);
             // The first byte is the ASN.1 tag: 0x02 (INTEGER) selects the DSA path and 0x30
@@ -294,11 +294,11 @@ namespace Crypto.KeyStorage
             if (tag == 2)
             {
                 DSAParameters parameters = default(DSAParameters);
-                this.pendingEntries.Add(DecodeDsa(keyBytes, parameters));
+                this.keys.Add(DecodeDsa(keyBytes, parameters));
             }
             else if (tag == 0x30)
             {
-                this.pendingEntries.Add(DecodeRsa(keyBytes));
+                this.keys.Add(DecodeRsa(keyBytes));
             }
             else
             {

@@ -1,7 +1,7 @@
 namespace Crypto.KeyStorage {
 internal partial class AsymmetricKeyBlob : System.ICloneable {
  [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
- public void AddEntry(System.Security.Cryptography.AsymmetricAlgorithm key, System.Collections.IDictionary attributes) {
+ public void AddKey(System.Security.Cryptography.AsymmetricAlgorithm key, System.Collections.IDictionary attributes) {
   bool found = false;
   // The loop stops at the first stored key equal to the given one, so a key already present is
   // never added a second time.
@@ -40,12 +40,12 @@ internal partial class AsymmetricKeyBlob : System.ICloneable {
   }
   // Reached only when no entry matched, so the list holds at most one entry per equal key added
   // through this method.
-  AddToArrayList(entries, new KeyEntry(ProcessMemoryTools.ProcessMemoryAccessor.DecryptString(31260), EncodePrivateKey(key, attributes)));
+  AddToArrayList(entries, new KeyEntry(ProcessMemoryTools.ProcessMemoryAccessor.DecryptString(31260), EncodeKeyBag(key, attributes)));
   // Marks the store as changed so the new entry can be written out later.
-  isDirty = true;
+  keysDirty = true;
  }
  [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
- public void RemoveEntry(System.Security.Cryptography.AsymmetricAlgorithm key) {
+ public void RemoveKey(System.Security.Cryptography.AsymmetricAlgorithm key) {
   int foundIndex = -1;
   // Only the first matching index is kept; if equal keys were stored more than once, one call
   // removes just one of them.
@@ -78,7 +78,7 @@ internal partial class AsymmetricKeyBlob : System.ICloneable {
    return;
   }
   RemoveArrayListItemAt(entries, foundIndex);
-  isDirty = true;
+  keysDirty = true;
  }
  [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
  public System.Security.Cryptography.AsymmetricAlgorithm LoadKey(System.Collections.IDictionary attributes) {
@@ -181,7 +181,7 @@ internal partial class AsymmetricKeyBlob : System.ICloneable {
   return null;
  }
  [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
- public Mono.Security.X509.X509Certificate LoadKeyBlob(System.Collections.IDictionary attributes) {
+ public Mono.Security.X509.X509Certificate LoadCertificate(System.Collections.IDictionary attributes) {
   System.Collections.IEnumerator enumerator = (System.Collections.IEnumerator)GetArrayListEnumerator(entries);
   try {
    while (MoveNextEnumerator(enumerator)) {

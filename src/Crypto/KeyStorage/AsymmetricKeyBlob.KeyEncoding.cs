@@ -10,7 +10,7 @@ namespace Crypto.KeyStorage
 	internal partial class AsymmetricKeyBlob : ICloneable
 	{
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-		private void ParseEncodedKey(Asn1Element bag)
+		private void ParseBag(Asn1Element bag)
 		{
 			// A key record must be a DER SEQUENCE (tag 48) whose first child is an OBJECT
 			// IDENTIFIER (tag 6) naming the record kind.
@@ -27,7 +27,7 @@ namespace Crypto.KeyStorage
 			string name = (string)DecodeOid(identifier);
 			if (name == Resources2.StringTable.GetString(38024))
 			{
-				ParseDsaParameters(new Mono.Security.Cryptography.PKCS8.PrivateKeyInfo((byte[])GetContent(content)));
+				AddDecodedKey(new Mono.Security.Cryptography.PKCS8.PrivateKeyInfo((byte[])GetContent(content)));
 			}
 			else if (name == Resources2.StringTable.GetString(38080))
 			{
@@ -35,7 +35,7 @@ namespace Crypto.KeyStorage
 				// The cleartext key is zeroed right after parsing, so it does not stay in memory.
 				// The order matters: parse first, then clear.
 				byte[] plain = DecryptWithKey((string)GetEncryptedKeyAlgorithm(encryptedKeyInfo), (byte[])GetEncryptedKeySalt(encryptedKeyInfo), GetEncryptedKeyIterationCount(encryptedKeyInfo), (byte[])GetEncryptedKeyData(encryptedKeyInfo));
-				ParseDsaParameters(new Mono.Security.Cryptography.PKCS8.PrivateKeyInfo(plain));
+				AddDecodedKey(new Mono.Security.Cryptography.PKCS8.PrivateKeyInfo(plain));
 				ClearArrayRange(plain, 0, plain.Length);
 			}
 			else if (name == Resources2.StringTable.GetString(38136))
@@ -48,7 +48,7 @@ namespace Crypto.KeyStorage
 					throw new NotSupportedException(Resources2.StringTable.GetString(38670));
 				}
 				X509Certificate certificate = new X509Certificate((byte[])GetContent(GetAt(GetContentInfoContent(wrapped), 0)));
-				AddCertificateToCollection(cursor, certificate);
+				AddCertificateToCollection(certificates, certificate);
 			}
 			else if (name != Resources2.StringTable.GetString(38192) && name != Resources2.StringTable.GetString(38248) && name != Resources2.StringTable.GetString(38304))
 			{
@@ -108,7 +108,7 @@ namespace Crypto.KeyStorage
 		}
 
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-		private Asn1Element EncodeAsymmetricKey(AsymmetricAlgorithm key, IDictionary attributes)
+		private Asn1Element EncodeEncryptedKeyBag(AsymmetricAlgorithm key, IDictionary attributes)
 		{
 			Mono.Security.Cryptography.PKCS8.PrivateKeyInfo keyData = new Mono.Security.Cryptography.PKCS8.PrivateKeyInfo();
 			if (key is RSA)
@@ -129,11 +129,11 @@ namespace Crypto.KeyStorage
 			}
 			Mono.Security.Cryptography.PKCS8.EncryptedPrivateKeyInfo encryptedKeyInfo = new Mono.Security.Cryptography.PKCS8.EncryptedPrivateKeyInfo();
 			SetEncryptedKeyAlgorithm(encryptedKeyInfo, Resources2.StringTable.GetString(38964));
-			SetEncryptedKeyIterationCount(encryptedKeyInfo, keySize);
+			SetEncryptedKeyIterationCount(encryptedKeyInfo, iterationCount);
 			// The salt passed here is whatever the new blob already holds. The iteration count is
-			// the keySize field, the same value set on the line above, so decryption reads it back
+			// the iterationCount field, the same value set on the line above, so decryption reads it back
 			// from the blob.
-			SetEncryptedKeyData(encryptedKeyInfo, EncryptWithKey(Resources2.StringTable.GetString(38964), (byte[])GetEncryptedKeySalt(encryptedKeyInfo), keySize, (byte[])GetPrivateKeyInfoBytes(keyData)));
+			SetEncryptedKeyData(encryptedKeyInfo, EncryptWithKey(Resources2.StringTable.GetString(38964), (byte[])GetEncryptedKeySalt(encryptedKeyInfo), iterationCount, (byte[])GetPrivateKeyInfoBytes(keyData)));
 			Asn1Element bag = new Asn1Element((byte)48);
 			AddChild(bag, EncodeOid(Resources2.StringTable.GetString(38080)));
 			// Tag 160 is context-specific [0], constructed. It wraps the encoded encrypted blob.

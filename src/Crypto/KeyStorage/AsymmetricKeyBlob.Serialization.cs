@@ -12,7 +12,7 @@ namespace Crypto.KeyStorage
     {
         /// <summary>
         /// Serializes all entries into one DER blob. Stored X509Certificate entries are first
-        /// synced with BuildResultSet, so the output reflects the current set rather than what was
+        /// synced with GetCertificates, so the output reflects the current set rather than what was
         /// loaded. Random salts make each call's output differ even for unchanged input.
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -51,7 +51,7 @@ namespace Crypto.KeyStorage
             // comparisons see the same snapshot of stored and current certificates.
             ArrayList certificatesToAdd = new ArrayList();
             ArrayList certificatesToRemove = new ArrayList();
-            X509CertificateCollection.X509CertificateEnumerator certificateEnumerator = (X509CertificateCollection.X509CertificateEnumerator)GetCertificateEnumerator(BuildResultSet());
+            X509CertificateCollection.X509CertificateEnumerator certificateEnumerator = (X509CertificateCollection.X509CertificateEnumerator)GetCertificateEnumerator(GetCertificates());
             try
             {
                 while (MoveNextCertificate(certificateEnumerator))
@@ -105,7 +105,7 @@ namespace Crypto.KeyStorage
                     bool found = false;
                     // A fresh enumerator is needed for each stored certificate, because the previous one
                     // is consumed and disposed.
-                    certificateEnumerator = (X509CertificateCollection.X509CertificateEnumerator)GetCertificateEnumerator(BuildResultSet());
+                    certificateEnumerator = (X509CertificateCollection.X509CertificateEnumerator)GetCertificateEnumerator(GetCertificates());
                     try
                     {
                         while (MoveNextCertificate(certificateEnumerator))
@@ -147,7 +147,7 @@ namespace Crypto.KeyStorage
                 while (MoveNextEnumerator(enumerator))
                 {
                     X509Certificate certificate = (X509Certificate)GetEnumeratorCurrent(enumerator);
-                    ParseEntries(certificate);
+                    RemoveCertificate(certificate);
                 }
             }
             finally
@@ -165,7 +165,7 @@ namespace Crypto.KeyStorage
                 while (MoveNextEnumerator(enumerator))
                 {
                     X509Certificate certificate = (X509Certificate)GetEnumeratorCurrent(enumerator);
-                    ResetEntry(certificate);
+                    AddCertificate(certificate);
                 }
             }
             finally
@@ -205,18 +205,18 @@ namespace Crypto.KeyStorage
                 if (GetCount(keyBags) > 0)
                 {
                     // The salt is fresh on every call and is written into the parameters. The
-                    // reader needs it, together with keySize, to reproduce the key.
+                    // reader needs it, together with iterationCount, to reproduce the key.
                     byte[] salt = new byte[8];
                     FillRandomBytes(GetRandomSource(), salt);
                     Asn1Element parameters = new Asn1Element((byte)48);
-                    // The parameter order is salt (OCTET STRING), then keySize (INTEGER). A reader
+                    // The parameter order is salt (OCTET STRING), then iterationCount (INTEGER). A reader
                     // expects this order.
                     AddChild(parameters, new Asn1Element((byte)4, salt));
-                    AddChild(parameters, EncodeInteger(keySize));
+                    AddChild(parameters, EncodeInteger(iterationCount));
                     Asn1Element algorithm = new Asn1Element((byte)48);
                     AddChild(algorithm, EncodeOid(ProcessMemoryAccessor.DecryptString(30282)));
                     AddChild(algorithm, parameters);
-                    byte[] encrypted = EncryptWithKey(ProcessMemoryAccessor.DecryptString(30332), salt, keySize, (byte[])EncodeElement(keyBags));
+                    byte[] encrypted = EncryptWithKey(ProcessMemoryAccessor.DecryptString(30332), salt, iterationCount, (byte[])EncodeElement(keyBags));
                     // Tag 0x80 is the context-specific [0] primitive form, which holds the
                     // ciphertext directly.
                     Asn1Element encryptedContent = new Asn1Element((byte)128, encrypted);
@@ -281,9 +281,9 @@ namespace Crypto.KeyStorage
             PKCS7.ContentInfo authSafeInfo = new PKCS7.ContentInfo(ProcessMemoryAccessor.DecryptString(30626));
             SetContentInfoContent(authSafeInfo, contentWrapper);
             Asn1Element macData = new Asn1Element((byte)48);
-            // The integrity code is computed only when keyData is set. Without it, macData stays
+            // The integrity code is computed only when password is set. Without it, macData stays
             // empty and is omitted below.
-            if (keyData != null)
+            if (password != null)
             {
                 // This salt is 20 bytes and independent of the 8-byte encryption salt. It must be
                 // stored alongside the code to verify it.
@@ -291,7 +291,7 @@ namespace Crypto.KeyStorage
                 FillRandomBytes(GetRandomSource(), macSalt);
                 // The code covers the bytes inside the authenticated safe's OCTET STRING, not its
                 // tag and length. Any change to authSafeInfo after this point would invalidate it.
-                byte[] mac = ComputeKeyedHash(keyData, macSalt, keySize, (byte[])GetContent(GetAt(GetContentInfoContent(authSafeInfo), 0)));
+                byte[] mac = ComputeKeyedHash(password, macSalt, iterationCount, (byte[])GetContent(GetAt(GetContentInfoContent(authSafeInfo), 0)));
                 Asn1Element digestAlgorithm = new Asn1Element((byte)48);
                 AddChild(digestAlgorithm, EncodeOid(ProcessMemoryAccessor.DecryptString(30670)));
                 // The digest algorithm has NULL parameters (tag 5, empty).
@@ -300,10 +300,10 @@ namespace Crypto.KeyStorage
                 AddChild(digestInfo, digestAlgorithm);
                 AddChild(digestInfo, new Asn1Element((byte)4, mac));
                 AddChild(macData, digestInfo);
-                // Field order is digest info, salt, then keySize. A verifier reads them in this
+                // Field order is digest info, salt, then iterationCount. A verifier reads them in this
                 // order.
                 AddChild(macData, new Asn1Element((byte)4, macSalt));
-                AddChild(macData, EncodeInteger(keySize));
+                AddChild(macData, EncodeInteger(iterationCount));
             }
             // The outer version INTEGER is 3.
             Asn1Element blobVersion = new Asn1Element((byte)2, new byte[1] { 3 });
@@ -323,9 +323,9 @@ namespace Crypto.KeyStorage
         /// BuildBlob uses this to add each current certificate that is missing from the stored entries.
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public void ResetEntry(X509Certificate certificate)
+        public void AddCertificate(X509Certificate certificate)
         {
-            ParseKeyEntries(certificate, null);
+            AddCertificate(certificate, null);
         }
     }
 }

@@ -162,7 +162,7 @@ namespace Crypto.KeyStorage
         static void SetContextSalt(object context, object salt) { ((CipherContext)context).Salt = ((byte[])(salt)); }
         
         [MethodImpl(MethodImplOptions.NoInlining)]
-        static void SetContextIterationCount(object context, int iterationCount) { ((CipherContext)context).SetOffset(iterationCount); }
+        static void SetContextIterationCount(object context, int iterationCount) { ((CipherContext)context).SetIterationCount(iterationCount); }
         
         /// <summary>
         /// The Hashtable indexer returns null for a missing key instead of throwing.
@@ -171,7 +171,7 @@ namespace Crypto.KeyStorage
         static object GetHashtableItem(object table, object key) { return ((Hashtable)table)[key]; }
         
         [MethodImpl(MethodImplOptions.NoInlining)]
-        static void SetContextHashName(object context, object hashName) { ((CipherContext)context).SetLabel(((String)(hashName))); }
+        static void SetContextHashName(object context, object hashName) { ((CipherContext)context).SetHashName(((String)(hashName))); }
         
         [MethodImpl(MethodImplOptions.NoInlining)]
         static object ConcatStrings(object first, object second) { return ((String)(first)) + ((String)(second)); }
@@ -379,7 +379,7 @@ namespace Crypto.KeyStorage
         static object DecodeBytesToString(object encoding, object bytes) { return ((Encoding)encoding).GetString(((byte[])(bytes))); }
         
         [MethodImpl(MethodImplOptions.NoInlining)]
-        static void SetBlobIterationCount(object blob, int iterationCount) { ((AsymmetricKeyBlob)blob).SetOffset(iterationCount); }
+        static void SetBlobIterationCount(object blob, int iterationCount) { ((AsymmetricKeyBlob)blob).SetIterationCount(iterationCount); }
         
         [MethodImpl(MethodImplOptions.NoInlining)]
         static object OpenReadFile(object path) { return File.OpenRead(((String)(path))); }
@@ -428,22 +428,22 @@ namespace Crypto.KeyStorage
                 Bootstrapper.Initialize();
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
-            public string Label() { return HashName; }
+            public string GetHashName() { return HashName; }
             [MethodImpl(MethodImplOptions.NoInlining)]
-            public void SetLabel(string hashName) { HashName = hashName; }
+            public void SetHashName(string hashName) { HashName = hashName; }
             [MethodImpl(MethodImplOptions.NoInlining)]
-            public int Offset() { return IterationCount; }
+            public int GetIterationCount() { return IterationCount; }
             /// <summary>
             /// No range check is made, so any int, including a negative one, is stored as given.
             /// </summary>
             [MethodImpl(MethodImplOptions.NoInlining)]
-            public void SetOffset(int iterationCount) { IterationCount = iterationCount; }
+            public void SetIterationCount(int iterationCount) { IterationCount = iterationCount; }
             /// <summary>
             /// Returns a copy rather than the stored array, so callers cannot alter the held
             /// payload through the result.
             /// </summary>
             [MethodImpl(MethodImplOptions.NoInlining)]
-            public byte[] Data() { return Password; }
+            public byte[] GetPassword() { return Password; }
         }
     }
 }

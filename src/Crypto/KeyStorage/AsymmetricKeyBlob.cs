@@ -9,8 +9,8 @@ namespace Crypto.KeyStorage
     [System.ComponentModel.LicenseProviderAttribute(typeof(AsnLicensing.KeyLicenseProvider))]
     internal partial class AsymmetricKeyBlob : ICloneable
     {
-        static int cacheTimeout;
-        static int createdCount;
+        static int defaultIterationCount;
+        static int maximumPasswordLength;
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public AsymmetricKeyBlob()
         {
@@ -20,13 +20,13 @@ namespace Crypto.KeyStorage
             LicenseSupport.Bootstrapper.Initialize();
 
             {
-                // keySize starts at the shared static value and is overwritten with the iteration
+                // iterationCount starts at the shared static value and is overwritten with the stored
                 // count when MAC data is read.
-                this.keySize = cacheTimeout;
-                this.pendingEntries = new System.Collections.ArrayList();
-                this.cursor = new Mono.Security.X509.X509CertificateCollection();
-                this.isDirty = false;
-                this.hasMore = false;
+                this.iterationCount = defaultIterationCount;
+                this.keys = new System.Collections.ArrayList();
+                this.certificates = new Mono.Security.X509.X509CertificateCollection();
+                this.keysDirty = false;
+                this.certificatesDirty = false;
                 this.entries = new System.Collections.ArrayList();
             }
 
@@ -35,34 +35,34 @@ namespace Crypto.KeyStorage
         // An encoded store opened without a password.
         public AsymmetricKeyBlob(byte[] data) : this()
         {
-            SetKey(null);
-            DecodeKey(data);
+            SetPassword(null);
+            DecodeStore(data);
         }
 
         public AsymmetricKeyBlob(byte[] data, string password) : this()
         {
-            SetKey(password);
-            DecodeKey(data);
+            SetPassword(password);
+            DecodeStore(data);
         }
 
-        private byte[] keyData;
+        private byte[] password;
 
-        private System.Collections.ArrayList pendingEntries;
+        private System.Collections.ArrayList keys;
 
-        private Mono.Security.X509.X509CertificateCollection cursor;
+        private Mono.Security.X509.X509CertificateCollection certificates;
 
-        private bool isDirty;
+        private bool keysDirty;
 
-        private bool hasMore;
+        private bool certificatesDirty;
 
-        private int keySize;
+        private int iterationCount;
 
         private System.Collections.ArrayList entries;
 
         private System.Security.Cryptography.RandomNumberGenerator randomSource;
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-        private void DecodeKey(byte[] encoded)
+        private void DecodeStore(byte[] encoded)
         {
             Asn1Element root = new Asn1Element(encoded);
             // Tag 48 is a DER SEQUENCE and tag 2 is an INTEGER; the outer element must be a
@@ -118,8 +118,8 @@ namespace Crypto.KeyStorage
                 }
 
                 // The iteration count defaults to 1 when the MAC data holds only the digest and
-                // salt. This field is reused to carry that count into ComputeKeyedHash.
-                keySize = 1;
+                // salt. This field carries that count into ComputeKeyedHash.
+                iterationCount = 1;
                 if (GetCount(macData) > 2)
                 {
                     Asn1Element iterations = (Asn1Element)GetAt(macData, 2);
@@ -128,14 +128,14 @@ namespace Crypto.KeyStorage
                         throw new System.ArgumentException(Resources2.StringTable.GetString(37796));
                     }
 
-                    keySize = DecodeInteger(iterations);
+                    iterationCount = DecodeInteger(iterations);
                 }
 
                 // The digest is computed over the raw bytes of the outer content, before those
                 // bytes are parsed into safes, so a mismatch stops parsing before any key bag is
                 // read.
                 byte[] data = (byte[])GetContent(GetAt(GetContentInfoContent(content), 0));
-                byte[] actualDigest = ComputeKeyedHash(keyData, (byte[])GetContent(salt), keySize, data);
+                byte[] actualDigest = ComputeKeyedHash(password, (byte[])GetContent(salt), iterationCount, data);
                 // A digest mismatch throws a CryptographicException rather than an
                 // ArgumentException, so callers can tell a failed integrity check from a malformed
                 // structure.
@@ -161,9 +161,9 @@ namespace Crypto.KeyStorage
                     for (int bagIndex = 0; bagIndex < GetCount(bags); bagIndex++)
                     {
                         Asn1Element bag = (Asn1Element)GetAt(bags, bagIndex);
-                        // Parsed bags are collected through ParseEncodedKey; GetValues reads them
+                        // Parsed bags are collected through ParseBag; GetKeys reads them
                         // later from the entries list.
-                        ParseEncodedKey(bag);
+                        ParseBag(bag);
                     }
                 }
                 else if (contentType == Resources2.StringTable.GetString(37636))
@@ -174,7 +174,7 @@ namespace Crypto.KeyStorage
                     for (int bagIndex = 0; bagIndex < GetCount(bags); bagIndex++)
                     {
                         Asn1Element bag = (Asn1Element)GetAt(bags, bagIndex);
-                        ParseEncodedKey(bag);
+                        ParseBag(bag);
                     }
                 }
                 else if (contentType == Resources2.StringTable.GetString(37752))
@@ -190,7 +190,7 @@ namespace Crypto.KeyStorage
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         [System.Runtime.CompilerServices.SpecialName]
-        public void SetKey(string value)
+        public void SetPassword(string value)
         {
             int length;
             int terminator;
@@ -198,7 +198,7 @@ namespace Crypto.KeyStorage
             // key.
             if (value == null)
             {
-                this.keyData = null;
+                this.password = null;
                 return;
             }
 
@@ -206,7 +206,7 @@ namespace Crypto.KeyStorage
             // the null key set just above.
             if (GetStringLength(value) <= 0)
             {
-                this.keyData = new byte[2];
+                this.password = new byte[2];
                 return;
             }
 
@@ -226,34 +226,34 @@ namespace Crypto.KeyStorage
             // Size is (length + terminator) << 1, since addition binds tighter than the shift: two
             // bytes per character plus room for one two-byte terminator. For example, "abc" gives
             // (3 + 1) << 1 = 8 bytes.
-            this.keyData = new byte[length + terminator << 1];
-            EncodeStringBytes(GetBigEndianUnicode(), value, 0, length, this.keyData, 0);
+            this.password = new byte[length + terminator << 1];
+            EncodeStringBytes(GetBigEndianUnicode(), value, 0, length, this.password, 0);
         }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         [System.Runtime.CompilerServices.SpecialName]
-        public int GetOffset()
+        public int GetIterationCount()
         {
-            return keySize;
+            return iterationCount;
         }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         [System.Runtime.CompilerServices.SpecialName]
-        public void SetOffset(int value)
+        public void SetIterationCount(int value)
         {
-            keySize = value;
+            iterationCount = value;
         }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         [System.Runtime.CompilerServices.SpecialName]
-        public System.Collections.ArrayList GetValues()
+        public System.Collections.ArrayList GetKeys()
         {
             // Key objects are rebuilt only when the entry list has changed since the last call;
             // otherwise the cached list is returned.
-            if (isDirty)
+            if (keysDirty)
             {
                 // The cache is emptied first so a rebuild never keeps keys from an earlier pass.
-                ClearArrayList(pendingEntries);
+                ClearArrayList(keys);
                 System.Collections.IEnumerator enumerator = (System.Collections.IEnumerator)GetArrayListEnumerator(entries);
                 try
                 {
@@ -275,11 +275,11 @@ namespace Crypto.KeyStorage
                             if (tag == 2)
                             {
                                 System.Security.Cryptography.DSAParameters parameters = default(System.Security.Cryptography.DSAParameters);
-                                AddToArrayList(pendingEntries, DecodeDsa(keyBytes, parameters));
+                                AddToArrayList(keys, DecodeDsa(keyBytes, parameters));
                             }
                             else if (tag == 48)
                             {
-                                AddToArrayList(pendingEntries, DecodeRsa(keyBytes));
+                                AddToArrayList(keys, DecodeRsa(keyBytes));
                             }
 
                             // The temporary key bytes are zeroed once the key object is built, so
@@ -300,11 +300,11 @@ namespace Crypto.KeyStorage
                             if (tag == 2)
                             {
                                 System.Security.Cryptography.DSAParameters parameters = default(System.Security.Cryptography.DSAParameters);
-                                AddToArrayList(pendingEntries, DecodeDsa(keyBytes, parameters));
+                                AddToArrayList(keys, DecodeDsa(keyBytes, parameters));
                             }
                             else if (tag == 48)
                             {
-                                AddToArrayList(pendingEntries, DecodeRsa(keyBytes));
+                                AddToArrayList(keys, DecodeRsa(keyBytes));
                             }
 
                             ClearArrayRange(keyBytes, 0, keyBytes.Length);
@@ -325,11 +325,11 @@ namespace Crypto.KeyStorage
                     }
                 }
 
-                isDirty = false;
+                keysDirty = false;
             }
 
             // A copy is returned so callers cannot change the cached list.
-            return (System.Collections.ArrayList)GetReadOnlyList(pendingEntries);
+            return (System.Collections.ArrayList)GetReadOnlyList(keys);
         }
     }
 }
