@@ -87,7 +87,7 @@ namespace Crypto.KeyStorage
 			{
 				// The enumerator is disposed only when it implements IDisposable, as a foreach
 				// would do.
-				IDisposable disposable = (object)enumerator as IDisposable;
+				IDisposable disposable = enumerator as IDisposable;
 				if (disposable != null)
 				{
 					DisposeObject(disposable);
@@ -164,7 +164,7 @@ namespace Crypto.KeyStorage
 			}
 			finally
 			{
-				IDisposable disposable = (object)enumerator as IDisposable;
+				IDisposable disposable = enumerator as IDisposable;
 				if (disposable != null)
 				{
 					DisposeObject(disposable);

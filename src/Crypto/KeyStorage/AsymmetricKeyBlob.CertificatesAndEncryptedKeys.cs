@@ -155,8 +155,7 @@ namespace Crypto.KeyStorage
                 byte tag = keyData[0];
                 if (tag == 2)
                 {
-                    DSAParameters parameters = default(DSAParameters);
-                    storedKey = (AsymmetricAlgorithm)DecodeDsa(keyData, parameters);
+                    storedKey = (AsymmetricAlgorithm)DecodeDsa(keyData, default(DSAParameters));
                 }
                 else if (tag == 48)
                 {
@@ -205,8 +204,7 @@ namespace Crypto.KeyStorage
                 byte tag = keyData[0];
                 if (tag == 2)
                 {
-                    DSAParameters parameters = default(DSAParameters);
-                    storedKey = (AsymmetricAlgorithm)DecodeDsa(keyData, parameters);
+                    storedKey = (AsymmetricAlgorithm)DecodeDsa(keyData, default(DSAParameters));
                 }
                 else if (tag == 48)
                 {

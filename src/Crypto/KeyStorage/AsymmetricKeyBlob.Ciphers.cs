@@ -75,10 +75,9 @@ namespace Crypto.KeyStorage
         [MethodImpl(MethodImplOptions.NoInlining)]
         private bool ArraysEqual(byte[] first, byte[] second)
         {
-            bool flag = false;
             if (first.Length != second.Length)
             {
-                return flag;
+                return false;
             }
             for (int i = 0; i < first.Length; i++)
             {
@@ -87,8 +86,7 @@ namespace Crypto.KeyStorage
                     return false;
                 }
             }
-            flag = true;
-            return flag;
+            return true;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -277,7 +275,7 @@ namespace Crypto.KeyStorage
             {
                 if (algorithm != null)
                 {
-                    ((IDisposable) algorithm).Dispose();
+                    algorithm.Dispose();
                 }
             }
             return buffer;
@@ -293,8 +291,7 @@ namespace Crypto.KeyStorage
             byte tag = keyBytes[0];
             if (tag == 2)
             {
-                DSAParameters parameters = default(DSAParameters);
-                this.keys.Add(DecodeDsa(keyBytes, parameters));
+                this.keys.Add(DecodeDsa(keyBytes, default(DSAParameters)));
             }
             else if (tag == 0x30)
             {

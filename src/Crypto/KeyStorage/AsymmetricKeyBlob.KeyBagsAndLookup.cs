@@ -18,10 +18,9 @@ internal partial class AsymmetricKeyBlob : System.ICloneable {
    // path, and any other value is rejected.
    byte tag = data[0];
    if (tag == 2) {
-    System.Security.Cryptography.DSAParameters parameters = default(System.Security.Cryptography.DSAParameters);
-    stored = (System.Security.Cryptography.AsymmetricAlgorithm)DecodeDsa(data, parameters);
+    stored = (System.Security.Cryptography.AsymmetricAlgorithm)DecodeDsa(data, default(System.Security.Cryptography.DSAParameters));
    } else if (tag == 48) {
-    stored = (System.Security.Cryptography.AsymmetricAlgorithm)LoadKey(data);
+    stored = LoadKey(data);
    } else {
     // The decoded bytes are cleared before throwing so the key material does not stay in memory on
     // the failure path.
@@ -60,10 +59,9 @@ internal partial class AsymmetricKeyBlob : System.ICloneable {
    System.Security.Cryptography.AsymmetricAlgorithm stored = null;
    byte tag = data[0];
    if (tag == 2) {
-    System.Security.Cryptography.DSAParameters parameters = default(System.Security.Cryptography.DSAParameters);
-    stored = (System.Security.Cryptography.AsymmetricAlgorithm)DecodeDsa(data, parameters);
+    stored = (System.Security.Cryptography.AsymmetricAlgorithm)DecodeDsa(data, default(System.Security.Cryptography.DSAParameters));
    } else if (tag == 48) {
-    stored = (System.Security.Cryptography.AsymmetricAlgorithm)LoadKey(data);
+    stored = LoadKey(data);
    } else {
     ClearArrayRange(data, 0, data.Length);
     throw new System.Security.Cryptography.CryptographicException(ProcessMemoryTools.ProcessMemoryAccessor.DecryptString(31372));
@@ -142,10 +140,9 @@ internal partial class AsymmetricKeyBlob : System.ICloneable {
      // instead of trying later entries.
      byte tag = data[0];
      if (tag == 2) {
-      System.Security.Cryptography.DSAParameters parameters = default(System.Security.Cryptography.DSAParameters);
-      result = (System.Security.Cryptography.AsymmetricAlgorithm)DecodeDsa(data, parameters);
+      result = (System.Security.Cryptography.AsymmetricAlgorithm)DecodeDsa(data, default(System.Security.Cryptography.DSAParameters));
      } else if (tag == 48) {
-      result = (System.Security.Cryptography.AsymmetricAlgorithm)LoadKey(data);
+      result = LoadKey(data);
      }
      ClearArrayRange(data, 0, data.Length);
     } else if (StringsAreEqual(GetEntryType(entry), ProcessMemoryTools.ProcessMemoryAccessor.DecryptString(31596))) {
@@ -157,10 +154,9 @@ internal partial class AsymmetricKeyBlob : System.ICloneable {
      byte[] data = (byte[])GetPrivateKeyBytes(keyInfo);
      byte tag = data[0];
      if (tag == 2) {
-      System.Security.Cryptography.DSAParameters parameters = default(System.Security.Cryptography.DSAParameters);
-      result = (System.Security.Cryptography.AsymmetricAlgorithm)DecodeDsa(data, parameters);
+      result = (System.Security.Cryptography.AsymmetricAlgorithm)DecodeDsa(data, default(System.Security.Cryptography.DSAParameters));
      } else if (tag == 48) {
-      result = (System.Security.Cryptography.AsymmetricAlgorithm)LoadKey(data);
+      result = LoadKey(data);
      }
      ClearArrayRange(data, 0, data.Length);
      // Both the decoded key bytes and the decrypted buffer hold key material, so both are cleared.

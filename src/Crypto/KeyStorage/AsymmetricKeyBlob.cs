@@ -274,8 +274,7 @@ namespace Crypto.KeyStorage
                             byte tag = keyBytes[0];
                             if (tag == 2)
                             {
-                                System.Security.Cryptography.DSAParameters parameters = default(System.Security.Cryptography.DSAParameters);
-                                AddToArrayList(keys, DecodeDsa(keyBytes, parameters));
+                                AddToArrayList(keys, DecodeDsa(keyBytes, default(System.Security.Cryptography.DSAParameters)));
                             }
                             else if (tag == 48)
                             {
@@ -299,8 +298,7 @@ namespace Crypto.KeyStorage
                             byte tag = keyBytes[0];
                             if (tag == 2)
                             {
-                                System.Security.Cryptography.DSAParameters parameters = default(System.Security.Cryptography.DSAParameters);
-                                AddToArrayList(keys, DecodeDsa(keyBytes, parameters));
+                                AddToArrayList(keys, DecodeDsa(keyBytes, default(System.Security.Cryptography.DSAParameters)));
                             }
                             else if (tag == 48)
                             {
@@ -318,7 +316,7 @@ namespace Crypto.KeyStorage
                 {
                     // The enumerator is disposed in finally so it is released even if decoding a
                     // bag throws. The dirty flag then stays set and the next call retries.
-                    System.IDisposable disposable = (object)enumerator as System.IDisposable;
+                    System.IDisposable disposable = enumerator as System.IDisposable;
                     if (disposable != null)
                     {
                         DisposeObject(disposable);
