@@ -2,16 +2,15 @@ using System;
 using System.Collections;
 using System.Security.Cryptography;
 using Asn1Encoding;
-using rr3eyrh348bFQ0osDCv;
-using AsymmetricKeyInfo = Mono.Security.X509.X509Certificate;
-using KeyInfoDecoder = Mono.Security.PKCS7.ContentInfo;
+using Mono.Security.X509;
+using Mono.Security;
 
 namespace Crypto.KeyStorage
 {
     internal partial class AsymmetricKeyBlob : ICloneable
     {
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-        public void ParseKeyEntries(AsymmetricKeyInfo keyInfo, IDictionary attributes)
+        public void AddCertificate(X509Certificate certificate, IDictionary attributes)
         {
             // The search stops at the first matching entry, so the add below runs only when no
             // entry of this kind holds the same key info.
@@ -19,15 +18,15 @@ namespace Crypto.KeyStorage
             for (int index = 0; !found && index < GetArrayListCount(entries); index++)
             {
                 KeyEntry entry = (KeyEntry)GetArrayListItem(entries, index);
-                if (!StringsAreEqual(ReadChunk(entry), ProcessMemoryTools.ProcessMemoryAccessor.DecryptString(30700)))
+                if (!StringsAreEqual(GetEntryType(entry), ProcessMemoryTools.ProcessMemoryAccessor.DecryptString(30700)))
                     continue;
-                Asn1Element value = (Asn1Element)ReadBlock(entry);
+                Asn1Element value = (Asn1Element)GetEntryElement(entry);
                 Asn1Element keyElement = (Asn1Element)GetAt(value, 1);
-                KeyInfoDecoder decoder = new KeyInfoDecoder((byte[])ResolveCachedItem(keyElement));
-                AsymmetricKeyInfo storedInfo = new AsymmetricKeyInfo((byte[])ResolveCachedItem(GetAt(ReadNextValue(decoder), 0)));
+                PKCS7.ContentInfo contentInfo = new PKCS7.ContentInfo((byte[])GetContent(keyElement));
+                X509Certificate storedCertificate = new X509Certificate((byte[])GetContent(GetAt(GetContentInfoContent(contentInfo), 0)));
                 // The key info is matched on its bytes, so equal keys with different encodings
                 // count as different.
-                if (ArraysEqual((byte[])GetRawData(keyInfo), (byte[])GetRawData(storedInfo)))
+                if (ArraysEqual((byte[])GetRawData(certificate), (byte[])GetRawData(storedCertificate)))
                     found = true;
             }
 
@@ -35,31 +34,31 @@ namespace Crypto.KeyStorage
                 return;
             // When a key is added again, its attributes are not merged into the existing entry;
             // the call does nothing.
-            AddToArrayList(entries, new KeyEntry(ProcessMemoryTools.ProcessMemoryAccessor.DecryptString(30756), EncodeKeyInfo(keyInfo, attributes)));
-            hasMore = true;
+            AddToArrayList(entries, new KeyEntry(ProcessMemoryTools.ProcessMemoryAccessor.DecryptString(30756), EncodeCertificateBag(certificate, attributes)));
+            certificatesDirty = true;
         }
 
         /// <summary>
         /// This removes a matching entry regardless of its attributes.
         /// </summary>
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-        public void ParseEntries(AsymmetricKeyInfo keyInfo) => ParseNamedEntries(keyInfo, null);
+        public void RemoveCertificate(X509Certificate certificate) => RemoveCertificate(certificate, null);
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-        public void ParseNamedEntries(AsymmetricKeyInfo keyInfo, IDictionary attributes)
+        public void RemoveCertificate(X509Certificate certificate, IDictionary attributes)
         {
             // This stays -1 until an entry matches. Only that first match is removed.
             int foundIndex = -1;
             for (int index = 0; foundIndex == -1 && index < GetArrayListCount(entries); index++)
             {
                 KeyEntry entry = (KeyEntry)GetArrayListItem(entries, index);
-                if (!StringsAreEqual(ReadChunk(entry), ProcessMemoryTools.ProcessMemoryAccessor.DecryptString(30812)))
+                if (!StringsAreEqual(GetEntryType(entry), ProcessMemoryTools.ProcessMemoryAccessor.DecryptString(30812)))
                     continue;
-                Asn1Element value = (Asn1Element)ReadBlock(entry);
+                Asn1Element value = (Asn1Element)GetEntryElement(entry);
                 Asn1Element keyElement = (Asn1Element)GetAt(value, 1);
-                KeyInfoDecoder decoder = new KeyInfoDecoder((byte[])ResolveCachedItem(keyElement));
-                AsymmetricKeyInfo storedInfo = new AsymmetricKeyInfo((byte[])ResolveCachedItem(GetAt(ReadNextValue(decoder), 0)));
-                if (!ArraysEqual((byte[])GetRawData(keyInfo), (byte[])GetRawData(storedInfo)))
+                PKCS7.ContentInfo contentInfo = new PKCS7.ContentInfo((byte[])GetContent(keyElement));
+                X509Certificate storedCertificate = new X509Certificate((byte[])GetContent(GetAt(GetContentInfoContent(contentInfo), 0)));
+                if (!ArraysEqual((byte[])GetRawData(certificate), (byte[])GetRawData(storedCertificate)))
                     continue;
                 // With no attribute filter, the first entry with the same key info is taken.
                 if (attributes == null)
@@ -78,7 +77,7 @@ namespace Crypto.KeyStorage
                 {
                     Asn1Element attribute = (Asn1Element)GetAt(storedAttributes, attributeIndex);
                     Asn1Element nameElement = (Asn1Element)GetAt(attribute, 0);
-                    string name = (string)ResolveName(nameElement);
+                    string name = (string)DecodeOid(nameElement);
                     // A stored attribute whose name has no dictionary entry stays unmatched, which
                     // makes the whole entry fail at the check after the loop.
                     ArrayList expectedValues = (ArrayList)GetDictionaryItem(attributes, name);
@@ -95,7 +94,7 @@ namespace Crypto.KeyStorage
                     {
                         Asn1Element storedValue = (Asn1Element)GetAt(storedValues, valueIndex);
                         byte[] expectedValue = (byte[])GetArrayListItem(expectedValues, valueIndex);
-                        if (ArraysEqual(expectedValue, (byte[])ResolveCachedItem(storedValue)))
+                        if (ArraysEqual(expectedValue, (byte[])GetContent(storedValue)))
                             equalValues++;
                     }
 
@@ -113,7 +112,7 @@ namespace Crypto.KeyStorage
             if (foundIndex == -1)
                 return;
             RemoveArrayListItemAt(entries, foundIndex);
-            hasMore = true;
+            certificatesDirty = true;
         }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
@@ -131,10 +130,10 @@ namespace Crypto.KeyStorage
         /// This stores the key without attributes.
         /// </summary>
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-        public void WriteKey(AsymmetricAlgorithm key) => WriteKeyEntries(key, null);
+        public void AddEncryptedKey(AsymmetricAlgorithm key) => AddEncryptedKey(key, null);
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-        public void WriteKeyEntries(AsymmetricAlgorithm key, IDictionary attributes)
+        public void AddEncryptedKey(AsymmetricAlgorithm key, IDictionary attributes)
         {
             // Each entry of the matching kind is decrypted in turn until one holds the same key.
             // This costs one decryption per entry, and a corrupt entry throws before later entries
@@ -143,25 +142,24 @@ namespace Crypto.KeyStorage
             for (int index = 0; !found && index < GetArrayListCount(entries); index++)
             {
                 KeyEntry entry = (KeyEntry)GetArrayListItem(entries, index);
-                if (!StringsAreEqual(ReadChunk(entry), ProcessMemoryTools.ProcessMemoryAccessor.DecryptString(30868)))
+                if (!StringsAreEqual(GetEntryType(entry), ProcessMemoryTools.ProcessMemoryAccessor.DecryptString(30868)))
                     continue;
-                Asn1Element encryptedElement = (Asn1Element)GetAt(ReadBlock(entry), 1);
-                Mono.Security.Cryptography.PKCS8.EncryptedPrivateKeyInfo blob = new Mono.Security.Cryptography.PKCS8.EncryptedPrivateKeyInfo((byte[])ResolveCachedItem(encryptedElement));
-                byte[] decrypted = DecryptWithKey((string)GetHashState(blob), (byte[])GetHashResult(blob), GetHashSize(blob), (byte[])GetHashBytes(blob));
-                Mono.Security.Cryptography.PKCS8.PrivateKeyInfo segment = new Mono.Security.Cryptography.PKCS8.PrivateKeyInfo(decrypted);
-                byte[] keyData = (byte[])GetHashAlgorithm(segment);
+                Asn1Element encryptedElement = (Asn1Element)GetAt(GetEntryElement(entry), 1);
+                Mono.Security.Cryptography.PKCS8.EncryptedPrivateKeyInfo encryptedKeyInfo = new Mono.Security.Cryptography.PKCS8.EncryptedPrivateKeyInfo((byte[])GetContent(encryptedElement));
+                byte[] decrypted = DecryptWithKey((string)GetEncryptedKeyAlgorithm(encryptedKeyInfo), (byte[])GetEncryptedKeySalt(encryptedKeyInfo), GetEncryptedKeyIterationCount(encryptedKeyInfo), (byte[])GetEncryptedKeyData(encryptedKeyInfo));
+                Mono.Security.Cryptography.PKCS8.PrivateKeyInfo keyInfo = new Mono.Security.Cryptography.PKCS8.PrivateKeyInfo(decrypted);
+                byte[] keyData = (byte[])GetPrivateKeyBytes(keyInfo);
                 AsymmetricAlgorithm storedKey = null;
                 // The first byte of the decrypted key data picks the builder. Any other value
                 // clears both buffers and throws, which aborts the whole search.
                 byte tag = keyData[0];
                 if (tag == 2)
                 {
-                    DSAParameters parameters = default(DSAParameters);
-                    storedKey = (AsymmetricAlgorithm)ImportDsaKeyBlob(keyData, parameters);
+                    storedKey = (AsymmetricAlgorithm)DecodeDsa(keyData, default(DSAParameters));
                 }
                 else if (tag == 48)
                 {
-                    storedKey = (AsymmetricAlgorithm)DecodeKeyBlob(keyData);
+                    storedKey = (AsymmetricAlgorithm)DecodeRsa(keyData);
                 }
                 else
                 {
@@ -182,12 +180,12 @@ namespace Crypto.KeyStorage
             // are idempotent.
             if (found)
                 return;
-            AddToArrayList(entries, new KeyEntry(ProcessMemoryTools.ProcessMemoryAccessor.DecryptString(30980), EncodeAsymmetricKey(key, attributes)));
-            isDirty = true;
+            AddToArrayList(entries, new KeyEntry(ProcessMemoryTools.ProcessMemoryAccessor.DecryptString(30980), EncodeEncryptedKeyBag(key, attributes)));
+            keysDirty = true;
         }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-        public void ReadKey(AsymmetricAlgorithm key)
+        public void RemoveEncryptedKey(AsymmetricAlgorithm key)
         {
             // As in the write path, every candidate is decrypted. Only the first entry whose key
             // matches is removed, and later duplicates stay.
@@ -195,23 +193,22 @@ namespace Crypto.KeyStorage
             for (int index = 0; foundIndex == -1 && index < GetArrayListCount(entries); index++)
             {
                 KeyEntry entry = (KeyEntry)GetArrayListItem(entries, index);
-                if (!StringsAreEqual(ReadChunk(entry), ProcessMemoryTools.ProcessMemoryAccessor.DecryptString(31036)))
+                if (!StringsAreEqual(GetEntryType(entry), ProcessMemoryTools.ProcessMemoryAccessor.DecryptString(31036)))
                     continue;
-                Asn1Element encryptedElement = (Asn1Element)GetAt(ReadBlock(entry), 1);
-                Mono.Security.Cryptography.PKCS8.EncryptedPrivateKeyInfo blob = new Mono.Security.Cryptography.PKCS8.EncryptedPrivateKeyInfo((byte[])ResolveCachedItem(encryptedElement));
-                byte[] decrypted = DecryptWithKey((string)GetHashState(blob), (byte[])GetHashResult(blob), GetHashSize(blob), (byte[])GetHashBytes(blob));
-                Mono.Security.Cryptography.PKCS8.PrivateKeyInfo segment = new Mono.Security.Cryptography.PKCS8.PrivateKeyInfo(decrypted);
-                byte[] keyData = (byte[])GetHashAlgorithm(segment);
+                Asn1Element encryptedElement = (Asn1Element)GetAt(GetEntryElement(entry), 1);
+                Mono.Security.Cryptography.PKCS8.EncryptedPrivateKeyInfo encryptedKeyInfo = new Mono.Security.Cryptography.PKCS8.EncryptedPrivateKeyInfo((byte[])GetContent(encryptedElement));
+                byte[] decrypted = DecryptWithKey((string)GetEncryptedKeyAlgorithm(encryptedKeyInfo), (byte[])GetEncryptedKeySalt(encryptedKeyInfo), GetEncryptedKeyIterationCount(encryptedKeyInfo), (byte[])GetEncryptedKeyData(encryptedKeyInfo));
+                Mono.Security.Cryptography.PKCS8.PrivateKeyInfo keyInfo = new Mono.Security.Cryptography.PKCS8.PrivateKeyInfo(decrypted);
+                byte[] keyData = (byte[])GetPrivateKeyBytes(keyInfo);
                 AsymmetricAlgorithm storedKey = null;
                 byte tag = keyData[0];
                 if (tag == 2)
                 {
-                    DSAParameters parameters = default(DSAParameters);
-                    storedKey = (AsymmetricAlgorithm)ImportDsaKeyBlob(keyData, parameters);
+                    storedKey = (AsymmetricAlgorithm)DecodeDsa(keyData, default(DSAParameters));
                 }
                 else if (tag == 48)
                 {
-                    storedKey = (AsymmetricAlgorithm)DecodeKeyBlob(keyData);
+                    storedKey = (AsymmetricAlgorithm)DecodeRsa(keyData);
                 }
                 else
                 {
@@ -230,10 +227,10 @@ namespace Crypto.KeyStorage
             if (foundIndex == -1)
                 return;
             RemoveArrayListItemAt(entries, foundIndex);
-            isDirty = true;
+            keysDirty = true;
         }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-        public void ImportKey(AsymmetricAlgorithm key) => AddEntry(key, null);
+        public void AddKey(AsymmetricAlgorithm key) => AddKey(key, null);
     }
 }
