@@ -11,20 +11,20 @@ using System.Drawing.Printing;
 internal class CursorClamper : ProcessorBase
 {
     #region Variables
-        private static Point clampedPosition;
+        private static Point homePosition;
 
         private static bool paused;
     #endregion
 
-    #region Property internal Point ClampedPosition
-        internal static Point GetClampedPosition()
+    #region Property internal Point HomePosition
+        internal static Point GetHomePosition()
         {
-            return clampedPosition;
+            return homePosition;
         }
 
-        internal static void SetClampedPosition(Point value)
+        internal static void SetHomePosition(Point value)
         {
-            clampedPosition = value;
+            homePosition = value;
         }
     #endregion
 
@@ -45,7 +45,7 @@ internal class CursorClamper : ProcessorBase
     /// </summary>
     static CursorClamper()
     {
-        clampedPosition = Point.Empty;
+        homePosition = Point.Empty;
         paused = true;
     }
     #endregion
@@ -57,47 +57,47 @@ internal class CursorClamper : ProcessorBase
         {
             // The field is read before the pause check so the stream stays in step even while
             // paused.
-            string stringarr = ScanContext.ReadUntil(ScanContext.Separator);
+            string parameters = ScanContext.ReadUntil(ScanContext.Separator);
 
             if (paused)
                 return;
 
             // Rounds half away from zero after scaling, e.g. 2.5 * 1 gives 3 and -2.5 gives -3; a
             // missing second value throws at the next line.
-            clampedPosition.X = (int)Math.Round(Convert.ToSingle(stringarr.Split(',')[0], ScanContext.GetCulture()) * ScanContext.GetSpacing(), 0, MidpointRounding.AwayFromZero);
-            clampedPosition.Y = (int)Math.Round(Convert.ToSingle(stringarr.Split(',')[1], ScanContext.GetCulture()) * ScanContext.GetSpacing(), 0, MidpointRounding.AwayFromZero);
+            homePosition.X = (int)Math.Round(Convert.ToSingle(parameters.Split(',')[0], ScanContext.GetCulture()) * ScanContext.GetSpacing(), 0, MidpointRounding.AwayFromZero);
+            homePosition.Y = (int)Math.Round(Convert.ToSingle(parameters.Split(',')[1], ScanContext.GetCulture()) * ScanContext.GetSpacing(), 0, MidpointRounding.AwayFromZero);
 
             //  Check if the ruleset is validate
 
             //  Width
-            if (clampedPosition.X > ScanContext.GetFrameSize().Width)
+            if (homePosition.X > ScanContext.GetFrameSize().Width)
             {
                 // The frame only ever grows here; a smaller position leaves it unchanged.
-                ScanContext.SetFrameSize(new Size(clampedPosition.X,
+                ScanContext.SetFrameSize(new Size(homePosition.X,
                                                   ScanContext.GetFrameSize().Height));
             }
 
             //  Heigth
-            if (clampedPosition.Y > ScanContext.GetFrameSize().Height)
+            if (homePosition.Y > ScanContext.GetFrameSize().Height)
             {
                 ScanContext.SetFrameSize(new Size(ScanContext.GetFrameSize().Width,
-                                                  clampedPosition.Y));
+                                                  homePosition.Y));
             }
 
             //  X
-            if (ScanContext.GetOrigin().X > clampedPosition.X)
+            if (ScanContext.GetOrigin().X > homePosition.X)
             {
                 // The origin only ever moves toward smaller values, tracking the lowest point
                 // seen.
-                ScanContext.SetOrigin(new Point(clampedPosition.X,
+                ScanContext.SetOrigin(new Point(homePosition.X,
                                                 ScanContext.GetOrigin().Y));
             }
 
             //  Y
-            if (ScanContext.GetOrigin().Y > clampedPosition.Y)
+            if (ScanContext.GetOrigin().Y > homePosition.Y)
             {
                 ScanContext.SetOrigin(new Point(ScanContext.GetOrigin().X,
-                                                clampedPosition.Y));
+                                                homePosition.Y));
             }
         }
         catch (Exception ex)

@@ -34,7 +34,7 @@ internal class MatrixGrid
         {
             for (int j = 0; j < state.GetDimension(); j++)
             {
-                GetGrid()[i, j] = !(state.GetMatrix().F5RFtwHrAm(i, j) == 0);
+                GetGrid()[i, j] = !(state.GetMatrix().Get(i, j) == 0);
             }
         }
     }

@@ -39,26 +39,26 @@ internal class RoundedBorderRenderer : ProcessorBase
             graphics = (Graphics)graphicsObject;
         }
 
-        string stringarr = ScanContext.ReadUntil(ScanContext.Separator);
+        string parameters = ScanContext.ReadUntil(ScanContext.Separator);
 
         #region Set StandardValues
         // Width and height are required; a missing or non-numeric value throws, unlike the
         // optional fields below.
-        float _width = Convert.ToSingle(stringarr.Split(',')[0], ScanContext.GetCulture()) * ScanContext.GetSpacing();
-        float _heigth = Convert.ToSingle(stringarr.Split(',')[1], ScanContext.GetCulture()) * ScanContext.GetSpacing();
+        float _width = Convert.ToSingle(parameters.Split(',')[0], ScanContext.GetCulture()) * ScanContext.GetSpacing();
+        float _height = Convert.ToSingle(parameters.Split(',')[1], ScanContext.GetCulture()) * ScanContext.GetSpacing();
         float _thickness = 1f * ScanContext.GetSpacing();
         Color _color = Color.Black;
         float _round = 0f;
 
-        if (stringarr.Split(',').Length > 2)
+        if (parameters.Split(',').Length > 2)
         {
-            if (stringarr.Split(',')[2].Length > 0)
+            if (parameters.Split(',')[2].Length > 0)
             {
                 try
                 {
                     // A thickness that fails to parse is ignored and keeps the default of one
                     // spacing unit.
-                    _thickness = Convert.ToSingle(stringarr.Split(',')[2], ScanContext.GetCulture()) * ScanContext.GetSpacing() + 0f;
+                    _thickness = Convert.ToSingle(parameters.Split(',')[2], ScanContext.GetCulture()) * ScanContext.GetSpacing() + 0f;
                 }
                 catch { }
             }
@@ -69,26 +69,26 @@ internal class RoundedBorderRenderer : ProcessorBase
 
         // A box is never thinner than its line; e.g. width 0.5 with thickness 2 becomes 2.
         _width = Math.Max(_width, _thickness);
-        _heigth = Math.Max(_heigth, _thickness);
+        _height = Math.Max(_height, _thickness);
 
-        if (stringarr.Split(',').Length > 3)
+        if (parameters.Split(',').Length > 3)
         {
-            if (stringarr.Split(',')[3] == StringTable.Get(116))
+            if (parameters.Split(',')[3] == StringTable.Get(116))
             {
                 _color = Color.White;
             }
         }
 
-        if (stringarr.Split(',').Length > 4)
+        if (parameters.Split(',').Length > 4)
         {
-            if (stringarr.Split(',')[4].Trim().Length > 0)
+            if (parameters.Split(',')[4].Trim().Length > 0)
             {
                 try
                 {
                     // Rounding is a scale of 0 to 8 against half the shorter side, e.g. value 4 on
                     // an 80 by 40 box gives 4/8 * 20 = 10; the sides already carry the spacing.
-                    _round = Convert.ToSingle(stringarr.Split(',')[4], ScanContext.GetCulture());
-                    _round = _round / 8f * (Math.Min(_width, _heigth) / 2f);
+                    _round = Convert.ToSingle(parameters.Split(',')[4], ScanContext.GetCulture());
+                    _round = _round / 8f * (Math.Min(_width, _height) / 2f);
                 }
                 catch { }
             }
@@ -103,9 +103,9 @@ internal class RoundedBorderRenderer : ProcessorBase
             ScanContext.SetFrameSize(new Size((int)Math.Ceiling(PointerTracking.LocationTracker.Location.X + _width), ScanContext.GetFrameSize().Height));
         }
 
-        if (ScanContext.GetFrameSize().Height < PointerTracking.LocationTracker.Location.Y + _heigth)
+        if (ScanContext.GetFrameSize().Height < PointerTracking.LocationTracker.Location.Y + _height)
         {
-            ScanContext.SetFrameSize(new Size(ScanContext.GetFrameSize().Width, (int)Math.Ceiling(PointerTracking.LocationTracker.Location.Y + _heigth)));
+            ScanContext.SetFrameSize(new Size(ScanContext.GetFrameSize().Width, (int)Math.Ceiling(PointerTracking.LocationTracker.Location.Y + _height)));
         }
 
         // With no Graphics only the frame size is updated.
@@ -130,8 +130,8 @@ internal class RoundedBorderRenderer : ProcessorBase
 
                 graphicsPath.AddArc(PointerTracking.LocationTracker.Location.X, PointerTracking.LocationTracker.Location.Y, _round, _round, 180f, 90f);
                 graphicsPath.AddArc(PointerTracking.LocationTracker.Location.X + _width - _round, PointerTracking.LocationTracker.Location.Y, _round, _round, 270f, 90f);
-                graphicsPath.AddArc(PointerTracking.LocationTracker.Location.X + _width - _round, PointerTracking.LocationTracker.Location.Y + _heigth - _round, _round, _round, 0f, 90f);
-                graphicsPath.AddArc(PointerTracking.LocationTracker.Location.X, PointerTracking.LocationTracker.Location.Y + _heigth - _round, _round, _round, 90f, 90f);
+                graphicsPath.AddArc(PointerTracking.LocationTracker.Location.X + _width - _round, PointerTracking.LocationTracker.Location.Y + _height - _round, _round, _round, 0f, 90f);
+                graphicsPath.AddArc(PointerTracking.LocationTracker.Location.X, PointerTracking.LocationTracker.Location.Y + _height - _round, _round, _round, 90f, 90f);
                 graphicsPath.CloseFigure();
 
                 #endregion
@@ -140,7 +140,7 @@ internal class RoundedBorderRenderer : ProcessorBase
                 {
                     // When the two borders meet or overlap there is no hollow centre, so the whole
                     // outline is filled.
-                    if (_thickness * 2 >= _width || _thickness * 2 >= _heigth)
+                    if (_thickness * 2 >= _width || _thickness * 2 >= _height)
                     {
                         graphics.FillPath(brush, graphicsPath);
                         if (RenderState.ShouldRender() && ScanContext.GetClipRegion() != null)
@@ -181,14 +181,14 @@ internal class RoundedBorderRenderer : ProcessorBase
                                     90f);
                             rect.AddArc(
                                     PointerTracking.LocationTracker.Location.X + _width - _round - _thickness,
-                                    PointerTracking.LocationTracker.Location.Y + _heigth - _round - _thickness,
+                                    PointerTracking.LocationTracker.Location.Y + _height - _round - _thickness,
                                     _round,
                                     _round,
                                     0f,
                                     90f);
                             rect.AddArc(
                                     PointerTracking.LocationTracker.Location.X + _thickness,
-                                    PointerTracking.LocationTracker.Location.Y + _heigth - _round - _thickness,
+                                    PointerTracking.LocationTracker.Location.Y + _height - _round - _thickness,
                                     _round,
                                     _round,
                                     90f,

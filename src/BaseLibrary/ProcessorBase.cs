@@ -6,6 +6,6 @@ namespace BaseLibrary
     /// </summary>
     internal interface ProcessorBase
     {
-        void Processing(object c);
+        void Processing(object graphicsObject);
     }
 }

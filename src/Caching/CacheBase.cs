@@ -1,37 +1,36 @@
 namespace Caching {
     using System.Runtime.CompilerServices;
-    using CacheSource = Mono.Math.Prime.Generator.PrimeGeneratorBase;
-    using CacheItem = Mono.Math.BigInteger;
-    using CacheValidator = Mono.Math.Prime.ConfidenceFactor;
-    using ValidationHandler = Mono.Math.Prime.PrimalityTest;
+    using Mono.Math;
+    using Mono.Math.Prime;
+    using Mono.Math.Prime.Generator;
     using System.ComponentModel;
 
     [LicenseProvider(typeof(AsnLicensing.NDOWL3O8maiowATKIT8))]
-    internal class CacheBase : CacheSource {
+    internal class CacheBase : PrimeGeneratorBase {
 
         // Methods
         [MethodImpl(MethodImplOptions.NoInlining)]
-        protected virtual CacheItem CreateAndReset(int size, object context) {
-            CacheItem item = (CacheItem) CreateHandle(size);
+        protected virtual BigInteger CreateAndReset(int size, object context) {
+            BigInteger item = (BigInteger) CreateHandle(size);
             ApplyMask(item, 0);
             return item;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public override CacheItem GenerateNewPrime(int size) {
-            return (CacheItem) Resolve(size, null);
+        public override BigInteger GenerateNewPrime(int size) {
+            return Resolve(size, null);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public virtual CacheItem Resolve(int size, object context) {
-            CacheItem candidate = (CacheItem) InvokeCreate(this, size, context);
+        public virtual BigInteger Resolve(int size, object context) {
+            BigInteger candidate = (BigInteger) InvokeCreate(this, size, context);
             // The residue mirrors the candidate modulo this constant, so the divisibility tests
             // below work on a uint rather than the full candidate.
             uint residue = Remainder(candidate, 3234846615u);
             int limit = ReadCount(this);
             // Entries from index 10 upward are tested directly against the candidate. Earlier
             // entries are not rechecked here.
-            uint[] smallPrimes = (uint[]) typeof(CacheItem).GetField("smallPrimes", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).GetValue(null);
+            uint[] smallPrimes = (uint[]) typeof(BigInteger).GetField("smallPrimes", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).GetValue(null);
             // This loop has no exit other than returning an accepted candidate. If nothing ever
             // passes, it runs forever.
             while (true) {
@@ -71,7 +70,7 @@ namespace Caching {
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        protected virtual bool CanAccept(CacheItem item, object context) {
+        protected virtual bool CanAccept(BigInteger item, object context) {
             return true;
         }
 
@@ -84,11 +83,11 @@ namespace Caching {
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal static object CreateHandle(int size) {
-            return CacheItem.GenerateRandom(size);
+            return BigInteger.GenerateRandom(size);
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal static void ApplyMask(object item, uint mask) {
-            ((CacheItem) item).SetBit(mask);
+            ((BigInteger) item).SetBit(mask);
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal static bool ShouldContinue() {
@@ -108,31 +107,31 @@ namespace Caching {
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal static uint Remainder(object item, uint divisor) {
-            return (CacheItem) item % divisor;
+            return (BigInteger) item % divisor;
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal static int ReadCount(object source) {
-            return ((CacheSource) source).TrialDivisionBounds;
+            return ((PrimeGeneratorBase) source).TrialDivisionBounds;
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal static bool InvokeCanAccept(object target, object item, object context) {
-            return ((CacheBase) target).CanAccept((CacheItem) item, context);
+            return ((CacheBase) target).CanAccept((BigInteger) item, context);
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal static object FetchSource(object source) {
-            return ((CacheSource) source).PrimalityTest;
+            return ((PrimeGeneratorBase) source).PrimalityTest;
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static CacheValidator GetValidator(object source) {
-            return ((CacheSource) source).Confidence;
+        internal static ConfidenceFactor GetValidator(object source) {
+            return ((PrimeGeneratorBase) source).Confidence;
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static bool RunValidator(object handler, object item, CacheValidator validator) {
-            return ((ValidationHandler) handler).Invoke((CacheItem) item, validator);
+        internal static bool RunValidator(object handler, object item, ConfidenceFactor validator) {
+            return ((PrimalityTest) handler).Invoke((BigInteger) item, validator);
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal static void Finish(object item) {
-            ((CacheItem) item).Incr2();
+            ((BigInteger) item).Incr2();
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal static void EnsureLicensed() {

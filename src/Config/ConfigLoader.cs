@@ -5,50 +5,50 @@ using System;
 namespace Config {
 	class ConfigLoader : ProcessorBase {
 		static bool loaded;
-		static float scale;
-		static int count;
-		static float margin;
-		static string caption;
-		static float offset;
+		static float width;
+		static int rowCount;
+		static float lineSpacing;
+		static string alignment;
+		static float hangingIndent;
 		
-		internal static float GetScale() {
-			return scale;
+		internal static float GetWidth() {
+			return width;
 		}
 		
-		internal static void SetScale(float value) {
-			scale = value;
+		internal static void SetWidth(float value) {
+			width = value;
 		}
 		
-		internal static int GetCount() {
-			return count;
+		internal static int GetRowCount() {
+			return rowCount;
 		}
 		
-		internal static void SetCount(int value) {
-			count = value;
+		internal static void SetRowCount(int value) {
+			rowCount = value;
 		}
 		
-		internal static float GetMargin() {
-			return margin;
+		internal static float GetLineSpacing() {
+			return lineSpacing;
 		}
 		
-		internal static void SetMargin(float value) {
-			margin = value;
+		internal static void SetLineSpacing(float value) {
+			lineSpacing = value;
 		}
 		
-		internal static string GetCaption() {
-			return caption;
+		internal static string GetAlignment() {
+			return alignment;
 		}
 		
-		internal static void SetCaption(string value) {
-			caption = value;
+		internal static void SetAlignment(string value) {
+			alignment = value;
 		}
 		
-		internal static float GetOffset() {
-			return offset;
+		internal static float GetHangingIndent() {
+			return hangingIndent;
 		}
 		
-		internal static void SetOffset(float value) {
-			offset = value;
+		internal static void SetHangingIndent(float value) {
+			hangingIndent = value;
 		}
 		
 		internal static bool GetLoaded() {
@@ -58,30 +58,30 @@ namespace Config {
 		internal static void SetLoaded(bool value) {
 			loaded = value;
 		}
-		public void Processing(object textRenderOption) {
+		public void Processing(object state) {
 			try {
 				// The first field is required. An empty or non-numeric value throws a
 				// FormatException.
-				string strValues = TextScanning.ScanContext.ReadUntil(TextScanning.ScanContext.Separator);
-				string[] arrValue = strValues.Split(new char[] {','});
-				// For example, a field of 2 with spacing 8 stores a scale of 16.
-				SetScale(Convert.ToSingle(arrValue[0], TextScanning.ScanContext.GetCulture()) * TextScanning.ScanContext.GetSpacing());
+				string parameters = TextScanning.ScanContext.ReadUntil(TextScanning.ScanContext.Separator);
+				string[] fields = parameters.Split(new char[] {','});
+				// For example, a field of 2 with spacing 8 stores a width of 16.
+				SetWidth(Convert.ToSingle(fields[0], TextScanning.ScanContext.GetCulture()) * TextScanning.ScanContext.GetSpacing());
 				// Defaults are reset on every call, so values from an earlier command never carry
 				// over.
-				SetOffset(0F);
-				SetCount(1);
-				SetMargin(0F);
-				SetCaption("Shape");
-				// Blank or missing fields keep the defaults. Count is the only number left
+				SetHangingIndent(0F);
+				SetRowCount(1);
+				SetLineSpacing(0F);
+				SetAlignment("Shape");
+				// Blank or missing fields keep the defaults. The row count is the only number left
 				// unscaled by spacing.
-				if ((arrValue.Length > 1) && (arrValue[1].Trim().Length > 0))
-					SetCount(Convert.ToInt32(arrValue[1], TextScanning.ScanContext.GetCulture()));
-				if ((arrValue.Length > 2) && (arrValue[2].Trim().Length > 0))
-					SetMargin(Convert.ToSingle(arrValue[2], TextScanning.ScanContext.GetCulture()) * TextScanning.ScanContext.GetSpacing());
-				if ((arrValue.Length > 3) && (arrValue[3].Trim().Length > 0))
-					SetCaption(arrValue[3]);
-				if ((arrValue.Length > 4) && (arrValue[4].Trim().Length > 0))
-					SetOffset(Convert.ToSingle(arrValue[4], TextScanning.ScanContext.GetCulture()) * TextScanning.ScanContext.GetSpacing());
+				if ((fields.Length > 1) && (fields[1].Trim().Length > 0))
+					SetRowCount(Convert.ToInt32(fields[1], TextScanning.ScanContext.GetCulture()));
+				if ((fields.Length > 2) && (fields[2].Trim().Length > 0))
+					SetLineSpacing(Convert.ToSingle(fields[2], TextScanning.ScanContext.GetCulture()) * TextScanning.ScanContext.GetSpacing());
+				if ((fields.Length > 3) && (fields[3].Trim().Length > 0))
+					SetAlignment(fields[3]);
+				if ((fields.Length > 4) && (fields[4].Trim().Length > 0))
+					SetHangingIndent(Convert.ToSingle(fields[4], TextScanning.ScanContext.GetCulture()) * TextScanning.ScanContext.GetSpacing());
 				// Set only after every field has parsed, so a failed parse leaves it unchanged.
 				SetLoaded(true);
 			} catch (System.Exception ex) {

@@ -13,7 +13,7 @@ namespace Configuration
     [LicenseProvider(typeof(NDOWL3O8maiowATKIT8))]
     class SettingsLoader : BaseLibrary.ProcessorBase
     {
-        public void Processing(object c)
+        public void Processing(object state)
         {
             try
             {

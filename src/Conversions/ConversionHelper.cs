@@ -48,7 +48,7 @@ namespace Conversions
 		/// bits 1 gives -4 + (2 &lt;&lt; 30) = -4 + int.MinValue = 2147483644.
 		/// </summary>
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		internal static int ShiftRightArithmetic(int number, int bits)
+		internal static int ShiftRightLogical(int number, int bits)
 		{
 			if (number >= 0)
 			{
@@ -62,13 +62,13 @@ namespace Conversions
 			}
 		}
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		internal static int ShiftRightArithmetic(int number, long bits)
+		internal static int ShiftRightLogical(int number, long bits)
 		{
 			// The long count is truncated to int before shifting.
-			return ShiftRightArithmetic(number, (int)bits);
+			return ShiftRightLogical(number, (int)bits);
 		}
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		internal static long ShiftRightArithmetic(long number, int bits)
+		internal static long ShiftRightLogical(long number, int bits)
 		{
 			if (number >= 0)
 			{
@@ -81,9 +81,9 @@ namespace Conversions
 			}
 		}
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		internal static long ShiftRightArithmetic(long number, long bits)
+		internal static long ShiftRightLogical(long number, long bits)
 		{
-			return ShiftRightArithmetic(number, (int)bits);
+			return ShiftRightLogical(number, (int)bits);
 		}
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		internal static long Identity(long literal)

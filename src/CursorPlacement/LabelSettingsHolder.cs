@@ -65,8 +65,8 @@ namespace CursorPlacement
 				string text = ScanContext.ReadUntil(ScanContext.Separator);
 				if (text.Trim().Length > 0 && text.Split(',')[0].Trim().Length > 0 && ExternalMethods.IsNumber(text.Split(',')[0].Trim()))
 				{
-					// Example: clamped 10, value 5, spacing 2, origin 4 gives 10+10-4=16.
-					location.X = CursorClamper.GetClampedPosition().X + Convert.ToSingle(text.Split(',')[0], ScanContext.GetCulture()) * ScanContext.GetSpacing();
+					// Example: home 10, value 5, spacing 2, origin 4 gives 10+10-4=16.
+					location.X = CursorClamper.GetHomePosition().X + Convert.ToSingle(text.Split(',')[0], ScanContext.GetCulture()) * ScanContext.GetSpacing();
 					location.X -= LocationTracker.GetOriginLocation().X;
 					Point point = ScanContext.GetOrigin();
 					if (point.X > location.X)
@@ -76,7 +76,7 @@ namespace CursorPlacement
 				}
 				if (text.Split(',').Length > 1 && text.Split(',')[1].Trim().Length > 0 && ExternalMethods.IsNumber(text.Split(',')[1].Trim()))
 				{
-					location.Y = CursorClamper.GetClampedPosition().Y + Convert.ToSingle(text.Split(',')[1], ScanContext.GetCulture()) * ScanContext.GetSpacing();
+					location.Y = CursorClamper.GetHomePosition().Y + Convert.ToSingle(text.Split(',')[1], ScanContext.GetCulture()) * ScanContext.GetSpacing();
 					location.Y -= LocationTracker.GetOriginLocation().Y;
 					Point point2 = ScanContext.GetOrigin();
 					if (point2.Y > location.Y)

@@ -33,29 +33,14 @@ namespace CursorTypes
             return height;
         }
 
-        internal int GetPosition()
-        {
-            return width;
-        }
-
-        internal int GetAnchor()
-        {
-            return height;
-        }
-
         internal sbyte[][] GetArray()
         {
             return cells;
         }
 
-        internal int Move(int x, int y)
+        internal int Get(int x, int y)
         {
             return cells[y][x];
-        }
-
-        internal int F5RFtwHrAm(int x, int y)
-        {
-            return Move(x, y);
         }
 
         internal void Set(int x, int y, int value)

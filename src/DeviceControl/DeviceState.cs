@@ -132,7 +132,7 @@ namespace DeviceControl
             // sentinel), the mask pattern is in range, the total bytes equal data plus EC bytes
             // (e.g. 3 + 5 = 8) and the dimension, matrix width and matrix height all coincide.
             return mode != null && level != null && version != -1 && dimension != -1 && maskPattern != -1 && totalBytes != -1 && dataBytes != -1 && ecBytes != -1 && blockCount != -1 && IsValidMaskPattern(maskPattern) && totalBytes == dataBytes + ecBytes &&
-                   matrix != null && dimension == matrix.GetPosition() && matrix.GetPosition() == matrix.GetAnchor();
+                   matrix != null && dimension == matrix.GetWidth() && matrix.GetWidth() == matrix.GetHeight();
         }
 
         internal DeviceState()
@@ -164,7 +164,7 @@ namespace DeviceControl
         {
             // Requires a matrix to have been set; only the results 0 and 1 are accepted, and any
             // other value throws instead of being passed back to the caller.
-            int result = matrix.Move(x, y);
+            int result = matrix.Get(x, y);
             if (result != 0 && result != 1)
             {
                 throw new System.SystemException(Resources2.StringTable.GetString(28844));

@@ -9,10 +9,10 @@ namespace FontModel {
 		string name;
 		FontStyle style;
 		
-		internal StyledName(string c1,
-			System.Drawing.FontStyle c2) {
-			Name = c1;
-			SetStyle(c2);
+		internal StyledName(string name,
+			System.Drawing.FontStyle style) {
+			Name = name;
+			SetStyle(style);
 		}
 		internal string Name {
 			get {return name;}

@@ -16,96 +16,96 @@ namespace ImageStamping
     {
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public void Processing(object c)
+        public void Processing(object graphicsObject)
         {
 
             try
             {
-                string val = TextScanning.ScanContext.ReadUntil(TextScanning.ScanContext.Separator + Resources2.StringTable.GetString(26158));
-                string image = string.Empty;
-                int myws = 1; int myhs = 1;
+                string parameters = TextScanning.ScanContext.ReadUntil(TextScanning.ScanContext.Separator + Resources2.StringTable.GetString(26158));
+                string imageName = string.Empty;
+                int xScale = 1; int yScale = 1;
 
-                string[] fargs = val.Split(',');
-                if (fargs.Length > 0)
+                string[] fields = parameters.Split(',');
+                if (fields.Length > 0)
                 {
                     // get the image name
-                    image = fargs[0];
+                    imageName = fields[0];
                     // Only the text after the first caret and before a tilde past the first
                     // character is kept as the image name; an empty name ends the command without
                     // drawing.
-                    if (image.IndexOf("^") >= 0)
+                    if (imageName.IndexOf("^") >= 0)
                     {
-                        image = image.Substring(image.IndexOf("^") + 1);
+                        imageName = imageName.Substring(imageName.IndexOf("^") + 1);
                     }
-                    if (image.IndexOf("~") > 0)
+                    if (imageName.IndexOf("~") > 0)
                     {
-                        image = image.Substring(0, image.IndexOf("~"));
+                        imageName = imageName.Substring(0, imageName.IndexOf("~"));
                     }
-                    if (image.Trim().Length <= 0)
+                    if (imageName.Trim().Length <= 0)
                         return;
                 }
-                if (fargs.Length > 1)
+                if (fields.Length > 1)
                 {
                     // A scale that fails to parse keeps its default of 1.
                     try
-                    { myws = int.Parse(fargs[1]); }
+                    { xScale = int.Parse(fields[1]); }
                     catch { }
                 }
-                if (fargs.Length > 2)
+                if (fields.Length > 2)
                 {
                     try
-                    { myhs = int.Parse(fargs[2]); }
+                    { yScale = int.Parse(fields[2]); }
                     catch { }
                 }
                 // check if there is an image folder defined?
-                if (TextScanning.ScanContext.GetTag().Length > 0 && Directory.Exists(TextScanning.ScanContext.GetTag()))
+                if (TextScanning.ScanContext.GetImageFolder().Length > 0 && Directory.Exists(TextScanning.ScanContext.GetImageFolder()))
                 {
-                    bool blnFileFound = false;
+                    bool fileFound = false;
                     // get all the images that match the file name
-                    string[] waypoints = Directory.GetFiles(TextScanning.ScanContext.GetTag(), String.Format(Resources2.StringTable.GetString(30204), image),
+                    string[] matches = Directory.GetFiles(TextScanning.ScanContext.GetImageFolder(), String.Format(Resources2.StringTable.GetString(30204), imageName),
                                                            System.IO.SearchOption.TopDirectoryOnly);
                     // start the process to draw the full size.
-                    foreach (string wp in waypoints)
+                    foreach (string match in matches)
                     {
                         // Any failure to load or draw one match is swallowed so the next matching
                         // file is tried; the loop stops at the first file drawn.
-                        if (File.Exists(wp))
+                        if (File.Exists(match))
                         {
                             try
                             {
                                 // try to open the file
-                                Image img = wp.ToLower().EndsWith(".zpl") ? WELVOBEX.ZPL.Commands.TextImageConverter.ToImage(File.ReadAllText(wp).Substring(3)) : Image.FromFile(wp);
+                                Image image = match.ToLower().EndsWith(".zpl") ? WELVOBEX.ZPL.Commands.TextImageConverter.ToImage(File.ReadAllText(match).Substring(3)) : Image.FromFile(match);
                                 try
                                 {
                                     float imgWidth = 0;
-                                    imgWidth = img.Width;
+                                    imgWidth = image.Width;
                                     // Spacing converts image pixels to preview units, e.g. a 100
                                     // pixel wide image with spacing 2 takes 200 units before the x
                                     // scale is applied.
                                     imgWidth = imgWidth * TextScanning.ScanContext.GetSpacing();
                                     float imgHeight = 0;
-                                    imgHeight = img.Height;
+                                    imgHeight = image.Height;
                                     imgHeight = imgHeight * TextScanning.ScanContext.GetSpacing();
 
                                     // make sure the panel is large enough
-                                    if ((PointerTracking.LocationTracker.Location.X + imgWidth * myws) > TextScanning.ScanContext.GetFrameSize().Width)
+                                    if ((PointerTracking.LocationTracker.Location.X + imgWidth * xScale) > TextScanning.ScanContext.GetFrameSize().Width)
                                     {
                                         // The new width also adds the origin X offset, so the
                                         // frame keeps that margin on the right; Ceiling means a
                                         // width of 120.3 becomes 121, never cutting off a partial
                                         // pixel.
-                                        TextScanning.ScanContext.SetFrameSize(new Size((int)Math.Ceiling(PointerTracking.LocationTracker.Location.X + imgWidth * myws + PointerTracking.LocationTracker.GetOriginLocation().X),
+                                        TextScanning.ScanContext.SetFrameSize(new Size((int)Math.Ceiling(PointerTracking.LocationTracker.Location.X + imgWidth * xScale + PointerTracking.LocationTracker.GetOriginLocation().X),
                                                              TextScanning.ScanContext.GetFrameSize().Height));
                                     }
-                                    if ((PointerTracking.LocationTracker.Location.Y + imgHeight * myhs) > TextScanning.ScanContext.GetFrameSize().Height)
+                                    if ((PointerTracking.LocationTracker.Location.Y + imgHeight * yScale) > TextScanning.ScanContext.GetFrameSize().Height)
                                     {
                                         TextScanning.ScanContext.SetFrameSize(new Size(TextScanning.ScanContext.GetFrameSize().Width,
-                                                             (int)Math.Ceiling(PointerTracking.LocationTracker.Location.Y + imgHeight * myhs + PointerTracking.LocationTracker.GetOriginLocation().Y)));
+                                                             (int)Math.Ceiling(PointerTracking.LocationTracker.Location.Y + imgHeight * yScale + PointerTracking.LocationTracker.GetOriginLocation().Y)));
                                     }
                                     // The frame size is still grown when no Graphics is passed, so
                                     // a measuring pass with null sizes the panel without drawing
                                     // anything.
-                                    if (c == null) return;
+                                    if (graphicsObject == null) return;
                                     ImageAttributes imageAttr = new ImageAttributes();
                                     try
                                     {
@@ -121,7 +121,7 @@ namespace ImageStamping
                                             // the position is lifted by the scaled height before
                                             // drawing and restored in the finally below, so a
                                             // failed draw cannot leave later fields drifted.
-                                            PointerTracking.LocationTracker.MoveBy(0, -(imgHeight * myhs));
+                                            PointerTracking.LocationTracker.MoveBy(0, -(imgHeight * yScale));
                                         }
                                         Point myPoint = new Point((int)Math.Round(PointerTracking.LocationTracker.Location.X, 0, MidpointRounding.AwayFromZero),
                                                                   (int)Math.Round(PointerTracking.LocationTracker.Location.Y, 0, MidpointRounding.AwayFromZero));
@@ -129,11 +129,11 @@ namespace ImageStamping
                                         // source rectangle is always the full image, so DrawImage
                                         // stretches it, e.g. 200 units times an x scale of 3 gives
                                         // 600.
-                                        Size mySize = new Size((int)Math.Round(imgWidth * myws, 0, MidpointRounding.AwayFromZero),
-                                                                   (int)Math.Round(imgHeight * myhs, 0, MidpointRounding.AwayFromZero));
-                                        ((Graphics)c).DrawImage(img,
+                                        Size mySize = new Size((int)Math.Round(imgWidth * xScale, 0, MidpointRounding.AwayFromZero),
+                                                                   (int)Math.Round(imgHeight * yScale, 0, MidpointRounding.AwayFromZero));
+                                        ((Graphics)graphicsObject).DrawImage(image,
                                                          new Rectangle(myPoint, mySize),
-                                                            0, 0, img.Width, img.Height,
+                                                            0, 0, image.Width, image.Height,
                                                             GraphicsUnit.Pixel, imageAttr);
 
                                     }
@@ -141,41 +141,41 @@ namespace ImageStamping
                                     {
                                         if (CursorPlacement.LabelSettingsHolder.Location != PointF.Empty)
                                         {
-                                            PointerTracking.LocationTracker.MoveBy(0, imgHeight * myhs);
+                                            PointerTracking.LocationTracker.MoveBy(0, imgHeight * yScale);
                                         }
                                         if (imageAttr != null)
-                                            ((IDisposable)imageAttr).Dispose();
+                                            imageAttr.Dispose();
                                     }
                                 }
                                 finally
                                 {
-                                    if (img != null)
-                                        ((IDisposable)img).Dispose();
+                                    if (image != null)
+                                        image.Dispose();
                                 }
-                                blnFileFound = true;
+                                fileFound = true;
                             }
                             catch { }
                         }
-                        if (blnFileFound) break;
+                        if (fileFound) break;
                     }
                     // cannot generate image because we do not have it - throw an error
-                    if (!blnFileFound
+                    if (!fileFound
                        && !TextScanning.ScanContext.GetEnabled())
                     {
-                        throw new FileNotFoundException(Path.Combine(TextScanning.ScanContext.GetTag(), image));
+                        throw new FileNotFoundException(Path.Combine(TextScanning.ScanContext.GetImageFolder(), imageName));
                     }
 
 
                 }
                 else if (!TextScanning.ScanContext.GetEnabled())
                 {
-                    if (TextScanning.ScanContext.GetTag().Length <= 0)
+                    if (TextScanning.ScanContext.GetImageFolder().Length <= 0)
                     {
                         throw new DirectoryNotFoundException(Resources2.StringTable.GetString(30230));
                     }
                     else
                     {
-                        throw new DirectoryNotFoundException(TextScanning.ScanContext.GetTag());
+                        throw new DirectoryNotFoundException(TextScanning.ScanContext.GetImageFolder());
                     }
                 }
 

@@ -12,13 +12,13 @@ namespace Overlay
             global::LicenseSupport.Bootstrapper.Run();
         }
         [global::System.Runtime.CompilerServices.MethodImpl(global::System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-        public void Processing (object c)
+        public void Processing (object graphicsObject)
         {
             // A null argument is allowed and means measure only: sizing runs, drawing is skipped.
             global::System.Drawing.Graphics graphics = null;
-            if (c != null)
+            if (graphicsObject != null)
             {
-                graphics = (global::System.Drawing.Graphics) c;
+                graphics = (global::System.Drawing.Graphics) graphicsObject;
             }
             // Expects comma-separated fields: width, height, optional thickness, and a lean at
             // index 4; index 3 is never read.
@@ -63,11 +63,11 @@ namespace Overlay
             {
                 global::System.Drawing.PointF location = global::PointerTracking.LocationTracker.Location;
                 // Only grows, never shrinks; the rounded size keeps the other dimension unchanged.
-                global::TextScanning.ScanContext.SetFrameSize(new global::System.Drawing.Size((int) global::System.Math.Round((double) (location.X + width + thickness)), global::TextScanning.ScanContext.GetFrameSize().Height));
+                global::TextScanning.ScanContext.SetFrameSize(new global::System.Drawing.Size((int) global::System.Math.Round(location.X + width + thickness), global::TextScanning.ScanContext.GetFrameSize().Height));
             }
             if (global::TextScanning.ScanContext.GetFrameSize().Height < global::PointerTracking.LocationTracker.Location.Y + height + thickness)
             {
-                global::TextScanning.ScanContext.SetFrameSize(new global::System.Drawing.Size(global::TextScanning.ScanContext.GetFrameSize().Width, (int) global::System.Math.Round((double) (global::PointerTracking.LocationTracker.Location.Y + height + thickness))));
+                global::TextScanning.ScanContext.SetFrameSize(new global::System.Drawing.Size(global::TextScanning.ScanContext.GetFrameSize().Width, (int) global::System.Math.Round(global::PointerTracking.LocationTracker.Location.Y + height + thickness)));
             }
             // Sizing must finish before this return so measure-only calls still enlarge the frame.
             if (graphics == null)
@@ -108,7 +108,7 @@ namespace Overlay
                     finally
                     {
                         if (clip != null)
-                        ((global::System.IDisposable) clip).Dispose();
+                        clip.Dispose();
                     }
                 }
                 if (!global::RenderState.IsDisabled())
@@ -120,7 +120,7 @@ namespace Overlay
             finally
             {
                 if (path != null)
-                ((global::System.IDisposable) path).Dispose();
+                path.Dispose();
             }
         }
         [global::System.Runtime.CompilerServices.MethodImpl(global::System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]

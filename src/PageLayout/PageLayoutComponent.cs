@@ -23,11 +23,11 @@ namespace PageLayout
         /// same values. The last call to Processing or ApplyLayout decides what the accessors
         /// return.
         /// </summary>
-        static SizeF pageSize;
-        static bool hasVerticalValue;
-        static string pageSizeName;
+        static SizeF cellSize;
+        static bool hasWidth;
+        static string fontName;
         static int rotation;
-        static SizeF translation;
+        static SizeF requestedSize;
         static SizeF scale;
         /// <summary>
         /// The license check runs on every construction, before the bootstrapper. A failed Validate
@@ -36,10 +36,10 @@ namespace PageLayout
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]public PageLayoutComponent(){
             System.ComponentModel.LicenseManager.Validate(typeof(PageLayoutComponent));LicenseSupport.Bootstrapper.Initialize();        }
         static PageLayoutComponent(){
-            // Starts with an empty cell size and a vertical value flagged as present. Both entry
+            // Starts with an empty cell size and a width flagged as present. Both entry
             // points reset the flag to false before parsing dimensions.
-            Startup.Initializer.Initialize();LicenseSupport.Bootstrapper.Initialize();pageSize = Size.Empty;hasVerticalValue = true;        }
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]internal static string PageSizeName(){return pageSizeName;}[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]internal static void SetPageSizeName(string c){pageSizeName = c;}[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]internal static SizeF PageSize(){return pageSize;}[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]internal static void SetPageSize(SizeF c){pageSize = c;}[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]internal static int Rotation(){return rotation;}[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]internal static void SetRotation(int c){rotation = c;}[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]internal static SizeF Translation(){return translation;}[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]internal static void SetTranslation(SizeF c){translation = c;}[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]internal static SizeF Scale(){return scale;}[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]internal static void SetScale(SizeF c){scale = c;}[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]internal static bool HasVerticalValue(){return hasVerticalValue;}[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]internal static void SetHasVerticalValue(bool c){hasVerticalValue = c;}
+            Startup.Initializer.Initialize();LicenseSupport.Bootstrapper.Initialize();cellSize = Size.Empty;hasWidth = true;        }
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]internal static string FontName(){return fontName;}[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]internal static void SetFontName(string value){fontName = value;}[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]internal static SizeF CellSize(){return cellSize;}[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]internal static void SetCellSize(SizeF value){cellSize = value;}[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]internal static int Rotation(){return rotation;}[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]internal static void SetRotation(int value){rotation = value;}[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]internal static SizeF RequestedSize(){return requestedSize;}[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]internal static void SetRequestedSize(SizeF value){requestedSize = value;}[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]internal static SizeF Scale(){return scale;}[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]internal static void SetScale(SizeF value){scale = value;}[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]internal static bool HasWidth(){return hasWidth;}[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]internal static void SetHasWidth(bool value){hasWidth = value;}
         /// <summary>
         /// Returns per-name multipliers for the X and Y scale. Names that match no branch get
         /// Point.Empty (0,0), and callers treat that as "leave the scale unchanged". The branch
@@ -48,7 +48,7 @@ namespace PageLayout
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]private PointF GetScaleFactor(bool useDefault)
         {
             PointF factor = Point.Empty;
-            string name = PageSizeName();
+            string name = FontName();
 
             // The default table is used only when no explicit dimensions were given. The other
             // table is used when they were.
@@ -92,24 +92,24 @@ namespace PageLayout
         /// Parses one command and leaves the cell size grown in steps toward the requested
         /// dimensions. The scale always stays at 1,1 here.
         /// </summary>
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]public void Processing(object sender)
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]public void Processing(object state)
         {
-            SetPageSizeName(ScanContext.ReadUntil(""));
+            SetFontName(ScanContext.ReadUntil(""));
 
             // For this name only, the next token is appended to form a two-part name. This happens
             // unless the dimension marker or the separator follows at once.
-            if (PageSizeName() == StringTable.GetString(8502) && ScanContext.PeekChars(1) != StringTable.GetString(7500) && ScanContext.PeekChars(1) != ScanContext.Separator)
+            if (FontName() == StringTable.GetString(8502) && ScanContext.PeekChars(1) != StringTable.GetString(7500) && ScanContext.PeekChars(1) != ScanContext.Separator)
             {
-                SetPageSizeName(PageSizeName() + ScanContext.ReadUntil(""));
+                SetFontName(FontName() + ScanContext.ReadUntil(""));
             }
 
-            SetPageSize(FontMetrics.FontCache.GetCellSize(PageSizeName()));
+            SetCellSize(FontMetrics.FontCache.GetCellSize(FontName()));
 
             // When spacing is exactly 1 and differs from the tolerance, the cell is divided by the
             // tolerance. For example, with tolerance 2 a 20x10 cell becomes 10x5.
             if (ScanContext.GetSpacing() != ScanContext.GetTolerance() && ScanContext.GetSpacing() == 1.0f)
             {
-                SetPageSize(new SizeF(PageSize().Width / ScanContext.GetTolerance(), PageSize().Height / ScanContext.GetTolerance()));
+                SetCellSize(new SizeF(CellSize().Width / ScanContext.GetTolerance(), CellSize().Height / ScanContext.GetTolerance()));
             }
 
             // Orientation is read only when a token is present. An unrecognised token leaves the
@@ -132,49 +132,49 @@ namespace PageLayout
             }
             // These are reset before parsing, so values from a previous command never leak into
             // this one.
-            SetHasVerticalValue(false);
-            SetTranslation(Size.Empty);
+            SetHasWidth(false);
+            SetRequestedSize(Size.Empty);
             if (ScanContext.PeekChars(1) == StringTable.GetString(7500))
             {
                 ScanContext.ReadUntil("");
                 // Empty fields keep their value of 0. Values are parsed with the scan culture, so
                 // the decimal separator follows that culture, and each is multiplied by spacing.
-                string[] value = ScanContext.ReadUntil(ScanContext.Separator).Split(new char[] { ',' });
-                float widthDots = 0, heightDots = 0;
-                if (value.Length > 0)
+                string[] fields = ScanContext.ReadUntil(ScanContext.Separator).Split(new char[] { ',' });
+                float heightDots = 0, widthDots = 0;
+                if (fields.Length > 0)
                 {
-                    if (value[0].Length > 0)
+                    if (fields[0].Length > 0)
                     {
-                        widthDots = Convert.ToSingle(value[0], ScanContext.GetCulture()) * ScanContext.GetSpacing();
+                        heightDots = Convert.ToSingle(fields[0], ScanContext.GetCulture()) * ScanContext.GetSpacing();
                     }
                 }
-                if (value.Length > 1)
+                if (fields.Length > 1)
                 {
-                    if (value[1].Length > 0)
+                    if (fields[1].Length > 0)
                     {
-                        heightDots = Convert.ToSingle(value[1], ScanContext.GetCulture()) * ScanContext.GetSpacing();
-                        SetHasVerticalValue(true);
+                        widthDots = Convert.ToSingle(fields[1], ScanContext.GetCulture()) * ScanContext.GetSpacing();
+                        SetHasWidth(true);
                     }
                 }
-                // The order is swapped on purpose. Translation.Width holds the second field and
-                // Translation.Height holds the first. All later comparisons rely on this.
-                SetTranslation(new SizeF(heightDots, widthDots));
+                // The height comes first and the width second, so RequestedSize.Width holds the
+                // second field and RequestedSize.Height the first. All later comparisons rely on this.
+                SetRequestedSize(new SizeF(widthDots, heightDots));
 
-                if (PageSizeName() == StringTable.GetString(8240))
+                if (FontName() == StringTable.GetString(8240))
                 {
-                    if (value.Length > 2)
+                    if (fields.Length > 2)
                     {
-                        if (value[2].Length > 0)
+                        if (fields[2].Length > 0)
                         {
                             // The alias is the text strictly between the two markers. It is
                             // registered only when at least one character lies between them.
-                            int sPoint = value[2].IndexOf(StringTable.GetString(8000));
-                            if (sPoint >= 0)
+                            int aliasStart = fields[2].IndexOf(StringTable.GetString(8000));
+                            if (aliasStart >= 0)
                             {
-                                int nPoint = value[2].IndexOf(StringTable.GetString(7580), sPoint);
-                                if (nPoint > sPoint + 1)
+                                int aliasEnd = fields[2].IndexOf(StringTable.GetString(7580), aliasStart);
+                                if (aliasEnd > aliasStart + 1)
                                 {
-                                    FontMetrics.FontCache.AddAlias(PageSizeName(), value[2].Substring(sPoint + 1, nPoint - sPoint - 1));
+                                    FontMetrics.FontCache.AddAlias(FontName(), fields[2].Substring(aliasStart + 1, aliasEnd - aliasStart - 1));
                                 }
                             }
                         }
@@ -183,71 +183,71 @@ namespace PageLayout
             }
             else
             {
-                SetTranslation(Scaling.SizeScaler.GetDefaultSize());
+                SetRequestedSize(Scaling.SizeScaler.GetDefaultSize());
             }
 
             SetScale(new SizeF(1, 1));
             // Only names that do not start with a digit are grown here, and only when dimensions
             // exist. This method indexes the first character, so the name must be non-empty.
-            if (!Char.IsDigit(PageSizeName()[0]) && PageSizeName() != StringTable.GetString(8240) && Translation() != Size.Empty)
+            if (!Char.IsDigit(FontName()[0]) && FontName() != StringTable.GetString(8240) && RequestedSize() != Size.Empty)
             {
                 // Each growth step uses the original cell size, not the size already grown.
-                var a0 = pageSize;
-                if (Translation().Height > pageSize.Height)
+                var originalSize = cellSize;
+                if (RequestedSize().Height > cellSize.Height)
                 {
                     // The first step is fixed at 18, and later steps equal the rounded-up original
                     // height. For example, a cell height of 20 with a target of 60 gives 20 → 38 →
                     // 58, and growth stops because 78 would exceed 60.
                     var addHeight = 18f;
-                    while (Translation().Height >= pageSize.Height + addHeight)
+                    while (RequestedSize().Height >= cellSize.Height + addHeight)
                     {
                         // This writes the field directly. It is the same storage the accessors
                         // use.
-                        pageSize.Height += addHeight;
-                        addHeight = (float)Math.Ceiling(a0.Height); ;
+                        cellSize.Height += addHeight;
+                        addHeight = (float)Math.Ceiling(originalSize.Height); ;
                     }
                 }
-                if (Translation().Width > pageSize.Width)
+                if (RequestedSize().Width > cellSize.Width)
                 {
                     // Width uses a fixed first step of 10, then the rounded-up original width. For
                     // example, a width of 12 with a target of 40 gives 12 → 22 → 34.
                     var addWidth = 10f;
-                    if (Translation().Width >= pageSize.Width + addWidth)
+                    if (RequestedSize().Width >= cellSize.Width + addWidth)
                     {
-                        pageSize.Width += addWidth;
-                        addWidth = (float)Math.Ceiling(a0.Width);
-                        while (Translation().Width >= pageSize.Width + addWidth)
+                        cellSize.Width += addWidth;
+                        addWidth = (float)Math.Ceiling(originalSize.Width);
+                        while (RequestedSize().Width >= cellSize.Width + addWidth)
                         {
-                            pageSize.Width += addWidth;
+                            cellSize.Width += addWidth;
                         }
                     }
                 }
             }
-            else if (Translation() != Size.Empty)
+            else if (RequestedSize() != Size.Empty)
             {
                 // Digit-led names and the aliased name take the requested dimensions directly as
                 // the cell size.
-                SetPageSize(Translation());
+                SetCellSize(RequestedSize());
             }
         }
         /// <summary>
         /// Same parsing as Processing, but the requested dimensions become a scale factor applied
         /// to the cell size at the end.
         /// </summary>
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]public void ApplyLayout(object sender)
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]public void ApplyLayout(object state)
         {
-            SetPageSizeName(ScanContext.ReadUntil(""));
+            SetFontName(ScanContext.ReadUntil(""));
 
-            if (PageSizeName() == StringTable.GetString(8502) && ScanContext.PeekChars(1) != StringTable.GetString(7500) && ScanContext.PeekChars(1) != ScanContext.Separator)
+            if (FontName() == StringTable.GetString(8502) && ScanContext.PeekChars(1) != StringTable.GetString(7500) && ScanContext.PeekChars(1) != ScanContext.Separator)
             {
-                SetPageSizeName(PageSizeName() + ScanContext.ReadUntil(""));
+                SetFontName(FontName() + ScanContext.ReadUntil(""));
             }
 
-            SetPageSize(FontMetrics.FontCache.GetCellSize(PageSizeName()));
+            SetCellSize(FontMetrics.FontCache.GetCellSize(FontName()));
 
             if (ScanContext.GetSpacing() != ScanContext.GetTolerance() && ScanContext.GetSpacing() == 1.0f)
             {
-                SetPageSize(new SizeF(PageSize().Width / ScanContext.GetTolerance(), PageSize().Height / ScanContext.GetTolerance()));
+                SetCellSize(new SizeF(CellSize().Width / ScanContext.GetTolerance(), CellSize().Height / ScanContext.GetTolerance()));
             }
 
             if (ScanContext.PeekChars(1) != StringTable.GetString(7500) && ScanContext.PeekChars(1) != ScanContext.Separator)
@@ -266,43 +266,43 @@ namespace PageLayout
             {
                 SetRotation(global::Rotation.RotationSource.GetRotation());
             }
-            SetHasVerticalValue(false);
-            SetTranslation(Size.Empty);
+            SetHasWidth(false);
+            SetRequestedSize(Size.Empty);
             if (ScanContext.PeekChars(1) == StringTable.GetString(7500))
             {
                 ScanContext.ReadUntil("");
-                string[] value = ScanContext.ReadUntil(ScanContext.Separator).Split(new char[] { ',' });
-                float widthDots = 0, heightDots = 0;
-                if (value.Length > 0)
+                string[] fields = ScanContext.ReadUntil(ScanContext.Separator).Split(new char[] { ',' });
+                float heightDots = 0, widthDots = 0;
+                if (fields.Length > 0)
                 {
-                    if (value[0].Length > 0)
+                    if (fields[0].Length > 0)
                     {
-                        widthDots = Convert.ToSingle(value[0], ScanContext.GetCulture()) * ScanContext.GetSpacing();
+                        heightDots = Convert.ToSingle(fields[0], ScanContext.GetCulture()) * ScanContext.GetSpacing();
                     }
                 }
-                if (value.Length > 1)
+                if (fields.Length > 1)
                 {
-                    if (value[1].Length > 0)
+                    if (fields[1].Length > 0)
                     {
-                        heightDots = Convert.ToSingle(value[1], ScanContext.GetCulture()) * ScanContext.GetSpacing();
-                        SetHasVerticalValue(true);
+                        widthDots = Convert.ToSingle(fields[1], ScanContext.GetCulture()) * ScanContext.GetSpacing();
+                        SetHasWidth(true);
                     }
                 }
-                SetTranslation(new SizeF(heightDots, widthDots));
+                SetRequestedSize(new SizeF(widthDots, heightDots));
 
-                if (PageSizeName() == StringTable.GetString(8240))
+                if (FontName() == StringTable.GetString(8240))
                 {
-                    if (value.Length > 2)
+                    if (fields.Length > 2)
                     {
-                        if (value[2].Length > 0)
+                        if (fields[2].Length > 0)
                         {
-                            int sPoint = value[2].IndexOf(StringTable.GetString(8000));
-                            if (sPoint >= 0)
+                            int aliasStart = fields[2].IndexOf(StringTable.GetString(8000));
+                            if (aliasStart >= 0)
                             {
-                                int nPoint = value[2].IndexOf(StringTable.GetString(7580), sPoint);
-                                if (nPoint > sPoint + 1)
+                                int aliasEnd = fields[2].IndexOf(StringTable.GetString(7580), aliasStart);
+                                if (aliasEnd > aliasStart + 1)
                                 {
-                                    FontMetrics.FontCache.AddAlias(PageSizeName(), value[2].Substring(sPoint + 1, nPoint - sPoint - 1));
+                                    FontMetrics.FontCache.AddAlias(FontName(), fields[2].Substring(aliasStart + 1, aliasEnd - aliasStart - 1));
                                 }
                             }
                         }
@@ -311,23 +311,23 @@ namespace PageLayout
             }
             else
             {
-                SetTranslation(Scaling.SizeScaler.GetDefaultSize());
+                SetRequestedSize(Scaling.SizeScaler.GetDefaultSize());
             }
             SetScale(new SizeF(1, 1));
-            if (!Char.IsDigit(PageSizeName()[0]) && PageSizeName() != StringTable.GetString(8240) && Translation() != Size.Empty)
+            if (!Char.IsDigit(FontName()[0]) && FontName() != StringTable.GetString(8240) && RequestedSize() != Size.Empty)
             {
                 // A first-field value of 5 selects uniform scaling from the height ratio alone.
                 // For example, a cell height of 15 with a value of 30 gives a scale of 2,2.
-                if (Translation().Width == 5)
+                if (RequestedSize().Width == 5)
                 {
                     // Every ratio is capped at 10 so extreme dimensions cannot blow up the
                     // preview.
-                    var piority = Math.Min(10, Convert.ToSingle(Translation().Height, ScanContext.GetCulture()) / PageSize().Height);
-                    SetScale(new SizeF(piority, piority));
+                    var uniformScale = Math.Min(10, Convert.ToSingle(RequestedSize().Height, ScanContext.GetCulture()) / CellSize().Height);
+                    SetScale(new SizeF(uniformScale, uniformScale));
                 }
                 else
                 {
-                    SetScale(new SizeF(Math.Min(10, Convert.ToSingle(Translation().Width, ScanContext.GetCulture()) / PageSize().Width), Math.Min(10, Convert.ToSingle(Translation().Height, ScanContext.GetCulture()) / PageSize().Height)));
+                    SetScale(new SizeF(Math.Min(10, Convert.ToSingle(RequestedSize().Width, ScanContext.GetCulture()) / CellSize().Width), Math.Min(10, Convert.ToSingle(RequestedSize().Height, ScanContext.GetCulture()) / CellSize().Height)));
                 }
                 // The name-specific multipliers are applied after the ratio, so they compound with
                 // it.
@@ -337,11 +337,11 @@ namespace PageLayout
                     SetScale(new SizeF(Scale().Width * pointF.X, Scale().Height * pointF.Y));
                 }
             }
-            else if (Translation() != Size.Empty)
+            else if (RequestedSize() != Size.Empty)
             {
                 // The cell takes the requested size and the base scale stays 1. Only the name
                 // multipliers then change it.
-                SetPageSize(Translation());
+                SetCellSize(RequestedSize());
                 PointF pointF = GetScaleFactor(false);
                 if (pointF != Point.Empty)
                 {
@@ -359,8 +359,8 @@ namespace PageLayout
             }
             // This is the final step. The cell is multiplied by the scale so that the drawn size
             // matches the scaled text.
-            pageSize.Width *= Scale().Width;
-            pageSize.Height *= Scale().Height;
+            cellSize.Width *= Scale().Width;
+            cellSize.Height *= Scale().Height;
         }
     }
 }

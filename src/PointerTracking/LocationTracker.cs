@@ -43,27 +43,27 @@ namespace PointerTracking
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
         [SpecialName]
-        internal static void SetOriginLocation(PointF c)
+        internal static void SetOriginLocation(PointF value)
         {
-            LocationTracker.originLocation = c;
+            LocationTracker.originLocation = value;
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static void MoveBy(float c, float e)
+        internal static void MoveBy(float dx, float dy)
         {
             // Moves whichever position the Location getter would return, so a move never lands on
             // the copy that is being ignored.
             if (LabelSettingsHolder.Location != PointF.Empty)
             {
-                LabelSettingsHolder.MoveBy(c, e);
+                LabelSettingsHolder.MoveBy(dx, dy);
             }
             else
             {
-                LocationTracker.FallbackLocation.X += c;
-                LocationTracker.FallbackLocation.Y += e;
+                LocationTracker.FallbackLocation.X += dx;
+                LocationTracker.FallbackLocation.Y += dy;
             }
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public void Processing(object c)
+        public void Processing(object state)
         {
             try
             {
@@ -73,21 +73,21 @@ namespace PointerTracking
                     // Input with no comma is ignored, leaving the position unchanged.
                     if (text.Split(new char[] { ',' }).Length > 1)
                     {
-                        // Each part is scaled by the spacing and added to the clamped base, e.g.
+                        // Each part is scaled by the spacing and added to the label home, e.g.
                         // base 10, part "5", spacing 2 gives 20 before the origin is subtracted.
-                        LocationTracker.FallbackLocation.X = CursorClamper.GetClampedPosition().X + Convert.ToSingle(text.Split(new char[] { ',' })[0], ScanContext.GetCulture()) * ScanContext.GetSpacing();
-                        LocationTracker.FallbackLocation.Y = CursorClamper.GetClampedPosition().Y + Convert.ToSingle(text.Split(new char[] { ',' })[1], ScanContext.GetCulture()) * ScanContext.GetSpacing();
+                        LocationTracker.FallbackLocation.X = CursorClamper.GetHomePosition().X + Convert.ToSingle(text.Split(new char[] { ',' })[0], ScanContext.GetCulture()) * ScanContext.GetSpacing();
+                        LocationTracker.FallbackLocation.Y = CursorClamper.GetHomePosition().Y + Convert.ToSingle(text.Split(new char[] { ',' })[1], ScanContext.GetCulture()) * ScanContext.GetSpacing();
                         LocationTracker.FallbackLocation.X -= LocationTracker.originLocation.X;
                         LocationTracker.FallbackLocation.Y -= LocationTracker.originLocation.Y;
                         // Pulls the layout origin back so it never lies right of or below the new
                         // position; Math.Floor rounds down, so 3.7 becomes 3 and -3.7 becomes -4.
                         if (ScanContext.GetOrigin().X > LocationTracker.FallbackLocation.X)
                         {
-                            ScanContext.SetOrigin(new Point((int)Math.Floor((double)LocationTracker.FallbackLocation.X), ScanContext.GetOrigin().Y));
+                            ScanContext.SetOrigin(new Point((int)Math.Floor(LocationTracker.FallbackLocation.X), ScanContext.GetOrigin().Y));
                         }
                         if (ScanContext.GetOrigin().Y > LocationTracker.FallbackLocation.Y)
                         {
-                            ScanContext.SetOrigin(new Point(ScanContext.GetOrigin().X, (int)Math.Floor((double)LocationTracker.FallbackLocation.Y)));
+                            ScanContext.SetOrigin(new Point(ScanContext.GetOrigin().X, (int)Math.Floor(LocationTracker.FallbackLocation.Y)));
                         }
                     }
                 }

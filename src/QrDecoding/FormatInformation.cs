@@ -126,7 +126,7 @@ namespace QrDecoding
 			// This counts the set bits in each of the eight nibbles of first ^ second. The & 0xf
 			// keeps sign fill out, so negative values count correctly. For example, 0x5412 ^
 			// 0x5125 = 0x0537, which has 3 + 2 + 2 = 7 set bits.
-			return bitsSetInHalfByte[first & 0xf] + bitsSetInHalfByte[ConversionHelper.ShiftRightArithmetic(first, 4) & 0xf] + bitsSetInHalfByte[ConversionHelper.ShiftRightArithmetic(first, 8) & 0xf] + bitsSetInHalfByte[ConversionHelper.ShiftRightArithmetic(first, 12) & 0xf] + bitsSetInHalfByte[ConversionHelper.ShiftRightArithmetic(first, 16) & 0xf] + bitsSetInHalfByte[ConversionHelper.ShiftRightArithmetic(first, 20) & 0xf] + bitsSetInHalfByte[ConversionHelper.ShiftRightArithmetic(first, 24) & 0xf] + bitsSetInHalfByte[ConversionHelper.ShiftRightArithmetic(first, 28) & 0xf];
+			return bitsSetInHalfByte[first & 0xf] + bitsSetInHalfByte[ConversionHelper.ShiftRightLogical(first, 4) & 0xf] + bitsSetInHalfByte[ConversionHelper.ShiftRightLogical(first, 8) & 0xf] + bitsSetInHalfByte[ConversionHelper.ShiftRightLogical(first, 12) & 0xf] + bitsSetInHalfByte[ConversionHelper.ShiftRightLogical(first, 16) & 0xf] + bitsSetInHalfByte[ConversionHelper.ShiftRightLogical(first, 20) & 0xf] + bitsSetInHalfByte[ConversionHelper.ShiftRightLogical(first, 24) & 0xf] + bitsSetInHalfByte[ConversionHelper.ShiftRightLogical(first, 28) & 0xf];
 		}
 
 		/// <param name="obj">object to test for equality

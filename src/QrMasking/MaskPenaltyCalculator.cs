@@ -117,7 +117,7 @@ namespace QrMasking
 				break;
 			case 4:
 				// For non-negative y the shift equals y / 2.
-				intermediate = Conversions.ConversionHelper.ShiftRightArithmetic(y, 1) + x / 3 & 1;
+				intermediate = Conversions.ConversionHelper.ShiftRightLogical(y, 1) + x / 3 & 1;
 				break;
 			case 5:
 				temp = y * x;

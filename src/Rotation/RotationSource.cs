@@ -32,7 +32,7 @@ namespace Rotation
 
         // methods
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public void Processing(object data)
+        public void Processing(object state)
         {
             string orientation;
 

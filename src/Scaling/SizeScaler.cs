@@ -14,30 +14,30 @@ namespace Scaling
     [LicenseProvider(typeof(NDOWL3O8maiowATKIT8))]
     class SizeScaler : BaseLibrary.ProcessorBase
     {
-        static string currentCode = "";
-        static SizeF outputSize = Size.Empty;
+        static string fontName = "";
+        static SizeF cellSize = Size.Empty;
         static SizeF defaultSize = Size.Empty;
         static bool hasFullSpec = true;
         static SizeF scaleFactor = Size.Empty;
 
-        internal static string GetCurrentCode()
+        internal static string GetFontName()
         {
-            return currentCode;
+            return fontName;
         }
 
-        internal static void SetCurrentCode(string c)
+        internal static void SetFontName(string value)
         {
-            currentCode = c;
+            fontName = value;
         }
 
-        internal static SizeF GetOutputSize()
+        internal static SizeF GetCellSize()
         {
-            return outputSize;
+            return cellSize;
         }
 
-        internal static void SetOutputSize(SizeF c)
+        internal static void SetCellSize(SizeF value)
         {
-            outputSize = c;
+            cellSize = value;
         }
 
         internal static SizeF GetDefaultSize()
@@ -45,9 +45,9 @@ namespace Scaling
             return defaultSize;
         }
 
-        internal static void SetDefaultSize(SizeF c)
+        internal static void SetDefaultSize(SizeF value)
         {
-            defaultSize = c;
+            defaultSize = value;
         }
 
         internal static SizeF GetScaleFactor()
@@ -55,9 +55,9 @@ namespace Scaling
             return scaleFactor;
         }
 
-        internal static void SetScaleFactor(SizeF c)
+        internal static void SetScaleFactor(SizeF value)
         {
-            scaleFactor = c;
+            scaleFactor = value;
         }
 
         internal static bool GetHasFullSpec()
@@ -65,29 +65,29 @@ namespace Scaling
             return hasFullSpec;
         }
 
-        internal static void SetHasFullSpec(bool c)
+        internal static void SetHasFullSpec(bool value)
         {
-            hasFullSpec = c;
+            hasFullSpec = value;
         }
 
-        public void Processing(object c)
+        public void Processing(object state)
         {
             string parameters = ("");
             parameters = ScanContext.ReadUntil(ScanContext.Separator);
-            currentCode = parameters.Split(',')[0];
+            fontName = parameters.Split(',')[0];
             try
             {
-                currentCode = Convert.ToInt32(currentCode, ScanContext.GetCulture()).ToString();
+                fontName = Convert.ToInt32(fontName, ScanContext.GetCulture()).ToString();
 
             }
             catch { }
-            if (currentCode == "m")
+            if (fontName == "m")
             {
                 if (parameters.Split(',')[0].Length > 1)
-                    currentCode = currentCode + parameters.Split(',')[0].Substring(1, 1);
+                    fontName = fontName + parameters.Split(',')[0].Substring(1, 1);
             }
             hasFullSpec = (parameters.Split(',').Length > 2);
-            outputSize = FontCache.GetCellSize(currentCode);
+            cellSize = FontCache.GetCellSize(fontName);
             if (parameters.Split(',').Length > 1)
             {
                 float height = 0;
@@ -108,20 +108,20 @@ namespace Scaling
                 }
                 defaultSize = new SizeF(width, height);
                 scaleFactor = new SizeF(1, 1);
-                if (currentCode.Length > 0 && !char.IsDigit(currentCode[0]))
+                if (fontName.Length > 0 && !char.IsDigit(fontName[0]))
                 {
                     if (defaultSize.Width == 5)
                     {
-                        float factor = Math.Min(10, Convert.ToSingle(defaultSize.Height, ScanContext.GetCulture()) / SizeScaler.GetOutputSize().Height);
+                        float factor = Math.Min(10, Convert.ToSingle(defaultSize.Height, ScanContext.GetCulture()) / SizeScaler.GetCellSize().Height);
                         scaleFactor = new SizeF(factor, factor);
                     }
                     else
-                        scaleFactor = new SizeF(Math.Min(10, Convert.ToSingle(defaultSize.Width, ScanContext.GetCulture()) / SizeScaler.GetOutputSize().Width), Math.Min(10, Convert.ToSingle(defaultSize.Height, ScanContext.GetCulture()) / SizeScaler.GetOutputSize().Height));
+                        scaleFactor = new SizeF(Math.Min(10, Convert.ToSingle(defaultSize.Width, ScanContext.GetCulture()) / SizeScaler.GetCellSize().Width), Math.Min(10, Convert.ToSingle(defaultSize.Height, ScanContext.GetCulture()) / SizeScaler.GetCellSize().Height));
                 }
                 else
-                    outputSize = defaultSize;
-                outputSize.Width *= scaleFactor.Width;
-                outputSize.Height *= scaleFactor.Height;
+                    cellSize = defaultSize;
+                cellSize.Width *= scaleFactor.Width;
+                cellSize.Height *= scaleFactor.Height;
             }
         }
 

@@ -8,7 +8,7 @@ namespace StampReset
     internal class ImagePathResetter : BaseLibrary.ProcessorBase
     {
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public void Processing(object c)
+        public void Processing(object state)
         {
             // Reads to the end of the input with no stop text and stores the result as the
             // separator, which the image command adds in front of its own stop text.

@@ -31,7 +31,7 @@ namespace TaskProcessing {
 		}
 		
 		[System.Runtime.CompilerServices.MethodImplAttribute( System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-		public void Processing(object objPm) {													
+		public void Processing(object state) {													
 			// The non-short-circuit & evaluates both sides. The processed flag becomes true only
 			// when the scanned text matches and IsLicensed returns false; otherwise it is reset to
 			// false.

@@ -16,39 +16,39 @@ namespace TextPathRenderer
 		/// A null argument still builds paths and moves the pointer and frame, but nothing is
 		/// filled or registered.
 		/// </summary>
-		public void Processing(object c)
+		public void Processing(object graphicsObject)
 		{
 			try 
 			{
-				Graphics mGraphics = null;
-				if (c != null)
+				Graphics graphics = null;
+				if (graphicsObject != null)
 				{
-					mGraphics = (Graphics)c;
+					graphics = (Graphics)graphicsObject;
 				}
 				
 				//手动指定的ZPL文本
-				string primaryZpl = string.Empty;
-				// The page layout name takes priority. An empty name counts as missing, and the
-				// scaler name is used instead.
-				if (PageLayout.PageLayoutComponent.PageSizeName() != null &&
-				   PageLayout.PageLayoutComponent.PageSizeName().Length > 0)
+				string fontName = string.Empty;
+				// The ^A font name takes priority. An empty name counts as missing, and the
+				// ^CF font name is used instead.
+				if (PageLayout.PageLayoutComponent.FontName() != null &&
+				   PageLayout.PageLayoutComponent.FontName().Length > 0)
 				{
-					primaryZpl = PageLayout.PageLayoutComponent.PageSizeName();
+					fontName = PageLayout.PageLayoutComponent.FontName();
 				}
-				else if (Scaling.SizeScaler.GetCurrentCode() != null)
+				else if (Scaling.SizeScaler.GetFontName() != null)
 				{
-					primaryZpl = Scaling.SizeScaler.GetCurrentCode();
+					fontName = Scaling.SizeScaler.GetFontName();
 				}
 				
 				//转换的尺寸
-				bool updatedErrorCorrection = true;
-				SizeF image_size = PageLayout.PageLayoutComponent.PageSize();
-				updatedErrorCorrection = PageLayout.PageLayoutComponent.HasVerticalValue();
-				// An empty page size falls back to the scaler size and its flag.
-				if (image_size == Size.Empty)
+				bool scaleWidth = true;
+				SizeF cellSize = PageLayout.PageLayoutComponent.CellSize();
+				scaleWidth = PageLayout.PageLayoutComponent.HasWidth();
+				// An empty cell size falls back to the ^CF cell size and its flag.
+				if (cellSize == Size.Empty)
 				{
-					image_size = Scaling.SizeScaler.GetOutputSize();
-					updatedErrorCorrection = Scaling.SizeScaler.GetHasFullSpec();
+					cellSize = Scaling.SizeScaler.GetCellSize();
+					scaleWidth = Scaling.SizeScaler.GetHasFullSpec();
 				}
 				
 				//转换
@@ -119,27 +119,27 @@ namespace TextPathRenderer
 				PointF point = PointF.Empty;
 				// There is one path per row. rowCount is only increased while it is below the row
 				// count, so rowCount - 1 always stays inside the array.
-				GraphicsPath[] gPathArr = new GraphicsPath[Config.ConfigLoader.GetCount()];
-				GraphicsPath gPath = new GraphicsPath();
+				GraphicsPath[] rowPaths = new GraphicsPath[Config.ConfigLoader.GetRowCount()];
+				GraphicsPath textPath = new GraphicsPath();
 				try 
 				{
 					// The font becomes the builder default for every glyph and is disposed once
 					// all glyphs are built.
-					Font z = FontMetrics.FontCache.CreateFont(FontMetrics.FontCache.ResolveEntry(primaryZpl), image_size.Height);
-					TextPathRendering.TextPathBuilder.SetDefaultFont(z);
+					Font font = FontMetrics.FontCache.CreateFont(FontMetrics.FontCache.ResolveEntry(fontName), cellSize.Height);
+					TextPathRendering.TextPathBuilder.SetDefaultFont(font);
 					try
 					{
 		        		for (int i = 0; i < drawStr.Length; i++)
 		        		{
 		        			// One path per character lets each glyph be rotated, wrapped and
 		        			// placed on its own.
-		        			GraphicsPath gPathTmp = TextPathRendering.TextPathBuilder.CreateTextPath(drawStr.Substring(i, 1), new SizeF(image_size.Width, image_size.Height), updatedErrorCorrection);
+		        			GraphicsPath glyphPath = TextPathRendering.TextPathBuilder.CreateTextPath(drawStr.Substring(i, 1), new SizeF(cellSize.Width, cellSize.Height), scaleWidth);
 		        			try 
 		        			{
 			        			if (PageLayout.PageLayoutComponent.Rotation() != 0 && 
 			        			   !Config.ConfigLoader.GetLoaded())//多行不需要旋转
 					        	{
-					        		using (Matrix m2 = new Matrix())
+					        		using (Matrix matrix = new Matrix())
 					        		{
 						        		float tmpWidth = TextPathRendering.TextPathBuilder.GetOutputSize().Width;
 						        		float tmpHeight = TextPathRendering.TextPathBuilder.GetOutputSize().Height;
@@ -149,7 +149,7 @@ namespace TextPathRenderer
 						        			// and width difference so the turned glyph box starts
 						        			// at the pointer. For example, with width 20 and
 						        			// height 30 the centre is (15 + X, 15 + Y).
-						        			m2.RotateAt(PageLayout.PageLayoutComponent.Rotation(), new PointF(tmpWidth / 2 + (tmpHeight - tmpWidth) / 2 + PointerTracking.LocationTracker.Location.X, 
+						        			matrix.RotateAt(PageLayout.PageLayoutComponent.Rotation(), new PointF(tmpWidth / 2 + (tmpHeight - tmpWidth) / 2 + PointerTracking.LocationTracker.Location.X, 
 						        			                                                                   tmpHeight / 2 + PointerTracking.LocationTracker.Location.Y));
 						        		}
 						        		else if (PageLayout.PageLayoutComponent.Rotation() == 180)
@@ -158,30 +158,30 @@ namespace TextPathRenderer
 						        			// measured height, which lifts the turned glyph back
 						        			// onto the line.
 						        			tmpHeight -= TextPathRendering.TextPathBuilder.GetMeasuredSize().Height * 2;
-						        			m2.RotateAt(PageLayout.PageLayoutComponent.Rotation(), new PointF(tmpWidth / 2 + PointerTracking.LocationTracker.Location.X, 
+						        			matrix.RotateAt(PageLayout.PageLayoutComponent.Rotation(), new PointF(tmpWidth / 2 + PointerTracking.LocationTracker.Location.X, 
 						        			                                                                   tmpHeight / 2 + PointerTracking.LocationTracker.Location.Y));
 						        		}
 						        		else if (PageLayout.PageLayoutComponent.Rotation() == 270)
 						        		{
-						        			m2.RotateAt(PageLayout.PageLayoutComponent.Rotation(), new PointF(tmpWidth / 2 + PointerTracking.LocationTracker.Location.X, 
+						        			matrix.RotateAt(PageLayout.PageLayoutComponent.Rotation(), new PointF(tmpWidth / 2 + PointerTracking.LocationTracker.Location.X, 
 						        			                                                                   tmpHeight / 2 - (tmpHeight - tmpWidth) / 2 + PointerTracking.LocationTracker.Location.Y));
 						        		}
-						        		gPathTmp.Transform(m2);
+						        		glyphPath.Transform(matrix);
 					        		}
 					        	}
 		        			
 				        		// Glyphs with empty bounds, such as spaces, add no outline, but
 				        		// the pointer still advances below.
-				        		if (gPathTmp.GetBounds() != RectangleF.Empty)
+				        		if (glyphPath.GetBounds() != RectangleF.Empty)
 					        	{
 				        			if (Config.ConfigLoader.GetLoaded())
 				        			{
-						        		if (gPathArr[rowCount - 1] == null)
+						        		if (rowPaths[rowCount - 1] == null)
 						        		{
-						        			gPathArr[rowCount - 1] = new GraphicsPath();
+						        			rowPaths[rowCount - 1] = new GraphicsPath();
 						        		}
 					        			
-						        		IEnumerable<PointF> newPF = default(IEnumerable<PointF>);
+						        		IEnumerable<PointF> points = default(IEnumerable<PointF>);
 						        		bool added = false;
 						        		bool recheck = true;
 					        			
@@ -191,28 +191,28 @@ namespace TextPathRenderer
 								    	while (recheck)
 						        		{
 								    		recheck = false;
-								    		if ((point.X + gPathTmp.GetBounds().Width) > Config.ConfigLoader.GetScale())
+								    		if ((point.X + glyphPath.GetBounds().Width) > Config.ConfigLoader.GetWidth())
 								    		{
-									    		if (rowCount < Config.ConfigLoader.GetCount())
+									    		if (rowCount < Config.ConfigLoader.GetRowCount())
 									    		{
-										        	point = new PointF(Config.ConfigLoader.GetOffset(), 
-										        	                  point.Y + (TextPathRendering.TextPathBuilder.GetOutputSize().Height - Config.ConfigLoader.GetMargin()));
-										        	newPF = gPathTmp.PathPoints.Select(_pt => new PointF(_pt.X + point.X, _pt.Y + point.Y));
+										        	point = new PointF(Config.ConfigLoader.GetHangingIndent(), 
+										        	                  point.Y + (TextPathRendering.TextPathBuilder.GetOutputSize().Height - Config.ConfigLoader.GetLineSpacing()));
+										        	points = glyphPath.PathPoints.Select(_pt => new PointF(_pt.X + point.X, _pt.Y + point.Y));
 										        	rowCount++;
 										        	
-										        	if (gPathArr[rowCount - 1] == null)
+										        	if (rowPaths[rowCount - 1] == null)
 									        		{
-									        			gPathArr[rowCount - 1] = new GraphicsPath();
+									        			rowPaths[rowCount - 1] = new GraphicsPath();
 									        		}
 										        	
-										        	using (var rowPath = new GraphicsPath(newPF.ToArray(), gPathTmp.PathTypes)) gPathArr[rowCount - 1].AddPath(rowPath, true);
+										        	using (var rowPath = new GraphicsPath(points.ToArray(), glyphPath.PathTypes)) rowPaths[rowCount - 1].AddPath(rowPath, true);
 									    		}
 									    		else
 									    		{
-									    			point = new PointF(Config.ConfigLoader.GetOffset(), point.Y);
-									        		newPF = gPathTmp.PathPoints.Select(_pt => new PointF(_pt.X + point.X, _pt.Y));
+									    			point = new PointF(Config.ConfigLoader.GetHangingIndent(), point.Y);
+									        		points = glyphPath.PathPoints.Select(_pt => new PointF(_pt.X + point.X, _pt.Y));
 									        		
-									        		using (var rowPath = new GraphicsPath(newPF.ToArray(), gPathTmp.PathTypes)) gPathArr[rowCount - 1].AddPath(rowPath, true);
+									        		using (var rowPath = new GraphicsPath(points.ToArray(), glyphPath.PathTypes)) rowPaths[rowCount - 1].AddPath(rowPath, true);
 									    		}
 									    		added = true;
 									    		break;
@@ -229,13 +229,13 @@ namespace TextPathRenderer
 									    		string str_a = drawStr.Substring(a, 1);
 									    		if (str_a == Resources2.StringTable.Get(6972)) break;
 									    		
-									    		SizeF textSize_tmp = TextPathRendering.TextPathBuilder.MeasureStringSize(str_a, new SizeF(image_size.Width, image_size.Height));
+									    		SizeF textSize_tmp = TextPathRendering.TextPathBuilder.MeasureStringSize(str_a, new SizeF(cellSize.Width, cellSize.Height));
 									    		
-									    		if ((ptTmp.X + textSize_tmp.Width) > Config.ConfigLoader.GetScale())
+									    		if ((ptTmp.X + textSize_tmp.Width) > Config.ConfigLoader.GetWidth())
 									    		{
 									    			// Glyph width plus 10 is only meant to go over the
 									    			// limit, so the next pass takes the overflow branch.
-									    			point.X += (int)gPathTmp.GetBounds().Width + 10;
+									    			point.X += (int)glyphPath.GetBounds().Width + 10;
 									    			recheck = true;
 									    			break;
 									    		}
@@ -248,9 +248,9 @@ namespace TextPathRenderer
 								    	
 								    	if (!added)
 								    	{
-							        		newPF = gPathTmp.PathPoints.Select(_pt => new PointF(_pt.X + point.X, _pt.Y + point.Y));
+							        		points = glyphPath.PathPoints.Select(_pt => new PointF(_pt.X + point.X, _pt.Y + point.Y));
 							        		
-						        			using (var rowPath = new GraphicsPath(newPF.ToArray(), gPathTmp.PathTypes)) gPathArr[rowCount - 1].AddPath(rowPath, true);
+						        			using (var rowPath = new GraphicsPath(points.ToArray(), glyphPath.PathTypes)) rowPaths[rowCount - 1].AddPath(rowPath, true);
 								    	}
 				        			}
 				        			else
@@ -263,10 +263,10 @@ namespace TextPathRenderer
 						        		     PageLayout.PageLayoutComponent.Rotation() == 270))
 						        		{
 					        				float wd = TextPathRendering.TextPathBuilder.GetOutputSize().Height * 0.5f;
-					        				var newPF = gPathTmp.PathPoints.Select(_pt => new PointF(_pt.X - wd, _pt.Y));
-					        				using (var newPath = new GraphicsPath(newPF.ToArray(), gPathTmp.PathTypes))
+					        				var points = glyphPath.PathPoints.Select(_pt => new PointF(_pt.X - wd, _pt.Y));
+					        				using (var newPath = new GraphicsPath(points.ToArray(), glyphPath.PathTypes))
 					        				{
-					        					gPath.AddPath(newPath, true);
+					        					textPath.AddPath(newPath, true);
 						        				if (TextScanning.ScanContext.GetOrigin().X > newPath.GetBounds().X)
 						        					TextScanning.ScanContext.SetOrigin(new Point((int)newPath.GetBounds().X, TextScanning.ScanContext.GetOrigin().Y));
 					        				}
@@ -274,26 +274,26 @@ namespace TextPathRenderer
 						        		else if (CursorPlacement.LabelSettingsHolder.Location != PointF.Empty && 
 						        		    PageLayout.PageLayoutComponent.Rotation() == 180)
 						        		{
-						        			var newPF = gPathTmp.PathPoints.Select(_pt => new PointF(_pt.X, _pt.Y - TextPathRendering.TextPathBuilder.GetOutputSize().Height / 2));
-						        			using (var newPath = new GraphicsPath(newPF.ToArray(), gPathTmp.PathTypes))
+						        			var points = glyphPath.PathPoints.Select(_pt => new PointF(_pt.X, _pt.Y - TextPathRendering.TextPathBuilder.GetOutputSize().Height / 2));
+						        			using (var newPath = new GraphicsPath(points.ToArray(), glyphPath.PathTypes))
 					        				{
-					        					gPath.AddPath(newPath, true);
+					        					textPath.AddPath(newPath, true);
 						        				if (TextScanning.ScanContext.GetOrigin().Y > newPath.GetBounds().Y)
 						        					TextScanning.ScanContext.SetOrigin(new Point(TextScanning.ScanContext.GetOrigin().X, (int)newPath.GetBounds().Y));
 					        				}
 						        		}
 						        		else
 						        		{
-							        		gPath.AddPath(gPathTmp, true);
+							        		textPath.AddPath(glyphPath, true);
 						        		}
 					        		}
 					        	}
 		        			}
 		        			finally
 		        			{
-			        			if (gPathTmp != null)
+			        			if (glyphPath != null)
 			        			{
-			        				gPathTmp.Dispose();
+			        				glyphPath.Dispose();
 			        			}
 		        			}
 				        	
@@ -340,15 +340,15 @@ namespace TextPathRenderer
 					}
 					finally
 					{
-						if (z != null)
+						if (font != null)
 						{
-							z.Dispose();
+							font.Dispose();
 						}
 					}
 		        	
 		        	if (!Config.ConfigLoader.GetLoaded())//多行不需要反转字符
 		        	{
-						if (mGraphics != null)
+						if (graphics != null)
 						{
 				        	//自动定位
 				        	if (CursorPlacement.LabelSettingsHolder.Location != PointF.Empty && 
@@ -359,110 +359,108 @@ namespace TextPathRenderer
 			        			{
 					        		// The block is shifted left by 112% of its own width. A width
 					        		// of 100 gives a shift of 112.
-					        		float wd = gPath.GetBounds().Width;
+					        		float wd = textPath.GetBounds().Width;
 					        		wd *= 1.12f;
-					        		var newPF = gPath.PathPoints.Select(_pt => new PointF(_pt.X - wd, _pt.Y));
-					        		using (var newPath = new GraphicsPath(newPF.ToArray(), gPath.PathTypes))
+					        		var points = textPath.PathPoints.Select(_pt => new PointF(_pt.X - wd, _pt.Y));
+					        		using (var newPath = new GraphicsPath(points.ToArray(), textPath.PathTypes))
 		        					{
-					        			mGraphics.FillPath(Brushes.Black, newPath);
+					        			graphics.FillPath(Brushes.Black, newPath);
 		        					}
 			        			}
 			        			else
 			        			{
 			        				// At 270 the same 112% shift is applied upward, using the
 			        				// height.
-			        				float ht = gPath.GetBounds().Height;
+			        				float ht = textPath.GetBounds().Height;
 					        		ht *= 1.12f;
-					        		var newPF = gPath.PathPoints.Select(_pt => new PointF(_pt.X, _pt.Y - ht));
-					        		using (var newPath = new GraphicsPath(newPF.ToArray(), gPath.PathTypes))
+					        		var points = textPath.PathPoints.Select(_pt => new PointF(_pt.X, _pt.Y - ht));
+					        		using (var newPath = new GraphicsPath(points.ToArray(), textPath.PathTypes))
 		        					{
-					        			mGraphics.FillPath(Brushes.Black, newPath);
+					        			graphics.FillPath(Brushes.Black, newPath);
 		        					}
 			        			}
 				        	}
 				        	else
 				        	{
-				        		mGraphics.FillPath(Brushes.Black, gPath);
+				        		graphics.FillPath(Brushes.Black, textPath);
 				        	}
 						}
 		        	}
 		        	else
 		        	{
-		        		Func<PointF, PointF> func2 = null;
-		        		float offX = 0f;
-		        		IEnumerable<PointF> newPF = null;
-		        		if (Config.ConfigLoader.GetCaption() == Resources2.StringTable.Get(6940))
+		        		float offsetX = 0f;
+		        		IEnumerable<PointF> points = null;
+		        		if (Config.ConfigLoader.GetAlignment() == Resources2.StringTable.Get(6940))
 		        		{
-		        			foreach (var gPathTmp in gPathArr)
+		        			foreach (var row in rowPaths)
 		        			{
-		        				if (gPathTmp == null) continue;
-						    	// Centring is clamped at 0 so a row wider than the scale starts at
-						    	// the left edge. With a scale of 200 and a width of 120, the
+		        				if (row == null) continue;
+						    	// Centring is clamped at 0 so a row wider than the block starts at
+						    	// the left edge. With a block width of 200 and a row of 120, the
 						    	// offset is 40.
-						    	offX = Math.Max(0f, Config.ConfigLoader.GetScale() / 2f - gPathTmp.GetBounds().Width / 2f);
-					    		newPF = gPathTmp.PathPoints.Select(_pt => new PointF(_pt.X + offX + PointerTracking.LocationTracker.Location.X, 
+						    	offsetX = Math.Max(0f, Config.ConfigLoader.GetWidth() / 2f - row.GetBounds().Width / 2f);
+					    		points = row.PathPoints.Select(_pt => new PointF(_pt.X + offsetX + PointerTracking.LocationTracker.Location.X, 
 						        	                                                _pt.Y + PointerTracking.LocationTracker.Location.Y));
-					    		using (var rowPath = new GraphicsPath(newPF.ToArray(), gPathTmp.PathTypes)) gPath.AddPath(rowPath, true);
+					    		using (var rowPath = new GraphicsPath(points.ToArray(), row.PathTypes)) textPath.AddPath(rowPath, true);
 		        			}
 		        		}
-		        		else if (Config.ConfigLoader.GetCaption() == Resources2.StringTable.Get(8918))
+		        		else if (Config.ConfigLoader.GetAlignment() == Resources2.StringTable.Get(8918))
 		        		{
-		        			foreach (var gPathTmp in gPathArr)
+		        			foreach (var row in rowPaths)
 		        			{
-		        				if (gPathTmp == null) continue;
-						    	// Right alignment puts the row end at the scale, again never left
+		        				if (row == null) continue;
+						    	// Right alignment puts the row end at the block width, again never left
 						    	// of 0.
-						    	offX = Math.Max(0f, Config.ConfigLoader.GetScale() - gPathTmp.GetBounds().Width);
-						    	func2 = _pt => new PointF(_pt.X + offX + PointerTracking.LocationTracker.Location.X, 
-						        	                                                _pt.Y + PointerTracking.LocationTracker.Location.Y);
-					    		newPF = gPathTmp.PathPoints.Select(func2);
-					    		using (var rowPath = new GraphicsPath(newPF.ToArray(), gPathTmp.PathTypes)) gPath.AddPath(rowPath, true);
+						    	offsetX = Math.Max(0f, Config.ConfigLoader.GetWidth() - row.GetBounds().Width);
+						    	points = row.PathPoints.Select(_pt => new PointF(_pt.X + offsetX + PointerTracking.LocationTracker.Location.X, 
+						        	                                                _pt.Y + PointerTracking.LocationTracker.Location.Y));
+					    		using (var rowPath = new GraphicsPath(points.ToArray(), row.PathTypes)) textPath.AddPath(rowPath, true);
 		        			}
 		        		}
 		        		else
 		        		{
-		        			foreach (var gPathTmp in gPathArr)
+		        			foreach (var row in rowPaths)
 		        			{
-		        				if (gPathTmp != null)
+		        				if (row != null)
 		        				{
-					    			newPF = gPathTmp.PathPoints.Select(_pt => new PointF(_pt.X + PointerTracking.LocationTracker.Location.X, 
+					    			points = row.PathPoints.Select(_pt => new PointF(_pt.X + PointerTracking.LocationTracker.Location.X, 
 						        	                                                _pt.Y + PointerTracking.LocationTracker.Location.Y));
-					    			using (var rowPath = new GraphicsPath(newPF.ToArray(), gPathTmp.PathTypes)) gPath.AddPath(rowPath, true);
+					    			using (var rowPath = new GraphicsPath(points.ToArray(), row.PathTypes)) textPath.AddPath(rowPath, true);
 		        				}
 		        			}
 		        		}
 		        		
 		        		if (PageLayout.PageLayoutComponent.Rotation() != 0)
 			        	{
-			        		using (Matrix m2 = new Matrix())
+			        		using (Matrix matrix = new Matrix())
 			        		{
-					        	float tmpWidth = Config.ConfigLoader.GetScale();
-					        	// Multi-line text is rotated as one block, the scale wide and one
-					        	// image height per row tall, using the same pivot rules as single
+					        	float tmpWidth = Config.ConfigLoader.GetWidth();
+					        	// Multi-line text is rotated as one block, the block width wide and one
+					        	// cell height per row tall, using the same pivot rules as single
 					        	// glyphs.
-					        	float tmpHeight = image_size.Height * Config.ConfigLoader.GetCount();
+					        	float tmpHeight = cellSize.Height * Config.ConfigLoader.GetRowCount();
 					        	if (PageLayout.PageLayoutComponent.Rotation() == 90)
 					        	{
-					        		m2.RotateAt(PageLayout.PageLayoutComponent.Rotation(), new PointF(tmpWidth / 2+ (tmpHeight - tmpWidth) / 2 + PointerTracking.LocationTracker.Location.X, 
+					        		matrix.RotateAt(PageLayout.PageLayoutComponent.Rotation(), new PointF(tmpWidth / 2+ (tmpHeight - tmpWidth) / 2 + PointerTracking.LocationTracker.Location.X, 
 					        		                                                                   tmpHeight / 2 + PointerTracking.LocationTracker.Location.Y));
 					        	}
 					        	else if (PageLayout.PageLayoutComponent.Rotation() == 180)
 					        	{
 					        		tmpHeight -= TextPathRendering.TextPathBuilder.GetMeasuredSize().Height * 2;
-					        		m2.RotateAt(PageLayout.PageLayoutComponent.Rotation(), new PointF(tmpWidth / 2 + PointerTracking.LocationTracker.Location.X, 
+					        		matrix.RotateAt(PageLayout.PageLayoutComponent.Rotation(), new PointF(tmpWidth / 2 + PointerTracking.LocationTracker.Location.X, 
 					        		                                                                   tmpHeight / 2+ PointerTracking.LocationTracker.Location.Y));
 					        	}
 					        	else if (PageLayout.PageLayoutComponent.Rotation() == 270)
 					        	{
-					        		m2.RotateAt(PageLayout.PageLayoutComponent.Rotation(), new PointF(tmpWidth / 2 + PointerTracking.LocationTracker.Location.X, 
+					        		matrix.RotateAt(PageLayout.PageLayoutComponent.Rotation(), new PointF(tmpWidth / 2 + PointerTracking.LocationTracker.Location.X, 
 					        		                                                                   tmpHeight / 2 - (tmpHeight - tmpWidth) / 2 + PointerTracking.LocationTracker.Location.Y));
 					        	}
-					        	gPath.Transform(m2);
+					        	textPath.Transform(matrix);
 			        		}
 			        	}
-		        		if (mGraphics != null)
+		        		if (graphics != null)
 			        	{
-		        			mGraphics.FillPath(Brushes.Black, gPath);
+		        			graphics.FillPath(Brushes.Black, textPath);
 			        	}
 			        		
 		        		
@@ -470,14 +468,14 @@ namespace TextPathRenderer
 			        	if (PageLayout.PageLayoutComponent.Rotation() == 0 || 
 			        	   PageLayout.PageLayoutComponent.Rotation() == 180)
 	        			{
-					    	// Multi-line text always advances by the full scale, whatever the real
+					    	// Multi-line text always advances by the full block width, whatever the real
 					    	// text width is.
-					    	PointerTracking.LocationTracker.MoveBy(Config.ConfigLoader.GetScale(), 0f);
+					    	PointerTracking.LocationTracker.MoveBy(Config.ConfigLoader.GetWidth(), 0f);
 					    	//在图像最左侧，按ZPL的要求，应该左侧TOP
-					    	if ((PointerTracking.LocationTracker.Location.Y + gPath.GetBounds().Height) > TextScanning.ScanContext.GetFrameSize().Height)
+					    	if ((PointerTracking.LocationTracker.Location.Y + textPath.GetBounds().Height) > TextScanning.ScanContext.GetFrameSize().Height)
 					    	{
 					    		TextScanning.ScanContext.SetFrameSize(new Size(TextScanning.ScanContext.GetFrameSize().Width, 
-					    		                                              (int)Math.Ceiling((PointerTracking.LocationTracker.Location.Y + (int)gPath.GetBounds().Height))));
+					    		                                              (int)Math.Ceiling((PointerTracking.LocationTracker.Location.Y + (int)textPath.GetBounds().Height))));
 					    	}
 					    	if (PointerTracking.LocationTracker.Location.X > TextScanning.ScanContext.GetFrameSize().Width)
 					    	{
@@ -487,16 +485,16 @@ namespace TextPathRenderer
 				    	}
 			        	else
 		        		{
-					    	PointerTracking.LocationTracker.MoveBy(0f, Config.ConfigLoader.GetScale());
+					    	PointerTracking.LocationTracker.MoveBy(0f, Config.ConfigLoader.GetWidth());
 					    	//在图像最左侧，按ZPL的要求，应该左侧TOP
 					    	if (PointerTracking.LocationTracker.Location.Y > TextScanning.ScanContext.GetFrameSize().Height)
 					    	{
 					    		TextScanning.ScanContext.SetFrameSize(new Size(TextScanning.ScanContext.GetFrameSize().Width, 
-					    		                                              (int)Math.Ceiling((PointerTracking.LocationTracker.Location.Y + (int)gPath.GetBounds().Width))));
+					    		                                              (int)Math.Ceiling((PointerTracking.LocationTracker.Location.Y + (int)textPath.GetBounds().Width))));
 					    	}
-					    	if ((PointerTracking.LocationTracker.Location.X + (int)gPath.GetBounds().Height) > TextScanning.ScanContext.GetFrameSize().Width)
+					    	if ((PointerTracking.LocationTracker.Location.X + (int)textPath.GetBounds().Height) > TextScanning.ScanContext.GetFrameSize().Width)
 					    	{
-					    		TextScanning.ScanContext.SetFrameSize(new Size((int)Math.Ceiling((PointerTracking.LocationTracker.Location.X + gPath.GetBounds().Height)), 
+					    		TextScanning.ScanContext.SetFrameSize(new Size((int)Math.Ceiling((PointerTracking.LocationTracker.Location.X + textPath.GetBounds().Height)), 
 					    		                                              TextScanning.ScanContext.GetFrameSize().Height));
 					    	}
 		        		}
@@ -504,40 +502,40 @@ namespace TextPathRenderer
 					
 		        	//路径添加水印层
 		        	if (global::RenderState.ShouldRender() && !(TextScanning.ScanContext.GetClipRegion() == null) && 
-		        	   !(mGraphics == null))
+		        	   !(graphics == null))
 		        	{
 						// The shared clip region is cloned so the intersection does not change it.
 						// The overlap is filled white over the text.
 						Region region = TextScanning.ScanContext.GetClipRegion().Clone();
-						region.Intersect(gPath);
-						mGraphics.FillRegion(Brushes.White, region);
+						region.Intersect(textPath);
+						graphics.FillRegion(Brushes.White, region);
 						region.Dispose();
 		        	}
 					
-		        	if (mGraphics != null)
+		        	if (graphics != null)
 					{
 						if (!global::RenderState.IsDisabled())
 						{
 				        	//让引擎知道当前生成的最大预览图
-							TextScanning.ScanContext.AddPath(gPath);
+							TextScanning.ScanContext.AddPath(textPath);
 						}
 					}
 					
 		        	///释放资源
 				} finally {
-					if (gPath != null)
+					if (textPath != null)
 					{
-						gPath.Dispose();
+						textPath.Dispose();
 					}
 				}
 				// The row paths are merged into the main path by copy, so they are released here.
 				// Only rows that were used exist.
-				for (int i = 0 ; i < gPathArr.Length ; i++)
+				for (int i = 0 ; i < rowPaths.Length ; i++)
 				{
-					if (gPathArr[i] != null)
+					if (rowPaths[i] != null)
 				    {
-				    	gPathArr[i].Dispose();
-				    	gPathArr[i] = null;
+				    	rowPaths[i].Dispose();
+				    	rowPaths[i] = null;
 				    }
 				}
 			}

@@ -108,13 +108,12 @@ namespace TextPathRendering
             charSize.Height);
     }
 
-    internal static GraphicsPath CreateTextPath(string input, SizeF charSize, bool scaleWidth = true)
+    internal static GraphicsPath CreateTextPath(string text, SizeF charSize, bool scaleWidth = true)
     {
       var charSizeContext = new CharSizeContext { pCharSize = charSize };
 
       GraphicsPath graphicsPath = new GraphicsPath();
 
-      string text = input;
       float scaleX = 1f;
       Font font = null;
 
@@ -160,32 +159,32 @@ namespace TextPathRendering
               size,
               TextFormatFlags.NoPadding);
 
-            int num = global::FontMetrics.FontCache.MeasureMaxWidth( graphics, font);
+            int maxWidth = global::FontMetrics.FontCache.MeasureMaxWidth( graphics, font);
             // For this string, and only with a positive gain and a font whose name lacks the given
             // prefix, the widest-glyph width is reduced by the gain fraction. For example, a width
             // of 30 with a gain of 0.1 becomes 27, which makes the horizontal scale larger.
             if (text == global::Resources2.StringTable.GetString(6972) && !font.Name.StartsWith( global::Resources2.StringTable.GetString(19970)) && global::TextScanning.ScanContext.GetGain() > 0f)
             {
-              num -= (int)((float)num * global::TextScanning.ScanContext.GetGain());
+              maxWidth -= (int)(maxWidth * global::TextScanning.ScanContext.GetGain());
             }
             // With scaleWidth false, scaleX stays 1 and glyphs keep their natural width. The
             // output size then uses the unscaled measured width.
             if (scaleWidth)
             {
-              scaleX = Convert.ToSingle(charSizeContext.pCharSize.Width) / Convert.ToSingle( num);
+              scaleX = Convert.ToSingle(charSizeContext.pCharSize.Width) / Convert.ToSingle( maxWidth);
             }
           }
         }
         // These values convert the family's design units to the font size. Internal leading is
         // ascent plus descent minus the em size, which is the space above the glyphs that gets
         // shifted out.
-        float emScale = GetDefaultFont().Size / (float)GetDefaultFont().FontFamily.GetEmHeight(GetDefaultFont().Style);
-        float num2 = emScale * (float)GetDefaultFont().FontFamily.GetCellAscent(GetDefaultFont().Style);
-        float num3 = emScale * (float)GetDefaultFont().FontFamily.GetCellDescent(GetDefaultFont().Style);
+        float emScale = GetDefaultFont().Size / GetDefaultFont().FontFamily.GetEmHeight(GetDefaultFont().Style);
+        float ascent = emScale * GetDefaultFont().FontFamily.GetCellAscent(GetDefaultFont().Style);
+        float descent = emScale * GetDefaultFont().FontFamily.GetCellDescent(GetDefaultFont().Style);
 
         // This is always computed from the default font, even when the Unicode font draws the
         // glyphs.
-        layoutContext.internalLeading = num2 + num3 - GetDefaultFont().Size;
+        layoutContext.internalLeading = ascent + descent - GetDefaultFont().Size;
 
         if (global::StateFlags.FlagToggler.GetEnabled()
           && (global::Encodings.DefaultEncodingHolder.DefaultEncoding().GetBytes(text).Length > 1 || global::Encodings.DefaultEncodingHolder.DefaultEncoding().GetBytes(text).FirstOrDefault() > 126))
@@ -206,13 +205,12 @@ namespace TextPathRendering
         // HeightRatio compares the measured text height with the cell height. It scales the
         // leading shift below, not the path itself.
         layoutContext.HeightRatio = sizeF.Height / charSizeContext.pCharSize.Height;
-        float num4 = scaleX;
         using (Matrix matrix = new Matrix())
         {
           // The path is scaled only horizontally, with a Y factor of 1. Vertical size is left to
           // the font size.
           matrix.Scale(
-            num4,
+            scaleX,
             1f,
             MatrixOrder.Prepend);
           graphicsPath.Transform(matrix);
@@ -265,10 +263,10 @@ namespace TextPathRendering
 
         // The output size is stored as a side effect for callers, which read it back through
         // GetOutputSize.
-        SizeF sizefTrans = new SizeF(
+        SizeF scaledSize = new SizeF(
             sizeF.Width * scaleX,
             charSizeContext.pCharSize.Height);
-        SetOutputSize( sizefTrans);
+        SetOutputSize( scaledSize);
 
 
       }
@@ -323,18 +321,18 @@ namespace TextPathRendering
               size,
               TextFormatFlags.NoPadding);
 
-            int num = global::FontMetrics.FontCache.MeasureMaxWidth( graphics, GetDefaultFont());
+            int maxWidth = global::FontMetrics.FontCache.MeasureMaxWidth( graphics, GetDefaultFont());
 
-            scaleX = Convert.ToSingle(charSize.Width) / Convert.ToSingle( num);
+            scaleX = Convert.ToSingle(charSize.Width) / Convert.ToSingle( maxWidth);
           }
         }
-       float emScale = GetDefaultFont().Size / (float)GetDefaultFont().FontFamily.GetEmHeight(GetDefaultFont().Style);
-        float num2 = emScale * (float)GetDefaultFont().FontFamily.GetCellAscent(GetDefaultFont().Style);
-        float num3 = emScale * (float)GetDefaultFont().FontFamily.GetCellDescent(GetDefaultFont().Style);
+       float emScale = GetDefaultFont().Size / GetDefaultFont().FontFamily.GetEmHeight(GetDefaultFont().Style);
+        float ascent = emScale * GetDefaultFont().FontFamily.GetCellAscent(GetDefaultFont().Style);
+        float descent = emScale * GetDefaultFont().FontFamily.GetCellDescent(GetDefaultFont().Style);
 
           
 
-          baselineContext.internalLeading = num2 + num3 - GetDefaultFont().Size;
+          baselineContext.internalLeading = ascent + descent - GetDefaultFont().Size;
 
 
        var graphicsPath = new GraphicsPath();
@@ -349,13 +347,13 @@ namespace TextPathRendering
 
        baselineContext.HeightRatio = sizeF.Height / charSize.Height;
        // The extra 0.01 widens the horizontal scale slightly beyond the exact cell fit.
-       float num4 = scaleX + 0.01f;
+       float widenedScaleX = scaleX + 0.01f;
        using (Matrix matrix = new Matrix())
        {
          // Unlike CreateTextPath, this path is scaled vertically by HeightRatio as well as
          // horizontally.
          matrix.Scale(
-           num4,
+           widenedScaleX,
            baselineContext.HeightRatio,
            MatrixOrder.Append);
          graphicsPath.Transform(matrix);
@@ -371,10 +369,10 @@ namespace TextPathRendering
 
        // The stored size is truncated to whole pixels, and its height adds HeightRatio to the
        // measured height.
-       SizeF sizefTrans = new Size(
+       SizeF scaledSize = new Size(
            Convert.ToInt32(sizeF.Width * scaleX),
            (int)(sizeF.Height + baselineContext.HeightRatio));
-       SetOutputSize ( sizefTrans);
+       SetOutputSize ( scaledSize);
 
       }
       catch (Exception ex)
@@ -426,18 +424,18 @@ namespace TextPathRendering
               size,
               TextFormatFlags.NoPadding);
 
-            int num = global::FontMetrics.FontCache.MeasureMaxWidth( graphics, GetDefaultFont());
+            int maxWidth = global::FontMetrics.FontCache.MeasureMaxWidth( graphics, GetDefaultFont());
 
-            scaleX = Convert.ToSingle(charSize.Width) / Convert.ToSingle( num);
+            scaleX = Convert.ToSingle(charSize.Width) / Convert.ToSingle( maxWidth);
           }
         }
-        float emScale = GetDefaultFont().Size / (float)GetDefaultFont().FontFamily.GetEmHeight(GetDefaultFont().Style);
-        float num2 = emScale * (float)GetDefaultFont().FontFamily.GetCellAscent(GetDefaultFont().Style);
-        float num3 = emScale * (float)GetDefaultFont().FontFamily.GetCellDescent(GetDefaultFont().Style);
+        float emScale = GetDefaultFont().Size / GetDefaultFont().FontFamily.GetEmHeight(GetDefaultFont().Style);
+        float ascent = emScale * GetDefaultFont().FontFamily.GetCellAscent(GetDefaultFont().Style);
+        float descent = emScale * GetDefaultFont().FontFamily.GetCellDescent(GetDefaultFont().Style);
 
         
 
-       ascentContext.internalLeading = num2 + num3 - GetDefaultFont().Size;
+       ascentContext.internalLeading = ascent + descent - GetDefaultFont().Size;
 
        var graphicsPath = new GraphicsPath();
 
@@ -450,11 +448,11 @@ namespace TextPathRendering
 
 
        ascentContext.HeightRatio = sizeF.Height / charSize.Height;
-       float num4 = scaleX + 0.01f;
+       float widenedScaleX = scaleX + 0.01f;
        using (Matrix matrix = new Matrix())
        {
          matrix.Scale(
-           num4,
+           widenedScaleX,
            ascentContext.HeightRatio,
            MatrixOrder.Append);
          graphicsPath.Transform(matrix);

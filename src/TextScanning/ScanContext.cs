@@ -17,7 +17,7 @@ namespace TextScanning
     internal class ScanContext
     {
         internal static string Separator;
-        private static string tag;
+        private static string imageFolder;
         private static bool enabled;
         private static string zplCode;
         private static int position;
@@ -35,7 +35,7 @@ namespace TextScanning
         static ScanContext()
         {
             Separator = StringTable.GetString(0x24b0);
-            tag = string.Empty;
+            imageFolder = string.Empty;
             enabled = true;
             zplCode = string.Empty;
             position = 0;
@@ -64,9 +64,9 @@ namespace TextScanning
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static void SetFrameSize(System.Drawing.Size c)
+        internal static void SetFrameSize(System.Drawing.Size value)
         {
-            frameSize = c;
+            frameSize = value;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -76,21 +76,21 @@ namespace TextScanning
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static void SetOrigin(Point c)
+        internal static void SetOrigin(Point value)
         {
-            origin = c;
+            origin = value;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static string GetTag()
+        internal static string GetImageFolder()
         {
-            return tag;
+            return imageFolder;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static void SetTag(string c)
+        internal static void SetImageFolder(string value)
         {
-            tag = c;
+            imageFolder = value;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -100,9 +100,9 @@ namespace TextScanning
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static void SetEnabled(bool c)
+        internal static void SetEnabled(bool value)
         {
-            enabled = c;
+            enabled = value;
         }
 
         internal static string ZplCode
@@ -128,9 +128,9 @@ namespace TextScanning
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static void SetPosition(int c)
+        internal static void SetPosition(int value)
         {
-            position = c;
+            position = value;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -140,9 +140,9 @@ namespace TextScanning
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static void SetSpacing(float c)
+        internal static void SetSpacing(float value)
         {
-            spacing = c;
+            spacing = value;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -152,9 +152,9 @@ namespace TextScanning
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static void SetTolerance(float c)
+        internal static void SetTolerance(float value)
         {
-            tolerance = c;
+            tolerance = value;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -164,9 +164,9 @@ namespace TextScanning
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static void SetLocked(bool c)
+        internal static void SetLocked(bool value)
         {
-            locked = c;
+            locked = value;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -178,66 +178,66 @@ namespace TextScanning
                 colorAttributes = new System.Drawing.Imaging.ImageAttributes();
                 // Maps each colour channel c to 1 - c and keeps alpha. For example, red (1, 0, 0)
                 // becomes cyan (0, 1, 1), and white becomes black.
-                float[][] numArray = new float[][] { new float[] { -1f, 0f, 0f, 0f, 0f }, new float[] { 0f, -1f, 0f, 0f, 0f }, new float[] { 0f, 0f, -1f, 0f, 0f }, new float[] { 0f, 0f, 0f, 1f, 0f }, new float[] { 1f, 1f, 1f, 0f, 1f } };
-                ColorMatrix colorMatrix = new ColorMatrix(numArray);
+                float[][] inversion = new float[][] { new float[] { -1f, 0f, 0f, 0f, 0f }, new float[] { 0f, -1f, 0f, 0f, 0f }, new float[] { 0f, 0f, -1f, 0f, 0f }, new float[] { 0f, 0f, 0f, 1f, 0f }, new float[] { 1f, 1f, 1f, 0f, 1f } };
+                ColorMatrix colorMatrix = new ColorMatrix(inversion);
                 colorAttributes.SetColorMatrix(colorMatrix, ColorMatrixFlag.Default, ColorAdjustType.Bitmap);
             }
             return colorAttributes;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static void AddRegion(Region c)
+        internal static void AddRegion(Region region)
         {
             if (clipRegion == null)
             {
                 // Built from the region data, so later unions change this copy and not the
                 // caller's region.
-                clipRegion = new Region(c.GetRegionData());
+                clipRegion = new Region(region.GetRegionData());
             }
             else
             {
                 // Every region added after the first is joined to the clip area. The clip area
                 // only grows until it is replaced or cleared through SetClipRegion.
-                clipRegion.Union(c);
+                clipRegion.Union(region);
             }
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static void AddRectangleF(RectangleF c)
+        internal static void AddRectangleF(RectangleF rectangle)
         {
             if (clipRegion == null)
             {
-                clipRegion = new Region(c);
+                clipRegion = new Region(rectangle);
             }
             else
             {
-                clipRegion.Union(c);
+                clipRegion.Union(rectangle);
             }
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static void AddRectangle(Rectangle c)
+        internal static void AddRectangle(Rectangle rectangle)
         {
             if (clipRegion == null)
             {
-                clipRegion = new Region(c);
+                clipRegion = new Region(rectangle);
             }
             else
             {
-                clipRegion.Union(c);
+                clipRegion.Union(rectangle);
             }
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static void AddPath(GraphicsPath c)
+        internal static void AddPath(GraphicsPath path)
         {
             if (clipRegion == null)
             {
-                clipRegion = new Region(c);
+                clipRegion = new Region(path);
             }
             else
             {
-                clipRegion.Union(c);
+                clipRegion.Union(path);
             }
         }
 
@@ -248,44 +248,44 @@ namespace TextScanning
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static void SetClipRegion(Region c)
+        internal static void SetClipRegion(Region value)
         {
-            clipRegion = c;
+            clipRegion = value;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static string ReadUntil(string c = "")
+        internal static string ReadUntil(string stopText = "")
         {
             // An empty separator reads exactly one character and advances by one. This throws at
             // the end of the code.
-            if (c.Length <= 0)
+            if (stopText.Length <= 0)
             {
                 return zplCode.Substring(position++, 1);
             }
-            string str = string.Empty;
+            string result = string.Empty;
             // When the separator is missing, IndexOf gives -1 and the length is negative. The
             // result is then empty and the position does not move.
-            int length = zplCode.IndexOf(c, position) - position;
+            int length = zplCode.IndexOf(stopText, position) - position;
             // When the separator is right at the read position, the result is empty and the
             // position stays on the separator. The separator itself is never consumed here.
             if (length > 0)
             {
-                str = zplCode.Substring(position, length);
+                result = zplCode.Substring(position, length);
                 position += length;
             }
-            return str;
+            return result;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static string PeekChars(int c = 1)
+        internal static string PeekChars(int count = 1)
         {
             // Near the end, returns only the characters that remain rather than throwing. For
             // example, with 2 characters left, PeekChars(5) returns those 2.
-            if ((GetPosition() + c) > ZplCode.Length)
+            if ((GetPosition() + count) > ZplCode.Length)
             {
                 return ZplCode.Substring(GetPosition());
             }
-            return ZplCode.Substring(GetPosition(), c);
+            return ZplCode.Substring(GetPosition(), count);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -295,9 +295,9 @@ namespace TextScanning
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static void SetGain(float c)
+        internal static void SetGain(float value)
         {
-            gain = c;
+            gain = value;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -307,9 +307,9 @@ namespace TextScanning
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static void SetPaused(bool c)
+        internal static void SetPaused(bool value)
         {
-            paused = c;
+            paused = value;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -319,9 +319,9 @@ namespace TextScanning
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static void SetVisible(bool c)
+        internal static void SetVisible(bool value)
         {
-            visible = c;
+            visible = value;
         }
     }
 }

@@ -127,7 +127,7 @@ namespace ZplConverter.Tests
                 graphics.Clear(Color.White);
                 Run(new RoundedBorderRenderer(), "30,30,30^FS", graphics);
                 Run(new RenderState(), "^FS");
-                Run(new Rendering2.DotRenderer(), "20,20^FS", graphics);
+                Run(new Rendering.DotRenderer(), "20,20^FS", graphics);
                 Assert.Equal(Color.White.ToArgb(), image.GetPixel(20, 20).ToArgb());
                 Assert.Equal(Color.Black.ToArgb(), image.GetPixel(50, 50).ToArgb());
             }
@@ -139,12 +139,12 @@ namespace ZplConverter.Tests
             StartLabel();
             CursorClamper.SetPaused(true);
             Run(new CursorClamper(), "7,7^FS");
-            Assert.Equal(Point.Empty, CursorClamper.GetClampedPosition());
+            Assert.Equal(Point.Empty, CursorClamper.GetHomePosition());
             CursorClamper.SetPaused(false);
             Run(new CursorClamper(), "10,10^FS");
             Run(new PointerTracking.LocationTracker(), "1,2^FS");
             Assert.Equal(new PointF(22, 24), PointerTracking.LocationTracker.Location);
-            CursorClamper.SetClampedPosition(Point.Empty);
+            CursorClamper.SetHomePosition(Point.Empty);
         }
     }
 }

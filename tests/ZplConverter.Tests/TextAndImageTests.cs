@@ -72,11 +72,11 @@ namespace ZplConverter.Tests
             ScanningTests.StartLabel();
             Scaling.SizeScaler.SetDefaultSize(SizeF.Empty);
             ScanningTests.Run(new Scaling.SizeScaler(), "A,36^FS");
-            Assert.Equal(new SizeF(40, 72), Scaling.SizeScaler.GetOutputSize());
+            Assert.Equal(new SizeF(40, 72), Scaling.SizeScaler.GetCellSize());
             ScanningTests.Run(new Scaling.SizeScaler(), "0,40,30^FS");
-            Assert.Equal(new SizeF(60, 80), Scaling.SizeScaler.GetOutputSize());
+            Assert.Equal(new SizeF(60, 80), Scaling.SizeScaler.GetCellSize());
             ScanningTests.Run(new Scaling.SizeScaler(), ",40,30^FS");
-            Assert.Equal(new SizeF(60, 80), Scaling.SizeScaler.GetOutputSize());
+            Assert.Equal(new SizeF(60, 80), Scaling.SizeScaler.GetCellSize());
         }
 
         [Fact]
@@ -85,7 +85,7 @@ namespace ZplConverter.Tests
             ScanningTests.StartLabel();
             ScanningTests.Run(new Config.ConfigLoader(), "100,3,5,C,2^FS");
             Assert.True(Config.ConfigLoader.GetLoaded());
-            Assert.Equal(new object[] { 200f, 3, 10f, "C", 4f }, new object[] { Config.ConfigLoader.GetScale(), Config.ConfigLoader.GetCount(), Config.ConfigLoader.GetMargin(), Config.ConfigLoader.GetCaption(), Config.ConfigLoader.GetOffset() });
+            Assert.Equal(new object[] { 200f, 3, 10f, "C", 4f }, new object[] { Config.ConfigLoader.GetWidth(), Config.ConfigLoader.GetRowCount(), Config.ConfigLoader.GetLineSpacing(), Config.ConfigLoader.GetAlignment(), Config.ConfigLoader.GetHangingIndent() });
             Assert.ThrowsAny<FormatException>(() => ScanningTests.Run(new Config.ConfigLoader(), ",2^FS"));
             ScanningTests.Run(new App.Jobs.Status.ViewState(), "#^FD");
             Assert.True(App.Jobs.Status.ViewState.IsReady());

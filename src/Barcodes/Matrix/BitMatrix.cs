@@ -85,7 +85,7 @@ namespace Barcodes.Matrix
 			int offset = y * rowStride + (x >> 5);
 			// The shift keeps the sign, but masking with 1 reads only the wanted bit, so bit 31
 			// reads correctly too.
-			return (Conversions.ConversionHelper.ShiftRightArithmetic(bits[offset], x & 0x1F) & 1) != 0;
+			return (Conversions.ConversionHelper.ShiftRightLogical(bits[offset], x & 0x1F) & 1) != 0;
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]

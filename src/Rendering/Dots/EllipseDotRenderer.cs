@@ -46,12 +46,12 @@ namespace Rendering.Dots
         /// argument only resizes the frame and draws nothing.
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public void Processing(object c)
+        public void Processing(object graphicsObject)
         {
             Graphics graphics = null;
-            if (c != null)
+            if (graphicsObject != null)
             {
-                graphics = (Graphics)c;
+                graphics = (Graphics)graphicsObject;
             }
 
             string input = ScanContext.ReadUntil(ScanContext.Separator);
@@ -70,16 +70,16 @@ namespace Rendering.Dots
             Size size = ScanContext.GetFrameSize();
             // The frame only grows, never shrinks. Example: location X 10, width 20.5, thickness 2
             // gives a frame width of Math.Ceiling(32.5) = 33.
-            if ((float)size.Width < (float)LocationTracker.Location.X + width + thickness)
+            if (size.Width < LocationTracker.Location.X + width + thickness)
             {
                 PointF location = LocationTracker.Location;
                 ScanContext.SetFrameSize(new Size((int)Math.Ceiling(location.X + width + thickness), ScanContext.GetFrameSize().Height));
             }
 
             Size size2 = ScanContext.GetFrameSize();
-            if ((float)size2.Height < (float)LocationTracker.Location.Y + height + thickness)
+            if (size2.Height < LocationTracker.Location.Y + height + thickness)
             {
-                ScanContext.SetFrameSize(new Size(ScanContext.GetFrameSize().Width, (int)Math.Ceiling((float)LocationTracker.Location.Y + height + thickness)));
+                ScanContext.SetFrameSize(new Size(ScanContext.GetFrameSize().Width, (int)Math.Ceiling(LocationTracker.Location.Y + height + thickness)));
             }
 
             // Frame growth happens even without a Graphics, so measuring passes size the image the
@@ -114,7 +114,7 @@ namespace Rendering.Dots
                         {
                             if (region != null)
                             {
-                                ((IDisposable)region).Dispose();
+                                region.Dispose();
                             }
                         }
                     }
@@ -127,32 +127,32 @@ namespace Rendering.Dots
                     return;
                 }
 
-                GraphicsPath graphicsPath2 = new GraphicsPath();
+                GraphicsPath innerPath = new GraphicsPath();
                 try
                 {
                     // The inner ellipse is inset by the thickness on every side. Example: 20 wide
                     // with thickness 3 gives an inner width of 14.
-                    graphicsPath2.AddEllipse(new RectangleF((float)LocationTracker.Location.X + thickness, (float)LocationTracker.Location.Y + thickness, Math.Max(width, thickness) - thickness * 2f, Math.Max(height, thickness) - thickness * 2f));
-                    Region region2 = new Region(graphicsPath2);
+                    innerPath.AddEllipse(new RectangleF(LocationTracker.Location.X + thickness, LocationTracker.Location.Y + thickness, Math.Max(width, thickness) - thickness * 2f, Math.Max(height, thickness) - thickness * 2f));
+                    Region ring = new Region(innerPath);
                     try
                     {
                         // Complement leaves the outer ellipse minus the inner one, that is the
                         // ring.
-                        region2.Complement(graphicsPath);
-                        graphics.FillRegion(Brushes.Black, region2);
+                        ring.Complement(graphicsPath);
+                        graphics.FillRegion(Brushes.Black, ring);
                         if (RenderState.ShouldRender() && ScanContext.GetClipRegion() != null)
                         {
-                            Region region3 = ScanContext.GetClipRegion().Clone();
+                            Region clip = ScanContext.GetClipRegion().Clone();
                             try
                             {
-                                region3.Intersect(region2);
-                                graphics.FillRegion(Brushes.White, region3);
+                                clip.Intersect(ring);
+                                graphics.FillRegion(Brushes.White, clip);
                             }
                             finally
                             {
-                                if (region3 != null)
+                                if (clip != null)
                                 {
-                                    ((IDisposable)region3).Dispose();
+                                    clip.Dispose();
                                 }
                             }
                         }
@@ -161,22 +161,22 @@ namespace Rendering.Dots
                         {
                             // The region is handed over before it is disposed below, so AddRegion
                             // must not depend on this instance staying alive.
-                            ScanContext.AddRegion(region2);
+                            ScanContext.AddRegion(ring);
                         }
                     }
                     finally
                     {
-                        if (region2 != null)
+                        if (ring != null)
                         {
-                            ((IDisposable)region2).Dispose();
+                            ring.Dispose();
                         }
                     }
                 }
                 finally
                 {
-                    if (graphicsPath2 != null)
+                    if (innerPath != null)
                     {
-                        ((IDisposable)graphicsPath2).Dispose();
+                        innerPath.Dispose();
                     }
                 }
             }
@@ -184,7 +184,7 @@ namespace Rendering.Dots
             {
                 if (graphicsPath != null)
                 {
-                    ((IDisposable)graphicsPath).Dispose();
+                    graphicsPath.Dispose();
                 }
             }
         }

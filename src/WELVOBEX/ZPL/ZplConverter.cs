@@ -28,8 +28,8 @@ namespace WELVOBEX.ZPL
             /// <summary>Folder where ^XG looks up stored images (*.zpl with ~DG data, or image files).</summary>
             public static string ImageFolder
             {
-                get { return ScanContext.GetTag(); }
-                set { ScanContext.SetTag(value ?? string.Empty); }
+                get { return ScanContext.GetImageFolder(); }
+                set { ScanContext.SetImageFolder(value ?? string.Empty); }
             }
         }
 
@@ -113,7 +113,7 @@ namespace WELVOBEX.ZPL
                 { "FT", new CursorPlacement.LabelSettingsHolder() },
                 { "FW", new Rotation.RotationSource() },
                 { "GB", new RoundedBorderRenderer() },
-                { "GC", new Rendering2.DotRenderer() },
+                { "GC", new Rendering.DotRenderer() },
                 { "GD", new Overlay.CalloutRenderer() },
                 { "GE", new Rendering.Dots.EllipseDotRenderer() },
                 { "LH", new CursorClamper() },

@@ -16,8 +16,8 @@ namespace App.Jobs.Reset
    {
     TextScanning.ScanContext.Separator = Resources2.StringTable.Get(9392);
     PageLayout.PageLayoutComponent.SetRotation(0);
-    PageLayout.PageLayoutComponent.SetPageSize(System.Drawing.Size.Empty);
-    CursorClamper.SetClampedPosition(System.Drawing.Point.Empty);
+    PageLayout.PageLayoutComponent.SetCellSize(System.Drawing.Size.Empty);
+    CursorClamper.SetHomePosition(System.Drawing.Point.Empty);
     Rotation.RotationSource.SetRotation(0);
     SignalTuning.SignalTuner.SetBarHeight(10);
     SignalTuning.SignalTuner.SetModuleWidth(2);

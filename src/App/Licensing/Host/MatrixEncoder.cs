@@ -251,7 +251,7 @@ namespace App.Licensing.Host
             {
                 foreach (int y in centers)
                 {
-                    if (matrix.Move(x, y) == -1)
+                    if (matrix.Get(x, y) == -1)
                     {
                         for (int dy = -2; dy <= 2; dy++)
                         {
@@ -302,7 +302,7 @@ namespace App.Licensing.Host
                     int y = upward ? size - 1 - step : step;
                     for (int x = right; x >= right - 1; x--)
                     {
-                        if (matrix.Move(x, y) != -1)
+                        if (matrix.Get(x, y) != -1)
                         {
                             continue;
                         }
